@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace EvraTo.Mobile.Seafarer.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AcceptedNextAssignmentDetailPage : BaseViewMasterDetail
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+
+namespace EvraTo.Mobile.Seafarer.Views
+{
+    public partial class CreateUserAccountPage : BaseView
+    {
+        public CreateUserAccountPage()
+        {
+            // Builds the controls declared in the page's XAML; they are null before this runs.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace EvraTo.Mobile.Seafarer.Views;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class SchedulePage : BaseViewMasterDetail
+{
+    /// <summary>
+    /// Starts null, since no initializer assigns it; check before reading.
+    /// </summary>
+    private List<string> monthernames;
+}

@@ -1,0 +1,12 @@
+namespace EvraTo.Mobile.Seafarer.Models.Enums
+{
+    public enum AuthenticationType
+    {
+        /// <summary>
+        /// Implicit values are Face 0, Finger 1 and None 2, so inserting a member shifts them.
+        /// </summary>
+        Face,
+        Finger,
+        None
+    }
+}
