@@ -1,0 +1,44 @@
+// Stand-in for Xamarin.Forms.PancakeView's DropShadow: the description of a PancakeView's shadow.
+using Xamarin.Forms;
+
+namespace Xamarin.Forms.PancakeView
+{
+    public class DropShadow : BindableObject
+    {
+        public static readonly BindableProperty BlurRadiusProperty = BindableProperty.Create(
+            nameof(BlurRadius), typeof(float), typeof(DropShadow), 10f);
+
+        public static readonly BindableProperty ColorProperty = BindableProperty.Create(
+            nameof(Color), typeof(Color), typeof(DropShadow), Color.Black);
+
+        public static readonly BindableProperty OffsetProperty = BindableProperty.Create(
+            nameof(Offset), typeof(Point), typeof(DropShadow), new Point(0, 0));
+
+        public static readonly BindableProperty OpacityProperty = BindableProperty.Create(
+            nameof(Opacity), typeof(float), typeof(DropShadow), 0.4f);
+
+        public float BlurRadius
+        {
+            get { return (float)GetValue(BlurRadiusProperty); }
+            set { SetValue(BlurRadiusProperty, value); }
+        }
+
+        public Color Color
+        {
+            get { return (Color)GetValue(ColorProperty); }
+            set { SetValue(ColorProperty, value); }
+        }
+
+        public Point Offset
+        {
+            get { return (Point)GetValue(OffsetProperty); }
+            set { SetValue(OffsetProperty, value); }
+        }
+
+        public float Opacity
+        {
+            get { return (float)GetValue(OpacityProperty); }
+            set { SetValue(OpacityProperty, value); }
+        }
+    }
+}
