@@ -1,0 +1,119 @@
+// Part of the backend stand-in for the app's REST servers: content, CMS stories and languages (wf/api/content, wf/api/language, storyblok/).
+using System;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace SeafarerBackend
+{
+    /// <summary>
+    /// Global settings, the drawer configuration of the user's company, the CMS stories (served
+    /// under storyblok/v2/cdn/stories/{id} with the public CMS token) and the language dictionaries.
+    /// </summary>
+    public static class ContentEndpoints
+    {
+        public static void Map(WebApplication app, Store store)
+        {
+            app.MapGet("wf/api/content/globalsettings", () => Store.Json(store.Data["globalSettings"]));
+
+            app.MapGet("wf/api/content/config/menu", (HttpContext ctx) =>
+            {
+                var company = Company(store, Store.User(ctx));
+                return Store.Json(company?["menu"] ?? new JsonObject { ["ShowExpenseManager"] = false, ["ShowSafetyMoment"] = false, ["ShowVLoyalty"] = false, ["MenuItems"] = new JsonArray() });
+            });
+
+            app.MapGet("storyblok/v2/cdn/stories/{id}", (string id, string token, string cv) =>
+            {
+                var cms = store.Data["cms"];
+                if (token != (string)cms["token"])
+                {
+                    return Results.Json(new { error = "Unauthorized" }, statusCode: StatusCodes.Status401Unauthorized);
+                }
+                var story = cms["stories"][id];
+                if (story == null)
+                {
+                    return Store.NotFound("The story");
+                }
+                var reply = story.DeepClone().AsObject();
+                reply["id"] = long.Parse(id);
+                return Store.Json(new JsonObject { ["story"] = reply, ["cv"] = cv ?? (string)cms["cv"] });
+            });
+
+            app.MapGet("wf/api/language/template/list/selector/VCrewConnect/{lang}/{variation?}", (string lang, string variation) =>
+            {
+                var language = Language(store, lang, variation);
+                if (language == null)
+                {
+                    return Store.NotFound("The language");
+                }
+                return Store.Json(new JsonArray(Languages(store).Select(other =>
+                {
+                    var key = "Language_" + (string)other["Id"];
+                    var entry = Entry(language, key, (string)language["Strings"][key] ?? (string)other["Name"]);
+                    entry["Key"] = (string)other["Name"];
+                    entry["IsLanguageSelector"] = true;
+                    entry["PrimaryLanguage"] = (string)other["Id"];
+                    entry["PrimaryVariation"] = (string)other["Variation"];
+                    return (JsonNode)entry;
+                }).ToArray()));
+            });
+
+            app.MapGet("wf/api/language/template/list/data/VCrewConnect/{lang}/{variation?}", (string lang, string variation) =>
+            {
+                var language = Language(store, lang, variation);
+                if (language == null)
+                {
+                    return Store.NotFound("The language");
+                }
+                var keys = Languages(store).SelectMany(l => l["Strings"].AsObject().Select(p => p.Key)).Distinct();
+                return Store.Json(new JsonArray(keys.Select(key => (JsonNode)Entry(language, key, (string)language["Strings"][key])).ToArray()));
+            });
+
+            app.MapGet("wf/api/language/token/VCrewConnect/{lang}/{variation?}", (string lang, string variation) =>
+            {
+                var language = Language(store, lang, variation);
+                return language == null ? Store.NotFound("The language") : Store.Json(new JsonObject
+                {
+                    ["Language"] = (string)language["Id"],
+                    ["LanguageVariation"] = (string)language["Variation"],
+                    // Changes whenever the dictionary changes, so the app knows to download it again.
+                    ["LanguageToken"] = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(language["Strings"].ToJsonString()))).Substring(0, 16)
+                });
+            });
+        }
+
+        /// <summary>The company record (branding, drawer menu, loyalty) of a crew member.</summary>
+        public static JsonNode Company(Store store, JsonObject user) =>
+            (string)user["company"] == null ? null : store.Data["companies"][(string)user["company"]];
+
+        private static JsonArray Languages(Store store) => store.Data["languages"].AsArray();
+
+        private static JsonNode Language(Store store, string id, string variation) =>
+            Languages(store).FirstOrDefault(l => string.Equals((string)l["Id"], id, StringComparison.OrdinalIgnoreCase)
+                && (variation == null || string.Equals((string)l["Variation"], variation, StringComparison.OrdinalIgnoreCase)));
+
+        /// <summary>One dictionary entry: the template key and, when translated, its value in the language.</summary>
+        private static JsonObject Entry(JsonNode language, string key, string value) => new JsonObject
+        {
+            ["Id"] = "tpl-" + key,
+            ["Key"] = key,
+            ["Application"] = "VCrewConnect",
+            ["ApplicationName"] = "VCrewConnect",
+            ["IsLanguageSelector"] = false,
+            ["PrimaryLanguage"] = (string)language["Id"],
+            ["PrimaryVariation"] = (string)language["Variation"],
+            ["Data"] = value == null ? null : new JsonObject
+            {
+                ["Id"] = (string)language["Id"] + "-" + key,
+                ["LanguageId"] = (string)language["Id"],
+                ["LanguageTemplateId"] = "tpl-" + key,
+                ["Variation"] = (string)language["Variation"],
+                ["Value"] = value,
+                ["IsDefault"] = (string)language["Id"] == "en"
+            }
+        };
+    }
+}

@@ -1,0 +1,210 @@
+// Part of the backend stand-in for the app's REST servers: the crew member's own data (wf/api/crew, wf/api/tasks, vloyalty/).
+using System;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace SeafarerBackend
+{
+    /// <summary>
+    /// The signed-in crew member's profile, assignments, tasks and documents, with the summaries
+    /// the home page shows computed from them.
+    /// </summary>
+    public static class CrewEndpoints
+    {
+        public static void Map(WebApplication app, Store store)
+        {
+            app.MapGet("wf/api/crew/seafarerbio", (HttpContext ctx) =>
+            {
+                var user = Store.User(ctx);
+                var profile = user["profile"];
+                var current = Current(user);
+                var next = Next(user);
+                return Store.Json(new JsonObject
+                {
+                    ["CRW_ID"] = (string)user["crewId"],
+                    ["CRW_ForeName"] = (string)profile["FirstName"],
+                    ["CRW_SurName"] = (string)profile["LastName"],
+                    ["PCN"] = (string)user["pcn"],
+                    ["STS_Desc"] = current != null ? "Onboard" : "On Leave",
+                    ["STS_FriendlyName"] = current != null ? $"Onboard {(string)current["VesselName"]}" : "On leave",
+                    ["STS_Onboard"] = current != null ? 1 : 0,
+                    ["AttachmentCount"] = ((int?)current?["AttachmentCount"] ?? 0) + ((int?)next?["AttachmentCount"] ?? 0),
+                    ["ShowAvailibitity"] = current == null,
+                    ["AvailabilityDate"] = user["availability"]?["AvailableFrom"]?.DeepClone(),
+                    ["NotificationUnreadCount"] = List(user, "notifications").Count(n => n["ReadOnTime"] == null),
+                    ["Nationality"] = (string)profile["Nationality"],
+                    ["NationalityId"] = (string)profile["NationalityId"],
+                    ["DocumentListCacheToken"] = Hash(user["documents"])
+                });
+            });
+
+            app.MapGet("wf/api/tasks/details/group", (HttpContext ctx) =>
+            {
+                var groups = List(Store.User(ctx), "tasks")
+                    .GroupBy(t => (int?)t["Status"] == 10 ? "Completed" : (string)t["TaskGroupName"] ?? "Other")
+                    .Select((g, i) => (JsonNode)new JsonObject
+                    {
+                        ["GroupName"] = g.Key,
+                        ["GroupGuidelines"] = (string)store.Data["taskGroupGuidelines"]?[g.Key],
+                        ["GroupSequence"] = g.Key == "Completed" ? 1000 : i + 1,
+                        ["Count"] = g.Count(),
+                        ["Tasks"] = new JsonArray(g.Select(t => t.DeepClone()).ToArray())
+                    }).ToArray();
+                return Store.Json(new JsonObject { ["Results"] = new JsonArray(groups), ["Count"] = groups.Length, ["Success"] = true });
+            });
+
+            app.MapGet("wf/api/crew/documentsummary", (HttpContext ctx) =>
+            {
+                var documents = List(Store.User(ctx), "documents").ToList();
+                var today = DateTime.UtcNow.Date;
+                return Store.Json(new JsonObject
+                {
+                    ["ExpiredCount"] = documents.Count(d => Store.Date(d["ExpiryDate"]) < today),
+                    ["ExpiringCount"] = documents.Count(d => Store.Date(d["ExpiryDate"]) is DateTime e && e >= today && e <= today.AddDays(90)),
+                    ["ValidatingCount"] = documents.Count(d => (string)d["Status"] == "Validating"),
+                    ["MissingScanCount"] = documents.Count(d => (bool?)d["HasScan"] != true)
+                });
+            });
+
+            app.MapGet("wf/api/crew/currentassignment/summary", (HttpContext ctx) => Maybe(Current(Store.User(ctx))));
+            app.MapGet("wf/api/crew/currentassignment", (HttpContext ctx) => Maybe(Current(Store.User(ctx))));
+            app.MapGet("wf/api/crew/nextassignment/summary", (HttpContext ctx) => Maybe(Next(Store.User(ctx))));
+            app.MapGet("wf/api/crew/nearestacceptednextassignment", (HttpContext ctx) => Maybe(Next(Store.User(ctx))));
+            app.MapGet("wf/api/crew/plannedassignments", (HttpContext ctx) => Store.Json(new JsonArray(List(Store.User(ctx), "assignments")
+                .Where(a => Store.Date(a["StartDate"]) > DateTime.UtcNow).Select(Shaped).ToArray())));
+            app.MapGet("wf/api/crew/nanassignments/summary", (HttpContext ctx) => Store.Json(new JsonArray(List(Store.User(ctx), "pencilledAssignments")
+                .Where(p => (string)p["ResponseTypeDescription"] != "Accepted" && (string)p["ResponseTypeDescription"] != "Rejected")
+                .Select(p => p.DeepClone()).ToArray())));
+
+            app.MapGet("wf/api/crew/crewprofile", (HttpContext ctx) =>
+            {
+                var user = Store.User(ctx);
+                var profile = user["profile"];
+                var address = user["address"];
+                var documents = List(user, "documents").ToList();
+                bool Has(JsonNode node, string name) => !string.IsNullOrWhiteSpace(Store.Str(node, name));
+                return Store.Json(new JsonObject
+                {
+                    ["CrewId"] = (string)user["crewId"],
+                    ["ProfilePic"] = Has(profile, "ProfilePicture"),
+                    ["SocialSecurityAndTax"] = Has(profile, "CrewTaxNo") && Has(profile, "CrewSocialSecNo"),
+                    ["PersonalDetails"] = Has(profile, "FirstName") && Has(profile, "LastName") && Has(profile, "Gender"),
+                    ["PrimaryEmail"] = Has(profile, "CrewPrimaryEmailId"),
+                    ["PrimaryMobile"] = Has(profile, "CrewPrimaryMobileNumber"),
+                    ["PrimaryPhone"] = Has(profile, "CrewPrimaryPhoneNumber"),
+                    ["PPE"] = user["uniformSizes"] is JsonObject sizes && sizes.Count > 0,
+                    ["Availability"] = user["availability"]?["AvailableFrom"] != null,
+                    ["NextOfKin"] = List(user, "nextOfKin").Any(),
+                    ["Addresses"] = Has(address, "AddressLine1") && Has(address, "CountryId"),
+                    ["PlaceOfBirth"] = Has(profile, "PlaceOfBirth"),
+                    ["MaritalStatus"] = Has(profile, "MaritalStatusId"),
+                    ["PhysicalCharacteristics"] = user["physicalCharacteristics"] is JsonObject body && body.Count > 0,
+                    ["InternationalAirport"] = List(user, "airports").Any(a => string.Equals((string)a["Type"], "international", StringComparison.OrdinalIgnoreCase)),
+                    ["Documents"] = new JsonArray(store.Data["requiredDocuments"].AsArray().Select(r =>
+                    {
+                        var held = documents.FirstOrDefault(d => (string)d["DocumentId"] == (string)r["DocumentId"]);
+                        return (JsonNode)new JsonObject
+                        {
+                            ["DocumentId"] = (string)r["DocumentId"],
+                            ["Name"] = (string)r["Name"],
+                            ["RecordId"] = (string)held?["Id"],
+                            ["Number"] = (string)held?["Number"],
+                            ["IssueDate"] = held?["IssueDate"]?.DeepClone(),
+                            ["ExpiryDate"] = held?["ExpiryDate"]?.DeepClone(),
+                            ["Country"] = (string)held?["Country"],
+                            ["IsCompleted"] = held != null && (bool?)held["HasScan"] == true
+                        };
+                    }).ToArray())
+                });
+            });
+
+            app.MapGet("wf/api/crew/clientbranding", (HttpContext ctx) =>
+            {
+                var branding = ContentEndpoints.Company(store, Store.User(ctx))?["branding"];
+                return branding == null ? Store.NotFound("The client branding") : Store.Json(branding);
+            });
+
+            app.MapGet("wf/api/crew", (HttpContext ctx) => Store.Json(Store.User(ctx)["profile"]));
+            app.MapGet("wf/api/crew/profiledetail", (HttpContext ctx) => Store.Json(Store.User(ctx)["profile"]));
+            app.MapGet("wf/api/Crew/PrimaryAddressDetails", (HttpContext ctx) => Store.Json(Store.User(ctx)["address"]));
+            app.MapGet("wf/api/crew/airportdetails", (HttpContext ctx) => Store.Json(Store.User(ctx)["airports"] ?? new JsonArray()));
+
+            app.MapGet("wf/api/crew/vloyalty/access", (HttpContext ctx) =>
+            {
+                var user = Store.User(ctx);
+                var menu = ContentEndpoints.Company(store, user)?["menu"];
+                var shown = (bool?)menu?["ShowVLoyalty"] == true;
+                return Store.Json(new JsonObject
+                {
+                    ["UserRegisteredStatus"] = (int?)user["vloyalty"]?["Status"] ?? 0,
+                    ["ClientDisplayStatus"] = shown ? 1 : 0,
+                    ["ShowVLoyaltyPanel"] = shown,
+                    ["VLoyaltyName"] = (string)menu?["VLoyaltyDisplayName"],
+                    ["VLoyaltyConfig"] = menu?["VLoyaltyConfig"]?.DeepClone()
+                });
+            });
+
+            app.MapGet("vloyalty/api/User", (HttpContext ctx, string crewId) =>
+            {
+                var user = Store.User(ctx);
+                if (crewId != (string)user["crewId"])
+                {
+                    return Results.Json(new { Message = "Not the signed-in crew member." }, statusCode: StatusCodes.Status403Forbidden);
+                }
+                var loyalty = user["vloyalty"];
+                return Store.Json(new JsonObject
+                {
+                    ["CrewId"] = (string)user["crewId"],
+                    ["Firstname"] = (string)user["profile"]["FirstName"],
+                    ["Surname"] = (string)user["profile"]["LastName"],
+                    ["Email"] = (string)user["email"],
+                    ["RegistrationStatus"] = (string)loyalty?["RegistrationStatus"] ?? "NotRegistered",
+                    ["RegistrationDate"] = loyalty?["RegistrationDate"]?.DeepClone(),
+                    ["LastDataRefreshDate"] = DateTime.UtcNow,
+                    ["PointsTotal"] = (int?)loyalty?["PointsTotal"] ?? 0,
+                    ["VloyaltyPointText"] = $"{(int?)loyalty?["PointsTotal"] ?? 0} points"
+                });
+            });
+        }
+
+        /// <summary>The list under a crew member's property, empty when there is none.</summary>
+        public static System.Collections.Generic.IEnumerable<JsonObject> List(JsonObject user, string name) =>
+            (user[name] as JsonArray)?.Select(n => n.AsObject()) ?? Enumerable.Empty<JsonObject>();
+
+        /// <summary>The assignment running today, if any.</summary>
+        public static JsonNode Current(JsonObject user) => Shaped(List(user, "assignments")
+            .FirstOrDefault(a => Store.Date(a["StartDate"]) <= DateTime.UtcNow && DateTime.UtcNow < Store.Date(a["EndDate"])));
+
+        /// <summary>The nearest accepted assignment still to start, if any.</summary>
+        public static JsonNode Next(JsonObject user) => Shaped(List(user, "assignments")
+            .Where(a => Store.Date(a["StartDate"]) > DateTime.UtcNow && (string)a["ResponseStatus"] == "Accepted")
+            .OrderBy(a => Store.Date(a["StartDate"])).FirstOrDefault());
+
+        /// <summary>A copy of an assignment with the day counts the app shows filled in.</summary>
+        private static JsonNode Shaped(JsonObject assignment)
+        {
+            if (assignment == null)
+            {
+                return null;
+            }
+            var copy = assignment.DeepClone().AsObject();
+            var today = DateTime.UtcNow.Date;
+            var start = Store.Date(assignment["StartDate"]) ?? today;
+            var end = Store.Date(assignment["EndDate"]) ?? today;
+            copy["StartIn"] = Math.Max(0, (start.Date - today).Days);
+            copy["RemainingDays"] = Math.Max(0, (end.Date - today).Days);
+            copy["IsEmbark"] = start > DateTime.UtcNow;
+            return copy;
+        }
+
+        /// <summary>200 with the object, or 200 with no body (the app reads that as none).</summary>
+        private static IResult Maybe(JsonNode node) => node == null ? Results.Ok() : Store.Json(node);
+
+        private static string Hash(JsonNode node) =>
+            Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(node?.ToJsonString() ?? ""))).Substring(0, 16);
+    }
+}
