@@ -90,6 +90,7 @@ namespace SeafarerBackend
             CrewEndpoints.Map(app, store);
             ReferenceEndpoints.Map(app, store);
             NotificationEndpoints.Map(app, store);
+            ProfileEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
