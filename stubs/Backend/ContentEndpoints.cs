@@ -25,6 +25,59 @@ namespace SeafarerBackend
                 return Store.Json(company?["menu"] ?? new JsonObject { ["ShowExpenseManager"] = false, ["ShowSafetyMoment"] = false, ["ShowVLoyalty"] = false, ["MenuItems"] = new JsonArray() });
             });
 
+            app.MapGet("wf/api/content/mobilefaqs", () => Store.Json(new JsonObject { ["Faqs"] = store.Data["faqs"].DeepClone() }));
+            app.MapGet("wf/api/crew/coreandmobilisationinfo", (HttpContext ctx) =>
+            {
+                var user = Store.User(ctx);
+                var team = Company(store, user)?["team"]?.DeepClone().AsObject();
+                if (team == null)
+                {
+                    return Store.NotFound("The crew support team");
+                }
+                team["CoreEntities"]["CrewId"] = (string)user["crewId"];
+                return Store.Json(team);
+            });
+            app.MapGet("wf/api/content/runwaybaseuri", () => Store.Json(store.Data["runway"]));
+
+            // Guidance panels point at a CMS story (CmsId, Token, CdnHash) the app then loads.
+            app.MapGet("wf/api/content/guidance/app", (string pageName) => Guidance(store, "app", pageName));
+            app.MapGet("wf/api/content/guidance/document", (string documentId) => Guidance(store, "document", documentId));
+
+            app.MapGet("wf/api/content/cmsmenu", (HttpContext ctx) => Store.Json(Company(store, Store.User(ctx))?["menu"]?["MenuItems"] ?? new JsonArray()));
+            app.MapGet("wf/api/content/cmscontent", (HttpContext ctx, int? pageSize, int? pageNumber, string menuId) =>
+            {
+                var items = store.Data["cmsContent"].AsArray().Where(c => menuId == null || (string)c["MenuId"] == menuId).ToList();
+                var size = Math.Max(1, pageSize ?? 20);
+                var page = Math.Max(1, pageNumber ?? 1);
+                var shown = items.Skip((page - 1) * size).Take(size).Select(c => c.DeepClone()).ToArray();
+                return Store.Json(new JsonObject
+                {
+                    ["Result"] = new JsonArray(shown),
+                    ["Count"] = shown.Length,
+                    ["PageNumber"] = page,
+                    ["PageSize"] = size,
+                    ["TotalItems"] = items.Count,
+                    ["TotalPages"] = (items.Count + size - 1) / size
+                });
+            });
+            app.MapGet("wf/api/content/cmscontent/item", (string encodedId) =>
+            {
+                var id = Store.Decode(encodedId ?? "");
+                var item = store.Data["cmsContent"].AsArray().FirstOrDefault(c => (string)c["Id"] == id);
+                return item == null ? Store.NotFound("The content item") : Store.Json(item);
+            });
+            app.MapGet("wf/api/content/mobileappmessage", (HttpContext ctx) =>
+            {
+                var messages = CrewEndpoints.List(Store.User(ctx), "notifications").ToList();
+                return Store.Json(new JsonObject { ["Messages"] = new JsonArray(messages.Select(m => m.DeepClone()).ToArray()), ["UnreadCount"] = messages.Count(m => m["ReadOnTime"] == null) });
+            });
+            app.MapGet("wf/api/content/termsandconditions", (string applicationKey, string company) =>
+            {
+                var terms = store.Data["termsAndConditions"].AsArray().FirstOrDefault(t => (string)t["ApplicationKey"] == applicationKey
+                    && (string.IsNullOrEmpty(company) || (string)t["Company"] == company || (string)t["Company"] == null));
+                return terms == null ? Store.NotFound("The terms and conditions") : Store.Json(terms);
+            });
+
             app.MapGet("storyblok/v2/cdn/stories/{id}", (string id, string token, string cv) =>
             {
                 var cms = store.Data["cms"];
@@ -88,6 +141,12 @@ namespace SeafarerBackend
         /// <summary>The company record (branding, drawer menu, loyalty) of a crew member.</summary>
         public static JsonNode Company(Store store, JsonObject user) =>
             (string)user["company"] == null ? null : store.Data["companies"][(string)user["company"]];
+
+        private static IResult Guidance(Store store, string kind, string key)
+        {
+            var guidance = key == null ? null : store.Data["guidance"][kind][key];
+            return guidance == null ? Store.NotFound("The guidance") : Store.Json(guidance);
+        }
 
         private static JsonArray Languages(Store store) => store.Data["languages"].AsArray();
 

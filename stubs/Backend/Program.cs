@@ -91,6 +91,9 @@ namespace SeafarerBackend
             ReferenceEndpoints.Map(app, store);
             NotificationEndpoints.Map(app, store);
             ProfileEndpoints.Map(app, store);
+            CrewingEndpoints.Map(app, store);
+            PayEndpoints.Map(app, store);
+            SafetyEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

@@ -219,6 +219,33 @@ namespace SeafarerBackend
 
         public static string NewId() => Guid.NewGuid().ToString();
 
+        /// <summary>A one-page PDF (Helvetica, A4) with the given lines, for the download endpoints.</summary>
+        public static IResult Pdf(string fileName, params string[] lines)
+        {
+            var text = string.Join(" 0 -18 Td ", lines.Select(l => "(" + l.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ") Tj"));
+            var content = $"BT /F1 12 Tf 50 780 Td {text} ET";
+            var objects = new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Contents 4 0 R /Resources << /Font << /F1 5 0 R >> >> >>",
+                $"<< /Length {Encoding.ASCII.GetByteCount(content)} >>\nstream\n{content}\nendstream",
+                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>"
+            };
+            var pdf = new StringBuilder("%PDF-1.4\n");
+            var offsets = new List<int>();
+            for (var i = 0; i < objects.Length; i++)
+            {
+                offsets.Add(pdf.Length);
+                pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
+            }
+            var xref = pdf.Length;
+            pdf.Append($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n");
+            offsets.ForEach(o => pdf.Append($"{o:D10} 00000 n \n"));
+            pdf.Append($"trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
+            return Results.File(Encoding.ASCII.GetBytes(pdf.ToString()), "application/pdf", fileName);
+        }
+
         /// <summary>
         /// Splits a path tail such as "ZW1h/aWw=/MA==" into the decoded Base64 fields the app puts
         /// there. The shape lists "*" for a Base64 field or a literal segment; since Base64 may
