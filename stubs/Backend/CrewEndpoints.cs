@@ -148,6 +148,16 @@ namespace SeafarerBackend
                 });
             });
 
+            app.MapGet("vloyalty/api/User/session", (HttpContext ctx, string crewId) =>
+            {
+                var user = Store.User(ctx);
+                return crewId != (string)user["crewId"] || user["vloyalty"] == null
+                    ? Results.Json(new { Message = "No loyalty account for this crew member." }, statusCode: StatusCodes.Status403Forbidden)
+                    : Store.Json(new JsonObject { ["SessionUri"] = $"{ctx.Request.Scheme}://{ctx.Request.Host}/vloyalty/portal?session={Hash(JsonValue.Create(crewId + DateTime.UtcNow.Ticks))}" });
+            });
+            app.MapGet("wf/api/crew/androidpass", (HttpContext ctx) =>
+                Store.Json(JsonValue.Create($"{ctx.Request.Scheme}://{ctx.Request.Host}/wallet/pass/{(string)Store.User(ctx)["crewId"]}")));
+
             app.MapGet("vloyalty/api/User", (HttpContext ctx, string crewId) =>
             {
                 var user = Store.User(ctx);
