@@ -74,7 +74,7 @@ namespace SeafarerBackend
                 [$"current{name}Reference"] = (string)current["Reference"],
                 [$"current{name}Version"] = (string)current["Version"],
                 [$"current{name}Content"] = (string)current["Content"],
-                [$"user{name}Reference"] = confirmed == null ? null : (string)current["Reference"],
+                [$"user{name}Reference"] = confirmed == (string)current["Version"] ? (string)current["Reference"] : null,
                 [$"user{name}Version"] = confirmed
             });
         }

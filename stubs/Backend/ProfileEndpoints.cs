@@ -125,13 +125,9 @@ namespace SeafarerBackend
                 {
                     return Store.Invalid("Name", "The name and relationship are required.");
                 }
-                var kin = existing?.AsObject() ?? new JsonObject { ["NextOfKinId"] = Store.NewId() };
+                var kin = existing?.AsObject() ?? new JsonObject();
                 Merge(kin, body);
-                kin["NextOfKinId"] = existing == null ? (string)kin["NextOfKinId"] ?? Store.NewId() : id;
-                if (string.IsNullOrWhiteSpace((string)kin["NextOfKinId"]))
-                {
-                    kin["NextOfKinId"] = Store.NewId();
-                }
+                kin["NextOfKinId"] = existing != null ? id : Store.NewId();
                 kin["FullName"] = string.Join(" ", new[] { (string)kin["Name"], (string)kin["MiddleNames"], (string)kin["Surname"] }.Where(s => !string.IsNullOrWhiteSpace(s)));
                 if (existing == null)
                 {
