@@ -20,11 +20,17 @@ namespace Telerik.XamarinForms.Input
 
         public RadAutoCompleteView()
         {
+            // A suggestion shows the suggestion item template's view, else the item's TextSearchPath value.
             _suggestions.ItemTemplate = new DataTemplate(() =>
             {
-                var cell = new TextCell();
-                cell.SetBinding(TextCell.TextProperty, TextSearchPath ?? ".");
-                return cell;
+                var view = (View)SuggestionItemTemplate?.CreateContent();
+                if (view == null)
+                {
+                    var label = new Label();
+                    label.SetBinding(Label.TextProperty, TextSearchPath ?? ".");
+                    view = label;
+                }
+                return new ViewCell { View = view };
             });
             _suggestions.ItemTapped += (sender, e) => OnSuggestionTapped(e.Item);
             // Only text typed into the entry, not text set from outside, looks for suggestions.
@@ -74,11 +80,7 @@ namespace Telerik.XamarinForms.Input
 
         public SuggestionsDisplayMode DisplayMode { get; set; }
 
-        public DataTemplate SuggestionItemTemplate
-        {
-            get => _suggestions.ItemTemplate;
-            set => _suggestions.ItemTemplate = value;
-        }
+        public DataTemplate SuggestionItemTemplate { get; set; }
 
         public double FontSize
         {
