@@ -28,5 +28,17 @@ namespace EvraTo.Mobile.Seafarer.Models.Enums
         /// </summary>
         [EnumValueData(Name = "Rejected", KeyValue = "6")]
         Rejected = 6,
+
+        /// <summary>
+        /// Represents the appraisal still with the master.
+        /// </summary>
+        [EnumValueData(Name = "With Master", KeyValue = "1")]
+        WithMaster = 1,
+
+        /// <summary>
+        /// Represents the appraisal in status check.
+        /// </summary>
+        [EnumValueData(Name = "Status Check", KeyValue = "3")]
+        StatusCheck = 3,
     }
 }

@@ -7,6 +7,11 @@ namespace EvraTo.Mobile.Seafarer.Models.Enums
         /// </summary>
         Face,
         Finger,
-        None
+        None,
+
+        /// <summary>
+        /// The name the Android biometric service reports a fingerprint check under.
+        /// </summary>
+        TouchId = Finger
     }
 }

@@ -11,6 +11,14 @@ namespace EvraTo.Mobile.Seafarer.Models.Enums
         InCloud = 1,
         InFileSystem = 3,
         Deleted = 4,
-        LocalFileNotFound = 5
+        LocalFileNotFound = 5,
+
+        /// <summary>
+        /// The names the document upload reads: requested before the file is sent, uploaded once
+        /// it is stored in the cloud and error when that failed.
+        /// </summary>
+        requested = ReadyForProcessing,
+        uploaded = InCloud,
+        error = Failed
     }
 }

@@ -7,6 +7,14 @@ namespace EvraTo.Mobile.Seafarer.Models.Enums
         /// </summary>
         DoesNotExist = 1,
         Incomplete,
-        Complete
+        Complete,
+
+        /// <summary>
+        /// The names the gangway screen reads for the same three answers: NoAccess hides the
+        /// gangway, Edit asks the crew member to complete it and View opens the completed one.
+        /// </summary>
+        NoAccess = DoesNotExist,
+        Edit = Incomplete,
+        View = Complete
     }
 }

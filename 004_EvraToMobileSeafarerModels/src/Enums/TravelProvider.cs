@@ -12,6 +12,15 @@ namespace EvraTo.Mobile.Seafarer.Models.Enums
         External = 20,
 
         [EnumValueData(Name = "Fly2C", KeyValue = "30")]
-        Fly2C = 30
+        Fly2C = 30,
+
+        /// <summary>
+        /// Fly is the screens' name for Fly2C; Other is a provider the booking names itself.
+        /// </summary>
+        [EnumValueData(Name = "Fly2C", KeyValue = "30")]
+        Fly = Fly2C,
+
+        [EnumValueData(Name = "Other", KeyValue = "40")]
+        Other = 40
     }
 }
