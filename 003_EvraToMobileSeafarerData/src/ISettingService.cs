@@ -127,6 +127,10 @@ namespace EvraTo.Mobile.Seafarer.Data
         Task<List<PotentialConsequence>> GetPotentialConsequence();
         Task SaveTypeOfIncidents(List<ReportClassification> typeOfIncidents);
         Task SavePotentialConsequence(List<PotentialConsequence> consequences);
+        /// <summary>
+        /// The home page's name for SavePotentialConsequence: it replaces the stored consequences.
+        /// </summary>
+        Task SaveConsequences(List<PotentialConsequence> consequences);
         Task<List<ReportClassification>> GetTypeOfIncidents();
         /// <summary>
         /// Returns an int, unlike most save methods here, so callers receive a result value from

@@ -11,6 +11,9 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         UAT,
         PROD,
         Training,
-        LOCAL
+        LOCAL,
+        Development,
+        Staging,
+        Production
     }
 }

@@ -14,6 +14,22 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         OriginalSecondaryColor,
         OriginalSecondaryColorDark,
         OriginalSecondaryColorLight,
-        StatusBarHidden
+        StatusBarHidden,
+        ClientPrimaryColor,
+        ClientPrimaryColorDark,
+        ClientPrimaryColorLight,
+        ClientSecondaryColor,
+        ClientSecondaryColorDark,
+        ClientSecondaryColorLight,
+        IsReloadScreen,
+        UpdateProfile,
+        Refresh,
+        LoginUsingOtp,
+        RefreshAvailability,
+        IsUserLoggedIn,
+        IsLogoutPerformed,
+        TaskModified,
+        ChangeSummaryPage,
+        IsInAppUpdateNeeded
     }
 }

@@ -104,7 +104,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
             {
                 // id goes into the path, and token and cdnHash go into the query, all exactly as
                 // given.
-                var url = $"https://api.storyblok.com/v2/cdn/stories/{id}?token={token}&cv={cdnHash}";
+                var url = $"{ApiUriConstants.CmsBaseUri}v2/cdn/stories/{id}?token={token}&cv={cdnHash}";
                 var response = await RestServiceCall<string>.GetString(url, ct, null,
                     new Dictionary<string, string> { { ApiUriConstants.AuthorizationHeader, _securityService.Token } });
 

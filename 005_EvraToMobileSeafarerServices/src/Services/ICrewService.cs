@@ -33,9 +33,9 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
         /// Dictionary&lt;string, object&gt; bodies have no compile-time key check, so a misspelled
         /// key still builds. The same holds for every other dictionary parameter here.
         /// </summary>
-        Task<UpdateAddressResponse> UpdateAddress(Dictionary<string, object> Params, CancellationToken ct);
+        Task<UpdateAddressResponse> UpdateAddress(Dictionary<string, object> Params, CancellationToken ct = default);
         Task<UpdateCrewResponse> UpdateCrew(Dictionary<string, object> Params, CancellationToken ct);
-        Task<List<CountriesResponse>> GetCountries(CancellationToken ct);
+        Task<List<CountriesResponse>> GetCountries(CancellationToken ct = default);
         Task<CrewMemberDetails> GetCrewDetails(CancellationToken ct);
         Task<CrewMemberDetails> GetSeafarerProfileDetail(CancellationToken ct);
         Task<List<NextOfKinDetails>> GetNextOfKinList(CancellationToken ct);
@@ -176,5 +176,15 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
         Task<string> CheckRunwayAvailability(string setId, CancellationToken ct);
         Task<string> SaveCrewFreshDesk(Dictionary<string, object> data, CancellationToken ct);
         Task<List<BriefDetail>> GetBriefingDetailsForService(string setId, CancellationToken ct);
+        /// <summary>
+        /// The safety lookups the home page caches for offline reports; the same lists as the
+        /// security service's, with the fixed lookup codes.
+        /// </summary>
+        Task<List<PotentialConsequence>> GetPotentialConsequence(CancellationToken ct);
+        Task<List<SafetyOperation>> GetSafetyOperation(CancellationToken ct);
+        Task<List<SafetyUnsafeAct>> GetSafetyUnsafeAct(CancellationToken ct);
+        Task<List<SafetyUnsafeCondition>> GetSafetyUnsafeCondition(CancellationToken ct);
+        Task<List<SafetyVesselTooltipLookUp>> GetSafetyVesselTooltip(CancellationToken ct);
+        Task<List<SafetyOfficeTooltipLookUp>> GetSafetyOfficeTooltip(CancellationToken ct);
     }
 }

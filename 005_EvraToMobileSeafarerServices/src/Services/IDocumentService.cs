@@ -10,7 +10,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
 {
     public interface IDocumentService
     {
-        Task<List<DocumentTypeResponses>> GetDocumentTypes(CancellationToken ct);
+        Task<List<DocumentTypeResponses>> GetDocumentTypes(CancellationToken ct = default);
         Task<DocumentDetailsResponse> GetDocumentDetails(CancellationToken ct, string DocType);
         /// <summary>
         /// Overloaded with the request-object form below. This one takes the raw stream, the file

@@ -15,7 +15,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
     {
         Task<List<ExpenseCategory>> GetExpenseActivityAsync(CancellationToken token);
         Task<List<ExpenseCategory>> GetExpenseCategoriesAsync(CancellationToken token);
-        Task<List<ExpenseHeader>> GetExpenseByCrwIdAsync(string crewID, CancellationToken token);
+        Task<List<ExpenseHeader>> GetExpenseByCrwIdAsync(string crewID, CancellationToken token = default);
         Task<ExpenseHeader> SaveExpenseAsync(AddExpenseRequest request, CancellationToken token);
         Task<ExpenseHeader> SaveExpenseHeaderAsync(AddExpenseHeaderRequest addExpenseHeaderRequest, CancellationToken cancellationToken);
         Task<ExpenseDetail> SaveExpenseDetailsAsync(AddExpenseDetailRequest addExpenseRequestDetailList, CancellationToken cancellationToken);
@@ -23,8 +23,8 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
         /// The image id is an int, unlike the string crew and header ids used for lookups.
         /// </summary>
         Task<Stream> GetExpenseImageByIdAsync(int Id, CancellationToken cancellationToken);
-        Task<ExpenseHeader> UpdateExpenseHeaderAsync(UpdateExpenseHeaderRequest updatecontract, CancellationToken cancellationToken);
-        Task<Result<bool>> MarkArchiveExpenseHeaderAsync(int headerId, CancellationToken cancellationToken);
+        Task<ExpenseHeader> UpdateExpenseHeaderAsync(UpdateExpenseHeaderRequest updatecontract, CancellationToken cancellationToken = default);
+        Task<Result<bool>> MarkArchiveExpenseHeaderAsync(int headerId, CancellationToken cancellationToken = default);
         /// <summary>
         /// Returns the request type rather than an ExpenseHeader, unlike UpdateExpenseHeaderAsync.
         /// </summary>

@@ -63,20 +63,20 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
         /// key names, so callers and the implementation must agree on them.
         /// </summary>
         Task<DataConsentResponse> ValidateDataConsentPolicy(Dictionary<string, object> Params, CancellationToken ct);
-        Task<bool> SaveDataConsentPolicy(Dictionary<string, object> Params, CancellationToken ct);
+        Task<bool> SaveDataConsentPolicy(Dictionary<string, object> Params, CancellationToken ct = default);
         Task<TermsConditionsResponse> ValidateTermsConditions(Dictionary<string, object> Params, CancellationToken ct);
-        Task<bool> SaveTermsConditions(Dictionary<string, object> Params, CancellationToken ct);
+        Task<bool> SaveTermsConditions(Dictionary<string, object> Params, CancellationToken ct = default);
         Task<AppSummaryResponse> GetApplicationSummary(Dictionary<string, object> Params, CancellationToken ct);
         Task<UserStatus> GetUserStatus(Dictionary<string, object> Params, CancellationToken ct);
         Task<bool> PostFeedback(PostFeedbackRequest postFeedbackRequest, CancellationToken ct);
-        Task<List<Locations>> GetLocations(CancellationToken ct);
-        Task<List<PotentialConsequence>> GetPotentialConsequences(CancellationToken ct);
-        Task<List<ReportClassification>> GetTypeOfIncidents(bool isOffice, CancellationToken ct);
-        Task<bool> PostSafetyIncidentDetails(IncidentDetails SafetyIncidentDetails, bool isAnonymous,CancellationToken ct);
+        Task<List<Locations>> GetLocations(CancellationToken ct = default);
+        Task<List<PotentialConsequence>> GetPotentialConsequences(CancellationToken ct = default);
+        Task<List<ReportClassification>> GetTypeOfIncidents(bool isOffice, CancellationToken ct = default);
+        Task<bool> PostSafetyIncidentDetails(IncidentDetails SafetyIncidentDetails, bool isAnonymous,CancellationToken ct = default);
         Task<Result<List<SafetyIncident>>> GetAllSafetyIncident(bool cached, CancellationToken ct);
         Task<bool> CancelSafetyIncident(Dictionary<string, object> Params, CancellationToken ct);
 
-        Task<List<IconLookUp>> GetSafetyRules(CancellationToken ct);
+        Task<List<IconLookUp>> GetSafetyRules(CancellationToken ct = default);
 
         /// <summary>
         /// Here the CancellationToken comes first, before the five strings, unlike most members.
