@@ -12,5 +12,23 @@ namespace EvraTo.Mobile.Seafarer.Models
         public int ContractLength { get; set; }
 
         public string ContractUnitType { get; set; }
+
+        /// <summary>
+        /// The availability part of the seafarer bio as an availability response; null for null.
+        /// </summary>
+        public static AvailabilityResponse ToAvailabilityResponse(CrewAvailabilityNotification notification)
+        {
+            if (notification == null)
+            {
+                return null;
+            }
+
+            return new AvailabilityResponse
+            {
+                FromDate = notification.FromDate,
+                ContractLength = notification.ContractLength,
+                ContractUnitType = notification.ContractUnitType
+            };
+        }
     }
 }

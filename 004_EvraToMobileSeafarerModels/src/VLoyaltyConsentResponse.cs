@@ -24,6 +24,13 @@ namespace EvraTo.Mobile.Seafarer.Models
         public string VLoyaltyName { get; set; }
 
         public VLoyaltyConfigDto VLoyaltyConfig { get; set; }
+
+        /// <summary>
+        /// Whether the crew member may use V-Loyalty, and the message shown when not set up.
+        /// </summary>
+        public bool isVLoyaltyAccess { get; set; }
+
+        public string Message { get; set; }
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Prism.Mvvm;
 using SQLite;
 using System;
@@ -43,5 +44,11 @@ namespace EvraTo.Mobile.Seafarer.Models
 
         [Column("VloyaltyPointText")]
         public string VloyaltyPointText { get; set; }
+
+        /// <summary>
+        /// Every V-Loyalty registration under the crew member's e-mail, by crew id and status.
+        /// </summary>
+        [Ignore]
+        public List<VLoyaltyUserRegistration> Data { get; set; }
     }
 }
