@@ -1,7 +1,8 @@
 namespace EvraTo.Mobile.Seafarer.Models
 {
     /// <summary>
-    /// Name and version of the client application, sent back with the consent and terms confirmations.
+    /// Name and version of the client application, sent back with the consent and terms
+    /// confirmations.
     /// </summary>
     public class AppSummaryResponse
     {

@@ -5,7 +5,8 @@ using SQLite;
 namespace EvraTo.Mobile.Seafarer.Models
 {
     /// <summary>
-    /// An assignment (service) of the crew member: the current, the next or a planned one. The current and next ones are kept locally, by crew id, for the home page when offline.
+    /// An assignment (service) of the crew member: the current, the next or a planned one. The
+    /// current and next ones are kept locally, by crew id, for the home page when offline.
     /// </summary>
     [Table("assignment")]
     public class Assignment

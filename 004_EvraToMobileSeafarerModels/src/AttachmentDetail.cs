@@ -3,7 +3,8 @@ using System;
 namespace EvraTo.Mobile.Seafarer.Models
 {
     /// <summary>
-    /// A document attached to an assignment (certificate, letter...), with the dates it was read and downloaded. FilePath is where the app saved it.
+    /// A document attached to an assignment (certificate, letter...), with the dates it was read
+    /// and downloaded. FilePath is where the app saved it.
     /// </summary>
     public class AttachmentDetail
     {

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace EvraTo.Mobile.Seafarer.Models
 {
     /// <summary>
-    /// A calendar event (meeting or training) the crew member is invited to, with its sessions and the crew member's request (invitation).
+    /// A calendar event (meeting or training) the crew member is invited to, with its sessions and
+    /// the crew member's request (invitation).
     /// </summary>
     public class CalenderEvent
     {

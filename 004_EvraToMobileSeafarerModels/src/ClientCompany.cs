@@ -3,7 +3,8 @@ using SQLite;
 namespace EvraTo.Mobile.Seafarer.Models
 {
     /// <summary>
-    /// Branding of the crew member's client company (colours, logo and background), kept locally so the login page can show it before the next sign-in.
+    /// Branding of the crew member's client company (colours, logo and background), kept locally so
+    /// the login page can show it before the next sign-in.
     /// </summary>
     [Table("clientcompany")]
     public class ClientCompany

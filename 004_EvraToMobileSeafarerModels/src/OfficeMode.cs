@@ -3,7 +3,8 @@ using SQLite;
 namespace EvraTo.Mobile.Seafarer.Models
 {
     /// <summary>
-    /// Office mode choice of the device: when on, the session ends after a minute idle and the login e-mail is not prefilled.
+    /// Office mode choice of the device: when on, the session ends after a minute idle and the
+    /// login e-mail is not prefilled.
     /// </summary>
     [Table("officemode")]
     public class OfficeMode

@@ -4,7 +4,8 @@ using SQLite;
 namespace EvraTo.Mobile.Seafarer.Models
 {
     /// <summary>
-    /// An assignment offered to the crew member ("NAN"), awaiting acceptance or rejection. Kept locally by crew id.
+    /// An assignment offered to the crew member ("NAN"), awaiting acceptance or rejection. Kept
+    /// locally by crew id.
     /// </summary>
     [Table("pencilledassignments")]
     public class PencilledAssignments

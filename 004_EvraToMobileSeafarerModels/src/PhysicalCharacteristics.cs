@@ -3,7 +3,8 @@ using SQLite;
 namespace EvraTo.Mobile.Seafarer.Models
 {
     /// <summary>
-    /// Height, weight, hair and eye colour and blood group of the crew member, kept locally by crew id.
+    /// Height, weight, hair and eye colour and blood group of the crew member, kept locally by crew
+    /// id.
     /// </summary>
     [Table("physicalcharacteristics")]
     public class PhysicalCharacteristics

@@ -3,7 +3,8 @@ using System;
 namespace EvraTo.Mobile.Seafarer.Models
 {
     /// <summary>
-    /// Title, text and picture shown for a piece of CMS content. The text is "summary" because a member may not share its class's name.
+    /// Title, text and picture shown for a piece of CMS content. The text is "summary" because a
+    /// member may not share its class's name.
     /// </summary>
     public class Summary
     {

@@ -29,6 +29,7 @@ namespace EvraTo.Mobile.Seafarer.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("SEAFARER_DATA", null);
+            Directory.Delete(Folder, true);
         }
     }
 }

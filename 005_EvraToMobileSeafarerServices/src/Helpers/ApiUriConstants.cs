@@ -13,7 +13,8 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         public const string DefaultApiUri = "http://127.0.0.1:5080/";
 
         // Header names and the authorisation scheme. The services pass a dictionary
-        // { AuthorizationHeader, token } that RestServiceCall turns into "Authorization: Bearer token".
+        // { AuthorizationHeader, token } that RestServiceCall turns into "Authorization: Bearer
+        // token".
         public const string AuthorizationHeader = "Bearer";
         public const string xApiKey = "x-api-key";
         public const string ApplicationName = "ApplicationName";

@@ -54,7 +54,8 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
         }
 
         /// <summary>
-        /// Throws a CryptographicException when the pass phrase is not the one it was encrypted with.
+        /// Throws a CryptographicException when the pass phrase is not the one it was encrypted
+        /// with.
         /// </summary>
         public static string Decrypt(string cipherText, string passPhrase)
         {
