@@ -1,0 +1,178 @@
+// Stand-in for Android.App.Activity of Mono.Android: a screen of the app with Android's lifecycle
+// callbacks, which the system (Instrumentation) calls in Android's order.
+using System;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Runtime;
+
+namespace Android.App
+{
+    public enum Result
+    {
+        Canceled = 0,
+        Ok = -1,
+        FirstUser = 1,
+    }
+
+    /// <summary>
+    /// Where an activity is in its lifecycle (a stand-in addition the launcher reads).
+    /// </summary>
+    public enum ActivityLifecycle
+    {
+        Initialized,
+        Created,
+        Started,
+        Resumed,
+        Paused,
+        Stopped,
+        Destroyed,
+    }
+
+    public class Activity : Context
+    {
+        public Intent Intent { get; set; }
+
+        public Application Application => (Application)Application.Context;
+
+        public ActivityLifecycle Lifecycle { get; internal set; }
+
+        public bool IsFinishing { get; private set; }
+
+        public bool IsTaskRoot => true;
+
+        protected virtual void OnCreate(Bundle savedInstanceState)
+        {
+        }
+
+        protected virtual void OnStart()
+        {
+        }
+
+        protected virtual void OnRestart()
+        {
+        }
+
+        protected virtual void OnResume()
+        {
+        }
+
+        protected virtual void OnPause()
+        {
+        }
+
+        protected virtual void OnStop()
+        {
+        }
+
+        protected virtual void OnDestroy()
+        {
+        }
+
+        protected virtual void OnNewIntent(Intent intent)
+        {
+        }
+
+        protected virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
+        {
+        }
+
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
+        {
+        }
+
+        /// <summary>
+        /// Called before each touch or key the user makes on this activity.
+        /// </summary>
+        public virtual void OnUserInteraction()
+        {
+        }
+
+        /// <summary>
+        /// Back on the task's root activity moves the app to the background (Android 12 and later).
+        /// </summary>
+        public virtual void OnBackPressed()
+        {
+            if (IsTaskRoot)
+                MoveTaskToBack(false);
+            else
+                Finish();
+        }
+
+        /// <summary>
+        /// Opens another activity; it answers through OnActivityResult with the request code. Meanwhile
+        /// this activity is paused and stopped, as the other one covers it.
+        /// </summary>
+        public virtual void StartActivityForResult(Intent intent, int requestCode) => StartForResult(intent, requestCode, null);
+
+        /// <summary>
+        /// Starts an activity of another app (the Play Store, the wallet) that does its work when the user
+        /// answers.
+        /// </summary>
+        internal void StartForResult(Intent intent, int requestCode, Action<Result> answered)
+        {
+            Instrumentation.Requested(this, intent, requestCode, answered);
+            new Handler(Looper.MainLooper).Post(() => Instrumentation.ToBackground(this));
+        }
+
+        public bool MoveTaskToBack(bool nonRoot)
+        {
+            new Handler(Looper.MainLooper).Post(() => Instrumentation.ToBackground(this));
+            return true;
+        }
+
+        public void Finish()
+        {
+            if (IsFinishing)
+                return;
+            IsFinishing = true;
+            new Handler(Looper.MainLooper).Post(() =>
+            {
+                Instrumentation.ToBackground(this);
+                Instrumentation.CallActivityOnDestroy(this);
+            });
+        }
+
+        internal void PerformCreate(Bundle bundle) => OnCreate(bundle);
+
+        internal void PerformStart() => OnStart();
+
+        internal void PerformRestart() => OnRestart();
+
+        internal void PerformResume() => OnResume();
+
+        internal void PerformPause() => OnPause();
+
+        internal void PerformStop() => OnStop();
+
+        internal void PerformDestroy() => OnDestroy();
+
+        internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);
+
+        internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public bool MainLauncher { get; set; }
+
+        public string Label { get; set; }
+
+        public string Theme { get; set; }
+
+        public string Icon { get; set; }
+
+        public ConfigChanges ConfigurationChanges { get; set; }
+
+        public ScreenOrientation ScreenOrientation { get; set; }
+    }
+
+    /// <summary>
+    /// The app's process-wide context.
+    /// </summary>
+    public class Application : Context
+    {
+        public static Context Context { get; internal set; }
+    }
+}

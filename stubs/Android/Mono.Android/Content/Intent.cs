@@ -1,0 +1,143 @@
+// Stand-in for Android.Content.Intent and ClipData of Mono.Android: what an activity asks another to do,
+// and the items it gets back.
+using System.Collections.Generic;
+using Android.OS;
+
+namespace Android.Content
+{
+    public class Intent : Java.Lang.Object, IParcelable
+    {
+        public const string ActionMain = "android.intent.action.MAIN";
+        public const string ActionView = "android.intent.action.VIEW";
+        public const string ActionChooser = "android.intent.action.CHOOSER";
+        public const string ActionPick = "android.intent.action.PICK";
+        public const string ActionGetContent = "android.intent.action.GET_CONTENT";
+        public const string ActionSendMultiple = "android.intent.action.SEND_MULTIPLE";
+        public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
+        public const string ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE";
+        public const string ExtraIntent = "android.intent.extra.INTENT";
+        public const string ExtraTitle = "android.intent.extra.TITLE";
+
+        private Bundle _extras;
+
+        public Intent()
+        {
+        }
+
+        public Intent(string action)
+        {
+            Action = action;
+        }
+
+        public Intent(string action, Android.Net.Uri uri)
+        {
+            Action = action;
+            Data = uri;
+        }
+
+        public string Action { get; set; }
+
+        public string Type { get; set; }
+
+        public Android.Net.Uri Data { get; set; }
+
+        public ClipData ClipData { get; set; }
+
+        /// <summary>
+        /// The extras, or null when none was put.
+        /// </summary>
+        public Bundle Extras => _extras;
+
+        public Intent SetAction(string action)
+        {
+            Action = action;
+            return this;
+        }
+
+        public Intent SetType(string type)
+        {
+            Type = type;
+            return this;
+        }
+
+        public Intent SetData(Android.Net.Uri data)
+        {
+            Data = data;
+            return this;
+        }
+
+        public Intent PutExtra(string name, bool value) => Put(name, value);
+
+        public Intent PutExtra(string name, string value) => Put(name, value);
+
+        public Intent PutExtra(string name, IParcelable value) => Put(name, value);
+
+        public string GetStringExtra(string name) => _extras?.Get(name) as string;
+
+        public bool GetBooleanExtra(string name, bool defaultValue) => _extras?.Get(name) is bool value ? value : defaultValue;
+
+        public Java.Lang.Object GetParcelableExtra(string name) => _extras?.Get(name) as Java.Lang.Object;
+
+        public static Intent CreateChooser(Intent target, string title)
+        {
+            var chooser = new Intent(ActionChooser);
+            chooser.PutExtra(ExtraIntent, target);
+            chooser.PutExtra(ExtraTitle, title);
+            return chooser;
+        }
+
+        private Intent Put(string name, object value)
+        {
+            (_extras ?? (_extras = new Bundle())).Put(name, value);
+            return this;
+        }
+
+        public override string ToString() => $"Intent {{ act={Action}{(Type != null ? " typ=" + Type : "")}{(Data != null ? " dat=" + Data : "")} }}";
+    }
+
+    /// <summary>
+    /// Several items handed back at once, e.g. the photos of a multiple selection.
+    /// </summary>
+    public class ClipData : Java.Lang.Object
+    {
+        private readonly List<Item> _items = new List<Item>();
+
+        public ClipData(string label, string[] mimeTypes, Item item)
+        {
+            Label = label;
+            _items.Add(item);
+        }
+
+        public string Label { get; }
+
+        public int ItemCount => _items.Count;
+
+        public Item GetItemAt(int index) => _items[index];
+
+        public void AddItem(Item item) => _items.Add(item);
+
+        public static ClipData NewRawUri(string label, Android.Net.Uri uri) => new ClipData(label, new string[0], new Item(uri));
+
+        public class Item : Java.Lang.Object
+        {
+            public Item(Android.Net.Uri uri)
+            {
+                Uri = uri;
+            }
+
+            public Android.Net.Uri Uri { get; }
+        }
+    }
+
+    /// <summary>
+    /// Column values of a new content row.
+    /// </summary>
+    public class ContentValues : Java.Lang.Object
+    {
+        private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
+
+        public void Put(string key, string value) => _values[key] = value;
+
+        public string GetAsString(string key) => _values.TryGetValue(key, out var value) ? value : null;
+    }
+}

@@ -1,0 +1,146 @@
+// Stand-in for Android.OS of Mono.Android: the device's build, storage folders, process, bundles and
+// cancellation signals.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace Android.OS
+{
+    /// <summary>
+    /// Something an Intent or Bundle can carry.
+    /// </summary>
+    public interface IParcelable : Android.Runtime.IJavaObject
+    {
+    }
+
+    /// <summary>
+    /// A map of values kept across activity restarts and carried by intents.
+    /// </summary>
+    public class Bundle : Java.Lang.Object
+    {
+        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+        public ICollection<string> KeySet() => _values.Keys;
+
+        public bool ContainsKey(string key) => _values.ContainsKey(key);
+
+        public object Get(string key) => _values.TryGetValue(key, out var value) ? value : null;
+
+        public void PutString(string key, string value) => _values[key] = value;
+
+        public string GetString(string key) => Get(key) as string;
+
+        internal void Put(string key, object value) => _values[key] = value;
+
+        public bool IsEmpty => _values.Count == 0;
+    }
+
+    public enum BuildVersionCodes
+    {
+        N = 24,
+        NMr1 = 25,
+        O = 26,
+        OMr1 = 27,
+        P = 28,
+        Q = 29,
+        R = 30,
+        S = 31,
+        SV2 = 32,
+        Tiramisu = 33,
+    }
+
+    /// <summary>
+    /// What the device says it is. The stand-in device runs Android 12L (API 32): the API 33+ branches of
+    /// the head ask Xamarin.Essentials for permissions, which its netstandard build cannot grant. Tests
+    /// may set other values.
+    /// </summary>
+    public static class Build
+    {
+        public static string Manufacturer { get; set; } = "Google";
+
+        public static string Model { get; set; } = "Android stand-in";
+
+        public static class VERSION
+        {
+            public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.SV2;
+        }
+    }
+
+    /// <summary>
+    /// The app's process. Killing it ends the main thread's looper.
+    /// </summary>
+    public static class Process
+    {
+        private static readonly int Pid = System.Diagnostics.Process.GetCurrentProcess().Id;
+
+        public static int MyPid() => Pid;
+
+        public static void KillProcess(int pid)
+        {
+            if (pid == Pid)
+                Looper.MainLooper?.Quit();
+        }
+    }
+
+    /// <summary>
+    /// Shared storage. It lives in the folder "external" of the app's data folder (SEAFARER_DATA, or
+    /// "seafarer" under the user's local application data), and is always mounted.
+    /// </summary>
+    public static class Environment
+    {
+        public const string MediaMounted = "mounted";
+
+        public static readonly string DirectoryPictures = "Pictures";
+        public static readonly string DirectoryDownloads = "Download";
+        public static readonly string DirectoryDcim = "DCIM";
+
+        public static string ExternalStorageState => MediaMounted;
+
+        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Path.Combine(DataFolder.Root, "external"));
+
+        public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(Path.Combine(ExternalStorageDirectory.Path, type));
+    }
+
+    /// <summary>
+    /// The app's data folder, the same one PCLStorage's local storage uses.
+    /// </summary>
+    internal static class DataFolder
+    {
+        public static string Root
+        {
+            get
+            {
+                var path = System.Environment.GetEnvironmentVariable("SEAFARER_DATA");
+                if (string.IsNullOrEmpty(path))
+                    path = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), "seafarer");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Lets the caller of a long operation cancel it.
+    /// </summary>
+    public class CancellationSignal : Java.Lang.Object
+    {
+        private Action _onCancel;
+
+        public bool IsCanceled { get; private set; }
+
+        public void Cancel()
+        {
+            if (IsCanceled)
+                return;
+            IsCanceled = true;
+            _onCancel?.Invoke();
+        }
+
+        public void SetOnCancelListener(Action onCancel)
+        {
+            _onCancel = onCancel;
+            if (IsCanceled)
+                onCancel?.Invoke();
+        }
+    }
+}
