@@ -145,6 +145,7 @@ namespace Xamarin.Forms.Platform.Android
             }
             foreach (var page in now.Where(p => !_visible.Contains(p)))
             {
+                page.IsPlatformEnabled = true;
                 AttachRenderers(page);
                 page.DescendantAdded += PageDescendantAdded;
                 page.SendAppearing();
@@ -189,10 +190,17 @@ namespace Xamarin.Forms.Platform.Android
 
         private void PageDescendantAdded(object sender, ElementEventArgs e) => AttachRenderers(e.Element);
 
+        /// <summary>
+        /// The element and those under it are now on the platform (which lets a page show its dialogs) and
+        /// get their renderers.
+        /// </summary>
         private void AttachRenderers(Element element)
         {
             if (element is VisualElement visual && !(element is Page))
+            {
+                visual.IsPlatformEnabled = true;
                 AttachRenderer(visual);
+            }
             foreach (var child in element.LogicalChildren.ToList())
             {
                 if (!(child is Page))

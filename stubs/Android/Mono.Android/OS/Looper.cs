@@ -24,10 +24,12 @@ namespace Android.OS
         private int _operations;
         private bool _running;
         private bool _quit;
+        private long _lastActivity;
 
         private Looper(Thread thread)
         {
             Thread = thread;
+            _lastActivity = Now;
         }
 
         public static Looper MainLooper => _mainLooper;
@@ -54,6 +56,20 @@ namespace Android.OS
                 lock (_gate)
                 {
                     return _running || (_queue.Count > 0 && _queue[0].Due <= Now);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Milliseconds since a message last finished running (or since the looper began).
+        /// </summary>
+        public long IdleMillis
+        {
+            get
+            {
+                lock (_gate)
+                {
+                    return Now - _lastActivity;
                 }
             }
         }
@@ -127,6 +143,7 @@ namespace Android.OS
                     lock (looper._gate)
                     {
                         looper._running = false;
+                        looper._lastActivity = Now;
                         Monitor.PulseAll(looper._gate);
                     }
                 }
