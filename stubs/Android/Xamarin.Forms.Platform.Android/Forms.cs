@@ -12,16 +12,25 @@ namespace Xamarin.Forms
 {
     public static class Forms
     {
+        private static bool _flagsSet;
+
         public static bool IsInitialized { get; private set; }
 
         [Obsolete("Context is obsolete as of version 2.5. Please use a local context instead.")]
         public static Context Context { get; private set; }
 
+        /// <summary>
+        /// Sets Xamarin.Forms' flags before Init. Flags are set once a process: an activity made again in
+        /// the same process keeps them.
+        /// </summary>
         public static void SetFlags(params string[] flags)
         {
+            if (_flagsSet)
+                return;
             if (IsInitialized)
                 throw new InvalidOperationException($"{nameof(SetFlags)} must be called before {nameof(Init)}");
             Device.SetFlags((IReadOnlyList<string>)flags);
+            _flagsSet = true;
         }
 
         /// <summary>

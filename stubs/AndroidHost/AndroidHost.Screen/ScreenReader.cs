@@ -192,7 +192,8 @@ namespace AndroidHost
             var assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == "Rg.Plugins.Popup");
             var navigation = assembly?.GetType("Rg.Plugins.Popup.Services.PopupNavigation");
             var instance = navigation?.GetProperty("Instance")?.GetValue(null);
-            var stack = instance?.GetType().GetProperty("PopupStack")?.GetValue(instance) as IEnumerable;
+            var property = instance?.GetType().GetProperty("PopupStack") ?? instance?.GetType().GetInterfaces().Select(i => i.GetProperty("PopupStack")).FirstOrDefault(p => p != null);
+            var stack = property?.GetValue(instance) as IEnumerable;
             return stack?.OfType<Page>().ToList() ?? Enumerable.Empty<Page>();
         }
 

@@ -136,6 +136,8 @@ namespace Android.App
                 CallActivityOnResume(activity);
         }
 
+        internal static void ProcessEnded() => PendingRequest = null;
+
         internal static void Requested(Activity activity, Intent intent, int requestCode, Action<Result> answered = null) => PendingRequest = new ActivityRequest(activity, intent, requestCode, answered);
 
         internal static void Started(Intent intent)

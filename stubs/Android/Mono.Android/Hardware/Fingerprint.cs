@@ -106,6 +106,15 @@ namespace Android.Hardware.Fingerprints
             }
         }
 
+        internal static void ProcessEnded()
+        {
+            lock (WaitingTouches)
+            {
+                _session = null;
+                WaitingTouches.Clear();
+            }
+        }
+
         private static void End(Session session, Action<AuthenticationCallback> last)
         {
             lock (WaitingTouches)

@@ -150,6 +150,10 @@ namespace Android.OS
             }
         }
 
+        /// <summary>
+        /// Ends the loop. The main looper ends with the app's process, and so does what the process held in
+        /// memory: a screen waiting for a result, a fingerprint authentication, the push and chat SDKs.
+        /// </summary>
         public void Quit()
         {
             lock (_gate)
@@ -157,6 +161,13 @@ namespace Android.OS
                 _quit = true;
                 _queue.Clear();
                 Monitor.PulseAll(_gate);
+            }
+            if (this == _mainLooper)
+            {
+                Android.App.Instrumentation.ProcessEnded();
+                Android.Hardware.Fingerprints.FingerprintManager.ProcessEnded();
+                WindowsAzure.Messaging.NotificationHubs.NotificationHub.ProcessEnded();
+                Com.Freshchat.Consumer.Sdk.Freshchat.ProcessEnded();
             }
         }
 

@@ -115,6 +115,11 @@ namespace Com.Freshchat.Consumer.Sdk
         }
 
         /// <summary>
+        /// A reply from the support team arrives (a stand-in addition for the launcher and tests).
+        /// </summary>
+        public static void ReceiveReply() => Instance._unreadCount++;
+
+        /// <summary>
         /// Opens the conversation screen; the user has read every reply once it is open.
         /// </summary>
         public static void ShowConversations(Context context)
@@ -123,6 +128,13 @@ namespace Com.Freshchat.Consumer.Sdk
                 throw new InvalidOperationException("Freshchat is not initialised.");
             Instance._unreadCount = 0;
             context.StartActivity(new Intent(ConversationsAction));
+        }
+
+        internal static void ProcessEnded()
+        {
+            ResetUser(null);
+            Instance.Config = null;
+            Instance.PushRegistrationToken = null;
         }
 
         public static void ResetUser(Context context)

@@ -104,6 +104,14 @@ namespace WindowsAzure.Messaging.NotificationHubs
             return true;
         }
 
+        internal static void ProcessEnded()
+        {
+            _listener = null;
+            IsStarted = false;
+            IsEnabled = true;
+            ClearTags();
+        }
+
         private sealed class Message : INotificationMessage
         {
             public Message(string title, string body, IDictionary<string, string> data)
