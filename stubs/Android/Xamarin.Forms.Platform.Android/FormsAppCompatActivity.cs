@@ -27,8 +27,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public static int ToolbarResource { get; set; }
 
-        public static int TabLayoutResource { get; set; }
-
         public override void OnBackPressed()
         {
             if (_platform != null && _platform.SendBackButtonPressed())

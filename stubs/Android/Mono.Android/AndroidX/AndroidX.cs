@@ -10,7 +10,7 @@ namespace AndroidX.Core.Content
     /// Shares the app's files with other apps (the camera) under content:// addresses of the app's
     /// authority.
     /// </summary>
-    public class FileProvider : ContentProviderBase
+    public class FileProvider : Java.Lang.Object
     {
         private const string RootName = "root";
 
@@ -32,10 +32,6 @@ namespace AndroidX.Core.Content
             string prefix = "/" + RootName;
             return path.StartsWith(prefix + "/", StringComparison.Ordinal) ? path.Substring(prefix.Length) : null;
         }
-    }
-
-    public abstract class ContentProviderBase : Java.Lang.Object
-    {
     }
 
     public static class ContextCompat

@@ -157,12 +157,6 @@ namespace Android.App
     {
         public bool MainLauncher { get; set; }
 
-        public string Label { get; set; }
-
-        public string Theme { get; set; }
-
-        public string Icon { get; set; }
-
         public ConfigChanges ConfigurationChanges { get; set; }
 
         public ScreenOrientation ScreenOrientation { get; set; }

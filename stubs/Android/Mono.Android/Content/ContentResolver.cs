@@ -58,8 +58,6 @@ namespace Android.Content
             return ContentUris.WithAppendedId(url, id);
         }
 
-        public string GetType(Android.Net.Uri uri) => Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(System.IO.Path.GetExtension(PathOf(uri)).TrimStart('.').ToLowerInvariant());
-
         private static string PathOf(Android.Net.Uri uri)
         {
             string path = null;

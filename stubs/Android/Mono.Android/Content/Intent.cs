@@ -104,19 +104,14 @@ namespace Android.Content
 
         public ClipData(string label, string[] mimeTypes, Item item)
         {
-            Label = label;
             _items.Add(item);
         }
-
-        public string Label { get; }
 
         public int ItemCount => _items.Count;
 
         public Item GetItemAt(int index) => _items[index];
 
         public void AddItem(Item item) => _items.Add(item);
-
-        public static ClipData NewRawUri(string label, Android.Net.Uri uri) => new ClipData(label, new string[0], new Item(uri));
 
         public class Item : Java.Lang.Object
         {

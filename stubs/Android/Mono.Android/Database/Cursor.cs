@@ -10,15 +10,11 @@ namespace Android.Database
 
         bool MoveToFirst();
 
-        bool MoveToNext();
-
         int GetColumnIndex(string columnName);
 
         int GetColumnIndexOrThrow(string columnName);
 
         string GetString(int columnIndex);
-
-        long GetLong(int columnIndex);
 
         void Close();
     }
@@ -47,13 +43,6 @@ namespace Android.Database
             return _rows.Count > 0;
         }
 
-        public bool MoveToNext()
-        {
-            if (_position < _rows.Count)
-                _position++;
-            return _position < _rows.Count;
-        }
-
         public int GetColumnIndex(string columnName) => Array.IndexOf(_columns, columnName);
 
         public int GetColumnIndexOrThrow(string columnName)
@@ -65,8 +54,6 @@ namespace Android.Database
         }
 
         public string GetString(int columnIndex) => Current(columnIndex)?.ToString();
-
-        public long GetLong(int columnIndex) => Convert.ToInt64(Current(columnIndex) ?? 0L);
 
         public void Close()
         {

@@ -33,8 +33,6 @@ namespace Android.Graphics
 
         public static Color Rgb(int red, int green, int blue) => new Color((byte)red, (byte)green, (byte)blue, 255);
 
-        public static Color Argb(int alpha, int red, int green, int blue) => new Color((byte)red, (byte)green, (byte)blue, (byte)alpha);
-
         public int ToArgb() => _argb;
 
         public override string ToString() => $"#{(uint)_argb:X8}";

@@ -189,9 +189,6 @@ namespace Android
         {
             public const string UseFingerprint = "android.permission.USE_FINGERPRINT";
             public const string UseBiometric = "android.permission.USE_BIOMETRIC";
-            public const string Camera = "android.permission.CAMERA";
-            public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
-            public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
         }
     }
 

@@ -43,8 +43,6 @@ namespace Android.Net
 
         public static Uri FromFile(Java.IO.File file) => new Uri("file://" + Encode(file.AbsolutePath));
 
-        public static Uri WithAppendedPath(Uri baseUri, string pathSegment) => new Uri(baseUri._text.TrimEnd('/') + "/" + System.Uri.EscapeDataString(pathSegment));
-
         internal static string Encode(string path) => string.Join("/", path.Split('/').Select(System.Uri.EscapeDataString));
 
         public override string ToString() => _text;

@@ -33,7 +33,5 @@ namespace Android.OS
         }
 
         public void RemoveCallbacks(Action action) => _looper.Remove(this, action);
-
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => _looper.Remove(this, null);
     }
 }

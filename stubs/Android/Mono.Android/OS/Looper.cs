@@ -260,12 +260,4 @@ namespace Android.OS
 
         public override SynchronizationContext CreateCopy() => this;
     }
-
-    /// <summary>
-    /// Milliseconds since the device started, on the clock the loopers use.
-    /// </summary>
-    public static class SystemClock
-    {
-        public static long UptimeMillis() => Looper.Now;
-    }
 }

@@ -20,19 +20,9 @@ namespace Android.OS
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
-        public ICollection<string> KeySet() => _values.Keys;
-
-        public bool ContainsKey(string key) => _values.ContainsKey(key);
-
         public object Get(string key) => _values.TryGetValue(key, out var value) ? value : null;
 
-        public void PutString(string key, string value) => _values[key] = value;
-
-        public string GetString(string key) => Get(key) as string;
-
         internal void Put(string key, object value) => _values[key] = value;
-
-        public bool IsEmpty => _values.Count == 0;
     }
 
     public enum BuildVersionCodes
@@ -57,8 +47,6 @@ namespace Android.OS
     public static class Build
     {
         public static string Manufacturer { get; set; } = "Google";
-
-        public static string Model { get; set; } = "Android stand-in";
 
         public static class VERSION
         {

@@ -12,11 +12,7 @@ namespace Android.Util
 
         public static int Debug(string tag, string msg) => Write("D", tag, msg);
 
-        public static int Info(string tag, string msg) => Write("I", tag, msg);
-
         public static int Warn(string tag, string format, params object[] args) => Write("W", tag, Format(format, args));
-
-        public static int Error(string tag, string format, params object[] args) => Write("E", tag, Format(format, args));
 
         private static string Format(string format, object[] args) => args == null || args.Length == 0 ? format : string.Format(format, args);
 
@@ -36,8 +32,6 @@ namespace Android.Util
         public void Append(int key, int value) => _values[key] = value;
 
         public int Get(int key) => _values.TryGetValue(key, out var value) ? value : 0;
-
-        public int Size() => _values.Count;
     }
 
     public enum ComplexUnitType

@@ -48,10 +48,6 @@ namespace Android.Views
 
         public int PaddingBottom { get; private set; }
 
-        public float GetX() => Left + TranslationX;
-
-        public float GetY() => Top + TranslationY;
-
         public float TranslationX { get; set; }
 
         public float TranslationY { get; set; }
@@ -111,14 +107,6 @@ namespace Android.Views
 
         protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom)
         {
-        }
-
-        public bool PerformClick()
-        {
-            if (!Enabled)
-                return false;
-            Click?.Invoke(this, EventArgs.Empty);
-            return true;
         }
 
         public virtual bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e) => false;

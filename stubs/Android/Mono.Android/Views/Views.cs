@@ -61,7 +61,6 @@ namespace Android.Views
     public enum Keycode
     {
         Back = 4,
-        Enter = 66,
     }
 
     public class KeyEvent : Java.Lang.Object
@@ -93,8 +92,6 @@ namespace Android.Views
 
     public interface IMenuItem : IJavaObject
     {
-        int ItemId { get; }
-
         Java.Lang.ICharSequence TitleFormatted { get; }
     }
 }

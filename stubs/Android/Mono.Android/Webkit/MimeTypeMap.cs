@@ -1,6 +1,5 @@
 // Stand-in for Android.Webkit.MimeTypeMap of Mono.Android: the MIME types of file extensions.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Android.Webkit
 {
@@ -28,7 +27,5 @@ namespace Android.Webkit
         public static MimeTypeMap Singleton { get; } = new MimeTypeMap();
 
         public string GetMimeTypeFromExtension(string extension) => extension != null && Types.TryGetValue(extension, out var type) ? type : null;
-
-        public string GetExtensionFromMimeType(string mimeType) => Types.FirstOrDefault(t => t.Value == mimeType).Key;
     }
 }
