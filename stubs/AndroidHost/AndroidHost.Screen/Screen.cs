@@ -1,4 +1,4 @@
-// The launcher's stand-in for Android's screen and touch: it runs the app's main thread, starts the
+// Stand-in for Android's screen and touch (the launcher's core): it runs the app's main thread, starts the
 // launcher activity as Android does, and carries out what a user does on the phone (typing, tapping,
 // picking, answering dialogs, the back key, files chosen in pickers, a finger on the sensor).
 using System;

@@ -1,4 +1,4 @@
-// The launcher's reading of Android's screen: the pages on top, what each visible element shows, the dialog,
+// Stand-in for Android's screen (the launcher's reading of it): the pages on top, what each visible element shows, the dialog,
 // toasts, other apps opened and what Android waits for, and the elements a typed command names.
 using System;
 using System.Collections;

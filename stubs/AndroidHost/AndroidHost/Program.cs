@@ -1,4 +1,4 @@
-// The launcher: starts the app's launcher activity as Android does, prints what the screen shows after
+// Stand-in for Android's launcher: starts the app's launcher activity as Android does, prints what the screen shows after
 // each step and carries out the lines typed on standard input (see Screen.Help).
 using System;
 using System.Collections.Generic;
