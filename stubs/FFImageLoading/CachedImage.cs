@@ -22,19 +22,3 @@ namespace FFImageLoading.Forms.Platform
         }
     }
 }
-
-namespace FFImageLoading.Helpers
-{
-    /// <summary>Keeps the namespace the app imports; the app uses nothing from it.</summary>
-    internal static class NamespaceAnchor
-    {
-    }
-}
-
-namespace FFImageLoading.Work
-{
-    /// <summary>Keeps the namespace the Android head imports; it uses nothing from it.</summary>
-    internal static class NamespaceAnchor
-    {
-    }
-}

@@ -13,11 +13,3 @@ namespace Rg.Plugins.Popup
         }
     }
 }
-
-namespace Rg.Plugins.Popup.Extensions
-{
-    /// <summary>Keeps the namespace the app imports; the app uses nothing from it.</summary>
-    internal static class NamespaceAnchor
-    {
-    }
-}
