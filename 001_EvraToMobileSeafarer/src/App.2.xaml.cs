@@ -20,7 +20,6 @@ using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class App : PrismApplication
     {
         public static Stopwatch stopWatch = new Stopwatch();
@@ -63,6 +62,15 @@ namespace EvraTo.Mobile.Seafarer
             }
 
             return yesOrNo;
+        }
+
+        /// <summary>
+        /// The office-mode idle check: true when office mode is on, the idle minute has passed and
+        /// the session was ended (the login page is then shown).
+        /// </summary>
+        public Task<bool> IsTimeElapsed()
+        {
+            return ShowOfficerMode();
         }
 
         private void __InitComponentRuntime()

@@ -4,6 +4,7 @@ using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
+using Prism;
 using Prism.Ioc;
 using Prism.Navigation;
 using EvraTo.Mobile.Seafarer.Data;
@@ -16,7 +17,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using EvraTo.Mobile.Seafarer.Services.Helpers;
 using Key = EvraTo.Mobile.Seafarer.Services.Helpers.Key;
-using ServiceHelper = EvraTo.Mobile.Seafarer.Services.ServiceHelpers;
 using System.Threading.Tasks;
 using EvraTo.Mobile.Seafarer.Services.Services;
 using System.Diagnostics;
@@ -65,8 +65,6 @@ namespace EvraTo.Mobile.Seafarer
                     || packageName == "com.Seafarers.iOS";
             }
         }
-
-        public static Stopwatch stopWatch;
 
         public App(IPlatformInitializer initializer)
             : base(initializer)

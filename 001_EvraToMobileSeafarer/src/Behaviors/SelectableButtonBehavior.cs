@@ -1,4 +1,5 @@
 using System;
+using Prism.Behaviors;
 using Xamarin.Forms;
 
 namespace EvraTo.Mobile.Seafarer.Behaviors

@@ -1,3 +1,4 @@
+using Prism.Behaviors;
 using Prism.Commands;
 using System;
 using Xamarin.Essentials;

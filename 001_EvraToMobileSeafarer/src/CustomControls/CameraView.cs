@@ -1,4 +1,3 @@
-using Xamarin.CommunityToolkit.Behaviors;
 using Xamarin.Forms;
 
 namespace EvraTo.Mobile.Seafarer.CustomControls

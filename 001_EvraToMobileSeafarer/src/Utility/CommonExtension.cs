@@ -1,13 +1,10 @@
-using Prism.Services.Dialogs;
 using System;
 using System.Globalization;
 using System.IO;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
-using EvraTo.Mobile.Seafarer.Enum;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Models.Enums;
-using EvraTo.Mobile.Seafarer.Views.Popup;
 using Xamarin.Forms;
 
 namespace EvraTo.Mobile.Seafarer.Utility

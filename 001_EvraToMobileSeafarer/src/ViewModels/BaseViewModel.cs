@@ -13,15 +13,12 @@ using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Services;
 using Plugin.Connectivity;
-using Prism.AppModel;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Ioc;
-using Prism.Logging;
 using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Services;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
