@@ -72,6 +72,10 @@ namespace EvraTo.Mobile.Seafarer
             Device.SetFlags(new[] { "RadioButton_Experimental", "Shapes_Experimental", "Brush_Experimental", "Expander_Experimental" });
         }
 
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+        }
+
         protected  override async void OnInitialized()
         {
             InitializeComponent();
