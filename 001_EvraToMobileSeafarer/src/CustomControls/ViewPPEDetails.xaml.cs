@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 namespace EvraTo.Mobile.Seafarer.CustomControls
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("CustomControls\\ViewPPEDetails.xaml")]
     public partial class ViewPPEDetails : ContentView
 	{
         /// <summary>
