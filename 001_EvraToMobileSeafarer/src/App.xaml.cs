@@ -44,6 +44,11 @@ namespace EvraTo.Mobile.Seafarer
             }
         }
 
+        /// <summary>
+        /// True while a user is signed in, that is while the session's "vsid" setting is stored.
+        /// </summary>
+        public static bool IsLoggedIn => ((App)Current).Container.Resolve<ISettingService>().GetSetting("vsid").Result != null;
+
         public static string AppVersion
         { 
             get

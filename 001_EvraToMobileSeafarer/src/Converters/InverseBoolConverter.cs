@@ -54,25 +54,6 @@ namespace EvraTo.Mobile.Seafarer.Converters
         }
     }
 
-    public class ToStartOfDayPicker : IValueConverter
-    {
-        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
-        {
-            if (value is Helpers.EnhancedDateTime jdate)
-            {
-                // Drops any time part so the picker gets midnight of that day; anything else gives
-                // today.
-                return new DateTime(jdate.Year, jdate.Month, jdate.Day);
-            }
-            return DateTime.Today;
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
-        {
-            throw new NotSupportedException();
-        }
-    }
-
     public class ReportFileNameConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq.Expressions;
@@ -89,6 +90,14 @@ namespace EvraTo.Mobile.Seafarer.Utility
 
             // DateTime.MaxValue signals that the text could not be parsed.
             return DateTime.MaxValue;
+        }
+
+        /// <summary>
+        /// The value stored under the key, or null when the key is absent.
+        /// </summary>
+        public static TValue GetValueOrNull<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key) where TValue : class
+        {
+            return dictionary.TryGetValue(key, out var value) ? value : null;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace EvraTo.Mobile.Seafarer.Utility
             return summary.Count > 0 ? summary : null;
         }
 
-        public static string GetSuffixInDate(string day)
+        public static string GetSuffixInDate(this string day)
         {
             var suffix = "th";
             // Days 11 to 20 always get "th", which covers 11th, 12th and 13th. int.Parse throws on

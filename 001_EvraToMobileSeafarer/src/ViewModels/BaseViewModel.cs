@@ -401,7 +401,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         /// is the number of removals attempted; the stack is checked for more than one page only
         /// once, before the loop.
         /// </summary>
-        public void ClearNavigationStack(int count, bool isDeleteFirst)
+        public void ClearNavigationStack(int count = 1, bool isDeleteFirst = false)
         {
             try
             {

@@ -502,7 +502,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 await InvokeAsync(() => _contentService.GetCmsDetails(cmsGuidance.CmsId, cmsGuidance.Token, cmsGuidance.CdnHash, GetCurrentCancellationToken()), (result) =>
                 {
                     CmsDetails = result;
-                }, actionForTokenRetry: null, true, true);
+                }, null, true, true);
 
                 if (CmsDetails.IsNotNullOrWhiteSpace())
                 {
@@ -839,7 +839,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await InvokeAsync(() => _crewService.GetGlobalSetting(), (res) =>
                     {
                         _globalSetting = res;
-                    }, actionForTokenRetry: null, task: true, true);
+                    }, null, true, true);
 
                     await _settingService.SaveGlobalSetting(_globalSetting);
                 }
@@ -1042,7 +1042,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             await InvokeAsync(() => _notificationService.RegisterUserForPushNotification(request, GetCurrentCancellationToken()), (res) =>
             {
                 IsRegisterAppForPushNotificationSuccess = res;
-            }, actionForTokenRetry: null, false);
+            }, null, false);
         }
 
         protected string GetSeafarereCrewID()
@@ -1107,7 +1107,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await InvokeAsync(() => _taskService.AddReadReceipt(tasks.RecipientId, GetCurrentCancellationToken()), (res) =>
                     {
                         response = res;
-                    }, actionForTokenRetry: null, task: true);
+                    }, null, true);
                     if (response != null && response.OperationSuccess)
                     {
                         tasks.HasBeenRead = true;
@@ -1138,7 +1138,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await InvokeAsync(() => _crewingService.PencilledAssignmentsReadByseafarer(pencilledAssignments.CrewAssignmentId, GetCurrentCancellationToken()), (res) =>
                     {
                         response = res;
-                    }, actionForTokenRetry: null, task: true);
+                    }, null, true);
                     if (response != null && response.ResponseTypeDescription == "ReadBySeafarer")
                     {
                         pencilledAssignments.ResponseTypeDescription = "ReadBySeafarer";
@@ -1164,14 +1164,14 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 appDetails.Add("ClientApplicationName", "EvraTo.Mobile.Seafarers");
                 UserStatus userStatus = null;
                 await InvokeAsync(() => Security.GetUserStatus(appDetails),
-                   (res) => { userStatus = res; }, actionForTokenRetry: null, task: true);
+                   (res) => { userStatus = res; }, null, true);
 
                 if ((userStatus != null && !userStatus.HasCurrentTermsAndConditions) || (userStatus != null && !userStatus.HasCurrentUserConsent))
                 {
                     appDetails = new Dictionary<string, object>();
                     appDetails.Add("Name", userStatus.ClientApplicationName);
                     await InvokeAsync(() => Security.GetApplicationSummary(appDetails),
-                        (res) => _appSummaryResponse = res, actionForTokenRetry: null, task: true);
+                        (res) => _appSummaryResponse = res, null, true);
 
                     var navParams = new NavigationParameters();
                     if (_appSummaryResponse != null)
@@ -1181,10 +1181,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         details.Add("ClientApplicationVersion", _appSummaryResponse.clientVersion);
 
                         await InvokeAsync(() => Security.ValidateTermsConditions(details),
-                            (res) => _termsConditionsResponse = res, actionForTokenRetry: null, task: true);
+                            (res) => _termsConditionsResponse = res, null, true);
 
                         await InvokeAsync(() => Security.ValidateDataConsentPolicy(details),
-                            (res) => _dataConsentResponse = res, actionForTokenRetry: null, task: true);
+                            (res) => _dataConsentResponse = res, null, true);
 
                         navParams.Add("DataConsentResponse", _dataConsentResponse);
                         navParams.Add("AppSummaryResponse", _appSummaryResponse);

@@ -12,6 +12,7 @@ namespace EvraTo.Mobile.Seafarer.Resources.Dictionary
         public const string MasterPage = "MasterPage";
         public const string PageKeyLogin = "LoginPage";
         public const string PageKeyHome = "HomePage";
+        public const string HomePage = "HomePage";
         public const string PageKeyFav = "FavPage";
         public const string PageKeyGeoPos = "GeoPosPage";
         public const string PageDisclaimer = "DisclaimerPage";
