@@ -1,4 +1,4 @@
-// Part of the backend stand-in for the app's REST servers: content, CMS stories and languages (wf/api/content, wf/api/language, storyblok/).
+// Part of the backend stand-in for the app's REST servers: content, CMS stories and languages (wf/api/content, wf/api/language, cms/).
 using System;
 using System.Linq;
 using System.Security.Cryptography;
@@ -11,7 +11,7 @@ namespace SeafarerBackend
 {
     /// <summary>
     /// Global settings, the drawer configuration of the user's company, the CMS stories (served
-    /// under storyblok/v2/cdn/stories/{id} with the public CMS token) and the language dictionaries.
+    /// under cms/v2/cdn/stories/{id} with the public CMS token) and the language dictionaries.
     /// </summary>
     public static class ContentEndpoints
     {
@@ -78,7 +78,7 @@ namespace SeafarerBackend
                 return terms == null ? Store.NotFound("The terms and conditions") : Store.Json(terms);
             });
 
-            app.MapGet("storyblok/v2/cdn/stories/{id}", (string id, string token, string cv) =>
+            app.MapGet("cms/v2/cdn/stories/{id}", (string id, string token, string cv) =>
             {
                 var cms = store.Data["cms"];
                 if (token != (string)cms["token"])

@@ -48,7 +48,7 @@ namespace SeafarerBackend
 
         public static bool IsAnonymous(string path)
         {
-            var open = new[] { "/token/", "/storyblok/", "/_test/", "/wf/api/user/validatecrewmemberrecord/",
+            var open = new[] { "/token/", "/cms/", "/_test/", "/wf/api/user/validatecrewmemberrecord/",
                 "/wf/api/user/iscrewemailaddressvalid/", "/wf/api/content/globalsettings" };
             return open.Any(p => path.StartsWith(p, StringComparison.OrdinalIgnoreCase));
         }
