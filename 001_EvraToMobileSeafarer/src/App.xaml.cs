@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using Prism;
 using Prism.Ioc;
 using Prism.Navigation;
+using EvraTo.Mobile.Seafarer.CustomControls;
 using EvraTo.Mobile.Seafarer.Data;
 using EvraTo.Mobile.Seafarer.Interface;
 using EvraTo.Mobile.Seafarer.Models;
@@ -15,6 +16,7 @@ using EvraTo.Mobile.Seafarer.Utility;
 using EvraTo.Mobile.Seafarer.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Helpers;
 using Key = EvraTo.Mobile.Seafarer.Services.Helpers.Key;
 using System.Threading.Tasks;
@@ -77,8 +79,124 @@ namespace EvraTo.Mobile.Seafarer
             Device.SetFlags(new[] { "RadioButton_Experimental", "Shapes_Experimental", "Brush_Experimental", "Expander_Experimental" });
         }
 
+        /// <summary>
+        /// The app's pages under the names it navigates to, and its services, one instance each
+        /// (the session token, settings store and app settings are shared). The Android head
+        /// registers the platform services (AndroidInitializer).
+        /// </summary>
         protected override void RegisterTypes(IContainerRegistry containerRegistry)
         {
+            // Pages, each under its class name with its view model
+            containerRegistry.RegisterForNavigation<NavigationPage>();
+            containerRegistry.RegisterForNavigation<MasterPage, MasterPageViewModel>();
+            containerRegistry.RegisterForNavigation<AcceptedNextAssignmentDetailPage, AcceptedNextAssignmentDetailPageViewModel>();
+            containerRegistry.RegisterForNavigation<AddEditAirportPage, AddEditAirportPageViewModel>();
+            containerRegistry.RegisterForNavigation<AddEditBankDetailsPage, AddEditBankDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<AddEditCompanionPage, AddEditCompanionPageViewModel>();
+            containerRegistry.RegisterForNavigation<AddEditPlaceOfBirthPage, AddEditPlaceOfBirthPageViewModel>();
+            containerRegistry.RegisterForNavigation<AddExpense, AddExpenseViewModel>();
+            containerRegistry.RegisterForNavigation<AppointmentPage, AppointmentPageViewModel>();
+            containerRegistry.RegisterForNavigation<AppraisalDetailsPage, AppraisalDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<AvailabilityPage, AvailabilityPageViewModel>();
+            containerRegistry.RegisterForNavigation<BankAccountDetailsPage, BankAccountDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<BankAccountListPage, BankAccountListPageViewModel>();
+            containerRegistry.RegisterForNavigation<CalendarPage, CalendarPageViewModel>();
+            containerRegistry.RegisterForNavigation<ChangePasswordPage, ChangePasswordPageViewModel>();
+            containerRegistry.RegisterForNavigation<ChangePhoneVericationPage, ChangePhoneVericationPageViewModel>();
+            containerRegistry.RegisterForNavigation<CmsContentDetailsPage, CmsContentDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<ContactMainPage, ContactMainPageViewModel>();
+            containerRegistry.RegisterForNavigation<CreateAccountVerificationPage, CreateAccountVerificationPageViewModel>();
+            containerRegistry.RegisterForNavigation<CreatePasswordPage, CreatePasswordPageViewModel>();
+            containerRegistry.RegisterForNavigation<CreateUserAccountPage, CreateUserAccountPageViewModel>();
+            containerRegistry.RegisterForNavigation<CrewTeamDetailPage, CrewTeamDetailPageViewModel>();
+            containerRegistry.RegisterForNavigation<DataConsentPage, DataConsentPageViewModel>();
+            containerRegistry.RegisterForNavigation<DocGuidlinesContainerPage, DocGuidlinesContainerPageViewModel>();
+            containerRegistry.RegisterForNavigation<DocUploadListPage, DocUploadListPageViewModel>();
+            containerRegistry.RegisterForNavigation<DocumentAndCertPage, DocumentAndCertPageViewModel>();
+            containerRegistry.RegisterForNavigation<DocumentMetaDataPage, DocumentMetaDataPageViewModel>();
+            containerRegistry.RegisterForNavigation<EventDetailPage, EventDetailPageViewModel>();
+            containerRegistry.RegisterForNavigation<ExpenseOverviewPage, ExpenseOverviewPageViewModel>();
+            containerRegistry.RegisterForNavigation<ForgotPasswordPage, ForgotPasswordPageViewModel>();
+            containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
+            containerRegistry.RegisterForNavigation<JobFormPage, JobFormPageViewModel>();
+            containerRegistry.RegisterForNavigation<LoginSeafarerPage, LoginSeafarerPageViewModel>();
+            containerRegistry.RegisterForNavigation<MaritalStatusAddEditPage, MaritalStatusAddEditPageViewModel>();
+            containerRegistry.RegisterForNavigation<MenuContentPage, MenuContentPageViewModel>();
+            containerRegistry.RegisterForNavigation<MessageDetailPage, MessageDetailPageViewModel>();
+            containerRegistry.RegisterForNavigation<MobileAppMessagePage, MobileAppMessagePageViewModel>();
+            containerRegistry.RegisterForNavigation<MyDocumentsPage, MyDocumentsPageViewModel>();
+            containerRegistry.RegisterForNavigation<NewAssignmentPage, NewAssignmentPageViewModel>();
+            containerRegistry.RegisterForNavigation<NextOfKinDetailsPage, NextOfKinDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<NextOfKinListPage, NextOfKinListPageViewModel>();
+            containerRegistry.RegisterForNavigation<OpenWebUrlPage, OpenWebUrlPageViewModel>();
+            containerRegistry.RegisterForNavigation<PayslipPage, PayslipPageViewModel>();
+            containerRegistry.RegisterForNavigation<PdfViewerPage, PdfViewerPageViewModel>();
+            containerRegistry.RegisterForNavigation<PhysicalCharacteristicsAddEditPage, PhysicalCharacteristicsAddEditPageViewModel>();
+            containerRegistry.RegisterForNavigation<PlannedAssignmentsPage, PlannedAssignmentsPageViewModel>();
+            containerRegistry.RegisterForNavigation<PolicySignPage, PolicySignPageViewModel>();
+            containerRegistry.RegisterForNavigation<PortAgentDetailsPage, PortAgentDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<PrepaidPage, PrepaidPageViewModel>();
+            containerRegistry.RegisterForNavigation<ProfileChecklistPage, ProfileChecklistPageViewModel>();
+            containerRegistry.RegisterForNavigation<ProfileInformationPage, ProfileInformationPageViewModel>();
+            containerRegistry.RegisterForNavigation<ProfilePhotoUploadPage, ProfilePhotoUploadPageViewModel>();
+            containerRegistry.RegisterForNavigation<QrCodePage, QrCodePageViewModel>();
+            containerRegistry.RegisterForNavigation<ReportSafetyConcernPage, ReportSafetyConcernPageViewModel>();
+            containerRegistry.RegisterForNavigation<ReportSafetyQuestionPage, ReportSafetyQuestionPageViewModel>();
+            containerRegistry.RegisterForNavigation<SafetyIncidentDetailsPage, SafetyIncidentDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<SafetyPage, SafetyPageViewModel>();
+            containerRegistry.RegisterForNavigation<SafetyReportListPage, SafetyReportListPageViewModel>();
+            containerRegistry.RegisterForNavigation<SchedulePage, SchedulePageViewModel>();
+            containerRegistry.RegisterForNavigation<SeaServiceHistoryPage, SeaServiceHistoryPageViewModel>();
+            containerRegistry.RegisterForNavigation<SeafarerAppPolicyPage, SeafarerAppPolicyPageViewModel>();
+            containerRegistry.RegisterForNavigation<SeafarerHelpPage, SeafarerHelpPageViewModel>();
+            containerRegistry.RegisterForNavigation<SeafarerTravelDetailsPage, SeafarerTravelDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<SecurityAndTaxUpdatePage, SecurityAndTaxUpdatePageViewModel>();
+            containerRegistry.RegisterForNavigation<ShipMoneyRegistrationPage, ShipMoneyRegistrationPageViewModel>();
+            containerRegistry.RegisterForNavigation<UpdateContactDetailsPage, UpdateContactDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<UpdateMobileNumberPage, UpdateMobileNumberPageViewModel>();
+            containerRegistry.RegisterForNavigation<VLoyaltyPage, VLoyaltyPageViewModel>();
+            containerRegistry.RegisterForNavigation<VerificationCodePage, VerificationCodePageViewModel>();
+            containerRegistry.RegisterForNavigation<VesselDetailsPage, VesselDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<ViewMedicalDetailsPage, ViewMedicalDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<WebContentPage, WebContentPageViewModel>();
+            // View models whose names break the XPage -> XPageViewModel rule
+            containerRegistry.RegisterForNavigation<ExpenseMainPage, ExpenseMainViewModel>();
+            containerRegistry.RegisterForNavigation<ContactUsPage, ContactUsViewModel>();
+            containerRegistry.RegisterForNavigation<TermsAndConditionsPage, TermsConditionsViewModel>();
+            containerRegistry.RegisterForNavigation<CampaignDetailsPage, CampaignDetailsViewModel>();
+            containerRegistry.RegisterForNavigation<UserTasksDetailPage, UserTaskDetailPageViewModel>();
+            containerRegistry.RegisterForNavigation<ViewContactDetails, ViewContactDetailsPageViewModel>();
+            // Pages the code navigates to under another name
+            containerRegistry.RegisterForNavigation<AddEditNOKDetailPage, AddEditNOKDetailPageViewModel>(PageLibrary.AddEditNextOfKinDetailPage);
+            containerRegistry.RegisterForNavigation<DocUploadStatusPage, DocUploadStatusPageViewModel>(PageLibrary.DocumentUploadStatus);
+            // Pages with no view model of their own
+            containerRegistry.RegisterForNavigation<AppraisalPage>();
+            containerRegistry.RegisterForNavigation<DocumentsAttachmentListPage>();
+            containerRegistry.RegisterForNavigation<ExpiringCertsUploadPage>();
+            containerRegistry.RegisterForNavigation<MedicalListPage>();
+            containerRegistry.RegisterForNavigation<MobilizationGuidancePage>();
+            // Popups (their view models live outside the Views -> ViewModels naming rule)
+            containerRegistry.RegisterForNavigation<OfficeModePopUp, OfficeModePopUpViewModel>();
+            containerRegistry.RegisterForNavigation<FeedBackPopUp, FeedBackPopUpViewModel>();
+            containerRegistry.RegisterForNavigation<DocGuidlinesPopUp, DocGuidlinesPopUpViewModel>();
+
+            // Services
+            containerRegistry.RegisterSingleton<IDbConnection, DbConnection>();
+            containerRegistry.RegisterSingleton<ISettingService, SettingService>();
+            containerRegistry.RegisterSingleton<ISecurityService, SecurityService>();
+            containerRegistry.RegisterSingleton<ICrewService, CrewService>();
+            containerRegistry.RegisterSingleton<ICrewingService, CrewingService>();
+            containerRegistry.RegisterSingleton<IContentService, ContentService>();
+            containerRegistry.RegisterSingleton<IDocumentService, DocumentService>();
+            containerRegistry.RegisterSingleton<IExpenseService, ExpenseService>();
+            containerRegistry.RegisterSingleton<ILanguageService, LanguageService>();
+            containerRegistry.RegisterSingleton<INotificationService, NotificationService>();
+            containerRegistry.RegisterSingleton<IScheduleService, ScheduleService>();
+            containerRegistry.RegisterSingleton<ITaskService, TaskService>();
+            containerRegistry.RegisterSingleton<ITravelService, TravelService>();
+            containerRegistry.RegisterSingleton<ICryptoService, CryptoService>();
+            containerRegistry.RegisterSingleton<IAppSettings, AppSettings>();
+            containerRegistry.RegisterSingleton<IExceptionService, ExceptionService>();
         }
 
         protected  override async void OnInitialized()

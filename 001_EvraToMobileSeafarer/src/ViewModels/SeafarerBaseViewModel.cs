@@ -836,7 +836,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     {
                         return null;
                     }
-                    await InvokeAsync(() => _crewService.GetGlobalSetting(), (res) =>
+                    await InvokeAsync(() => _crewService.GetGlobalSetting(GetCurrentCancellationToken()), (res) =>
                     {
                         _globalSetting = res;
                     }, null, true, true);
@@ -1163,14 +1163,14 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 var appDetails = new Dictionary<string, object>();
                 appDetails.Add("ClientApplicationName", "EvraTo.Mobile.Seafarers");
                 UserStatus userStatus = null;
-                await InvokeAsync(() => Security.GetUserStatus(appDetails),
+                await InvokeAsync(() => Security.GetUserStatus(appDetails, GetCurrentCancellationToken()),
                    (res) => { userStatus = res; }, null, true);
 
                 if ((userStatus != null && !userStatus.HasCurrentTermsAndConditions) || (userStatus != null && !userStatus.HasCurrentUserConsent))
                 {
                     appDetails = new Dictionary<string, object>();
                     appDetails.Add("Name", userStatus.ClientApplicationName);
-                    await InvokeAsync(() => Security.GetApplicationSummary(appDetails),
+                    await InvokeAsync(() => Security.GetApplicationSummary(appDetails, GetCurrentCancellationToken()),
                         (res) => _appSummaryResponse = res, null, true);
 
                     var navParams = new NavigationParameters();
@@ -1180,10 +1180,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         details.Add("ClientApplicationName", _appSummaryResponse.clientName);
                         details.Add("ClientApplicationVersion", _appSummaryResponse.clientVersion);
 
-                        await InvokeAsync(() => Security.ValidateTermsConditions(details),
+                        await InvokeAsync(() => Security.ValidateTermsConditions(details, GetCurrentCancellationToken()),
                             (res) => _termsConditionsResponse = res, null, true);
 
-                        await InvokeAsync(() => Security.ValidateDataConsentPolicy(details),
+                        await InvokeAsync(() => Security.ValidateDataConsentPolicy(details, GetCurrentCancellationToken()),
                             (res) => _dataConsentResponse = res, null, true);
 
                         navParams.Add("DataConsentResponse", _dataConsentResponse);
