@@ -3,6 +3,7 @@ using Prism.Navigation;
 using Prism.Services;
 using System;
 using EvraTo.Mobile.Seafarer.Data;
+using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Services;
 using Xamarin.Forms;
 using System.Threading.Tasks;

@@ -12,7 +12,6 @@ using System.Text;
 using System.Threading.Tasks;
 using EvraTo.Mobile.Seafarer.CustomControls;
 using EvraTo.Mobile.Seafarer.Data;
-using EvraTo.Mobile.Seafarer.Helpers;
 using EvraTo.Mobile.Seafarer.Interface;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Resources;

@@ -11,13 +11,10 @@ using EvraTo.Mobile.Seafarer.Services.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using EvraTo.Mobile.Seafarer.Services;
-using EvraTo.Mobile.Seafarer.Services.Models;
-using EvraTo.Mobile.Seafarer.Enums;
 using EvraTo.Mobile.Seafarer.Resources;
 using DLToolkit.Forms.Controls;
 using System.Reflection;
 using System.ComponentModel;
-using EvraTo.Mobile.Seafarer.Data.AccessRepository.Interface;
 using EvraTo.Mobile.Seafarer.Event;
 using EvraTo.Mobile.Seafarer.Utility;
 
@@ -130,7 +127,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             {
                 IsPullToRefresh = false;
                 IsPopUpDisplayed = true;
-                EvraTo.Mobile.Seafarer.Utility.Exception.Error(GetType().Name, ex);
+                Exception.Error(GetType().Name, ex);
                 IsPopUpDisplayed = false;
 
             }
@@ -225,7 +222,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             {
                 Busy = false;
                 IsPopUpDisplayed = true;
-                EvraTo.Mobile.Seafarer.Utility.Exception.Error(GetType().Name, ex);
+                Exception.Error(GetType().Name, ex);
                 IsPopUpDisplayed = false;
                 return false;
             }

@@ -11,7 +11,6 @@ using EvraTo.Mobile.Seafarer.Services.Services;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Data;
 using System.Threading.Tasks;
-using EvraTo.Mobile.Seafarer.Services.InternalModels;
 using Prism.Events;
 using EvraTo.Mobile.Seafarer.Event;
 using Rg.Plugins.Popup.Services;

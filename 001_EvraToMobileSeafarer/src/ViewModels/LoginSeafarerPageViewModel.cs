@@ -12,7 +12,6 @@ using Prism;
 using EvraTo.Mobile.Seafarer.Messages;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using EvraTo.Mobile.Seafarer.Helpers;
 using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Data;
 using System.Linq;

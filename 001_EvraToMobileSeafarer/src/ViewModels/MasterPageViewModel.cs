@@ -12,7 +12,6 @@ using System.Windows.Input;
 using EvraTo.Mobile.Seafarer.Data;
 using EvraTo.Mobile.Seafarer.Event;
 using EvraTo.Mobile.Seafarer.Models;
-using EvraTo.Mobile.Seafarer.Models.FormModels;
 using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Resources.Dictionary;
 using EvraTo.Mobile.Seafarer.Services;

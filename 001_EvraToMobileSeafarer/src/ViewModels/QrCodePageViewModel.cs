@@ -8,8 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
-using EvraTo.Mobile.Seafarer.Constants;
-using EvraTo.Mobile.Seafarer.ExceptionHandlers;
 using EvraTo.Mobile.Seafarer.Interface;
 using EvraTo.Mobile.Seafarer.Models.Common;
 using EvraTo.Mobile.Seafarer.Resources;

@@ -16,7 +16,6 @@ using EvraTo.Mobile.Seafarer.Services.Services;
 using EvraTo.Mobile.Seafarer.Utility;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static EvraTo.Mobile.Seafarer.Models.SeafarerModel;
 
 namespace EvraTo.Mobile.Seafarer.ViewModels
 {

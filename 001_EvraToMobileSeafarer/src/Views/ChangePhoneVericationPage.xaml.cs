@@ -1,7 +1,6 @@
 using Prism;
 using Prism.Ioc;
 using EvraTo.Mobile.Seafarer.CustomControls;
-using EvraTo.Mobile.Seafarer.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

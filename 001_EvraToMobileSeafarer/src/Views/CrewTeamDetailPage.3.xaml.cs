@@ -1,12 +1,3 @@
-using Vessel = EvraTo.Mobile.Seafarer.Models.Vessel;
-using VesselModel = EvraTo.Mobile.Seafarer.Models.VesselModel;
-using NumberingStyle = EvraTo.Mobile.Seafarer.Models.NumberingStyle;
-using Position = EvraTo.Mobile.Seafarer.Models.Position;
-using RosterUser = EvraTo.Mobile.Seafarer.Models.RosterUser;
-using CrewTeamMobilisationNotification = EvraTo.Mobile.Seafarer.Models.CrewTeamMobilisationNotification;
-using AssignedSelfService = EvraTo.Mobile.Seafarer.Models.AssignedSelfService;
-using PendingServerUpdate = EvraTo.Mobile.Seafarer.Models.PendingServerUpdate;
-using CrewMemberRosterItemType = EvraTo.Mobile.Seafarer.Models.CrewMemberRosterItemType;
 using EvraTo.Mobile.Seafarer.Resources;
 using Xamarin.Forms;
 using EvraTo.Mobile.Seafarer.Services;
@@ -15,7 +6,6 @@ using Prism.Events;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Resources.AppIcons;
 using Microsoft.AppCenter.Analytics;
-using EvraTo.Mobile.Seafarer.Data.Interfaces;
 using Microsoft.AppCenter.Crashes;
 using Xamarin.CommunityToolkit.Helpers;
 
@@ -24,13 +14,11 @@ namespace EvraTo.Mobile.Seafarer.Views
     public partial class CrewTeamDetailPage
     {
 
-        public CrewTeamDetailPage(ILogger logger)
+        public CrewTeamDetailPage()
         {
             InitializeComponent();
 
             Analytics.TrackEvent("OpenCrewTeamDetailPage");
-
-            _disableFlyout = false;
 
             if (Device.RuntimePlatform == Device.Android)
             {
@@ -38,12 +26,6 @@ namespace EvraTo.Mobile.Seafarer.Views
                 // text.
                 NavigationPage.SetBackButtonTitle(this, "");
             }
-
-            _logger = logger;
-
-            // The page is tracked through the injected logger, separately from the App Center
-            // event raised above.
-            logger.TrackPage(Constants.CrewTeamDetailPageName);           
         }
 
         private DataTemplate CreateMobilisationCellMemberDetailTemplate()

@@ -3,7 +3,6 @@ using Prism.Mvvm;
 using Telerik.XamarinForms.Primitives;
 using Telerik.XamarinForms.Primitives.SlideView;
 using System.Net.Http;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using EvraTo.Mobile.Seafarer.CustomControls;
 using EvraTo.Mobile.Seafarer.ViewModels;
@@ -11,7 +10,6 @@ using EvraTo.Mobile.Seafarer.Models;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : BaseViewMasterDetail
     {
         /// <summary>
@@ -19,11 +17,6 @@ namespace EvraTo.Mobile.Seafarer.Views
         /// time the template is applied, so each slide view gets its own set of controls.
         /// </summary>
         internal static readonly ControlTemplate SlideViewTemplate = new ControlTemplate(CreateSlideViewTemplate);
-
-        public HomePage()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// On iOS the red arrow buttons are fully opaque, so they cover the arrow labels. On every

@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : BaseViewMasterDetail
     {
-        public HomePage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one campaign card in code. Bindings are relative to the card's BindingContext,
         /// which is expected to expose CampaignData and IsComplete; the command comes from the page

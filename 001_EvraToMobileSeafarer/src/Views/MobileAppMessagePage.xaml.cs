@@ -3,14 +3,8 @@ using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MobileAppMessagePage : BaseViewMasterDetail
     {
-        public MobileAppMessagePage()
-        {
-
-        }
-
         private DataTemplate CreateEndOfListTemplate()
         {
             return new DataTemplate(() =>
