@@ -147,7 +147,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             {
                 // GetSeafarerBio reports failure and warns the user when offline, so the caller
                 // skips the global-setting and campaign-task loads.
-                if (!this.IsDataConnectionEnabled())
+                if (!IsDataConnectionEnabled())
                 {
                     IsPopUpDisplayed = true;
                     await _dialogService.DisplayAlertAsync(SeafarerResources.Information, "No internet connection detected. Please ensure mobile data or WiFi is enabled on your device", "OK");
@@ -168,7 +168,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     result =>
                     {
                         SeafarerBio = result;
-                    }, handleExceptionErrors: exception =>
+                    }, errorCallback: exception =>
                     {
                         if (exception != null)
                             isGetNextAssignmentSuccess = false;
@@ -407,7 +407,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 CrewID = Application.Current.Properties["CrewID"] as string;
 
                 VLoyaltyAccessResponse vLoyaltyAccess = null;
-                await this.InvokeAsync<VLoyaltyAccessResponse>(() => _vLoyaltyService.GetVLoyaltyAccess(GetCurrentCancellationToken()),
+                await this.InvokeAsync<VLoyaltyAccessResponse>(() => _crewService.GetCrewVLoyaltyAccess(!_cached, GetCurrentCancellationToken()),
                     result =>
                     {
                         vLoyaltyAccess = result;
@@ -421,7 +421,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // stored status is used.
                 if (((vLoyaltyAccess != null && CrewID != null) && (vLoyaltyAccess.ShowVLoyaltyPanel && status == null)) || _cached)
                 {
-                    await this.InvokeAsync<Models.VLoyaltyCrewRegistrationStatusResponse>(() => _vLoyaltyService.GetVLoyaltyStatus(CrewID, _cached, GetCurrentCancellationToken()),
+                    await this.InvokeAsync<Models.VLoyaltyCrewRegistrationStatusResponse>(() => _crewService.GetCrewVLoyaltyRegistrationStatus(!_cached, GetCurrentCancellationToken(), CrewID),
                        result =>
                        {
                            status = result;

@@ -190,36 +190,5 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             await InvokeAsync(() => _securityService.GetOfficeObservationTooltip(GetCurrentCancellationToken()), result => officetooltiplist = result);
         }
         #endregion Common Code-Pull Tooltip Details From DCS DB
-        async Task CheckUserRegistrationStatus()
-        {
-            var checkingStatus = await _crewService.GetCrewAppAccessStatus();
-            // With no access record at all the user is sent to pre-registration, or back to login
-            // when a forgotten-password flow was started first.
-            if (checkingStatus.Data == null)
-            {
-                if (IsForgotPasswordInitiated)
-                {
-                    await Navigation.NavigateAsync("LoginPage");
-                    return;
-                }
-                await Navigation.NavigateAsync($"{PreregisterSetupPage}");
-            }
-            // Only AppAccessStatusId 2 counts as approved; any other value sends the user to the
-            // not-approved popup unless a forgotten-password flow is in progress.
-            if (checkingStatus.Data != null && checkingStatus.Data?.AppAccessStatusId != 2)
-            {
-                if (IsForgotPasswordInitiated)
-                {
-                    await Navigation.NavigateAsync("LoginPage");
-                    return;
-                }
-                await Navigation.NavigateAsync($"{NotApprovalPopupPage}");
-            }
-        }
-
-        async Task VLoyaltyDiscountUpdateOTP()
-        {
-            var checkUpdateToOTP = await _duplicateservice.UpdateVLoyaltyDiscount();
-        }
     }
 }

@@ -19,6 +19,7 @@ using EvraTo.Mobile.Seafarer.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using DateTime = System.DateTime;
+using AcceptedNextAssignment = EvraTo.Mobile.Seafarer.Models.AcceptedNextAssignment;
 
 namespace EvraTo.Mobile.Seafarer.ViewModels
 {
