@@ -9,6 +9,16 @@ namespace EvraTo.Mobile.Seafarer.Models
 
         public string encodedText { get; set; }
 
-        public string optionalData { get; set; }
+        public optionalData optionalData { get; set; }
+    }
+
+    /// <summary>
+    /// The assignment the rating is for and the encoded suggestion again as its title.
+    /// </summary>
+    public class optionalData
+    {
+        public string SetId { get; set; }
+
+        public string Title { get; set; }
     }
 }
