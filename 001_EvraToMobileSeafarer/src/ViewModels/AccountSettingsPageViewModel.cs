@@ -11,6 +11,7 @@ using Prism.Events;
 using Prism.Navigation;
 using Prism.Services;
 using Xamarin.Essentials;
+using NavigationMode = Prism.Navigation.NavigationMode;
 using Xamarin.Forms;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Services;
@@ -355,7 +356,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                                      {
                                                          langItem = data;
                                                      },
-                                                    ignoreBusy: true, showLoading: false);
+                                                    leaveBusyFlagAlone: true);
             if (langItem != null)
             {
                 Application.Current.Properties["languageKey"] = langItem.LangaugeId;
@@ -475,7 +476,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                                          {
                                                              languages = data;
                                                          },
-                                                        ignoreBusy: true, showLoading: false);
+                                                        leaveBusyFlagAlone: true);
 
                 Language language = new Language();
                 if (languages?.Count > 0)
@@ -530,7 +531,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     {
                         isAccountDeleted = data;
                     },
-                    ignoreBusy: true, showLoading: false);
+                    leaveBusyFlagAlone: true);
 
                 var emailList = await _settingService.GetAll();
                 if (emailList != null && emailList.Count > 0)
@@ -642,7 +643,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                                             {
                                                                 newtoken = data;
                                                             },
-                                                           ignoreBusy: true, showLoading: false);
+                                                           leaveBusyFlagAlone: true);
                     if (Application.Current.Properties.ContainsKey("languageToken"))
                     {
                         string oldToken = Application.Current.Properties["languageToken"] as string;
@@ -677,7 +678,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                                             {
                                                                 languageDatas = data;
                                                             },
-                                                           ignoreBusy: true, showLoading: false);
+                                                           leaveBusyFlagAlone: true);
 
 
                     // Templates are saved for every entry, but data rows only for entries whose
@@ -874,7 +875,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                             {
                                                 this.Seafarer = sf;
                                             },
-                                           ignoreBusy: true, showLoading: false);
+                                           leaveBusyFlagAlone: true);
 
 
 
@@ -883,7 +884,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                        {
                                            PrimaryAddress = pa;
                                        },
-                                      ignoreBusy: true, showLoading: false);
+                                      leaveBusyFlagAlone: true);
 
 
                 await InvokeAsync<List<CountriesResponse>>(() => _crewService.GetCountries(GetCurrentCancellationToken()),
@@ -891,7 +892,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     {
                         _countries = countries;
                     },
-                   ignoreBusy: true, showLoading: false);
+                   leaveBusyFlagAlone: true);
 
                 // The country name is looked up by id, for example CountryId "5" shows the
                 // Description of the country whose Id is "5". It is null when either list is
@@ -907,7 +908,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                 {
                                     states = state;
                                 },
-                               ignoreBusy: true, showLoading: false);
+                               leaveBusyFlagAlone: true);
 
 
                     State = states?.Where(p => p.Identifier == PrimaryAddress?.StateCodeId)?.FirstOrDefault()?.Description;
@@ -918,7 +919,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                                     {
                                                         GatewayAirports = airports;
                                                     },
-                                                   ignoreBusy: true, showLoading: false);
+                                                   leaveBusyFlagAlone: true);
 
                 // Type is compared in lower case, so "Gateway" and "GATEWAY" both match. Only the
                 // first airport of each type is shown.

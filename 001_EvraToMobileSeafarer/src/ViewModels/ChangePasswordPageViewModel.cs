@@ -123,7 +123,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         await _pageDialogService.DisplayAlertAsync(SeafarerResources.Error, SeafarerResources.TryAgain, SeafarerResources.ButtonOk);
                         IsPopUpDisplayed = false;
                     }
-                }, null, showBusyIndicator: true, showAlertError: false);
+                }, null);
 
             Busy = false;
         }
@@ -249,15 +249,15 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                     await _pageDialogService.DisplayAlertAsync(SeafarerResources.Error, SeafarerResources.TryAgain, SeafarerResources.ButtonOk);
                                     IsPopUpDisplayed = false;
                                 }
-                            }, null, showBusyIndicator: true, showAlertError: false);
+                            }, null);
                         }
-                    }, null, showBusyIndicator: true, showAlertError: false);
+                    }, null);
 
             }
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, showAlert: true);
+                Exception.Error(GetType().Name, ex);
                 IsPopUpDisplayed = false;
             }
             // Reset on every path that reaches here, including exceptions, but not on the early

@@ -93,7 +93,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         {
             try
             {
-                ClearNavigationStack();
+                ClearNavigationStack(1, false);
                 await Navigation.GoBackAsync();
             }
             catch (Exception ex)

@@ -233,9 +233,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 LanguageKey languageKey = new LanguageKey();
                 await InvokeAsync<LanguageKey>(
-                                   function: () =>
+                                   method: () =>
                                        _settingService.GetLanguageKey(),
-                                    action: (data) =>
+                                    result: (data) =>
                                     {
                                         languageKey = data;
                                     }
@@ -545,7 +545,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(this.GetType().Name, ex, isDisplayPopup: true);
+                Exception.Error(this.GetType().Name, ex);
                 IsPopUpDisplayed = false;
             }
             Busy = false;
@@ -572,7 +572,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(this.GetType().Name, ex, isDisplayPopup: true);
+                Exception.Error(this.GetType().Name, ex);
                 IsPopUpDisplayed = false;
             }
             Busy = false;

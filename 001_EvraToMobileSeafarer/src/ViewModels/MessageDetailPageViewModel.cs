@@ -277,7 +277,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     AssignmentID = DataDictionaries["Id"]?.Trim();
                 }
 
-                switch (DataDictionaries.GetValueOrNull("Action"))
+                switch (DataDictionaries["Action"])
                 {
                     case "DocUploadMetaDataPage":
                         message.ActionMessage = "Upload Document";

@@ -123,7 +123,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await InvokeAsync(() => _crewService.GetAndroidWallerURL(GetCurrentCancellationToken()), result =>
                     {
                         url = result;
-                    }, exceptionAction: null, withBusyState: true, canReturnOnCancelRequest: false);
+                    }, errorCallback: null);
                     if (!string.IsNullOrWhiteSpace(url))
                     {
                         // Only an absolute, well-formed URL is opened. Anything else is silently
@@ -141,7 +141,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await InvokeAsync(() => _crewService.DownloadiOSWalletFile(GetCurrentCancellationToken()), result =>
                     {
                         PassFile = result;
-                    }, exceptionAction: null, withBusyState: true, canReturnOnCancelRequest: false);
+                    }, errorCallback: null);
 
                     // A null stream, whether from a failed download or an unrun callback, skips
                     // the wallet call.

@@ -122,7 +122,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             {
                 // Only the success callback assigns the result, so a failed call leaves
                 // SeafarerQuestionAndAnswer unchanged.
-                await InvokeAsync(() => _crewService.GetFAQDetails(GetCurrentCancellationToken()), result => SeafarerQuestionAndAnswer = result, isNetwork: true);
+                await InvokeAsync(() => _crewService.GetFAQDetails(GetCurrentCancellationToken()), result => SeafarerQuestionAndAnswer = result);
             }
         }
 

@@ -555,7 +555,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 await InvokeAsync(() => _contentService.GetCmsDetails(CmsId, Token, CdnHash, GetCurrentCancellationToken()), result =>
                 {
                     CmsDetails = result;
-                }, showLoader: true);
+                });
                 if (CmsDetails.IsNotNullOrWhiteSpace())
                 {
                     RenderPage(CmsDetails,fromTerms);

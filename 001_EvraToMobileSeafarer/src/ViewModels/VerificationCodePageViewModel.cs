@@ -256,7 +256,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                 IsPopUpDisplayed = false;
                             }
 
-                        }, shouldTurnOffBusy: false);
+                        }, resetBusyIndicator: false);
                     
                     
                 }
@@ -280,7 +280,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                 await Navigation.NavigateAsync("EnterEmailPage");
                             }
 
-                        }, shouldTurnOffBusy: false);
+                        }, resetBusyIndicator: false);
                 }
             }
             catch (Exception ex)
@@ -371,7 +371,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                             StatusText = SeafarerResources.AccessCodeExpiredMessage;
                         }
 
-                    }, shouldTurnOffBusy: false);
+                    }, resetBusyIndicator: false);
             }
             catch (Exception ex)
             {
@@ -433,7 +433,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                             (res) =>
                             {
                                 result = res;
-                            }, shouldTurnOffBusy: false, showErrorPopup: false);
+                            }, resetBusyIndicator: false);
 
                             if (!Equals(result, null) && result.Authenticated)
                             {
@@ -472,7 +472,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                             UpdateFailed = true;
                             StatusText = SeafarerResources.ErrorMessage;
                         }
-                    }, shouldTurnOffBusy: false);
+                    }, resetBusyIndicator: false);
             }
             catch (Exception ex)
             {

@@ -7,6 +7,9 @@ namespace EvraTo.Mobile.Seafarer.Views
 {
     public partial class CreateUserAccountPage : BaseView
     {
+        private CustomEntry Email;
+        private Behaviors.EmailValidatorBehavior emailValidator;
+
         /// <summary>
         /// Email and emailValidator must exist before the validation label binds to emailValidator.
         /// </summary>
@@ -40,7 +43,7 @@ namespace EvraTo.Mobile.Seafarer.Views
             RelativeLayout.SetWidthConstraint(backgroundImage, Constraint.RelativeToParent(parent => parent.Width));
             backgroundImage.Source = ImageSource.FromFile("LoginNewBackground.png");
             backgroundImage.Margin = new Thickness(0, 400, 0, 0);
-            backgroundLayout.Children.Add(backgroundImage);
+            ((System.Collections.Generic.ICollection<View>)backgroundLayout.Children).Add(backgroundImage);
 
             var contentLayout = new StackLayout
             {
@@ -266,7 +269,7 @@ namespace EvraTo.Mobile.Seafarer.Views
             createAccountLayout.Children.Add(actionsLayout);
             scrollView.Content = createAccountLayout;
             contentLayout.Children.Add(scrollView);
-            backgroundLayout.Children.Add(contentLayout);
+            ((System.Collections.Generic.ICollection<View>)backgroundLayout.Children).Add(contentLayout);
 
             var progressIndicator = new ProgressIndicator
             {
@@ -276,7 +279,7 @@ namespace EvraTo.Mobile.Seafarer.Views
             progressIndicator.Style = (Style)StaticResource("activityIndicator");
             RelativeLayout.SetHeightConstraint(progressIndicator, Constraint.RelativeToParent(parent => parent.Height));
             RelativeLayout.SetWidthConstraint(progressIndicator, Constraint.RelativeToParent(parent => parent.Width));
-            backgroundLayout.Children.Add(progressIndicator);
+            ((System.Collections.Generic.ICollection<View>)backgroundLayout.Children).Add(progressIndicator);
 
             parentLayout.Children.Add(backgroundLayout);
             Content = parentLayout;
