@@ -15,6 +15,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Plugin.Permissions.Abstractions;
 using Plugin.Permissions;
+using PermissionStatus = Plugin.Permissions.Abstractions.PermissionStatus;
 using System.IO;
 using EvraTo.Mobile.Seafarer.Interface;
 using EvraTo.Mobile.Seafarer.Utility;

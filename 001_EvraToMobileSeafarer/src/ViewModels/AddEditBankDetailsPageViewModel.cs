@@ -433,14 +433,14 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     (res) =>
                     {
                         _countrieList = res;
-                    }, hideBusyIndicator: true, debug: false);
+                    }, resetBusyIndicator: true);
                 Countries = _countrieList;
                 List<Currency> currencies = new List<Currency>();
                 await InvokeAsync(() => _crewService.GetCurrency(GetCurrentCancellationToken()),
                      (result) =>
                      {
                          currencies = result;
-                     }, hideBusyIndicator: true, debug: false);
+                     }, resetBusyIndicator: true);
                 CurrencyList = currencies;
                 List<LookupDto> stateList = null;
                 // States are requested for the first country returned, not for the selected one.
@@ -448,11 +448,11 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     (res =>
                     {
                         stateList = res;
-                    }), hideBusyIndicator: true, debug: false);
+                    }), resetBusyIndicator: true);
                 States = stateList;
 
                 await InvokeAsync(() => _crewService.GetNextOfKinList(GetCurrentCancellationToken()),
-                    (result => NextOfKinList = result), hideBusyIndicator: true, debug: false);
+                    (result => NextOfKinList = result), resetBusyIndicator: true);
 
                 List<LookupDto> codeList1 = null;
                 List<LookupDto> codeList2 = null;
@@ -462,13 +462,13 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     (result) =>
                     {
                         codeList1 = result;
-                    }, hideBusyIndicator: true, debug: false);
+                    }, resetBusyIndicator: true);
 
                 await InvokeAsync(() => _crewService.GetBankCodeTypeTwo(GetCurrentCancellationToken()),
                     (result) =>
                     {
                         codeList2 = result;
-                    }, hideBusyIndicator: true, debug: false);
+                    }, resetBusyIndicator: true);
 
                 if (codeList1 != null && codeList1.Count > 0)
                 {
@@ -825,7 +825,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                   (result) =>
                   {
                       ibanResponse = result;
-                  }, hideBusyIndicator: true, debug: false);
+                  }, resetBusyIndicator: true);
                 IbanResponse = ibanResponse;
 
                 // The status is compared case-insensitively with "valid". On a valid result the
@@ -886,7 +886,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     (result) =>
                     {
                         addBankResponse = result;
-                    }, hideBusyIndicator: true, debug: false);
+                    }, resetBusyIndicator: true);
 
                 if (addBankResponse != null && addBankResponse.Success)
                 {
@@ -902,7 +902,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     (result) =>
                     {
                         reponse = result;
-                    }, hideBusyIndicator: true, debug: false);
+                    }, resetBusyIndicator: true);
                     }
 
                     // The status panel shows the outcome. CloseStatusCommand then leaves the page

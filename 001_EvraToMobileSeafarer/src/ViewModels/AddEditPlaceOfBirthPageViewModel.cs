@@ -63,7 +63,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 (CrewMemberDetails result) =>
                 {
                     crewDetails = result;
-                }, showIndicator: true, showError: false);
+                });
             // The profile is fetched even when no connection was detected; with showError false a
             // failed load leaves crewDetails null, so the field keeps whatever it held and a null
             // from the server never clears typed text.
@@ -112,7 +112,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     (bool result) =>
                     {
                         res = result;
-                    }, showIndicator: true, showError: false);
+                    });
                 // The three flags and StatusText are set together so the status panel shows
                 // exactly one outcome.
                 if (res)

@@ -11,10 +11,8 @@ using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Models.Enums;
 using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Services;
-using EvraTo.Mobile.Seafarer.Services.Events;
 using EvraTo.Mobile.Seafarer.Services.Helpers;
 using EvraTo.Mobile.Seafarer.Services.Services;
-using EvraTo.Mobile.Seafarer.Services.Services.ServicesDto;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 namespace EvraTo.Mobile.Seafarer.ViewModels

@@ -4,7 +4,6 @@ using Prism.Commands;
 using Prism.Events;
 using Prism.Navigation;
 using Prism.Services;
-using EvraTo.Mobile.Seafarer.Exceptions;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Resources.Dictionary;

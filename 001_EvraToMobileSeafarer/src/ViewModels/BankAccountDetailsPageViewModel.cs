@@ -8,7 +8,6 @@ using EvraTo.Mobile.Seafarer.Services.Helpers;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using EvraTo.Mobile.Seafarer.Services.Services;
-using EvraTo.Mobile.Seafarer.Exceptions;
 using System.Linq;
 using Prism.Services;
 using EvraTo.Mobile.Seafarer.Resources;

@@ -2,7 +2,6 @@ using System;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Navigation;
-using EvraTo.Mobile.Seafarer.Exceptions;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Resources.Dictionary;
 using EvraTo.Mobile.Seafarer.Services;

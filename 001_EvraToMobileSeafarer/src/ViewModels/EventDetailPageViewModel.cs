@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using EvraTo.Mobile.Seafarer.Contracts;
 using EvraTo.Mobile.Seafarer.Models;
 using Xamarin.Forms;
 using EvraTo.Mobile.Seafarer.Services;
@@ -15,12 +14,9 @@ using EvraTo.Mobile.Seafarer.ViewModels.DataModel;
 using EvraTo.Mobile.Seafarer.Resources;
 using Xamarin.Essentials;
 using EvraTo.Mobile.Seafarer.Services.Services;
-using EvraTo.Mobile.Seafarer.UI.ViewModels;
-using EvraTo.Mobile.Seafarer.ViewModels.Templates;
 using Plugin.Connectivity;
 
 using EvraTo.Mobile.Seafarer.Resources.Dictionary;
-using EvraTo.Mobile.Seafarer.Contracts.Commands;
 
 namespace EvraTo.Mobile.Seafarer.ViewModels
 {
@@ -317,9 +313,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             }
             catch (Exception ex)
             {
-                BaseViewModel.IsPopUpDisplayed = true;
+                IsPopUpDisplayed = true;
                 Exception.Error(this.GetType().Name, ex, true);
-                BaseViewModel.IsPopUpDisplayed = false;
+                IsPopUpDisplayed = false;
                 Busy = false;
             }
             finally
@@ -509,9 +505,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             }
             catch (Exception ex)
             {
-                BaseViewModel.IsPopUpDisplayed = true;
+                IsPopUpDisplayed = true;
                 Exception.Error(this.GetType().Name, ex, true);
-                BaseViewModel.IsPopUpDisplayed = false;
+                IsPopUpDisplayed = false;
                 return false;
             }
         }
@@ -555,9 +551,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             }
             catch (Exception ex)
             {
-                BaseViewModel.IsPopUpDisplayed = true;
+                IsPopUpDisplayed = true;
                 Exception.Error(this.GetType().Name, ex, true);
-                BaseViewModel.IsPopUpDisplayed = false;
+                IsPopUpDisplayed = false;
                 Busy = false;
             }
             finally
@@ -588,9 +584,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             }
             catch (Exception ex)
             {
-                BaseViewModel.IsPopUpDisplayed = true;
+                IsPopUpDisplayed = true;
                 Exception.Error(this.GetType().Name, ex, true);
-                BaseViewModel.IsPopUpDisplayed = false;
+                IsPopUpDisplayed = false;
                 Busy = false;
             }
             finally

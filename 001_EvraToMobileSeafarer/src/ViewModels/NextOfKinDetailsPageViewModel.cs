@@ -141,7 +141,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 // The result reaches NextOfKinDetails only through the callback. Request errors
                 // are shown as a popup here rather than thrown.
-                await InvokeAsync(() => _crewService.GetNextOfKinDetails(nextofkinId, GetCurrentCancellationToken()), result => NextOfKinDetails = result, showPopupOnError: true);
+                await InvokeAsync(() => _crewService.GetNextOfKinDetails(nextofkinId, GetCurrentCancellationToken()), result => NextOfKinDetails = result);
 
                 // Only blank descriptions get a fallback label for the three known type ids. Any
                 // other id keeps its blank description.

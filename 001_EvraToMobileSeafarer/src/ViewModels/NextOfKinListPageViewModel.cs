@@ -137,7 +137,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 // The list is replaced only through the callback, which also updates
                 // IsNextOfKinListVisible. Request errors are shown as a popup.
-                await InvokeAsync(() => _crewService.GetNextOfKinList(GetCurrentCancellationToken()), result => NextOfKinList = result, showPopupOnError: true);
+                await InvokeAsync(() => _crewService.GetNextOfKinList(GetCurrentCancellationToken()), result => NextOfKinList = result);
                 
                 return true; // return true after success call.
             }

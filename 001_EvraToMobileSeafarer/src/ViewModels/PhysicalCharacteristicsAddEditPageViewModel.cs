@@ -202,7 +202,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, isSuppressNotification: true);
+                Exception.Error(GetType().Name, ex, silent: true);
                 IsPopUpDisplayed = false;
             }
             finally
@@ -299,7 +299,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, isSuppressNotification: true);
+                Exception.Error(GetType().Name, ex, silent: true);
                 IsPopUpDisplayed = false;
             }
 

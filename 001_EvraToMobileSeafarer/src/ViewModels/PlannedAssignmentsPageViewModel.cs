@@ -88,7 +88,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, isSuppressNotification: true);
+                Exception.Error(GetType().Name, ex, silent: true);
                 IsPopUpDisplayed = false;
             }
         }
@@ -109,7 +109,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, isSuppressNotification: true);
+                Exception.Error(GetType().Name, ex, silent: true);
                 IsPopUpDisplayed = false;
             }
         }

@@ -6,8 +6,6 @@ using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using EvraTo.Mobile.Seafarer.Helpers;
-using EvraTo.Mobile.Seafarer.Helpers.Filters;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Resources.Dictionary;

@@ -8,9 +8,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using EvraTo.Mobile.Seafarer.Constants;
 using EvraTo.Mobile.Seafarer.Event;
-using EvraTo.Mobile.Seafarer.ExceptionHandlers;
 using EvraTo.Mobile.Seafarer.Interface;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Models.Common;
@@ -256,7 +254,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 await InvokeAsync(() => _crewService.UploadCrewProfilePhoto(crwPics, GetCurrentCancellationToken()), result =>
                 {
                     picUpload = result;
-                }, exceptionAction: null, withBusyState: true, canReturnOnCancelRequest: false);
+                }, errorCallback: null);
 
                 // picUpload stays null if the callback never ran, which is treated as a failure.
                 if(picUpload != null && picUpload.Success)

@@ -17,7 +17,6 @@ using EvraTo.Mobile.Seafarer.Services.Services;
 using EvraTo.Mobile.Seafarer.Utility;
 using EvraTo.Mobile.Seafarer.ViewModels.DataModel;
 using EvraTo.Mobile.Seafarer.Views;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 
 namespace EvraTo.Mobile.Seafarer.ViewModels
@@ -224,13 +223,13 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                   result =>
                                   {
                                       scheduleEventList = result;
-                                  }, leavebusyalone: true);
+                                  }, leaveBusyFlagAlone: true);
 
                 await InvokeAsync(() => _scheduleService.GetCalenderEvents(GetCurrentCancellationToken()),
                                  result =>
                                  {
                                      calenderEventList = result;
-                                 }, leavebusyalone: true);
+                                 }, leaveBusyFlagAlone: true);
 
                 // Calendar entries and Fly2C trips are appended onto the schedule events. The list
                 // is created if the schedule call returned nothing, so either source alone can

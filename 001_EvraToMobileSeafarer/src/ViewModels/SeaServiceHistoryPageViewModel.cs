@@ -141,7 +141,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // IsPopUpDisplayed is raised around the error dialog and lowered once
                 // Exception.Error returns.
                 IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, showMessageBox: true);
+                Exception.Error(GetType().Name, ex, silent: false);
                 IsPopUpDisplayed = false;
                 return false;
             }
@@ -181,7 +181,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, showMessageBox: true);
+                Exception.Error(GetType().Name, ex, silent: false);
                 IsPopUpDisplayed = false;
                 return false;
             }

@@ -17,8 +17,6 @@ using EvraTo.Mobile.Seafarer.Resources.Dictionary;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Helpers;
 using EvraTo.Mobile.Seafarer.Services.Services;
-using static EvraTo.Mobile.Seafarer.Models.AppConstants;
-using static EvraTo.Mobile.Seafarer.Services.Exception;
 
 namespace EvraTo.Mobile.Seafarer.ViewModels
 {
@@ -139,7 +137,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 await InvokeAsync(() => _travelService.AcceptRejectTravelBooking(acceptRejectTravelBooking, GetCurrentCancellationToken()), result =>
                 {
                     IsAcceptRejectTravelBookingSaveSuccess = result;
-                }, isNetwork: true);
+                });
             }
 
             return IsAcceptRejectTravelBookingSaveSuccess;
@@ -193,7 +191,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // with what was saved earlier.
                 TravelResponsesFromDb = await _settingService.GetTravelResponse();
 
-                await InvokeAsync(() => _travelService.GetTravelDetails(System.DateTime.Today, GetCurrentCancellationToken()), result => TravelDetails = result, isNetwork: true);
+                await InvokeAsync(() => _travelService.GetTravelDetails(System.DateTime.Today, GetCurrentCancellationToken()), result => TravelDetails = result);
                 // When the fetch fails, TravelDetails keeps its earlier value, so the current
                 // booking may come from an older list.
                 FirstOrDefaultTravelResponse = TravelDetails?.FirstOrDefault();
@@ -218,7 +216,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (System.Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Error(GetType().Name, ex, true);
+                Exception.Error(GetType().Name, ex, true);
                 IsPopUpDisplayed = false;
                 return false;
             }
@@ -246,7 +244,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 await InvokeAsync(() => _travelService.GetTravelDetailsById(Id, GetCurrentCancellationToken()), result =>
                 {
                     travelResponse = result;
-                }, isNetwork: true);
+                });
                 if (travelResponse != null)
                 {
                     SetTravelReponse(travelResponse);
@@ -269,7 +267,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (System.Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Error(GetType().Name, ex, true);
+                Exception.Error(GetType().Name, ex, true);
                 IsPopUpDisplayed = false;
                 return false;
             }
@@ -296,7 +294,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 await InvokeAsync(() => _travelService.GetFly2CTravelDetails(parameter, GetCurrentCancellationToken()), result =>
                 {
                     travelResponse = result;
-                }, isNetwork: true);
+                });
                 if (travelResponse != null)
                 {
                     // An empty result list hands null to SetTravelReponseForFly2C, and the
@@ -309,7 +307,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (System.Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Error(GetType().Name, ex, true);
+                Exception.Error(GetType().Name, ex, true);
                 IsPopUpDisplayed = false;
                 return false;
             }
@@ -345,14 +343,14 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         result =>
                         {
                             isUpdateTravelReadDateSuccess = result;
-                        }, isNetwork: true);
+                        });
 
                 return isUpdateTravelReadDateSuccess;
             }
             catch (System.Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Error(GetType().Name, ex, true);
+                Exception.Error(GetType().Name, ex, true);
                 IsPopUpDisplayed = false;
                 return false;
             }
@@ -423,7 +421,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (System.Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Error(GetType().Name, ex, true);
+                Exception.Error(GetType().Name, ex, true);
                 IsPopUpDisplayed = false;
             }
         }

@@ -172,8 +172,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 List<CountriesResponse> countrieList = null;
                 await InvokeAsync(() => CrewService.GetSeafarerProfileDetail(GetCurrentCancellationToken()),
-                                   profileResult => CrewDetails = profileResult,
-                                   isAuthonticationNeeded: true);
+                                   profileResult => CrewDetails = profileResult);
                 await InvokeAsync(() => _crewService.GetCountries(GetCurrentCancellationToken()),
                          (List<CountriesResponse> res) => { countrieList = res; });
 
@@ -230,7 +229,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, showMessageBox: true);
+                Exception.Error(GetType().Name, ex, silent: false);
                 IsPopUpDisplayed = false;
             }
         }
@@ -326,7 +325,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     // which is enabled only while not Busy, becomes usable again.
                     Busy = false;
                     IsPopUpDisplayed = true;
-                    Exception.Error(GetType().Name, ex, showMessageBox: true);
+                    Exception.Error(GetType().Name, ex, silent: false);
                     IsPopUpDisplayed = false;
                 }
             }
@@ -389,7 +388,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, showMessageBox: true);
+                Exception.Error(GetType().Name, ex, silent: false);
                 IsPopUpDisplayed = false;
             }
             Busy = false;

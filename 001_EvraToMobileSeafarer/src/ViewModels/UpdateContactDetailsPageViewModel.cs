@@ -14,7 +14,6 @@ using EvraTo.Mobile.Seafarer.Interface;
 using EvraTo.Mobile.Seafarer.Services.Services;
 using System.Dynamic;
 using System.Net.Http;
-using System.Web.Services;
 using Microsoft.AppCenter.Analytics;
 using EvraTo.Mobile.Seafarer.Models.Enums;
 

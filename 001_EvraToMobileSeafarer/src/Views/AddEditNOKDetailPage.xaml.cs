@@ -1,15 +1,11 @@
 using System;
-using EvraTo.Mobile.Seafarer.Constants;
 using EvraTo.Mobile.Seafarer.CustomControls;
-using EvraTo.Mobile.Seafarer.Services.Utilities.Interfaces;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views\\AddEditNOKDetailPage.xaml")]
     public partial class AddEditNOKDetailPage : BaseView
     {
         public AddEditNOKDetailPage()

@@ -1,11 +1,6 @@
 using Prism.Navigation;
 using Telerik.XamarinForms.Primitives;
-using EvraTo.Mobile.Seafarer.Adapters;
-using EvraTo.Mobile.Seafarer.Controls;
-using EvraTo.Mobile.Seafarer.Enums;
-using EvraTo.Mobile.Seafarer.Models.Vessel;
 using EvraTo.Mobile.Seafarer.ViewModels;
-using EvraTo.Mobile.Seafarer.ViewModels.ItemViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,5 @@
 using EvraTo.Mobile.Seafarer.CustomControls;
 using EvraTo.Mobile.Seafarer.Models;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views

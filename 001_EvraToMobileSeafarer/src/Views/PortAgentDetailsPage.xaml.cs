@@ -1,8 +1,5 @@
 using EvraTo.Mobile.Seafarer.Interface;
-using EvraTo.Mobile.Seafarer.Models.Response;
-using EvraTo.Mobile.Seafarer.Models.Utility;
 using EvraTo.Mobile.Seafarer.ViewModels;
-using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

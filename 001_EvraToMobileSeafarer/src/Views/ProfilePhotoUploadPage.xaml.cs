@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Telerik.XamarinForms.ImageEditor;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class SchedulePage : BaseViewMasterDetail
 {
     /// <summary>
