@@ -23,7 +23,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
     {
         #region--Initialization--
         string _documentNumber, _issuedPlace, _issuedDate, _expiryDate, _issuedBy, _docGuidlines;
-        CrewDocumentTypesResponse _documentTypeSelecteItem;
+        DocumentTypeResponses _documentTypeSelecteItem;
         private readonly IPageDialogService _pageDialogService;
         private readonly ISettingService _settingService;
         private readonly IEventAggregator _eventAggregator;
@@ -75,7 +75,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             get { return _docGuidlines; }
             set { SetProperty(ref _docGuidlines, value); }
         }
-        public CrewDocumentTypesResponse DocumentTypeSelectedItem
+        public DocumentTypeResponses DocumentTypeSelectedItem
         {
             get { return _documentTypeSelecteItem; }
             set { SetProperty(ref _documentTypeSelecteItem, value); }
@@ -103,7 +103,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             {
                 // The indexer is used without ContainsKey, so the caller must supply every one of
                 // these keys; Convert.ToString turns a null value into an empty string.
-                DocumentTypeSelectedItem = parameters["DocType"] as CrewDocumentTypesResponse;
+                DocumentTypeSelectedItem = parameters["DocType"] as DocumentTypeResponses;
                 // DocumentNumber is read from the "DocCountry" key.
                 DocumentNumber = Convert.ToString(parameters["DocCountry"]);
                 IssuedDate = Convert.ToString(parameters["IssuedDate"]);

@@ -29,6 +29,7 @@ using EvraTo.Mobile.Seafarer.Utility;
 using Xamarin.Forms;
 using Size = Telerik.Documents.Primitives.Size;
 using Thickness = Telerik.Documents.Primitives.Thickness;
+using Unit = Telerik.Windows.Documents.Media.Unit;
 
 namespace EvraTo.Mobile.Seafarer.ViewModels
 {
@@ -748,7 +749,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 { "UploadStatus", docUploadStatus },
                 { "Result", _isOperationPerformed }
             };
-            await Navigation.NavigateAsync(nameof(DocumentUploadStatus), navParams);
+            await Navigation.NavigateAsync(nameof(PageLibrary.DocumentUploadStatus), navParams);
         }
 
         /// <summary>

@@ -17,9 +17,9 @@ using EvraTo.Mobile.Seafarer.Resources.Dictionary;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Services;
 using EvraTo.Mobile.Seafarer.Utility;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using NavigationMode = Prism.Navigation.NavigationMode;
 
 namespace EvraTo.Mobile.Seafarer.ViewModels
 {

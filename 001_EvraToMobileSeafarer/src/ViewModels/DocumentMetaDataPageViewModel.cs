@@ -12,7 +12,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Telerik.Windows.Documents.Common.FormatProviders;
 using Telerik.Windows.Documents.Extensibility;
 using Telerik.Windows.Documents.Fixed.FormatProviders.Pdf;
 using Telerik.Windows.Documents.Fixed.FormatProviders.Pdf.Export;
@@ -22,14 +21,9 @@ using Telerik.Windows.Documents.Fixed.Model.Editing.Flow;
 using Telerik.Windows.Documents.Media;
 using EvraTo.Mobile.Seafarer.CustomControls;
 using EvraTo.Mobile.Seafarer.Data;
-using EvraTo.Mobile.Seafarer.Helper;
 using EvraTo.Mobile.Seafarer.Interface;
-using EvraTo.Mobile.Seafarer.Interface.ExpiringCerts;
 using EvraTo.Mobile.Seafarer.Models;
-using EvraTo.Mobile.Seafarer.Models.Cms;
 using EvraTo.Mobile.Seafarer.Models.Enums;
-using EvraTo.Mobile.Seafarer.Models.ExpiringCerts;
-using EvraTo.Mobile.Seafarer.Models.SeafarerDocuments;
 using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Resources.Dictionary;
 using EvraTo.Mobile.Seafarer.Services;
@@ -41,7 +35,9 @@ using DocumentTypeResponses = EvraTo.Mobile.Seafarer.Models.DocumentTypeResponse
 using Size = Telerik.Documents.Primitives.Size;
 using Thickness = Telerik.Documents.Primitives.Thickness;
 using Task = System.Threading.Tasks.Task;
-using TaskStatus = EvraTo.Mobile.Seafarer.Models.TaskStatus;
+using TaskStatus = EvraTo.Mobile.Seafarer.ViewModels.TaskStatus;
+using Unit = Telerik.Windows.Documents.Media.Unit;
+using NavigationMode = Prism.Navigation.NavigationMode;
 
 namespace EvraTo.Mobile.Seafarer.ViewModels
 {

@@ -57,7 +57,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 }
 
                 // Only the first entry of the assignment job-form type is used.
-                var Data = data.Where(x => x.Type == (int)AePushNotification.AssignmentJobForm).FirstOrDefault();
+                var Data = data.Where(x => x.Type == (int)Models.Enums.MessageAdditionalDataType.Jobforms).FirstOrDefault();
 
 
                 URLData UrlData = JsonConvert.DeserializeObject<URLData>(Data.Data.ToString());

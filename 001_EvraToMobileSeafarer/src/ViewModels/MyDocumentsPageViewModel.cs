@@ -2,7 +2,6 @@ using Prism.Commands;
 using Prism.Events;
 using Prism.Navigation;
 using Prism.Services;
-using EvraTo.Mobile.Seafarer.Common;
 using EvraTo.Mobile.Seafarer.Data;
 using EvraTo.Mobile.Seafarer.Interface;
 using EvraTo.Mobile.Seafarer.Messages;

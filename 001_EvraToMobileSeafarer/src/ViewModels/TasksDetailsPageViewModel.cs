@@ -10,7 +10,6 @@ using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Services;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 
 namespace EvraTo.Mobile.Seafarer.ViewModels

@@ -749,7 +749,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     var contactData = SelectedItem.AdditionalData.Where(x => x.Type == 20)?.FirstOrDefault();
                     ContactDetails = contactData?.Value;
 
-                    var appointmentData = SelectedItem.AdditionalData.Where(x => x.Type == (int)TaskAdditionalDataType.Appointment).FirstOrDefault();
+                    var appointmentData = SelectedItem.AdditionalData.Where(x => x.Type == (int)Models.Enums.AdditionalDataType.Appointment).FirstOrDefault();
                     AppointmentDetails = appointmentData?.Value;
                     // The extra appointment section is shown only when at least one of these text
                     // fields has content, so an appointment entry with only dates keeps it hidden.

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Prism.Mvvm;
-using EvraTo.Mobile.Seafarer.Common;
 using EvraTo.Mobile.Seafarer.Converters;
 using EvraTo.Mobile.Seafarer.CustomControls;
 using EvraTo.Mobile.Seafarer.Models;
@@ -12,6 +11,8 @@ namespace EvraTo.Mobile.Seafarer.Views
 {
     public partial class AppointmentPage : BaseView
     { 
+        private Button MarkCompleteBtn;
+
         /// <summary>
         /// Builds the page in code; the page's own Resources are replaced first so the converter
         /// lookups below resolve before any control asks for them.

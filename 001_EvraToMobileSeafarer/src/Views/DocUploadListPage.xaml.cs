@@ -7,6 +7,15 @@ namespace EvraTo.Mobile.Seafarer.Views
 {
     public partial class DocUploadListPage : BaseView
     {
+        private ListView DocList;
+        private Label url;
+        private BoxView customBox;
+
+        public DocUploadListPage()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Builds the page in code; later bindings expect "dateConv" and "StringToBoolConv" already
         /// in Resources.
@@ -353,6 +362,59 @@ namespace EvraTo.Mobile.Seafarer.Views
             grid.Children.Add(CmsGuidance);
 
             Content = grid;
+        }
+
+        /// <summary>
+        /// Builds one row of the page list: the page's thumbnail, its file name and a delete icon
+        /// that runs the row's DeleteImage command with the row itself.
+        /// </summary>
+        private sealed class DocItemTemplate
+        {
+            internal DocUploadListPage root;
+
+            internal object LoadDataTemplate()
+            {
+                var thumbnail = new Image
+                {
+                    AutomationId = "DocumentThumbnail",
+                    Aspect = Aspect.AspectFill,
+                    HeightRequest = 60,
+                    WidthRequest = 50
+                };
+                thumbnail.SetBinding(Image.SourceProperty, new Binding("DocImageSource"));
+
+                var fileName = new Label
+                {
+                    AutomationId = "DocumentName",
+                    LineBreakMode = LineBreakMode.TailTruncation,
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    VerticalOptions = LayoutOptions.Center,
+                    Style = (Style)Application.Current.Resources["labelHeaderDarkGreenSize16"]
+                };
+                fileName.SetBinding(Label.TextProperty, new Binding("FileName"));
+
+                var deleteIcon = new Label
+                {
+                    AutomationId = "DeleteIcon",
+                    Text = "\uF00D",
+                    TextColor = (Color)Application.Current.Resources["TankerRed"],
+                    Style = (Style)Application.Current.Resources["backNavigationFontAwesome"],
+                    VerticalOptions = LayoutOptions.Center,
+                    WidthRequest = 30
+                };
+                var deleteTap = new TapGestureRecognizer();
+                deleteTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("DeleteImage"));
+                deleteTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+                deleteIcon.GestureRecognizers.Add(deleteTap);
+
+                var row = new StackLayout
+                {
+                    Padding = new Thickness(20, 5),
+                    Orientation = StackOrientation.Horizontal,
+                    Children = { thumbnail, fileName, deleteIcon }
+                };
+                return new ViewCell { View = row };
+            }
         }
     }
 }

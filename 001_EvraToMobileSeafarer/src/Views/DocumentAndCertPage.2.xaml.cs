@@ -6,7 +6,11 @@ namespace EvraTo.Mobile.Seafarer.Views {
 
     public partial class DocumentAndCertPage : BaseViewMasterDetail {
 
-        private sealed partial class ax {
+        private sealed partial class FilterTemplateLoader {
+
+            internal object[] parentValues;
+
+            internal DocumentAndCertPage root;
 
             /// <summary>
             /// Builds the filter pop-up tree and returns its root border. Each call creates new

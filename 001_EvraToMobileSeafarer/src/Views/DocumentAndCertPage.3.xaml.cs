@@ -1,7 +1,6 @@
 using Telerik.XamarinForms.DataControls;
 using Telerik.XamarinForms.Primitives;
 using EvraTo.Mobile.Seafarer.Data;
-using EvraTo.Mobile.Seafarer.Enums;
 using EvraTo.Mobile.Seafarer.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -12,6 +11,17 @@ namespace EvraTo.Mobile.Seafarer.Views
     public partial class DocumentAndCertPage : BaseViewMasterDetail
     {
         readonly int seafarerID;
+
+        private DocumentAndCertPage DocumentAndCert;
+
+        private RadPopup PopupView;
+
+        /// <summary>
+        /// The constructor the navigation container uses.
+        /// </summary>
+        public DocumentAndCertPage() : this(0)
+        {
+        }
 
         public DocumentAndCertPage(int seafarerid)
         {
@@ -28,6 +38,44 @@ namespace EvraTo.Mobile.Seafarer.Views
             if (Resources != null && Resources.TryGetValue(key, out var value))
                 return value;
             return Application.Current.Resources[key];
+        }
+
+        /// <summary>
+        /// The filter and sort icons open the popup with their panel; OK and Cancel close it.
+        /// </summary>
+        private void FilterItem_Clicked(object sender, System.EventArgs e)
+        {
+            PopupView.ContentTemplate = (DataTemplate)Resources["FilterTemplate"];
+            PopupView.IsOpen = true;
+        }
+
+        private void SortItem_Clicked(object sender, System.EventArgs e)
+        {
+            PopupView.ContentTemplate = (DataTemplate)Resources["SortTemplate"];
+            PopupView.IsOpen = true;
+        }
+
+        private void CloseFilter_Clicked(object sender, System.EventArgs e)
+        {
+            PopupView.IsOpen = false;
+        }
+
+        private sealed class SortTemplateLoader
+        {
+            internal object[] parentValues;
+
+            internal DocumentAndCertPage root;
+
+            internal object LoadDataTemplate() => root.CreateSortFilterTemplate();
+        }
+
+        private sealed class DocumentTemplateLoader
+        {
+            internal object[] parentValues;
+
+            internal DocumentAndCertPage root;
+
+            internal object LoadDataTemplate() => root.LoadDataTemplate();
         }
 
         /// <summary>

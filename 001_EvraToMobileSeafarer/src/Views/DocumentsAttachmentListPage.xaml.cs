@@ -3,7 +3,6 @@ using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.ViewModels;
 using EvraTo.Mobile.Seafarer.Data;
 using EvraTo.Mobile.Seafarer.Resources;
-using EvraTo.Mobile.Seafarer.Views.Popups;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Prism.Navigation;

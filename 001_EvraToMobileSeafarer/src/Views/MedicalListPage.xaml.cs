@@ -1,5 +1,3 @@
-using Telerik.Windows.Documents.Layout;
-using EvraTo.Mobile.Seafarer.Extensions;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.ViewModels;

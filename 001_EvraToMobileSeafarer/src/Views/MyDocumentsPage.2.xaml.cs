@@ -12,6 +12,8 @@ namespace EvraTo.Mobile.Seafarer.Views
 {
     public partial class MyDocumentsPage : BaseViewMasterDetail
     {
+        private MyDocumentsPage MyDocumentsBaseView;
+
         /// <summary>
         /// Builds the whole page in code, so resources must be added before any style that looks
         /// them up.
@@ -371,6 +373,78 @@ namespace EvraTo.Mobile.Seafarer.Views
             mainGrid.Children.Add(filterPanel);
 
             Content = mainGrid;
+        }
+
+        /// <summary>
+        /// One card per document: its name, country, dates and validation status, with a Download
+        /// link and an Upload link (shown for a missing scan) that run the page's commands with the
+        /// document.
+        /// </summary>
+        private object LoadDocumentItemTemplate()
+        {
+            Label Line(string captionKey, Binding value)
+            {
+                var caption = new Span();
+                caption.SetDynamicResource(Span.TextProperty, captionKey);
+                var text = new Span();
+                text.SetBinding(Span.TextProperty, value);
+                var label = new Label
+                {
+                    Style = (Style)GetStaticResource("LabelSmallStyle"),
+                    FormattedText = new FormattedString { Spans = { caption, new Span { Text = ": " }, text } }
+                };
+                label.SetBinding(VisualElement.IsVisibleProperty, new Binding(value.Path, converter: (IValueConverter)GetStaticResource("nullToBoolean")));
+                return label;
+            }
+
+            Label Link(string automationId, string textKey, string commandPath)
+            {
+                var link = new Label
+                {
+                    AutomationId = automationId,
+                    Style = (Style)GetStaticResource("ClickHereLabelStyle"),
+                    TextColor = (Color)GetStaticResource("MarineBlack")
+                };
+                link.SetDynamicResource(Label.TextProperty, textKey);
+                var tap = new TapGestureRecognizer();
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext." + commandPath, source: MyDocumentsBaseView));
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+                link.GestureRecognizers.Add(tap);
+                return link;
+            }
+
+            var name = new Label
+            {
+                AutomationId = "DocumentName",
+                FontAttributes = FontAttributes.Bold,
+                Style = (Style)GetStaticResource("labelHeaderDarkGreenSize16")
+            };
+            name.SetBinding(Label.TextProperty, new Binding("DocumentName"));
+
+            var download = Link("DownloadLink", "Download", "DownloadTapCommand");
+            download.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsMissingScan", converter: (IValueConverter)GetStaticResource("booleanInversionConv")));
+            var upload = Link("UploadLink", "Upload", "NavigateToUploadDocumentCommand");
+            upload.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsMissingScan"));
+
+            var card = new PancakeView
+            {
+                Padding = new Thickness(15, 10),
+                Style = (Style)GetStaticResource("DocumentFrameStyle"),
+                Content = new StackLayout
+                {
+                    Spacing = 4,
+                    Children =
+                    {
+                        name,
+                        Line("Country", new Binding("CountryIssue")),
+                        Line("IssueDate", new Binding("IssueDate", stringFormat: "{0:dd MMM yyyy}")),
+                        Line("Expires", new Binding("ExpiryDate", stringFormat: "{0:dd MMM yyyy}")),
+                        Line("VALIDATION", new Binding("ValidationStatus")),
+                        new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 20, Children = { download, upload } }
+                    }
+                }
+            };
+            return card;
         }
 
         private object GetStaticResource(string key)

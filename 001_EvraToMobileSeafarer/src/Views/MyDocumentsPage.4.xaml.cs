@@ -7,10 +7,9 @@ using Xamarin.Forms.Xaml.Internals;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyDocumentsPage: BaseViewMasterDetail
     {
-        private object LoadFilterItemTemplate()
+        private object LoadFilterOptionTemplate()
         {
             var filterFrame = new Frame
             {

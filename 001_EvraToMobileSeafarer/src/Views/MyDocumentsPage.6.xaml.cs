@@ -6,13 +6,11 @@ using EvraTo.Mobile.Seafarer.Views;
 using EvraTo.Mobile.Seafarer.ViewModels;
 using EvraTo.Mobile.Seafarer.Services;
 using Prism.Services;
-using EvraTo.Mobile.Seafarer.Behaviours;
 using EvraTo.Mobile.Seafarer.CustomControls;
 using EvraTo.Mobile.Seafarer.Resources;
 using Prism.Navigation;
 using EvraTo.Mobile.Seafarer.Data;
 using EvraTo.Mobile.Seafarer.Behaviors;
-using EvraTo.Mobile.Seafarer.Helpers;
 using EvraTo.Mobile.Seafarer.Extension;
 using DLToolkit.Forms.Controls;
 using FFImageLoading.Forms;
@@ -20,19 +18,18 @@ using Telerik.XamarinForms.Input;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyDocumentsPage : BaseViewMasterDetail
     {
         private DataTemplate CreateSortOptionTemplate()
         {
-            return new DataTemplate(CreateSortOptionView);
+            return new DataTemplate(LoadSortOptionTemplate);
         }
 
         /// <summary>
         /// One chip per sort option; the primary color is read once and shared by the border, the
         /// label and the selected fill.
         /// </summary>
-        private View CreateSortOptionView()
+        private View LoadSortOptionTemplate()
         {
             var primaryColor = FindResource<Color>("PrimaryColor");
 

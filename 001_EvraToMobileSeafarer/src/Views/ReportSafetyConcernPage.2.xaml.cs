@@ -11,6 +11,8 @@ namespace EvraTo.Mobile.Seafarer.Views
     {
         private sealed partial class dc
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one observation type tile for the item template; every call returns a fresh
             /// view tree whose bindings resolve against the item it is given.

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ReportSafetyConcernPage : BaseViewMasterDetail
     {
         private DataTemplate CreateRuleItemTemplate()

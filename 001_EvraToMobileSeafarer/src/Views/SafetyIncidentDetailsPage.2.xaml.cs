@@ -1,5 +1,4 @@
 using Telerik.XamarinForms.Primitives;
-using EvraTo.Mobile.Seafarer.Interfaces;
 using EvraTo.Mobile.Seafarer.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -10,14 +9,8 @@ using EvraTo.Mobile.Seafarer.ViewModels;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SafetyIncidentDetailsPage : BaseViewMasterDetail
 	{
-		public SafetyIncidentDetailsPage()
-		{
-			InitializeComponent();
-		}
-
 		private DataTemplate CreateIncidentItemTemplate()
 		{
 			// The factory runs once per list entry. The bindings below resolve against that

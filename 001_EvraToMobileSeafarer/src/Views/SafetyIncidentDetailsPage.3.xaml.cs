@@ -1,31 +1,11 @@
-using EvraTo.Mobile.Seafarer.Common;
-using EvraTo.Mobile.Seafarer.Models.Responses;
 using EvraTo.Mobile.Seafarer.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SafetyIncidentDetailsPage : BaseViewMasterDetail
     {
-        public SafetyIncidentDetailsPage()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// Looks in this page's own resources first, so a key defined on the page overrides the
-        /// application-wide one; otherwise the indexer on Application.Current.Resources is used,
-        /// which throws if the key is missing there too.
-        /// </summary>
-        private object FindResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
-            return Application.Current.Resources[key];
-        }
-
         /// <summary>
         /// Builds the template for one incident category card. Bindings use the cell's
         /// BindingContext, so each item needs IconUri, Name and Description properties.

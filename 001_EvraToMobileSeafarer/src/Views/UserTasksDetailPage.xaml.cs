@@ -2,8 +2,6 @@ using Plugin.Connectivity;
 using Prism;
 using Prism.Ioc;
 using EvraTo.Mobile.Seafarer.ViewModels;
-using Xamarin.CommunityToolkit.Extensions;
-using Xamarin.CommunityToolkit.UI.Views.Options;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
