@@ -17,18 +17,5 @@ namespace EvraTo.Mobile.Seafarer.Views
         {
             InitializeComponent();
         }
-
-        /// <summary>
-        /// Same runtime XAML loading as the bank details page. Each field stays null if its named
-        /// element is absent.
-        /// </summary>
-        private void InitializeComponent()
-        {
-            this.LoadFromXaml(typeof(DocumentsAttachmentListPage));
-
-            this.documentList = ((global::DLToolkit.Forms.Controls.FlowListView)this.FindByName("documentList"));
-            this.ControlActivityIndicator = ((global::EvraTo.Mobile.Seafarer.CustomControls.ProgressIndicator)this.FindByName("ControlActivityIndicator"));
-            this.maximumAttachment = ((global::Xamarin.Forms.Label)this.FindByName("maximumAttachment"));
-        }
     }
 }

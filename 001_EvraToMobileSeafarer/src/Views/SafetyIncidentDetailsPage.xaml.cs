@@ -13,6 +13,7 @@ namespace EvraTo.Mobile.Seafarer.Views
         {
             // Builds the XAML-declared controls; named elements stay null until this runs.
             InitializeComponent();
+            rulesList.ItemTemplate = new DataTemplate(CreateIncidentItemCell);
         }
     }
 }
