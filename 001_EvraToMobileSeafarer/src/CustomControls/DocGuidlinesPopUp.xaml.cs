@@ -4,8 +4,8 @@ using Xamarin.Forms.Xaml;
 namespace EvraTo.Mobile.Seafarer.CustomControls
 {
     /// <summary>
-    /// Shows a document type's upload guidelines over the upload pages; DocGuidlinesPopUpViewModel
-    /// gives the text and closes it.
+    /// Shows the upload guidelines of a document type; the text arrives through
+    /// DocGuidlinesEvent and the close icon pops the popup.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DocGuidlinesPopUp : PopupPage
