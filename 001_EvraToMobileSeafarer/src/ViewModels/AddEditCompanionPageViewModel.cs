@@ -5,7 +5,6 @@ using Prism.Services;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Models.Common;
 using EvraTo.Mobile.Seafarer.Resources;
-using EvraTo.Mobile.Seafarer.Resources.Views.Pages.Crew.Crewdetails;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Services;
 using System;

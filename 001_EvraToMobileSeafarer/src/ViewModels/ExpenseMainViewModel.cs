@@ -11,10 +11,7 @@ using EvraTo.Mobile.Seafarer.Data;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Models.Common;
 using EvraTo.Mobile.Seafarer.ViewModels.DataModel;
-using static EvraTo.Mobile.Seafarer.Services.Common.ExceptionLocator;
-using static EvraTo.Mobile.Seafarer.Services.Common.IdentityConstants;
 using EvraTo.Mobile.Seafarer.Resources;
-using EvraTo.Mobile.Seafarer.Failures;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Services;
 

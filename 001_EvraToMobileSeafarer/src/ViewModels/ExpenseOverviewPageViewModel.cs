@@ -5,16 +5,13 @@ using System.Linq;
 using System.Threading.Tasks;
 using Prism.Commands;
 using Prism.Events;
-using Prism.Logging;
 using Prism.Navigation;
 using Prism.Services;
 using EvraTo.Mobile.Seafarer.Data;
-using EvraTo.Mobile.Seafarer.ExtensionMethods;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Services;
 using EvraTo.Mobile.Seafarer.ViewModels.DataModel;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.Markup;
 
 namespace EvraTo.Mobile.Seafarer.ViewModels

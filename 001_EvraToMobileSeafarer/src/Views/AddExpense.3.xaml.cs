@@ -1,14 +1,11 @@
 using Telerik.XamarinForms.Input;
 using EvraTo.Mobile.Seafarer.CustomControls;
-using EvraTo.Mobile.Seafarer.Interfaces;
 using EvraTo.Mobile.Seafarer.Resources;
-using EvraTo.Mobile.Seafarer.Resources.Fonts;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddExpense : BaseViewMasterDetail
     {
         private DataTemplate CreateDateLabelTemplate()

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml.Internals;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddExpense : BaseViewMasterDetail
     {
         private DataTemplate CreatePrepaidCardTemplate()

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddExpense : BaseViewMasterDetail
     {
         /// <summary>

@@ -1,9 +1,7 @@
 using Microsoft.AppCenter.Crashes;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
-using Prism.AppModel;
 using Prism.Navigation;
-using EvraTo.Mobile.Seafarer.Binding_Properties;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.ViewModels;
 using Xamarin.Forms;

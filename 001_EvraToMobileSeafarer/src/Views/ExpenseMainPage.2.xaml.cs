@@ -6,6 +6,11 @@ namespace EvraTo.Mobile.Seafarer.Views
 {
     public partial class ExpenseMainPage : BaseViewMasterDetail
     {
+        private ExpenseMainPage ExpenseMainView;
+        private Button ButtonAdd;
+        private ProgressIndicator ControlActivityIndicator;
+        private NavigationBar ControlNavigationBar;
+
         /// <summary>
         /// Builds the page in code: page resources first, then the title view, then a three-row
         /// grid. Row 1 stacks the tab content, overview link, add button, guidance pop-up and busy
@@ -71,13 +76,13 @@ namespace EvraTo.Mobile.Seafarer.Views
                 { "InfoLabelStyle", infoLabelStyle },
                 { "HeaderLabelStyle", headerLabelStyle },
                 { "ShadowFrameStyle", shadowFrameStyle },
-                { "FooterTemplate", new DataTemplate(LoadFooterTemplate) },
+                { "FooterTemplate", new DataTemplate(CreateListFooterView) },
                 { "IconLabelStyle", iconLabelStyle },
-                { "placeholderTemplate", new ControlTemplate(LoadPlaceholderTemplate) },
-                { "displayTemplate", new ControlTemplate(LoadDisplayTemplate) },
-                { "headerTemplate", new ControlTemplate(LoadHeaderTemplate) },
-                { "footerTemplate", new ControlTemplate(LoadFooterControlTemplate) },
-                { "HeaderControlTemplate", new ControlTemplate(LoadHeaderControlTemplate) }
+                { "placeholderTemplate", new ControlTemplate(CreateToggleHeaderView) },
+                { "displayTemplate", new ControlTemplate(CreateToggleHeaderTemplate().CreateContent) },
+                { "headerTemplate", new ControlTemplate(CreateSelectYearHeaderTemplate().CreateContent) },
+                { "footerTemplate", CreateSelectorFooterTemplate() },
+                { "HeaderControlTemplate", new ControlTemplate(LoadDataTemplate) }
             };
 
             NavigationPage.SetTitleView(this, CreateTitleView());
@@ -137,7 +142,7 @@ namespace EvraTo.Mobile.Seafarer.Views
             {
                 SelectionMode = SelectionMode.None,
                 VerticalOptions = LayoutOptions.FillAndExpand,
-                ItemTemplate = new DataTemplate(LoadActiveExpenseItemTemplate)
+                ItemTemplate = new DataTemplate(new ExpenseGroupTemplate { root = this }.LoadDataTemplate)
             };
             activeExpensesList.SetBinding(ItemsView.ItemsSourceProperty, "ActiveExpensesItems");
             activeListStack.Children.Add(activeExpensesList);
@@ -153,7 +158,7 @@ namespace EvraTo.Mobile.Seafarer.Views
             {
                 SelectionMode = SelectionMode.None,
                 VerticalOptions = LayoutOptions.FillAndExpand,
-                ItemTemplate = new DataTemplate(LoadHistoricExpenseItemTemplate)
+                ItemTemplate = new DataTemplate(new ExpenseGroupTemplate { root = this }.LoadDataTemplate)
             };
             historicExpensesList.SetBinding(ItemsView.ItemsSourceProperty, "HistoricExpensesItems");
             historicListStack.Children.Add(historicExpensesList);

@@ -1,7 +1,6 @@
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using EvraTo.Mobile.Seafarer.DataTemplate_Selector;
-using EvraTo.Mobile.Seafarer.Models.UIModels;
 using EvraTo.Mobile.Seafarer.CustomControls;
 using EvraTo.Mobile.Seafarer.ViewModels;
 

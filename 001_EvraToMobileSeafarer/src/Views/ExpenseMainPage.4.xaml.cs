@@ -1,5 +1,4 @@
 using EvraTo.Mobile.Seafarer.Models;
-using EvraTo.Mobile.Seafarer.PopUps;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using EvraTo.Mobile.Seafarer.DataTemplate_Selector;

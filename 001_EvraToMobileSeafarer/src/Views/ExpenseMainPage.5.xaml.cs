@@ -3,17 +3,13 @@ using EvraTo.Mobile.Seafarer.Models;
 using Xamarin.Forms;
 using EvraTo.Mobile.Seafarer.Services;
 using System.Resources;
-using EvraTo.Mobile.Seafarer.Helper;
-using Prism.AppModel;
 using Prism.Navigation;
 using Xamarin.Essentials;
-using Telerik.XamarinForms.InputControls;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PancakeView;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ExpenseMainPage : BaseViewMasterDetail
     {
         /// <summary>

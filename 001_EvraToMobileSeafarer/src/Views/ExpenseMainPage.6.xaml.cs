@@ -71,14 +71,5 @@ namespace EvraTo.Mobile.Seafarer.Views
 
             return grid;
         }
-
-        private object FindTemplateResource(string key)
-        {
-            // Page-level resources take precedence; a key found in neither place makes the
-            // application dictionary indexer throw.
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
-            return Application.Current.Resources[key];
-        }
     }
 }

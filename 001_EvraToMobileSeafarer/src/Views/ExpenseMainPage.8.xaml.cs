@@ -348,8 +348,7 @@ namespace EvraTo.Mobile.Seafarer.Views
 				expensesList.SetBinding(ListView.ItemsSourceProperty, "Expenses");
 				// Each claim row template gets the same root, so its resource lookups fall back
 				// the same way as this card's.
-				var expenseItemTemplate = new ExpenseItemTemplate { root = root };
-				expensesList.ItemTemplate = new DataTemplate(expenseItemTemplate.LoadDataTemplate);
+				expensesList.ItemTemplate = root.CreateExpenseItemTemplate();
 				bodyLayout.Children.Add(expensesList);
 
 				cardGrid.Children.Add(bodyLayout);

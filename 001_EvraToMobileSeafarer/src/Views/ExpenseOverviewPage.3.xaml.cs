@@ -1,7 +1,5 @@
 using Prism.Navigation;
-using EvraTo.Mobile.Seafarer.Application;
 using EvraTo.Mobile.Seafarer.CustomControls;
-using EvraTo.Mobile.Seafarer.Helpers;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.ViewModels;

@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ExpenseOverviewPage : BaseViewMasterDetail
     {
-        public ExpenseOverviewPage()
-        {
-            this.InitializeComponent();
-        }
-
         // Shows the picked value; tapping it opens or closes the picker.
         private DataTemplate CreateYearDisplayTemplate()
         {

@@ -1,4 +1,3 @@
-using EvraTo.Mobile.Seafarer.ViewModels.Base;
 using Xamarin.Forms;
 
 namespace EvraTo.Mobile.Seafarer.Views

@@ -7,13 +7,9 @@ using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PayslipPage : BaseViewMasterDetail
     {
-        public PayslipPage()
-        {
-            InitializeComponent();
-        }
+        private PayslipPage Payslip;
 
         /// <summary>
         /// Builds the whole page in code, so resources must be registered before the templates and
@@ -44,14 +40,10 @@ namespace EvraTo.Mobile.Seafarer.Views
             clickHereLabelStyle.Setters.Add(new Setter { Property = Label.FontAttributesProperty, Value = FontAttributes.Bold });
             resources.Add("ClickHereLabelStyle", clickHereLabelStyle);
 
-            var vesselTemplateLoader = new VesselDataTemplateLoader { root = this };
-            var vesselDataTemplate = new DataTemplate(vesselTemplateLoader.LoadDataTemplate);
-            vesselTemplateLoader.parentValues = new object[] { vesselDataTemplate, resources, this };
+            var vesselDataTemplate = new DataTemplate(LoadDataTemplate);
             resources.Add("VesselDataTemplate", vesselDataTemplate);
 
-            var fileTemplateLoader = new FileDataTemplateLoader { root = this };
-            var fileDataTemplate = new DataTemplate(fileTemplateLoader.LoadDataTemplate);
-            fileTemplateLoader.parentValues = new object[] { fileDataTemplate, resources, this };
+            var fileDataTemplate = new DataTemplate(LoadPayslipItemTemplate);
             resources.Add("FileDataTemplate", fileDataTemplate);
 
             var payslipTemplateSelector = new PayslipTemplateSelector

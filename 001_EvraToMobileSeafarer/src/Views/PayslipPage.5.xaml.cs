@@ -3,14 +3,8 @@ using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PayslipPage : BaseViewMasterDetail
     {
-        public PayslipPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one list row: a file icon in a 0.2* column beside a detail grid of description,
         /// mail icon and download icon. Returned as object and wrapped in a ViewCell.

@@ -9,6 +9,8 @@ namespace EvraTo.Mobile.Seafarer.Views
     {
         private sealed partial class cu
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var cardImage = new Image

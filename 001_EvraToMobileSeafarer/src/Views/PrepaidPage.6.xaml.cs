@@ -3,28 +3,16 @@ using EvraTo.Mobile.Seafarer.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 using Xamarin.Forms.Xaml;
-using EvraTo.Mobile.Seafarer.Services.Authentication;
 using Prism.Ioc;
-using EvraTo.Mobile.Seafarer.Interfaces;
-using EvraTo.Mobile.Seafarer.Constants;
-using EvraTo.Mobile.Seafarer.Events;
 using Prism.Events;
 using EvraTo.Mobile.Seafarer.ViewModels;
-using EvraTo.Mobile.Seafarer.Exceptions;
 using Prism.Services;
 using Rg.Plugins.Popup.Services;
-using Prism.Logging;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PrepaidPage : BaseViewMasterDetail
     {
-		public PrepaidPage(DelegationPageViewModel vm) : base(vm)
-		{
-			InitializeComponent();
-		}
-
 		/// <summary>
 		/// Looks in the page's resources first, then the application's. A missing key gives null,
 		/// which the casts in the callers let through for Style and converter but which throws when

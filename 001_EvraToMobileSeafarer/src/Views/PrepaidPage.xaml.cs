@@ -17,6 +17,11 @@ namespace EvraTo.Mobile.Seafarer.Views
             // Must run first; it builds the XAML tree that the bindings and named elements rely
             // on.
             InitializeComponent();
+            // The cards, their group headers and the requested companion cards are shown with the
+            // templates built in code (PrepaidPage.2, .3 and .6).
+            PrepaidCardList.GroupHeaderTemplate = CreateGroupHeaderTemplate();
+            PrepaidCardList.ItemTemplate = new DataTemplate(new cu { parentValues = new object[] { this } }.LoadDataTemplate);
+            RequestedCompanionCard.ItemTemplate = new DataTemplate(LoadPrepaidCardTemplate);
         }
     }
 }

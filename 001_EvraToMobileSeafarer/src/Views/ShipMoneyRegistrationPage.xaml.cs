@@ -1,7 +1,6 @@
 #pragma warning disable IDE1006 // Naming Styles
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.ViewModels;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
