@@ -26,5 +26,9 @@ namespace EvraTo.Mobile.Seafarer.Models
         public bool HasCompanionCard { get; set; }
 
         public int TotalCompanionCard { get; set; }
+
+        public string UniqueCardIdentifier { get; set; }
+
+        public string ClientName { get; set; }
     }
 }
