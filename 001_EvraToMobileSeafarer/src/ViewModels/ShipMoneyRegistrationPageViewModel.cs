@@ -173,8 +173,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                 Title = carousel["carousel_title"]?.ToString(),
                                 Description = carousel["carousel_description"]?.ToString(),
                                 Image = carousel["carousel_image"]?["filename"]?.ToString(),
-                                ButtonText = carousel["Button"]?.Children()?.Where(child => child["text"] != null)?.Select(child => child["text"])?.FirstOrDefault()?.ToString(),
-                                ButtonUrl = carousel["Button"]?.Children()?.Where(child => child["link"] != null)?.Select(child => child["link"])
+                                ButtonText = carousel["Button"]?.Children().Where(child => child["text"] != null)?.Select(child => child["text"])?.FirstOrDefault()?.ToString(),
+                                ButtonUrl = carousel["Button"]?.Children().Where(child => child["link"] != null)?.Select(child => child["link"])
                                     ?.Where(child => child["url"] != null)?.Select(child => child["url"])?.FirstOrDefault()?.ToString()
                             });
                         }

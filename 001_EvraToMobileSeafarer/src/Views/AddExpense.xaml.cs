@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddExpense : BaseViewMasterDetail
     {
-        public AddExpense()
-        {
-            InitializeComponent();
-        }
-
 
 
 

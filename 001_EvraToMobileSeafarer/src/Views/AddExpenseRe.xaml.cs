@@ -1,19 +1,15 @@
 using Telerik.XamarinForms.Input;
-using Telerik.XamarinForms.Input.Calendar;
 
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Prism.Navigation;
-using Prism.AppModel;
 using Prism.Services;
 using EvraTo.Mobile.Seafarer.Data;
 
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Services;
-using System.ComponentModel.DataAnnotations;
-using EvraTo.Mobile.Seafarer.Views.CustomControls;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 
@@ -34,6 +30,11 @@ namespace EvraTo.Mobile.Seafarer.Views {
 			// Must run first in the constructor, because named elements from the XAML stay null
 			// until this call builds them.
 			InitializeComponent ();
+			// The expense items, bank accounts and payment cards are shown with the templates
+			// built in code (AddExpense.8, .7 and .6).
+			AddExpenseName.ItemTemplate = new DataTemplate (LoadExpenseItemTemplate);
+			BankAccountCollection.ItemTemplate = new DataTemplate (new BankDetailsTemplate ().LoadDataTemplate);
+			PrepaidCardCollection.ItemTemplate = CreatePrepaidCardTemplate ();
 		}
 	}
 }
