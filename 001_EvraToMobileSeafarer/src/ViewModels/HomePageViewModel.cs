@@ -7,28 +7,19 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using EvraTo.Mobile.Seafarer.Analytics;
 using EvraTo.Mobile.Seafarer.CustomControls;
 using EvraTo.Mobile.Seafarer.Data;
-using EvraTo.Mobile.Seafarer.Events;
-using EvraTo.Mobile.Seafarer.Helpers;
 using EvraTo.Mobile.Seafarer.Interface;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Models.Common;
-using EvraTo.Mobile.Seafarer.Models.Constants__AppCenter;
-using EvraTo.Mobile.Seafarer.Models.Constants_Crewing;
-using EvraTo.Mobile.Seafarer.Models.Constants_TaskFlow;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Helpers;
 using EvraTo.Mobile.Seafarer.Services.Services;
-using EvraTo.Mobile.Seafarer.ViewModels.DataInput;
 using EvraTo.Mobile.Seafarer.Views;
-using EvraTo.Mobile.Seafarer.Views.Documents;
-using EvraTo.Mobile.Seafarer.Views.TasksPage;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using DateTime = System.DateTime;
+using AcceptedNextAssignment = EvraTo.Mobile.Seafarer.Models.AcceptedNextAssignment;
 
 namespace EvraTo.Mobile.Seafarer.ViewModels
 {
