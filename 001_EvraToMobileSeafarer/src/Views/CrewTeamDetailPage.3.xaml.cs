@@ -17,6 +17,8 @@ namespace EvraTo.Mobile.Seafarer.Views
         public CrewTeamDetailPage()
         {
             InitializeComponent();
+            PlanningCellMembersList.ItemTemplate = new DataTemplate(new CrewMemberDetailTemplate(this).LoadDataTemplate);
+            MobilisationCellMembersList.ItemTemplate = CreateMobilisationCellMemberDetailTemplate();
 
             Analytics.TrackEvent("OpenCrewTeamDetailPage");
 

@@ -1,3 +1,4 @@
+using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace EvraTo.Mobile.Seafarer.Views
@@ -12,6 +13,7 @@ namespace EvraTo.Mobile.Seafarer.Views
             try
             {
                 InitializeComponent();
+                slideView.ItemTemplate = new DataTemplate(CreateCampaignTaskView);
             }
             catch (System.Exception ex)
             {
