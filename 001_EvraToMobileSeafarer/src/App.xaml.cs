@@ -4,6 +4,7 @@ using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
+using Prism;
 using Prism.Ioc;
 using Prism.Navigation;
 using EvraTo.Mobile.Seafarer.Data;
@@ -16,7 +17,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using EvraTo.Mobile.Seafarer.Services.Helpers;
 using Key = EvraTo.Mobile.Seafarer.Services.Helpers.Key;
-using ServiceHelper = EvraTo.Mobile.Seafarer.Services.ServiceHelpers;
 using System.Threading.Tasks;
 using EvraTo.Mobile.Seafarer.Services.Services;
 using System.Diagnostics;
@@ -44,6 +44,11 @@ namespace EvraTo.Mobile.Seafarer
             }
         }
 
+        /// <summary>
+        /// True while a user is signed in, that is while the session's "vsid" setting is stored.
+        /// </summary>
+        public static bool IsLoggedIn => ((App)Current).Container.Resolve<ISettingService>().GetSetting("vsid").Result != null;
+
         public static string AppVersion
         { 
             get
@@ -66,12 +71,14 @@ namespace EvraTo.Mobile.Seafarer
             }
         }
 
-        public static Stopwatch stopWatch;
-
         public App(IPlatformInitializer initializer)
             : base(initializer)
         {
             Device.SetFlags(new[] { "RadioButton_Experimental", "Shapes_Experimental", "Brush_Experimental", "Expander_Experimental" });
+        }
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
         }
 
         protected  override async void OnInitialized()
