@@ -93,7 +93,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         {
             try
             {
-                ClearNavigationStack(1, false);
+                ClearNavigationStack();
                 await Navigation.GoBackAsync();
             }
             catch (Exception ex)

@@ -191,7 +191,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             // Mar 2024 09:30 AM") through the {0} placeholder. Text from the data is inserted
             // without HTML encoding.
             htmlSource.Html = @"<!DOCTYPE html> <html lang='en' xmlns='http://www.w3.org/1999/xhtml'><head> <meta charset='utf-8' /> <meta name='viewport' content='width=device-width,initial-scale=1'> <title></title> <style>  " + HtmlStyleContant.CampaignStyle + @"</style> </head> <body> <div class='box'> <div class='row header'> <h1 id='head'>" + _crwContentManagementData.Summary.Title + @"</h1> " + (String.IsNullOrWhiteSpace(_crwContentManagementData.Summary.Summary) ? String.Empty : ("<hr/><div id='detailLabel'>Description :</div>" + "<div id='detail'>" + _crwContentManagementData.Summary.Summary +"</div>")) +
-                          (String.IsNullOrWhiteSpace(_crwContentManagementData?.EndDate?.ToString()) ? String.Empty : (@"<hr/><div id = 'detailLabel'>Active until :</div><div id='detail'>" + String.Format(_crwContentManagementData?.EndDate?.ToString("d{0} MMM yyyy hh:mm tt"), UnitConverter.GetSuffixInDate(_crwContentManagementData?.EndDate?.Day.ToString())) + "</div>")) +
+                          (String.IsNullOrWhiteSpace(_crwContentManagementData?.EndDate?.ToString()) ? String.Empty : (@"<hr/><div id = 'detailLabel'>Active until :</div><div id='detail'>" + String.Format(_crwContentManagementData?.EndDate?.ToString("d{0} MMM yyyy hh:mm tt"), _crwContentManagementData?.EndDate?.Day.ToString().GetSuffixInDate()) + "</div>")) +
                           @" </div> <div class='row content'>" + elemString + @"</div> </div> </body> </html>";
             this.HtmlSource = htmlSource;
         }

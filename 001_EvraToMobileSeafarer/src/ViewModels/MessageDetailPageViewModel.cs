@@ -277,7 +277,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     AssignmentID = DataDictionaries["Id"]?.Trim();
                 }
 
-                switch (DataDictionaries["Action"])
+                switch (DataDictionaries.GetValueOrNull("Action"))
                 {
                     case "DocUploadMetaDataPage":
                         message.ActionMessage = "Upload Document";
