@@ -6,12 +6,29 @@ using Xamarin.Forms.Xaml.Internals;
 
 namespace EvraTo.Mobile.Seafarer.Views
 {
+	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class EventDetailPage : BaseViewMasterDetail
 	{
+		public EventDetailPage()
+		{
+			// The session chips use the template built by bh below; it is put in the page's
+			// resources before the XAML that refers to it is loaded.
+			Resources = new ResourceDictionary
+			{
+				{ "SessionChipTemplate", new DataTemplate(() => new bg.bh { parentValues = new object[] { this } }.LoadDataTemplate()) }
+			};
+			InitializeComponent();
+		}
+
 		private sealed partial class bg
 		{
 			internal sealed partial class bh
 			{
+				/// <summary>
+				/// The elements around the chip, outermost last, that resource lookups walk.
+				/// </summary>
+				internal object[] parentValues;
+
 				/// <summary>
 				/// Builds one session chip per bound item; its binding context is the item, which
 				/// must expose IsSelected and Data.
