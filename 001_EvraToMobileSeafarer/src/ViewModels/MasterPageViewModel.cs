@@ -12,7 +12,6 @@ using System.Windows.Input;
 using EvraTo.Mobile.Seafarer.Data;
 using EvraTo.Mobile.Seafarer.Event;
 using EvraTo.Mobile.Seafarer.Models;
-using EvraTo.Mobile.Seafarer.Models.FormModels;
 using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Resources.Dictionary;
 using EvraTo.Mobile.Seafarer.Services;
@@ -234,9 +233,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 LanguageKey languageKey = new LanguageKey();
                 await InvokeAsync<LanguageKey>(
-                                   function: () =>
+                                   method: () =>
                                        _settingService.GetLanguageKey(),
-                                    action: (data) =>
+                                    result: (data) =>
                                     {
                                         languageKey = data;
                                     }
@@ -546,7 +545,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(this.GetType().Name, ex, isDisplayPopup: true);
+                Exception.Error(this.GetType().Name, ex);
                 IsPopUpDisplayed = false;
             }
             Busy = false;
@@ -573,7 +572,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(this.GetType().Name, ex, isDisplayPopup: true);
+                Exception.Error(this.GetType().Name, ex);
                 IsPopUpDisplayed = false;
             }
             Busy = false;

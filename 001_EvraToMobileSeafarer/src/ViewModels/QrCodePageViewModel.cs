@@ -8,8 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
-using EvraTo.Mobile.Seafarer.Constants;
-using EvraTo.Mobile.Seafarer.ExceptionHandlers;
 using EvraTo.Mobile.Seafarer.Interface;
 using EvraTo.Mobile.Seafarer.Models.Common;
 using EvraTo.Mobile.Seafarer.Resources;
@@ -125,7 +123,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await InvokeAsync(() => _crewService.GetAndroidWallerURL(GetCurrentCancellationToken()), result =>
                     {
                         url = result;
-                    }, exceptionAction: null, withBusyState: true, canReturnOnCancelRequest: false);
+                    }, errorCallback: null);
                     if (!string.IsNullOrWhiteSpace(url))
                     {
                         // Only an absolute, well-formed URL is opened. Anything else is silently
@@ -143,7 +141,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await InvokeAsync(() => _crewService.DownloadiOSWalletFile(GetCurrentCancellationToken()), result =>
                     {
                         PassFile = result;
-                    }, exceptionAction: null, withBusyState: true, canReturnOnCancelRequest: false);
+                    }, errorCallback: null);
 
                     // A null stream, whether from a failed download or an unrun callback, skips
                     // the wallet call.
