@@ -5,6 +5,12 @@ namespace EvraTo.Mobile.Seafarer.Views
 {
     public partial class DocumentMetaDataPage : BaseViewMasterDetail
     {
+        public DocumentMetaDataPage()
+        {
+            InitializeComponent();
+            BindableLayout.SetItemTemplate(attachments, new DataTemplate(CreateDocumentItemView));
+        }
+
         private View CreateDocumentItemView()
         {
             var fileNameLabel = new Label

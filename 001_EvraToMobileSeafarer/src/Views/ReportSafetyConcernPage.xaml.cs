@@ -27,6 +27,10 @@ namespace EvraTo.Mobile.Seafarer.Views
         public ReportSafetyConcernPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(observationTypes, new DataTemplate(() => new dc { parentValues = new object[] { this } }.LoadDataTemplate()));
+            BindableLayout.SetItemTemplate(safetyRules, CreateRuleItemTemplate());
+            BindableLayout.SetItemTemplate(selectedRules, CreateIconTemplate());
+            BindableLayout.SetItemTemplate(attachments, CreateAttachmentTemplate());
         }
         
 
