@@ -1,13 +1,11 @@
-using Prism.Services.Dialogs;
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
-using EvraTo.Mobile.Seafarer.Enum;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Models.Enums;
-using EvraTo.Mobile.Seafarer.Views.Popup;
 using Xamarin.Forms;
 
 namespace EvraTo.Mobile.Seafarer.Utility
@@ -92,6 +90,14 @@ namespace EvraTo.Mobile.Seafarer.Utility
 
             // DateTime.MaxValue signals that the text could not be parsed.
             return DateTime.MaxValue;
+        }
+
+        /// <summary>
+        /// The value stored under the key, or null when the key is absent.
+        /// </summary>
+        public static TValue GetValueOrNull<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key) where TValue : class
+        {
+            return dictionary.TryGetValue(key, out var value) ? value : null;
         }
     }
 }

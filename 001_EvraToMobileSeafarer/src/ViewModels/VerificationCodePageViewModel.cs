@@ -16,7 +16,6 @@ using EvraTo.Mobile.Seafarer.Services.Services;
 using EvraTo.Mobile.Seafarer.Utility;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static EvraTo.Mobile.Seafarer.Models.SeafarerModel;
 
 namespace EvraTo.Mobile.Seafarer.ViewModels
 {
@@ -257,7 +256,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                 IsPopUpDisplayed = false;
                             }
 
-                        }, shouldTurnOffBusy: false);
+                        }, resetBusyIndicator: false);
                     
                     
                 }
@@ -281,7 +280,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                 await Navigation.NavigateAsync("EnterEmailPage");
                             }
 
-                        }, shouldTurnOffBusy: false);
+                        }, resetBusyIndicator: false);
                 }
             }
             catch (Exception ex)
@@ -372,7 +371,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                             StatusText = SeafarerResources.AccessCodeExpiredMessage;
                         }
 
-                    }, shouldTurnOffBusy: false);
+                    }, resetBusyIndicator: false);
             }
             catch (Exception ex)
             {
@@ -434,7 +433,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                             (res) =>
                             {
                                 result = res;
-                            }, shouldTurnOffBusy: false, showErrorPopup: false);
+                            }, resetBusyIndicator: false);
 
                             if (!Equals(result, null) && result.Authenticated)
                             {
@@ -473,7 +472,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                             UpdateFailed = true;
                             StatusText = SeafarerResources.ErrorMessage;
                         }
-                    }, shouldTurnOffBusy: false);
+                    }, resetBusyIndicator: false);
             }
             catch (Exception ex)
             {
