@@ -154,7 +154,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // The result callback assigns status. If InvokeAsync fails without calling it,
                 // status keeps its previous value or stays null, and the check below throws into
                 // the catch.
-                await InvokeAsync(() => _taskService.UpdateTaskStatus(GetCurrentCancellationToken(), SelectedItem.RecipientId, TaskStatusVal), (result) => status = result, null, showBusyIndicator: true, showAlertError: false);
+                await InvokeAsync(() => _taskService.UpdateTaskStatus(GetCurrentCancellationToken(), SelectedItem.RecipientId, TaskStatusVal), (result) => status = result, null, resetBusyIndicator: true);
 
                 if (status.OperationSuccess)
                 {
@@ -172,7 +172,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, showAlert: true);
+                Exception.Error(GetType().Name, ex, silent: false);
                 IsPopUpDisplayed = false;
             }
             // Navigation and the busy flag are restored after success, failure and exceptions, but
@@ -201,7 +201,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 int TaskStatusVal = Convert.ToInt32(TaskStatus.Completed);
                 Busy = true;
 
-                await InvokeAsync(() => _taskService.UpdateTaskStatus(GetCurrentCancellationToken(), SelectedItem.RecipientId, TaskStatusVal), (result) => status = result, null, showBusyIndicator: true, showAlertError: false);
+                await InvokeAsync(() => _taskService.UpdateTaskStatus(GetCurrentCancellationToken(), SelectedItem.RecipientId, TaskStatusVal), (result) => status = result, null, resetBusyIndicator: true);
                 if (status.OperationSuccess)
                 {
                     // Button flags must be set before RenderPage, which reads
@@ -236,7 +236,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, showAlert: true);
+                Exception.Error(GetType().Name, ex, silent: false);
                 IsPopUpDisplayed = false;
             }
             AllowNavigation = true;
@@ -264,7 +264,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // Cleared first, so a failed fetch leaves no stale content from an earlier call
                 // for MarkTaskComplete to re-render.
                 CampaignCMS = null;
-                await InvokeAsync(() => _taskService.GetTaskCampaignDetail(campaignDetail.CampaignId, campaignDetail.CampaignToken, campaignDetail.CDNHash, GetCurrentCancellationToken()), (result) => CampaignCMS = result, null, showBusyIndicator: true, showAlertError: true);
+                await InvokeAsync(() => _taskService.GetTaskCampaignDetail(campaignDetail.CampaignId, campaignDetail.CampaignToken, campaignDetail.CDNHash, GetCurrentCancellationToken()), (result) => CampaignCMS = result, null, resetBusyIndicator: true);
                 if (CampaignCMS.IsNotNullOrWhiteSpace())
                 {
                     RenderPage(CampaignCMS);
@@ -274,7 +274,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             catch (Exception ex)
             {
                 IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, showAlert: true);
+                Exception.Error(GetType().Name, ex, silent: false);
                 IsPopUpDisplayed = false;
                 return false;
             }
@@ -342,7 +342,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         async Task GetCampaignDetail(string taskId)
         {
             UserTaskDetail userTaskDetail = new UserTaskDetail();
-            await InvokeAsync(() => _taskService.GetTaskCampaignDetailsByTaskId(taskId, GetCurrentCancellationToken()), (result) => { userTaskDetail = result; }, null, showBusyIndicator: true, showAlertError: false);
+            await InvokeAsync(() => _taskService.GetTaskCampaignDetailsByTaskId(taskId, GetCurrentCancellationToken()), (result) => { userTaskDetail = result; }, null, resetBusyIndicator: true);
             if (userTaskDetail != null && userTaskDetail.CampaignData != null)
             {
                 CampaignDetail = userTaskDetail.CampaignData;

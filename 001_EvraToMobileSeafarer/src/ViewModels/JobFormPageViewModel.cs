@@ -129,7 +129,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     , (result) =>
                     {
                         jotForm = result;
-                    }, busyIndicator: true, shouldShowNoConnectionPopUp: true);
+                    }, resetBusyIndicator: true);
 
                 Source =(WebViewSource)(jotForm?.Url + "/");
             }

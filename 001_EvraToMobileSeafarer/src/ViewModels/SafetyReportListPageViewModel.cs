@@ -126,7 +126,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 Result<List<SafetyIncident>> result = new Result<List<SafetyIncident>>();
                 // result is only replaced if InvokeAsync invokes the callback.
-                await InvokeAsync(() => _securityService.GetAllSafetyIncident(isCached, GetCurrentCancellationToken()), data => result = data, leavebusyalone: leavebusyalone);
+                await InvokeAsync(() => _securityService.GetAllSafetyIncident(isCached, GetCurrentCancellationToken()), data => result = data, leaveBusyFlagAlone: leavebusyalone);
 
                 if (result != null)
                 {
