@@ -39,9 +39,18 @@ namespace EvraTo.Mobile.Seafarer.Tests.SharedApp
         public void DatesAreShownWithTheirDaySuffix()
         {
             var converter = new TextToExpectedDateFormatConverter();
-            Assert.Equal("21st Jan 2024", Convert(converter, "2024-01-21"));
-            Assert.Equal("12th Jan 2024 03:04 PM", Convert(converter, "2024-01-12T15:04:00", "time"));
-            Assert.Null(Convert(converter, "not a date"));
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                Assert.Equal("21st Jan 2024", Convert(converter, "2024-01-21"));
+                Assert.Equal("12th Jan 2024 03:04 PM", Convert(converter, "2024-01-12T15:04:00", "time"));
+                Assert.Null(Convert(converter, "not a date"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
