@@ -61,6 +61,14 @@ namespace EvraTo.Mobile.Seafarer.Tests.SharedApp
         }
 
         [Fact]
+        public void FilesOpenWithTheMimeTypeOfTheirExtension()
+        {
+            Assert.Equal("application/pdf", FileExtensionString.GetMimeTypeForExtension(".PDF"));
+            Assert.Equal("image/jpeg", FileExtensionString.GetMimeTypeForExtension("jpg"));
+            Assert.Equal("application/octet-stream", FileExtensionString.GetMimeTypeForExtension(".xyz"));
+        }
+
+        [Fact]
         public void BooleanInversionTurnsTrueToFalseAndAnythingElseToTrue()
         {
             var converter = new BooleanInversionConverter();
