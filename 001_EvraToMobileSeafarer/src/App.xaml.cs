@@ -116,6 +116,7 @@ namespace EvraTo.Mobile.Seafarer
             containerRegistry.RegisterForNavigation<DocumentMetaDataPage, DocumentMetaDataPageViewModel>();
             containerRegistry.RegisterForNavigation<EventDetailPage, EventDetailPageViewModel>();
             containerRegistry.RegisterForNavigation<ExpenseOverviewPage, ExpenseOverviewPageViewModel>();
+            containerRegistry.RegisterForNavigation<ExpiringCertsUploadPage, ExpiringCertsUploadPageViewModel>();
             containerRegistry.RegisterForNavigation<ForgotPasswordPage, ForgotPasswordPageViewModel>();
             containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
             containerRegistry.RegisterForNavigation<JobFormPage, JobFormPageViewModel>();
@@ -172,7 +173,6 @@ namespace EvraTo.Mobile.Seafarer
             // Pages with no view model of their own
             containerRegistry.RegisterForNavigation<AppraisalPage>();
             containerRegistry.RegisterForNavigation<DocumentsAttachmentListPage>();
-            containerRegistry.RegisterForNavigation<ExpiringCertsUploadPage>();
             containerRegistry.RegisterForNavigation<MedicalListPage>();
             containerRegistry.RegisterForNavigation<MobilizationGuidancePage>();
             // Popups (their view models live outside the Views -> ViewModels naming rule)
