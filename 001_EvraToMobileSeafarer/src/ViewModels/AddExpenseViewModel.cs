@@ -1254,7 +1254,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 await InvokeAsync(() => _crewService.GetPrepaidDetail(GetCurrentCancellationToken()), (List<PrepaidCardDetail> result) =>
                 {
                     prepaidCardDetails = result;
-                }, handleException: false);
+                });
                 if (prepaidCardDetails != null)
                 {
                     foreach (var item in prepaidCardDetails)
@@ -1273,7 +1273,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await InvokeAsync(() => _crewService.GetBankDetailsList(GetCurrentCancellationToken(), true), (List<BankDetails> result) =>
                     {
                         bankDetails = result;
-                    }, handleException: false);
+                    });
                     foreach (var item in bankDetails)
                     {
                         item.IsEnabled = this.ExpenseHeaderItem.IsEnable;
@@ -1947,7 +1947,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await this.InvokeAsync(() => _expenseService.SaveExpenseAsync(addExpenseRequest, CancellationToken.None), (ExpenseHeader res) =>
                     {
                         result = res;
-                    }, handleException: false);
+                    });
                 }
             }
             catch (Exception ex)
@@ -2322,7 +2322,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     (CrewMemberDetails result) =>
                     {
                         crewMemberDetails = result;
-                    }, handleException: false);
+                    });
 
                 if (crewMemberDetails != null)
                 {
@@ -2401,7 +2401,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         await this.InvokeAsync(() => _expenseService.SaveExpenseHeaderAsync(addExpenseHeaderRequest, CancellationToken.None), (ExpenseHeader res) =>
                         {
                             result = res;
-                        }, handleException: false);
+                        });
                     }
                     else if (expenseHeaderItem.Entity != null && expenseHeaderItem.Entity.Id > 0)
                     {
@@ -2438,7 +2438,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         {
                             await this.InvokeAsync(() => _expenseService.UpdateExpenseHeaderOffice(updatecontract, CancellationToken.None), (ExpenseUpdateRequest res) =>
                             {
-                            }, handleException: false);
+                            });
                         }
 
                         return;
@@ -2469,7 +2469,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                 await this.InvokeAsync(() => this._expenseService.SaveExpenseDetailsAsync(ExpenseItem, CancellationToken.None), (ExpenseDetail res) =>
                                 {
                                     detail = res;
-                                }, handleException: false);
+                                });
                             }
                             else
                             {
@@ -2481,7 +2481,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                 await this.InvokeAsync(() => _expenseService.DeleteExpenseDetailItemAsync(ExpenseItem, CancellationToken.None), (ExpenseDetail res) =>
                                 {
                                     detail = res;
-                                }, handleException: false);
+                                });
                             }
                         }
                     }
@@ -2552,7 +2552,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await this.InvokeAsync(() => _expenseService.GetExpenseImageByIdAsync(imageRequest.Id.Value, CancellationToken.None), (Stream res) =>
                     {
                         resultStream = res;
-                    }, handleException: false);
+                    });
 
                     if (resultStream != null)
                     {
@@ -2637,7 +2637,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                             await this.InvokeAsync(() => _expenseService.UpdateExpenseImageAsync(updateExpenseDetailRequest, CancellationToken.None), (ExpenseImage res) =>
                             {
                                 expenseImage = res;
-                            }, handleException: false);
+                            });
 
                             // Removed locally whatever the server returned.
                             this.SelectedLineItem.AttachmentDetails.Remove(imageRequest);
@@ -2697,7 +2697,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                             await this.InvokeAsync(() => this._expenseService.DeleteExpenseDetailItemAsync(expenseUpdateItemRequest, CancellationToken.None), (ExpenseDetail res) =>
                             {
                                 detail = res;
-                            }, handleException: false);
+                            });
                         }
 
                         if (detail != null)
@@ -2732,7 +2732,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             await this.InvokeAsync(() => _expenseService.GetExpenseByHeaderIdAsync(headerId, CancellationToken.None), (ExpenseHeader res) =>
             {
                 expense = res;
-            }, handleException: false);
+            });
 
             if (expense.Id > 0)
             {
