@@ -96,6 +96,7 @@ namespace EvraTo.Mobile.Seafarer
             containerRegistry.RegisterForNavigation<AddEditPlaceOfBirthPage, AddEditPlaceOfBirthPageViewModel>();
             containerRegistry.RegisterForNavigation<AddExpense, AddExpenseViewModel>();
             containerRegistry.RegisterForNavigation<AppointmentPage, AppointmentPageViewModel>();
+            containerRegistry.RegisterForNavigation<AppraisalPage, AppraisalPageViewModel>();
             containerRegistry.RegisterForNavigation<AppraisalDetailsPage, AppraisalDetailsPageViewModel>();
             containerRegistry.RegisterForNavigation<AvailabilityPage, AvailabilityPageViewModel>();
             containerRegistry.RegisterForNavigation<BankAccountDetailsPage, BankAccountDetailsPageViewModel>();
@@ -171,7 +172,6 @@ namespace EvraTo.Mobile.Seafarer
             containerRegistry.RegisterForNavigation<AddEditNOKDetailPage, AddEditNOKDetailPageViewModel>(PageLibrary.AddEditNextOfKinDetailPage);
             containerRegistry.RegisterForNavigation<DocUploadStatusPage, DocUploadStatusPageViewModel>(PageLibrary.DocumentUploadStatus);
             // Pages with no view model of their own
-            containerRegistry.RegisterForNavigation<AppraisalPage>();
             containerRegistry.RegisterForNavigation<DocumentsAttachmentListPage>();
             containerRegistry.RegisterForNavigation<MedicalListPage>();
             containerRegistry.RegisterForNavigation<MobilizationGuidancePage>();
