@@ -90,6 +90,7 @@ namespace EvraTo.Mobile.Seafarer
             containerRegistry.RegisterForNavigation<NavigationPage>();
             containerRegistry.RegisterForNavigation<MasterPage, MasterPageViewModel>();
             containerRegistry.RegisterForNavigation<AcceptedNextAssignmentDetailPage, AcceptedNextAssignmentDetailPageViewModel>();
+            containerRegistry.RegisterForNavigation<AccountSettingsPage, AccountSettingsPageViewModel>();
             containerRegistry.RegisterForNavigation<AddEditAirportPage, AddEditAirportPageViewModel>();
             containerRegistry.RegisterForNavigation<AddEditBankDetailsPage, AddEditBankDetailsPageViewModel>();
             containerRegistry.RegisterForNavigation<AddEditCompanionPage, AddEditCompanionPageViewModel>();
@@ -154,6 +155,7 @@ namespace EvraTo.Mobile.Seafarer
             containerRegistry.RegisterForNavigation<SeafarerTravelDetailsPage, SeafarerTravelDetailsPageViewModel>();
             containerRegistry.RegisterForNavigation<SecurityAndTaxUpdatePage, SecurityAndTaxUpdatePageViewModel>();
             containerRegistry.RegisterForNavigation<ShipMoneyRegistrationPage, ShipMoneyRegistrationPageViewModel>();
+            containerRegistry.RegisterForNavigation<TasksDetailsPage, TasksDetailsPageViewModel>();
             containerRegistry.RegisterForNavigation<UpdateContactDetailsPage, UpdateContactDetailsPageViewModel>();
             containerRegistry.RegisterForNavigation<UpdateMobileNumberPage, UpdateMobileNumberPageViewModel>();
             containerRegistry.RegisterForNavigation<VLoyaltyPage, VLoyaltyPageViewModel>();
