@@ -114,8 +114,11 @@ namespace EvraTo.Mobile.Seafarer
             containerRegistry.RegisterForNavigation<DataConsentPage, DataConsentPageViewModel>();
             containerRegistry.RegisterForNavigation<DocGuidlinesContainerPage, DocGuidlinesContainerPageViewModel>();
             containerRegistry.RegisterForNavigation<DocUploadListPage, DocUploadListPageViewModel>();
+            containerRegistry.RegisterForNavigation<DocUploadMetaDataPage, DocUploadMetaDataPageViewModel>();
             containerRegistry.RegisterForNavigation<DocumentAndCertPage, DocumentAndCertPageViewModel>();
             containerRegistry.RegisterForNavigation<DocumentMetaDataPage, DocumentMetaDataPageViewModel>();
+            containerRegistry.RegisterForNavigation<EditPPEDetailsPage, EditPPEDetailsPageViewModel>();
+            containerRegistry.RegisterForNavigation<EnterEmailPage, EnterEmailPageViewModel>();
             containerRegistry.RegisterForNavigation<EventDetailPage, EventDetailPageViewModel>();
             containerRegistry.RegisterForNavigation<ExpenseOverviewPage, ExpenseOverviewPageViewModel>();
             containerRegistry.RegisterForNavigation<ExpiringCertsUploadPage, ExpiringCertsUploadPageViewModel>();
@@ -158,6 +161,7 @@ namespace EvraTo.Mobile.Seafarer
             containerRegistry.RegisterForNavigation<TasksDetailsPage, TasksDetailsPageViewModel>();
             containerRegistry.RegisterForNavigation<UpdateContactDetailsPage, UpdateContactDetailsPageViewModel>();
             containerRegistry.RegisterForNavigation<UpdateMobileNumberPage, UpdateMobileNumberPageViewModel>();
+            containerRegistry.RegisterForNavigation<VCarePage, VCarePageViewModel>();
             containerRegistry.RegisterForNavigation<VLoyaltyPage, VLoyaltyPageViewModel>();
             containerRegistry.RegisterForNavigation<VerificationCodePage, VerificationCodePageViewModel>();
             containerRegistry.RegisterForNavigation<VesselDetailsPage, VesselDetailsPageViewModel>();

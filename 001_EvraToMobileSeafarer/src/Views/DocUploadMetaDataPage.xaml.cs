@@ -1,0 +1,13 @@
+using Xamarin.Forms.Xaml;
+
+namespace EvraTo.Mobile.Seafarer.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DocUploadMetaDataPage : BaseViewMasterDetail
+    {
+        public DocUploadMetaDataPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
