@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 using Prism.Mvvm;
 
 namespace EvraTo.Mobile.Seafarer.Models
@@ -47,6 +48,14 @@ namespace EvraTo.Mobile.Seafarer.Models
         {
             get => _isExpanded;
             set => SetProperty(ref _isExpanded, value);
+        }
+
+        /// <summary>
+        /// The message as JSON, the form a push message carries it in.
+        /// </summary>
+        public override string ToString()
+        {
+            return JsonConvert.SerializeObject(this);
         }
     }
 }
