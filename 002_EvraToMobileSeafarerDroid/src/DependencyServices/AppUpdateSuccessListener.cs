@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Util;
 using Com.Google.Android.Play.Core.Appupdate;
 using Com.Google.Android.Play.Core.Common;
+using Com.Google.Android.Play.Core.Install.Model;
 using Com.Google.Android.Play.Core.Tasks;
 using System;
 using EvraTo.Mobile.Seafarer.Services;

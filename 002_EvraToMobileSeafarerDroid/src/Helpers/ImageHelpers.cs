@@ -5,7 +5,6 @@ using Android.Graphics;
 using Android.Media;
 using Android.Net;
 using Android.OS;
-using FFImageLoading.Work;
 using Java.IO;
 using Android.Provider;
 using MediaStore = Android.Provider.MediaStore;

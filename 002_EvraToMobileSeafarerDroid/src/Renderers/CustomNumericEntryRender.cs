@@ -1,6 +1,5 @@
 using EvraTo.Mobile.Seafarer.CustomControls;
 using EvraTo.Mobile.Seafarer.Droid.Renderers;
-using EvraTo.Mobile.Seafarer.Keyboards;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using NumbersKeyboard = Android.Text.Method.DigitsKeyListener;

@@ -3,7 +3,6 @@ using Android.Text;
 using Android.Views;
 using EvraTo.Mobile.Seafarer.CustomControls;
 using EvraTo.Mobile.Seafarer.Droid.Renderers;
-using Telerik.XamarinForms.InputRenderer.Android;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 

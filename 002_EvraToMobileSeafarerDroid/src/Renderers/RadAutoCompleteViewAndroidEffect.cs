@@ -1,5 +1,4 @@
 using Android.AccessibilityServices;
-using Telerik.XamarinForms.InputRenderer.Android;
 using EvraTo.Mobile.Seafarer.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

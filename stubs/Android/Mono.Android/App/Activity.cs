@@ -35,6 +35,8 @@ namespace Android.App
 
         public Application Application => (Application)Application.Context;
 
+        public Android.Views.Window Window { get; } = new Android.Views.Window();
+
         public ActivityLifecycle Lifecycle { get; internal set; }
 
         public bool IsFinishing { get; private set; }

@@ -118,6 +118,15 @@ namespace Android.Graphics
                 return null;
             }
         }
+
+        /// <summary>
+        /// Decodes an encoded image, or gives null when the bytes can't be decoded.
+        /// </summary>
+        public static Bitmap DecodeByteArray(byte[] data, int offset, int length)
+        {
+            var pixels = SKBitmap.Decode(new ReadOnlySpan<byte>(data, offset, length));
+            return pixels == null ? null : new Bitmap(pixels);
+        }
     }
 
     public class Matrix : Java.Lang.Object

@@ -48,12 +48,13 @@ namespace WindowsAzure.Messaging.NotificationHubs
         }
 
         /// <summary>
-        /// Registers the device's installation (its id and push channel) with the hub.
+        /// Registers the device's installation (its id and push channel) with the hub. The hub is never
+        /// reached, so its connection string (a secret the app is built with) is not checked.
         /// </summary>
         public static void Start(Android.App.Application application, string hubName, string connectionString)
         {
-            if (string.IsNullOrEmpty(hubName) || string.IsNullOrEmpty(connectionString))
-                throw new ArgumentException("A hub name and a connection string are required.");
+            if (string.IsNullOrEmpty(hubName))
+                throw new ArgumentException("A hub name is required.");
             HubName = hubName;
             InstallationId = InstallationId ?? Guid.NewGuid().ToString();
             PushChannel = PushChannel ?? Guid.NewGuid().ToString("N");

@@ -1,5 +1,5 @@
-// Stand-in for the rest of Android.Views of Mono.Android used by the head: the texture view, window
-// manager, keys, action modes and menus.
+// Stand-in for the rest of Android.Views of Mono.Android used by the head: the texture view, windows and
+// the window manager, keys, action modes and menus.
 using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
@@ -40,6 +40,24 @@ namespace Android.Views
     internal sealed class WindowManager : Java.Lang.Object, IWindowManager
     {
         public Display DefaultDisplay { get; } = new Display();
+    }
+
+    [System.Flags]
+    public enum WindowManagerFlags
+    {
+        Fullscreen = 0x400,
+    }
+
+    /// <summary>
+    /// An activity's window; its flags say how it shows (full screen hides the status bar).
+    /// </summary>
+    public class Window : Java.Lang.Object
+    {
+        public WindowManagerFlags Flags { get; private set; }
+
+        public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
+
+        public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
     }
 
     /// <summary>
