@@ -490,7 +490,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
         /// <summary>
         /// This builds a 20-unit Font Awesome glyph icon. It requires a
-        /// "FontAwesomeSolidFontFamily" OnPlatform&lt;string&gt; in the application resources, or
+        /// "FontAwesomeSolidFontFamily" string in the application resources, or
         /// the cast throws. The colour is bound dynamically, so a change to "SecondaryColor"
         /// restyles the icons that already exist.
         /// </summary>
@@ -498,7 +498,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         {
             FontImageSource imageSource = new FontImageSource
             {
-                FontFamily = (OnPlatform<string>)Xamarin.Forms.Application.Current.Resources["FontAwesomeSolidFontFamily"],
+                FontFamily = (string)Xamarin.Forms.Application.Current.Resources["FontAwesomeSolidFontFamily"],
                 Glyph = icon,
                 Size = 20
             };

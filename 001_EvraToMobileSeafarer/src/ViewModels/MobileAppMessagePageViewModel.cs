@@ -583,7 +583,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             return new Xamarin.Forms.FontImageSource
             {
                 Color = color,
-                FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["FontAwesomeSolidFontFamily"],
+                FontFamily = (string)Application.Current.Resources["FontAwesomeSolidFontFamily"],
                 Glyph = "\uF1DE",
                 Size = 20
             };

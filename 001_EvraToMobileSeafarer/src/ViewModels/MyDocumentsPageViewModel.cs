@@ -442,7 +442,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             return new FontImageSource
             {
                 Color = color, // use the appropriate Color here
-                FontFamily = (OnPlatform<string>)Application.Current.Resources["FontAwesomeSolidFontFamily"],
+                FontFamily = (string)Application.Current.Resources["FontAwesomeSolidFontFamily"],
                 Glyph = "\uf1de",
                 Size = 20
             };
