@@ -74,17 +74,37 @@ namespace Telerik.XamarinForms.Input
             propertyChanged: (bindable, oldValue, newValue) =>
             {
                 if (newValue is DateTime date)
-                    ((RadDatePicker)bindable)._picker.MinimumDate = date;
+                    ((RadDatePicker)bindable).SetRange(date, null);
             });
 
         public static readonly BindableProperty MaximumDateProperty = BindableProperty.Create(nameof(MaximumDate), typeof(DateTime?), typeof(RadDatePicker),
             propertyChanged: (bindable, oldValue, newValue) =>
             {
                 if (newValue is DateTime date)
-                    ((RadDatePicker)bindable)._picker.MaximumDate = date;
+                    ((RadDatePicker)bindable).SetRange(null, date);
             });
 
         private readonly DatePicker _picker = new DatePicker();
+
+        /// <summary>
+        /// Either bound may be set first, in any order (a bound not set yet is the default date), so
+        /// the other one gives way rather than the picker refusing it.
+        /// </summary>
+        private void SetRange(DateTime? minimum, DateTime? maximum)
+        {
+            if (minimum is DateTime min)
+            {
+                if (_picker.MaximumDate < min)
+                    _picker.MaximumDate = min;
+                _picker.MinimumDate = min;
+            }
+            if (maximum is DateTime max)
+            {
+                if (_picker.MinimumDate > max)
+                    _picker.MinimumDate = max;
+                _picker.MaximumDate = max;
+            }
+        }
 
         public RadDatePicker()
         {
