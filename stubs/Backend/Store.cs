@@ -85,10 +85,17 @@ namespace SeafarerBackend
 
         #region Sessions
 
-        /// <summary>Finds the user of a live bearer token and keeps it for the request.</summary>
+        /// <summary>
+        /// Finds the user of a live bearer token and keeps it for the request. The schedule and
+        /// calendar calls send the token in a header named "Bearer" instead of Authorization.
+        /// </summary>
         public bool Authenticate(HttpContext ctx)
         {
             var header = ctx.Request.Headers.Authorization.ToString();
+            if (string.IsNullOrEmpty(header) && ctx.Request.Headers.TryGetValue("Bearer", out var bearer))
+            {
+                header = "Bearer " + bearer;
+            }
             if (!header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase)
                 || !_accessTokens.TryGetValue(header.Substring(7).Trim(), out var session)
                 || session.Expires < DateTime.UtcNow)
