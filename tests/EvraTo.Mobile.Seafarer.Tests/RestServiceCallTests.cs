@@ -10,11 +10,18 @@ using Xunit;
 
 namespace EvraTo.Mobile.Seafarer.Tests
 {
-    public class RestServiceCallTests
+    [Collection(AndroidCollection.Name)]
+    public sealed class RestServiceCallTests : IDisposable
     {
-        public RestServiceCallTests()
+        /// <summary>
+        /// RestServiceCall takes its HttpClient from Xamarin.Forms' DependencyService, which is
+        /// set up when the app starts.
+        /// </summary>
+        private readonly AndroidApp _app = new AndroidApp();
+
+        public void Dispose()
         {
-            HeadlessPlatform.Init();
+            _app.Dispose();
         }
 
         [Fact]

@@ -10,11 +10,18 @@ using Xunit;
 
 namespace EvraTo.Mobile.Seafarer.Tests
 {
-    public class ServiceClientTests
+    [Collection(AndroidCollection.Name)]
+    public sealed class ServiceClientTests : IDisposable
     {
-        public ServiceClientTests()
+        /// <summary>
+        /// RestServiceCall takes its HttpClient from Xamarin.Forms' DependencyService, which is
+        /// set up when the app starts.
+        /// </summary>
+        private readonly AndroidApp _app = new AndroidApp();
+
+        public void Dispose()
         {
-            HeadlessPlatform.Init();
+            _app.Dispose();
         }
 
         [Fact]
