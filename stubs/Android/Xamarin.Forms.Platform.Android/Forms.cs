@@ -43,7 +43,7 @@ namespace Xamarin.Forms
                 throw new InvalidOperationException("Forms.Init must run on the main thread.");
             Context = activity;
             Device.PlatformServices = new AndroidPlatformServices(activity, Looper.MainLooper);
-            Device.Info = new AndroidDeviceInfo();
+            Device.Info = new AndroidDeviceInfo(activity);
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new ResourcesProvider());
             DependencyService.RegisterSingleton<IDeserializer>(new Deserializer(activity));

@@ -175,20 +175,23 @@ namespace Xamarin.Forms.Platform.Android
     }
 
     /// <summary>
-    /// A portrait phone screen of 360 x 780 dp at 3 pixels per dp.
+    /// The device's portrait phone screen (360 x 780 dp at 3 pixels per dp), as the context's display metrics give it.
     /// </summary>
     internal sealed class AndroidDeviceInfo : DeviceInfo
     {
-        public AndroidDeviceInfo()
+        private readonly global::Android.Util.DisplayMetrics _metrics;
+
+        public AndroidDeviceInfo(Context context)
         {
+            _metrics = context.Resources.DisplayMetrics;
             CurrentOrientation = DeviceOrientation.Portrait;
         }
 
-        public override Size PixelScreenSize => new Size(1080, 2340);
+        public override Size PixelScreenSize => new Size(_metrics.WidthPixels, _metrics.HeightPixels);
 
-        public override Size ScaledScreenSize => new Size(360, 780);
+        public override Size ScaledScreenSize => new Size(_metrics.WidthPixels / _metrics.Density, _metrics.HeightPixels / _metrics.Density);
 
-        public override double ScalingFactor => 3;
+        public override double ScalingFactor => _metrics.Density;
     }
 
     /// <summary>

@@ -110,8 +110,8 @@ namespace AndroidHost
                 text.AppendLine("toast: " + toast);
             _toastsSeen = toasts.Count;
             var intents = Instrumentation.StartedIntents;
-            foreach (var intent in intents.Skip(_intentsSeen))
-                text.AppendLine("opened: " + (intent.Data != null ? intent.Action + " " + intent.Data : intent.Action));
+            foreach (var intent in intents.Skip(_intentsSeen).Select(Asked))
+                text.AppendLine("opened: " + (intent.Data != null ? intent.Action + " " + intent.Data : intent.Action) + (intent.Type != null ? " (" + intent.Type + ")" : ""));
             _intentsSeen = intents.Count;
             var request = Instrumentation.PendingRequest;
             if (request != null)

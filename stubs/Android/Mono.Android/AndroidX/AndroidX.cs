@@ -1,5 +1,6 @@
-// Stand-in for the AndroidX bindings of Mono.Android used by the head: FileProvider, ContextCompat and
-// AppCompatActivity.
+// Stand-in for the AndroidX bindings used by the head and Xamarin.Essentials: FileProvider, ContextCompat,
+// PermissionChecker, ActivityCompat and AppCompatActivity. They live here, beside the content resolver that reads
+// FileProvider addresses; the Xamarin.AndroidX.Core stand-in forwards its types to them.
 using System;
 using Android.Content;
 using Android.Content.PM;
@@ -26,7 +27,7 @@ namespace AndroidX.Core.Content
         /// </summary>
         internal static string Resolve(Android.Net.Uri uri)
         {
-            if (uri.Scheme != "content" || uri.Authority == null || !uri.Authority.EndsWith(".fileprovider", StringComparison.Ordinal))
+            if (uri.Scheme != "content" || uri.Authority == null || !uri.Authority.EndsWith(".fileprovider", StringComparison.OrdinalIgnoreCase))
                 return null;
             string path = uri.Path;
             string prefix = "/" + RootName;
@@ -37,6 +38,24 @@ namespace AndroidX.Core.Content
     public static class ContextCompat
     {
         public static Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
+    }
+
+    public static class PermissionChecker
+    {
+        /// <summary>
+        /// 0 when the permission is granted, -1 when it is denied.
+        /// </summary>
+        public static int CheckSelfPermission(Context context, string permission) => (int)context.CheckSelfPermission(permission);
+    }
+}
+
+namespace AndroidX.Core.App
+{
+    public static class ActivityCompat
+    {
+        public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
+
+        public static bool ShouldShowRequestPermissionRationale(Android.App.Activity activity, string permission) => activity.ShouldShowRequestPermissionRationale(permission);
     }
 }
 

@@ -1,10 +1,13 @@
 // Stand-in for Android.App.Activity of Mono.Android: a screen of the app with Android's lifecycle
 // callbacks, which the system (Instrumentation) calls in Android's order.
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Runtime;
+using Java.Interop;
 
 namespace Android.App
 {
@@ -41,33 +44,21 @@ namespace Android.App
 
         public bool IsTaskRoot => true;
 
-        protected virtual void OnCreate(Bundle savedInstanceState)
-        {
-        }
+        protected virtual void OnCreate(Bundle savedInstanceState) => Application?.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
 
-        protected virtual void OnStart()
-        {
-        }
+        protected virtual void OnStart() => Application?.Dispatch(c => c.OnActivityStarted(this));
 
         protected virtual void OnRestart()
         {
         }
 
-        protected virtual void OnResume()
-        {
-        }
+        protected virtual void OnResume() => Application?.Dispatch(c => c.OnActivityResumed(this));
 
-        protected virtual void OnPause()
-        {
-        }
+        protected virtual void OnPause() => Application?.Dispatch(c => c.OnActivityPaused(this));
 
-        protected virtual void OnStop()
-        {
-        }
+        protected virtual void OnStop() => Application?.Dispatch(c => c.OnActivityStopped(this));
 
-        protected virtual void OnDestroy()
-        {
-        }
+        protected virtual void OnDestroy() => Application?.Dispatch(c => c.OnActivityDestroyed(this));
 
         protected virtual void OnNewIntent(Intent intent)
         {
@@ -80,6 +71,21 @@ namespace Android.App
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
         }
+
+        /// <summary>
+        /// Asks the user for permissions; the answers come back through OnRequestPermissionsResult. The stand-in
+        /// device has granted what the app's manifest asks for, so Android answers at once, without a dialog.
+        /// </summary>
+        public void RequestPermissions(string[] permissions, int requestCode)
+        {
+            var grantResults = Array.ConvertAll(permissions, CheckSelfPermission);
+            new Handler(Looper.MainLooper).Post(() => OnRequestPermissionsResult(requestCode, permissions, grantResults));
+        }
+
+        /// <summary>
+        /// True only after the user has turned the permission down; nobody has on the stand-in device.
+        /// </summary>
+        public bool ShouldShowRequestPermissionRationale(string permission) => false;
 
         /// <summary>
         /// Called before each touch or key the user makes on this activity.
@@ -167,6 +173,56 @@ namespace Android.App
     /// </summary>
     public class Application : Context
     {
+        private readonly List<IActivityLifecycleCallbacks> _callbacks = new List<IActivityLifecycleCallbacks>();
+        private readonly Assembly _appAssembly;
+        private AppManifest _manifest;
+
+        /// <summary>
+        /// The app's process-wide context; the app's package is the assembly of its launched activity, which holds
+        /// its AndroidManifest.xml.
+        /// </summary>
+        internal Application(Assembly appAssembly)
+        {
+            _appAssembly = appAssembly;
+        }
+
         public static Context Context { get; internal set; }
+
+        internal AppManifest Manifest => _manifest ?? (_manifest = AppManifest.Load(_appAssembly));
+
+        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback)
+        {
+            lock (_callbacks)
+                _callbacks.Add(callback);
+        }
+
+        internal void Dispatch(Action<IActivityLifecycleCallbacks> callback)
+        {
+            IActivityLifecycleCallbacks[] callbacks;
+            lock (_callbacks)
+                callbacks = _callbacks.ToArray();
+            foreach (var c in callbacks)
+                callback(c);
+        }
+
+        /// <summary>
+        /// Told of every activity's lifecycle, after the activity's own callback.
+        /// </summary>
+        public interface IActivityLifecycleCallbacks : IJavaObject, IDisposable, IJavaPeerable
+        {
+            void OnActivityCreated(Activity activity, Bundle savedInstanceState);
+
+            void OnActivityDestroyed(Activity activity);
+
+            void OnActivityPaused(Activity activity);
+
+            void OnActivityResumed(Activity activity);
+
+            void OnActivitySaveInstanceState(Activity activity, Bundle outState);
+
+            void OnActivityStarted(Activity activity);
+
+            void OnActivityStopped(Activity activity);
+        }
     }
 }

@@ -54,7 +54,7 @@ namespace Android.App
         public static Activity NewActivity(Type activityType, Intent intent)
         {
             if (Application.Context == null)
-                Application.Context = new Application();
+                Application.Context = new Application(activityType.Assembly);
             var activity = (Activity)Activator.CreateInstance(activityType);
             activity.Intent = intent ?? new Intent(Intent.ActionMain);
             return activity;

@@ -1,5 +1,6 @@
-// Stand-in for Android.Content.Context of Mono.Android: the app's access to system services, its files,
+// Stand-in for Android.Content.Context of Mono.Android: the app's access to system services, its package, files,
 // content and other activities.
+using System.IO;
 using Android.Content.PM;
 
 namespace Android.Content
@@ -14,12 +15,35 @@ namespace Android.Content
 
         public virtual ContentResolver ContentResolver => ContentResolver.Instance;
 
+        public virtual string PackageName => AppManifest.Current.Package;
+
+        public virtual PackageManager PackageManager => PackageManager.Instance;
+
+        public virtual ApplicationInfo ApplicationInfo => new ApplicationInfo(AppManifest.Current);
+
+        public virtual Android.Content.Res.Resources Resources => Android.Content.Res.Resources.Instance;
+
+        /// <summary>
+        /// The app's private cache, beside its files.
+        /// </summary>
+        public virtual Java.IO.File CacheDir => Folder(Path.Combine(Android.OS.DataFolder.Root, "cache"));
+
+        /// <summary>
+        /// The app's cache on shared storage (Android/data/&lt;package&gt;/cache).
+        /// </summary>
+        public virtual Java.IO.File ExternalCacheDir => Folder(Path.Combine(AppExternalRoot, "cache"));
+
         /// <summary>
         /// The app's private files: its data folder, where PCLStorage keeps its local storage too.
         /// </summary>
         public virtual Java.IO.File FilesDir => new Java.IO.File(Android.OS.DataFolder.Root);
 
         public virtual Java.Lang.Object GetSystemService(string name) => Android.App.SystemServices.Get(name);
+
+        /// <summary>
+        /// The app's files on shared storage (Android/data/&lt;package&gt;/files), or its folder of the given type.
+        /// </summary>
+        public virtual Java.IO.File GetExternalFilesDir(string type) => Folder(Path.Combine(AppExternalRoot, "files", type ?? string.Empty));
 
         /// <summary>
         /// The app's manifest asks for the permissions it uses and the stand-in device grants them.
@@ -40,6 +64,14 @@ namespace Android.Content
         /// started.
         /// </summary>
         public virtual void StartActivity(Intent intent) => Android.App.Instrumentation.Started(intent);
+
+        private string AppExternalRoot => Path.Combine(Android.OS.Environment.ExternalStorageDirectory.Path, "Android", "data", PackageName);
+
+        private static Java.IO.File Folder(string path)
+        {
+            Directory.CreateDirectory(path);
+            return new Java.IO.File(path);
+        }
     }
 }
 

@@ -37,6 +37,8 @@ namespace Android.Content
 
         public string Action { get; set; }
 
+        public ActivityFlags Flags { get; set; }
+
         public string Type { get; set; }
 
         public Android.Net.Uri Data { get; set; }
@@ -66,7 +68,31 @@ namespace Android.Content
             return this;
         }
 
+        public Intent SetDataAndType(Android.Net.Uri data, string type)
+        {
+            Data = data;
+            Type = type;
+            return this;
+        }
+
+        public Intent SetFlags(ActivityFlags flags)
+        {
+            Flags = flags;
+            return this;
+        }
+
+        /// <summary>
+        /// The activity that would carry the intent out, or null when no app on the device can.
+        /// </summary>
+        public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm)
+        {
+            var found = pm.QueryIntentActivities(this, Android.Content.PM.PackageInfoFlags.MatchDefaultOnly);
+            return found.Count > 0 ? found[0].Component : null;
+        }
+
         public Intent PutExtra(string name, bool value) => Put(name, value);
+
+        public Intent PutExtra(string name, int value) => Put(name, value);
 
         public Intent PutExtra(string name, string value) => Put(name, value);
 
@@ -93,6 +119,15 @@ namespace Android.Content
         }
 
         public override string ToString() => $"Intent {{ act={Action}{(Type != null ? " typ=" + Type : "")}{(Data != null ? " dat=" + Data : "")} }}";
+    }
+
+    [System.Flags]
+    public enum ActivityFlags
+    {
+        GrantReadUriPermission = 0x1,
+        LaunchAdjacent = 0x1000,
+        ClearTop = 0x4000000,
+        NewTask = 0x10000000,
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for Java.IO.File of Mono.Android: a path on the local disk.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace Java.IO
@@ -7,6 +8,7 @@ namespace Java.IO
     public class File : Java.Lang.Object
     {
         private static readonly Random TempNames = new Random();
+        private static readonly List<string> ToDelete = new List<string>();
 
         public File(string pathname)
         {
@@ -20,7 +22,11 @@ namespace Java.IO
 
         public string Path { get; }
 
+        public static string Separator => System.IO.Path.DirectorySeparatorChar.ToString();
+
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
+
+        public string CanonicalPath => AbsolutePath;
 
         public bool Exists() => System.IO.File.Exists(Path) || Directory.Exists(Path);
 
@@ -53,6 +59,38 @@ namespace Java.IO
                         return new File(path);
                 }
                 catch (IOException) when (System.IO.File.Exists(path))
+                {
+                }
+            }
+        }
+
+        /// <summary>
+        /// Has the file or empty folder deleted when the app's process ends, the latest asked first.
+        /// </summary>
+        public void DeleteOnExit()
+        {
+            lock (ToDelete)
+                ToDelete.Add(AbsolutePath);
+        }
+
+        internal static void ProcessEnded()
+        {
+            string[] paths;
+            lock (ToDelete)
+            {
+                paths = ToDelete.ToArray();
+                ToDelete.Clear();
+            }
+            for (int i = paths.Length - 1; i >= 0; i--)
+            {
+                try
+                {
+                    if (Directory.Exists(paths[i]))
+                        Directory.Delete(paths[i]);
+                    else
+                        System.IO.File.Delete(paths[i]);
+                }
+                catch (IOException)
                 {
                 }
             }

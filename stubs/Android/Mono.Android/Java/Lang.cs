@@ -1,13 +1,14 @@
 // Stand-in for the Java.Lang binding of Mono.Android: the base of every bound Java object and CharSequence.
 using System;
 using Android.Runtime;
+using Java.Interop;
 
 namespace Java.Lang
 {
     /// <summary>
     /// Base of every bound Java object. Here it is a plain .NET object.
     /// </summary>
-    public class Object : IJavaObject, IDisposable
+    public class Object : IJavaObject, IDisposable, IJavaPeerable
     {
         public IntPtr Handle => IntPtr.Zero;
 

@@ -36,6 +36,8 @@ namespace Android.OS
 
         public Thread Thread { get; }
 
+        public bool IsCurrentThread => Thread == Thread.CurrentThread;
+
         /// <summary>
         /// Set when a message threw: on Android an uncaught exception on the main thread ends the app.
         /// </summary>
@@ -152,7 +154,8 @@ namespace Android.OS
 
         /// <summary>
         /// Ends the loop. The main looper ends with the app's process, and so does what the process held in
-        /// memory: a screen waiting for a result, a fingerprint authentication, the push and chat SDKs.
+        /// memory: a screen waiting for a result, a fingerprint authentication, the push and chat SDKs, and
+        /// the files it asked to have deleted on exit.
         /// </summary>
         public void Quit()
         {
@@ -165,6 +168,7 @@ namespace Android.OS
             if (this == _mainLooper)
             {
                 Android.App.Instrumentation.ProcessEnded();
+                Java.IO.File.ProcessEnded();
                 Android.Hardware.Fingerprints.FingerprintManager.ProcessEnded();
                 WindowsAzure.Messaging.NotificationHubs.NotificationHub.ProcessEnded();
                 Com.Freshchat.Consumer.Sdk.Freshchat.ProcessEnded();

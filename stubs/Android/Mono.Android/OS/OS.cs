@@ -40,17 +40,42 @@ namespace Android.OS
     }
 
     /// <summary>
-    /// What the device says it is. The stand-in device runs Android 12L (API 32): the API 33+ branches of
-    /// the head ask Xamarin.Essentials for permissions, which its netstandard build cannot grant. Tests
-    /// may set other values.
+    /// What the device says it is: a Pixel 4a running Android 13 (API 33), the head's target SDK, so the head
+    /// asks Xamarin.Essentials for its permissions. Tests may set other values.
     /// </summary>
     public static class Build
     {
         public static string Manufacturer { get; set; } = "Google";
 
+        public static string Model { get; set; } = "Pixel 4a";
+
         public static class VERSION
         {
-            public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.SV2;
+            public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.Tiramisu;
+
+            /// <summary>
+            /// The Android version the user sees, that of SdkInt.
+            /// </summary>
+            public static string Release
+            {
+                get
+                {
+                    switch (SdkInt)
+                    {
+                        case BuildVersionCodes.N: return "7.0";
+                        case BuildVersionCodes.NMr1: return "7.1";
+                        case BuildVersionCodes.O: return "8.0";
+                        case BuildVersionCodes.OMr1: return "8.1";
+                        case BuildVersionCodes.P: return "9";
+                        case BuildVersionCodes.Q: return "10";
+                        case BuildVersionCodes.R: return "11";
+                        case BuildVersionCodes.S:
+                        case BuildVersionCodes.SV2: return "12";
+                        case BuildVersionCodes.Tiramisu: return "13";
+                        default: return ((int)SdkInt - 20).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    }
+                }
+            }
         }
     }
 
@@ -87,6 +112,13 @@ namespace Android.OS
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Path.Combine(DataFolder.Root, "external"));
 
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(Path.Combine(ExternalStorageDirectory.Path, type));
+
+        /// <summary>
+        /// The state of the storage that holds the path: mounted for shared storage, unknown for any other.
+        /// </summary>
+        public static string GetExternalStorageState(Java.IO.File path) => path.AbsolutePath.StartsWith(ExternalStorageDirectory.AbsolutePath + "/", StringComparison.Ordinal) ? MediaMounted : "unknown";
+
+        public static string GetStorageState(Java.IO.File path) => GetExternalStorageState(path);
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
-// Stand-in for Android.Runtime of Mono.Android: the Java object interface, casts and generated-code helpers.
+// Stand-in for Android.Runtime of Mono.Android: the Java object interface, casts and generated-code helpers and
+// attributes.
 using System;
 
 namespace Android.Runtime
@@ -14,6 +15,22 @@ namespace Android.Runtime
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
     public sealed class GeneratedEnumAttribute : Attribute
     {
+    }
+
+    /// <summary>
+    /// Names a library's generated Resource class (on Xamarin.Essentials' Android build).
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Assembly)]
+    public sealed class ResourceDesignerAttribute : Attribute
+    {
+        public ResourceDesignerAttribute(string fullName)
+        {
+            FullName = fullName;
+        }
+
+        public string FullName { get; }
+
+        public bool IsApplication { get; set; }
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for Android.Util of Mono.Android: the log (written to logcat.txt in the app's data folder),
-// sparse arrays and units.
+// sparse arrays, display metrics and units.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,6 +32,18 @@ namespace Android.Util
         public void Append(int key, int value) => _values[key] = value;
 
         public int Get(int key) => _values.TryGetValue(key, out var value) ? value : 0;
+    }
+
+    /// <summary>
+    /// A screen's size in pixels and its density (pixels a dp).
+    /// </summary>
+    public class DisplayMetrics : Java.Lang.Object
+    {
+        public int WidthPixels { get; set; }
+
+        public int HeightPixels { get; set; }
+
+        public float Density { get; set; }
     }
 
     public enum ComplexUnitType

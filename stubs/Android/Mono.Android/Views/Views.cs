@@ -39,15 +39,27 @@ namespace Android.Views
 
     internal sealed class WindowManager : Java.Lang.Object, IWindowManager
     {
-        public Display DefaultDisplay { get; } = new Display();
+        public Display DefaultDisplay => Display.Default;
     }
 
     /// <summary>
-    /// The screen; the app is locked to portrait, so it is never rotated.
+    /// The screen: 1080 x 2340 pixels at 3 pixels a dp (360 x 780 dp), refreshed 60 times a second. The app is
+    /// locked to portrait, so it is never rotated.
     /// </summary>
     public class Display : Java.Lang.Object
     {
+        internal static readonly Display Default = new Display();
+
         public SurfaceOrientation Rotation => SurfaceOrientation.Rotation0;
+
+        public float RefreshRate => 60f;
+
+        public void GetRealMetrics(Android.Util.DisplayMetrics outMetrics)
+        {
+            outMetrics.WidthPixels = 1080;
+            outMetrics.HeightPixels = 2340;
+            outMetrics.Density = 3f;
+        }
     }
 
     public enum SurfaceOrientation
