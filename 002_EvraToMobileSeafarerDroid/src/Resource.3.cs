@@ -1,7 +1,7 @@
 namespace EvraTo.Mobile.Seafarer.Droid
 {
     /// <summary>
-    /// Ids of the app's resources that the code reads (Resources/layout/toolbar.xml).
+    /// Ids of the app's resources that the code reads (Resources/layout/toolbar.xml of the project).
     /// </summary>
     public partial class Resource
     {
