@@ -15,6 +15,7 @@ using EvraTo.Mobile.Seafarer.Interface;
 using EvraTo.Mobile.Seafarer.Resources;
 using Xamarin.Essentials;
 using Platform = Xamarin.Essentials.Platform;
+using FileProvider = AndroidX.Core.Content.FileProvider;
 
 namespace EvraTo.Mobile.Seafarer.Droid.DependencyServices
 {
