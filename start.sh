@@ -7,8 +7,8 @@ cd "$(dirname "$0")"
 port="${SEAFARER_BACKEND_PORT:-5080}"
 export SEAFARER_API="${SEAFARER_API:-http://127.0.0.1:$port/}"
 
-dotnet build stubs/Backend/Backend.csproj -nologo -v q
-dotnet build stubs/AndroidHost/AndroidHost/AndroidHost.csproj -nologo -v q
+dotnet build stubs/Backend/Backend.csproj -nologo -v q -clp:NoSummary
+dotnet build stubs/AndroidHost/AndroidHost/AndroidHost.csproj -nologo -v q -clp:NoSummary
 
 dotnet stubs/Backend/bin/Debug/net10.0/Backend.dll --port "$port" &
 backend=$!
