@@ -57,6 +57,14 @@ namespace SeafarerBackend
                 return Store.Json(new JsonObject { ["Results"] = new JsonArray(groups), ["Count"] = groups.Length, ["Success"] = true });
             });
 
+            // The campaign tasks (those that carry CampaignData) the home page shows in its carousel.
+            app.MapGet("wf/api/tasks/campaign", (HttpContext ctx) =>
+            {
+                var campaigns = List(Store.User(ctx), "tasks").Where(t => t["CampaignData"] != null && (int?)t["Status"] != 10)
+                    .Select(t => t.DeepClone()).ToArray();
+                return Store.Json(new JsonObject { ["Results"] = new JsonArray(campaigns), ["Count"] = campaigns.Length, ["Success"] = true });
+            });
+
             app.MapGet("wf/api/crew/documentsummary", (HttpContext ctx) =>
             {
                 var documents = List(Store.User(ctx), "documents").ToList();

@@ -80,8 +80,8 @@ namespace AndroidHost
                 Line(text, new Target(flyout), 0, "menu", flyout.IsPresented ? "(open)" : "(closed)");
                 if (flyout.IsPresented && flyout.Flyout != null)
                 {
-                    text.AppendLine("-- menu " + flyout.Flyout.GetType().Name);
-                    DescribeElements(text, flyout.Flyout);
+                    text.AppendLine("-- menu " + Menu(flyout).GetType().Name);
+                    DescribeElements(text, Menu(flyout));
                     text.AppendLine("-- " + page.GetType().Name);
                 }
             }
@@ -213,7 +213,7 @@ namespace AndroidHost
             {
                 targets.Add(new Target(flyout));
                 if (flyout.IsPresented && flyout.Flyout != null)
-                    targets.AddRange(Targets(flyout.Flyout));
+                    targets.AddRange(Targets(Menu(flyout)));
             }
             var page = chain.LastOrDefault();
             if (page != null)
@@ -223,6 +223,11 @@ namespace AndroidHost
             }
             return targets;
         }
+
+        /// <summary>
+        /// The menu's page on screen: a menu held in a navigation page shows that page's current page.
+        /// </summary>
+        private static Page Menu(FlyoutPage flyout) => flyout.Flyout is NavigationPage navigation ? navigation.CurrentPage : flyout.Flyout;
 
         private static IEnumerable<Target> Targets(Element root) => Walk(root, 0, true).Select(s => new Target(s.Element));
 
@@ -331,6 +336,15 @@ namespace AndroidHost
         {
             if (!list.IsEnabled)
                 throw new ScreenException($"{Name(list)} is disabled.");
+            // A tap gesture on the item's view takes the touch, as on Android; else the list gets it.
+            var root = item.View ?? (item.Cell as ViewCell)?.View;
+            var tappable = root == null ? null : new Element[] { root }.Concat(Walk(root, 0, true).Select(s => s.Element)).OfType<View>().FirstOrDefault(v => Taps(v).Any());
+            if (tappable != null && !(list is CarouselView))
+            {
+                foreach (var tap in Taps(tappable).ToList())
+                    tap.SendTapped(tappable);
+                return;
+            }
             switch (list)
             {
                 case ListView listView:
@@ -340,13 +354,6 @@ namespace AndroidHost
                     carousel.Position = item.Index;
                     return;
                 case ItemsView itemsView:
-                    var tappable = new Element[] { item.View }.Concat(Walk(item.View, 0, true).Select(s => s.Element)).OfType<View>().FirstOrDefault(v => Taps(v).Any());
-                    if (tappable != null)
-                    {
-                        foreach (var tap in Taps(tappable).ToList())
-                            tap.SendTapped(tappable);
-                        return;
-                    }
                     if (itemsView is SelectableItemsView selectable && selectable.SelectionMode == SelectionMode.Single)
                     {
                         selectable.SelectedItem = item.Data;
