@@ -413,9 +413,9 @@ namespace EvraTo.Mobile.Seafarer
             {
                 ISecurityService SecurityService = null;
                 SecurityService = Container.Resolve<ISecurityService>();
-                // Elapsed.Minutes is the minutes component, not total minutes, so it counts 0 to
-                // 59 and the one-minute idle limit applies within each hour.
-                if (stopWatch.Elapsed.Minutes >= 1 && OfficeModeVal == true)
+                // TotalMinutes counts the whole idle time, so any idle time of a minute or more
+                // ends the session.
+                if (stopWatch.Elapsed.TotalMinutes >= 1 && OfficeModeVal == true)
                 {
 
                     await SecurityService.EndSession();

@@ -132,10 +132,13 @@ namespace SeafarerBackend
             return IssueTokens(session.User);
         }
 
-        /// <summary>Ends every session of the user.</summary>
-        public void Revoke(JsonObject user)
+        /// <summary>
+        /// Ends every session of the user; with refreshOnly, issued access tokens live until they
+        /// expire (as self-contained bearer tokens do) but none is refreshed.
+        /// </summary>
+        public void Revoke(JsonObject user, bool refreshOnly = false)
         {
-            foreach (var map in new[] { _accessTokens, _refreshTokens })
+            foreach (var map in refreshOnly ? new[] { _refreshTokens } : new[] { _accessTokens, _refreshTokens })
             {
                 foreach (var key in map.Where(p => p.Value.User == user).Select(p => p.Key).ToList())
                 {

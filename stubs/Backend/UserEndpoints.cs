@@ -127,9 +127,10 @@ namespace SeafarerBackend
             app.MapGet("wf/api/user/deregistermobileaccount", (HttpContext ctx) =>
             {
                 var user = Store.User(ctx);
+                // The app then signs the device out with its still live token (registermobileapp).
                 user["password"] = null;
                 user.Remove("mobileApps");
-                store.Revoke(user);
+                store.Revoke(user, refreshOnly: true);
                 return Store.Json(new JsonObject { ["Success"] = true });
             });
         }

@@ -410,15 +410,13 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             if (this.Seafarer != null)
             {
                 OfficeModeSettings = await _settingService.GetOfficeModeSettingUser();
+                // When office mode is already on, _isPageLoad is set before the toggle, so the
+                // Toggled event raised by binding the stored value does not open the popup.
+                _isPageLoad = OfficeModeSettings != null && OfficeModeSettings.OfficeModeValue;
                 if (OfficeModeSettings == null)
                     OfficeModeEnabled = false;
                 else
                     OfficeModeEnabled = OfficeModeSettings.OfficeModeValue;
-
-                if (OfficeModeEnabled)
-                    _isPageLoad = true;
-                else
-                    _isPageLoad = false;
             }
             // With no stored language this defaults to "en". If the id is not in Language,
             // SelectedLanguage stays null and null is written to both properties.
@@ -818,7 +816,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 }
                 else
                 {
-                    App.OfficeModeVal = false;
+                    App.OfficeModeVal = IsOfficeMode;
                     // The current value is written even when the toggle came from loading, so the
                     // stored setting is rewritten with itself.
                     await _settingService.UpdateOfficeModeSetting(new OfficeMode()

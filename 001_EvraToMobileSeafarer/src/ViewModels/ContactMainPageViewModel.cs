@@ -342,16 +342,13 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             if (Seafarer != null)
             {
                 OfficeModeSettings = await _settingService.GetOfficeModeSettingUser();
+                // When office mode is already on, _isPageLoad is set before the toggle, so the
+                // Toggled event raised by binding the stored value does not open the popup.
+                _isPageLoad = OfficeModeSettings != null && OfficeModeSettings.OfficeModeValue;
                 if (OfficeModeSettings == null)
                     OfficeModeEnabled = false;
                 else
                     OfficeModeEnabled = OfficeModeSettings.OfficeModeValue;
-                // When office mode is already on at load, _isPageLoad is set so the toggle firing
-                // from the binding does not reopen the popup.
-                if (OfficeModeEnabled)
-                    _isPageLoad = true;
-                else
-                    _isPageLoad = false;
             }
         }
         public override void OnNavigatedFrom(NavigationParameters parameters)
@@ -539,7 +536,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 }
                 else
                 {
-                    App.OfficeModeVal = false;
+                    App.OfficeModeVal = IsOfficeMode;
                     // OfficeModeSettings is expected to be non-null here; when it was null at load
                     // OfficeModeEnabled is false, but a user toggle can still reach this branch.
                     await _settingService.UpdateOfficeModeSetting(new OfficeMode

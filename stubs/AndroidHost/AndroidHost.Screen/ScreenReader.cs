@@ -70,7 +70,7 @@ namespace AndroidHost
             text.Append("== ").Append(page.GetType().Name);
             if (!string.IsNullOrEmpty(page.Title))
                 text.Append(" \"").Append(page.Title).Append('"');
-            if (navigation != null && navigation.Navigation.NavigationStack.Count > 1 && NavigationPage.GetHasBackButton(page))
+            if (navigation != null && navigation.Navigation.NavigationStack.Count > 1 && NavigationPage.GetHasNavigationBar(page) && NavigationPage.GetHasBackButton(page))
                 text.Append(" (back arrow)");
             if (page.IsBusy)
                 text.Append(" (busy)");
