@@ -154,11 +154,14 @@ namespace SeafarerBackend
             Languages(store).FirstOrDefault(l => string.Equals((string)l["Id"], id, StringComparison.OrdinalIgnoreCase)
                 && (variation == null || string.Equals((string)l["Variation"], variation, StringComparison.OrdinalIgnoreCase)));
 
-        /// <summary>One dictionary entry: the template key and, when translated, its value in the language.</summary>
+        /// <summary>
+        /// One dictionary entry: the template key (in lower case, as the app looks keys up) and,
+        /// when translated, its value in the language.
+        /// </summary>
         private static JsonObject Entry(JsonNode language, string key, string value) => new JsonObject
         {
             ["Id"] = "tpl-" + key,
-            ["Key"] = key,
+            ["Key"] = key.ToLowerInvariant(),
             ["Application"] = "VCrewConnect",
             ["ApplicationName"] = "VCrewConnect",
             ["IsLanguageSelector"] = false,

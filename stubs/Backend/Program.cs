@@ -17,7 +17,8 @@ namespace SeafarerBackend
 {
     /// <summary>
     /// Serves every base URI of the app under its own path prefix (wf/, token/, compliance/ ...) on
-    /// 127.0.0.1. The port is `--port N`, else SEAFARER_BACKEND_PORT, else 5080.
+    /// 127.0.0.1. The port is `--port N`, else SEAFARER_BACKEND_PORT, else 5080; access tokens
+    /// live SEAFARER_TOKEN_SECONDS, else the seed's tokenLifetimeSeconds.
     /// </summary>
     public static class Backend
     {
@@ -32,6 +33,11 @@ namespace SeafarerBackend
             }
             using (var host = Start(port))
             {
+                // SEAFARER_TOKEN_SECONDS shortens the access tokens' life, to see the app refresh them.
+                if (int.TryParse(Environment.GetEnvironmentVariable("SEAFARER_TOKEN_SECONDS"), out var seconds))
+                {
+                    host.Store.TokenLifetime = TimeSpan.FromSeconds(seconds);
+                }
                 Console.WriteLine($"Backend stand-in listening on {host.BaseUrl} (Ctrl+C to stop)");
                 host.WaitForShutdown();
             }
