@@ -1,8 +1,5 @@
 using System;
-using System.Diagnostics;
-using System.Linq;
-using System.Reflection;
-using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Services.Services;
@@ -211,14 +208,14 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         }
 
         [Fact]
-        public void A11_OfficeModeEndsAnIdleSession()
+        public async Task A11_OfficeModeEndsAnIdleSession()
         {
             _app.LogIn();
             _app.OpenSettings();
             Screen.Toggle("OfficeModeSwitch");
             Assert.IsType<CustomControls.OfficeModePopUp>(_app.Page);
             Screen.Tap("Okay");
-            Assert.True(_app.App.Store.Settings.GetOfficeModeSettingUser().Result.OfficeModeValue);
+            Assert.True((await _app.App.Store.Settings.GetOfficeModeSettingUser()).OfficeModeValue);
 
             // Opening the settings again shows the mode on, without the popup.
             Screen.Tap("menu");
@@ -235,7 +232,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         }
 
         [Fact]
-        public void A12_ChangeTheLanguage()
+        public async Task A12_ChangeTheLanguage()
         {
             _app.LogIn();
             _app.OpenSettings();
@@ -244,7 +241,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
             Assert.Contains("label LanguageSectionTitle: \"Idioma\"", Screen.Describe());
             Assert.Contains("button LogOut: \"Cerrar sesión\"", Screen.Describe());
-            Assert.Equal("es", _app.App.Store.Settings.GetLanguageKey().Result.LangaugeId);
+            Assert.Equal("es", (await _app.App.Store.Settings.GetLanguageKey()).LangaugeId);
         }
 
         [Fact]

@@ -89,25 +89,25 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         }
 
         [Fact]
-        public void EndingTheSessionKeepsOnlyWhatTheLoginPageNeeds()
+        public async Task EndingTheSessionKeepsOnlyWhatTheLoginPageNeeds()
         {
             _app.LogIn(biometric: "Yes");
 
-            Screen.Run(() => _app.Resolve<ISecurityService>().EndSession().Wait());
+            await Screen.Run(() => _app.Resolve<ISecurityService>().EndSession());
 
             Assert.All(new[] { "vsid", "rfid", "loginTime" }, name => Assert.Null(Setting(name)));
             Assert.Equal(JobApp.Email, Setting("emailName"));
-            Assert.NotNull(_app.App.Store.Settings.GetSecureLoginKey().Result);
+            Assert.NotNull(await _app.App.Store.Settings.GetSecureLoginKey());
             Assert.Equal("True", Setting(SettingConstants.UseBiometricAuthentication));
         }
 
         [Fact]
-        public void OfficeModeEndsASessionIdleForMoreThanAnHour()
+        public async Task OfficeModeEndsASessionIdleForMoreThanAnHour()
         {
             _app.LogIn();
             var settings = _app.App.Store.Settings;
-            var officeMode = settings.GetOfficeModeSettingUser().Result;
-            settings.UpdateOfficeModeSetting(new OfficeMode { SettingId = officeMode.SettingId, OfficeModeValue = true }).Wait();
+            var officeMode = await settings.GetOfficeModeSettingUser();
+            await settings.UpdateOfficeModeSetting(new OfficeMode { SettingId = officeMode.SettingId, OfficeModeValue = true });
 
             Screen.Home();
             JobApp.IdleFor(TimeSpan.FromMinutes(60.5));
