@@ -247,7 +247,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             List<PotentialConsequence> consequences = new List<PotentialConsequence>();
             // The callback ignores a null result, so the list stays empty and the save step is
             // skipped.
-            await this.InvokeAsync<List<PotentialConsequence>>(() => _crewService.GetPotentialConsequence(GetCurrentCancellationToken()),
+            await this.InvokeAsync<List<PotentialConsequence>>(() => _securityService.GetPotentialConsequences(GetCurrentCancellationToken()),
                        result =>
                        {
                            if (result != null)
@@ -258,7 +258,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 await _settingService.SavePotentialConsequence(consequences);
             }
             List<SafetyOperation> operationlist = new List<SafetyOperation>();
-            await this.InvokeAsync<List<SafetyOperation>>(() => _crewService.GetSafetyOperation(GetCurrentCancellationToken()),
+            await this.InvokeAsync<List<SafetyOperation>>(() => _securityService.GetSafetyOperation(GetCurrentCancellationToken(), "NMOP"),
                        result =>
                        {
                            if (result != null)
@@ -271,7 +271,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
             List<SafetyUnsafeAct> unsafeActlist = new List<SafetyUnsafeAct>();
             await this.InvokeAsync<List<SafetyUnsafeAct>>(
-                       () => _crewService.GetSafetyUnsafeAct(GetCurrentCancellationToken()),
+                       () => _securityService.GetUnsafeAct(GetCurrentCancellationToken(), "DCSA"),
                        result =>
                        {
                            if (result != null)
@@ -282,7 +282,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 await _settingService.SaveSafetyUnsafeAct(unsafeActlist);
             }
             List<SafetyUnsafeCondition> unsafeCondition = new List<SafetyUnsafeCondition>();
-            await this.InvokeAsync<List<SafetyUnsafeCondition>>(() => _crewService.GetSafetyUnsafeCondition(GetCurrentCancellationToken()),
+            await this.InvokeAsync<List<SafetyUnsafeCondition>>(() => _securityService.GetUnsafeCondition(GetCurrentCancellationToken(), "DASC"),
                        result =>
                        {
                            if (result != null)
@@ -293,7 +293,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 await _settingService.SaveSafetyUnsafeCondition(unsafeCondition);
             }
             List<SafetyVesselTooltipLookUp> vesseltooltiplist = new List<SafetyVesselTooltipLookUp>();
-            await this.InvokeAsync<List<SafetyVesselTooltipLookUp>>(() => _crewService.GetSafetyVesselTooltip(GetCurrentCancellationToken()),
+            await this.InvokeAsync<List<SafetyVesselTooltipLookUp>>(() => _securityService.GetVesselObservationTooltip(GetCurrentCancellationToken()),
                        result =>
                        {
                            if (result != null)
@@ -304,7 +304,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 await _settingService.SaveSafetyVesselToolTip(vesseltooltiplist);
             }
             List<SafetyOfficeTooltipLookUp> officetooltiplist = new List<SafetyOfficeTooltipLookUp>();
-            await this.InvokeAsync<List<SafetyOfficeTooltipLookUp>>(() => _crewService.GetSafetyOfficeTooltip(GetCurrentCancellationToken()),
+            await this.InvokeAsync<List<SafetyOfficeTooltipLookUp>>(() => _securityService.GetOfficeObservationTooltip(GetCurrentCancellationToken()),
                        result =>
                        {
                            if (result != null)

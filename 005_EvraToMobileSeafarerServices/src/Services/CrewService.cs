@@ -1525,8 +1525,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
         {
             try
             {
-                // Calls an external content API instead of an ApiUriConstants base. storyId and
-                // token are placed in the URL as given.
+                // storyId and token are placed in the URL as given.
                 var url = $"{ApiUriConstants.CmsBaseUri}v2/cdn/stories/{storyId}?token={token}";
                 var response = await RestServiceCall<string>.GetString(url, cancellationToken, null, new Dictionary<string, string>() {
                     { ApiUriConstants.AuthorizationHeader, _securityService.Token } });
@@ -2756,130 +2755,6 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
             }
         }
 
-        /// <summary>
-        /// Potential consequences of a safety observation.
-        /// </summary>
-        public async Task<List<PotentialConsequence>> GetPotentialConsequence(CancellationToken ct)
-        {
-            try
-            {
-                string url = $"{ApiUriConstants.WebFrameworkApiBaseUri}api/reference/PotentialConsequences";
-                return await RestServiceCall<List<PotentialConsequence>>.GetObject(url, ct, null, new Dictionary<string, string>() {
-                    { ApiUriConstants.AuthorizationHeader, _securityService.Token } });
-            }
-            catch (SecurityException secEx)
-            {
-                throw secEx;
-            }
-            catch (WebException webEx)
-            {
-                throw webEx;
-            }
-            catch (Exception)
-            {
-                return null;
-            }
-        }
-
-        /// <summary>
-        /// Operations a safety observation can name (incident statistic code NMOP).
-        /// </summary>
-        public async Task<List<SafetyOperation>> GetSafetyOperation(CancellationToken ct)
-        {
-            return await GetIncidentStatCodes<SafetyOperation>("NMOP", ct);
-        }
-
-        /// <summary>
-        /// Unsafe acts a safety observation can name (incident statistic code DCSA).
-        /// </summary>
-        public async Task<List<SafetyUnsafeAct>> GetSafetyUnsafeAct(CancellationToken ct)
-        {
-            return await GetIncidentStatCodes<SafetyUnsafeAct>("DCSA", ct);
-        }
-
-        /// <summary>
-        /// Unsafe conditions a safety observation can name (incident statistic code DASC).
-        /// </summary>
-        public async Task<List<SafetyUnsafeCondition>> GetSafetyUnsafeCondition(CancellationToken ct)
-        {
-            return await GetIncidentStatCodes<SafetyUnsafeCondition>("DASC", ct);
-        }
-
-        /// <summary>
-        /// Help texts of the vessel observation types.
-        /// </summary>
-        public async Task<List<SafetyVesselTooltipLookUp>> GetSafetyVesselTooltip(CancellationToken ct)
-        {
-            try
-            {
-                string url = $"{ApiUriConstants.SSMarineBaseUri}api/V1.0/HazOcc/GetHazoccReportTypes";
-                return await RestServiceCall<List<SafetyVesselTooltipLookUp>>.GetObject(url, ct, null, new Dictionary<string, string>() {
-                    { ApiUriConstants.AuthorizationHeader, _securityService.Token } });
-            }
-            catch (SecurityException secEx)
-            {
-                throw secEx;
-            }
-            catch (WebException webEx)
-            {
-                throw webEx;
-            }
-            catch (Exception)
-            {
-                return null;
-            }
-        }
-
-        /// <summary>
-        /// Help texts of the office observation types.
-        /// </summary>
-        public async Task<List<SafetyOfficeTooltipLookUp>> GetSafetyOfficeTooltip(CancellationToken ct)
-        {
-            try
-            {
-                string url = $"{ApiUriConstants.SSMarineOfficeBaseUri}api/V1.0/OfficeHazOcc/GetOfficeHazoccReportTypes";
-                return await RestServiceCall<List<SafetyOfficeTooltipLookUp>>.GetObject(url, ct, null, new Dictionary<string, string>() {
-                    { ApiUriConstants.AuthorizationHeader, _securityService.Token } });
-            }
-            catch (SecurityException secEx)
-            {
-                throw secEx;
-            }
-            catch (WebException webEx)
-            {
-                throw webEx;
-            }
-            catch (Exception)
-            {
-                return null;
-            }
-        }
-
         #endregion
-
-        /// <summary>
-        /// Posts the lookup code to the marine incident statistic codes and reads its list.
-        /// </summary>
-        private async Task<List<T>> GetIncidentStatCodes<T>(string code, CancellationToken ct)
-        {
-            try
-            {
-                string url = $"{ApiUriConstants.MarineClientBaseUri}api/v1/HazOcc/IncidentStatCodes";
-                return await RestServiceCall<List<T>>.PostFetchObject(url, code, ct, null, new Dictionary<string, string>() {
-                    { ApiUriConstants.AuthorizationHeader, _securityService.Token } });
-            }
-            catch (SecurityException secEx)
-            {
-                throw secEx;
-            }
-            catch (WebException webEx)
-            {
-                throw webEx;
-            }
-            catch (Exception)
-            {
-                return null;
-            }
-        }
     }
 }

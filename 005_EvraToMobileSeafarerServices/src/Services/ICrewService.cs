@@ -176,15 +176,5 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
         Task<string> CheckRunwayAvailability(string setId, CancellationToken ct);
         Task<string> SaveCrewFreshDesk(Dictionary<string, object> data, CancellationToken ct);
         Task<List<BriefDetail>> GetBriefingDetailsForService(string setId, CancellationToken ct);
-        /// <summary>
-        /// The safety lookups the home page caches for offline reports; the same lists as the
-        /// security service's, with the fixed lookup codes.
-        /// </summary>
-        Task<List<PotentialConsequence>> GetPotentialConsequence(CancellationToken ct);
-        Task<List<SafetyOperation>> GetSafetyOperation(CancellationToken ct);
-        Task<List<SafetyUnsafeAct>> GetSafetyUnsafeAct(CancellationToken ct);
-        Task<List<SafetyUnsafeCondition>> GetSafetyUnsafeCondition(CancellationToken ct);
-        Task<List<SafetyVesselTooltipLookUp>> GetSafetyVesselTooltip(CancellationToken ct);
-        Task<List<SafetyOfficeTooltipLookUp>> GetSafetyOfficeTooltip(CancellationToken ct);
     }
 }
