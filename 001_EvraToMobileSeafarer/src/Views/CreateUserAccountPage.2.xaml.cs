@@ -7,7 +7,7 @@ namespace EvraTo.Mobile.Seafarer.Views
 {
     public partial class CreateUserAccountPage : BaseView
     {
-        private CustomEntry Email;
+        private CustomEmailEntry Email;
         private Behaviors.EmailValidatorBehavior emailValidator;
 
         /// <summary>
@@ -15,7 +15,7 @@ namespace EvraTo.Mobile.Seafarer.Views
         /// </summary>
         private void InitializeComponent()
         {
-            Email = new CustomEntry();
+            Email = new CustomEmailEntry();
             emailValidator = new Behaviors.EmailValidatorBehavior();
             Email.StyleId = "Email";
 
