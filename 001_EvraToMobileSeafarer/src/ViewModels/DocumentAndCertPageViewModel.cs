@@ -503,7 +503,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 status = result;
             });
             string mimeType = string.Empty;
-            mimeType = FileExtensionString.GetMimeTypeForExtension(Path.GetDirectoryName(filepath));
+            mimeType = FileExtensionString.GetMimeTypeForExtension(Path.GetExtension(filepath));
             _downloadService!.ShowMediaFile(filepath, mimeType);
         }
 
