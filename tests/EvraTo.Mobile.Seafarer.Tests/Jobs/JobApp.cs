@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using AndroidHost;
+using EvraTo.Mobile.Seafarer.Services.Helpers;
 using Prism;
 using Prism.Ioc;
 using SeafarerBackend;
@@ -24,7 +25,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public JobApp()
         {
             Backend = SeafarerBackend.Backend.Start(0);
-            Environment.SetEnvironmentVariable("SEAFARER_API", Backend.BaseUrl);
+            Environment.SetEnvironmentVariable(ApiUriConstants.ApiSettingName, Backend.BaseUrl);
             App = new AndroidApp();
         }
 
@@ -82,7 +83,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Backend.Dispose();
             Seafarer.App.OfficeModeVal = false;
             Seafarer.App.IsSessionOut = false;
-            Environment.SetEnvironmentVariable("SEAFARER_API", null);
+            Environment.SetEnvironmentVariable(ApiUriConstants.ApiSettingName, null);
         }
     }
 }
