@@ -798,7 +798,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         }
         /// <summary>
         /// Switching on while the page is not loading opens the office mode popup. Switching off,
-        /// or the first toggle after load, writes the value and resets App.stopWatch.
+        /// or the first toggle after load, writes the value and restarts App.stopWatch.
         /// </summary>
         private async Task OfficeMode()
         {
@@ -824,7 +824,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         SettingId = OfficeModeSettings.SettingId,
                         OfficeModeValue = IsOfficeMode
                     });
-                    App.stopWatch.Reset();
+                    App.stopWatch.Restart();
                 }
                 // The guard covers only the first toggle after loading; later changes by the user
                 // take the popup path.

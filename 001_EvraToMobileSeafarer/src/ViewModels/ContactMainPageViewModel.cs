@@ -544,7 +544,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         SettingId = OfficeModeSettings.SettingId,
                         OfficeModeValue = IsOfficeMode
                     });
-                    App.stopWatch.Reset();
+                    App.stopWatch.Restart();
                 }
                 // After the first command run, later toggles are treated as user actions.
                 _isPageLoad = false;

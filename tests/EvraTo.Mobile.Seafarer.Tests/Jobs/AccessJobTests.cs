@@ -217,12 +217,13 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("Okay");
             Assert.True((await _app.App.Store.Settings.GetOfficeModeSettingUser()).OfficeModeValue);
 
-            // Opening the settings again shows the mode on, without the popup.
+            // Opening the settings again shows the mode on, without the popup, and idle time counts.
             Screen.Tap("menu");
             Screen.Tap("Home");
             _app.OpenSettings();
             Assert.IsType<AccountSettingsPage>(_app.Page);
             Assert.Contains("switch OfficeModeSwitch: on", Screen.Describe());
+            Assert.True(App.stopWatch.IsRunning);
 
             JobApp.IdleFor(TimeSpan.FromSeconds(61));
             Screen.Tap("menu");
