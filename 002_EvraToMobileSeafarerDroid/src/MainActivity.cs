@@ -548,6 +548,9 @@ namespace EvraTo.Mobile.Seafarer.Droid
                 if (page != null && page.GetType().Name != "LoginSeafarerPage" && App.stopWatch.Elapsed.TotalMinutes >= 1 && App.OfficeModeVal)
                 {
                     await _container.Resolve<ISecurityService>().EndSession();
+                    // The idle time is spent, as App.OfficeMode's caller does after its logout; else
+                    // every touch on the login page would end the session again.
+                    App.stopWatch.Reset();
                     // Set before navigating so the login page can see the session ended.
                     App.IsSessionOut = true;
                     await (page.BindingContext as BaseViewModel).Navigation.NavigateAsync("LoginSeafarerPage");

@@ -227,9 +227,11 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
             JobApp.IdleFor(TimeSpan.FromSeconds(61));
             Screen.Tap("menu");
-
             Assert.IsType<LoginSeafarerPage>(_app.Page);
             Assert.Null(Setting("vsid"));
+
+            _app.LogIn();
+            Assert.IsType<HomePage>(_app.Page);
         }
 
         [Fact]
