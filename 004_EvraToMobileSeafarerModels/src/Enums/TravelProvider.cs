@@ -15,11 +15,8 @@ namespace EvraTo.Mobile.Seafarer.Models.Enums
         Fly2C = 30,
 
         /// <summary>
-        /// Fly is the screens' name for Fly2C; Other is a provider the booking names itself.
+        /// Other is a provider the booking names itself.
         /// </summary>
-        [EnumValueData(Name = "Fly2C", KeyValue = "30")]
-        Fly = Fly2C,
-
         [EnumValueData(Name = "Other", KeyValue = "40")]
         Other = 40
     }

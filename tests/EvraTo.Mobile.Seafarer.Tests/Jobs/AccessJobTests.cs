@@ -24,8 +24,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
         private AndroidHost.Screen Screen => _app.Screen;
 
-        private string Setting(string name) => _app.App.Store.Settings.GetSetting(name).Result?.SettingValue;
-
         [Fact]
         public void A1_LogInWithEmailAndPassword()
         {
@@ -42,7 +40,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
             Assert.IsType<HomePage>(_app.Page);
             Assert.Contains("Welcome John", Screen.Describe());
-            Assert.NotNull(Setting("vsid"));
+            Assert.NotNull(_app.Setting("vsid"));
             Assert.True((bool)_app.Crew()["mobileApps"][0]["SFR_IsUserLoggedIn"]);
         }
 
@@ -59,7 +57,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Finger(true);
 
             Assert.IsType<HomePage>(_app.Page);
-            Assert.NotNull(Setting("vsid"));
+            Assert.NotNull(_app.Setting("vsid"));
         }
 
         [Fact]
@@ -70,7 +68,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.IsType<TermsAndConditionsPage>(_app.Page);
             Screen.Tap("Close");
             Assert.IsType<LoginSeafarerPage>(_app.Page);
-            Assert.Null(Setting("vsid"));
+            Assert.Null(_app.Setting("vsid"));
 
             _app.LogIn();
             Screen.Tap("TermsConditionsTextLayout");
@@ -175,7 +173,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Answer("Yes");
 
             Assert.IsType<LoginSeafarerPage>(_app.Page);
-            Assert.Null(Setting("vsid"));
+            Assert.Null(_app.Setting("vsid"));
             Assert.False((bool)_app.Crew()["mobileApps"][0]["SFR_IsUserLoggedIn"]);
         }
 
@@ -189,7 +187,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
             Assert.IsType<LoginSeafarerPage>(_app.Page);
             Assert.Contains("entry UserEmailId: \"\"", Screen.Describe());
-            Assert.Null(Setting("emailName"));
+            Assert.Null(_app.Setting("emailName"));
             Assert.Null((string)_app.Crew()["password"]);
         }
 
@@ -201,10 +199,10 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
             Screen.Toggle("BiometricSwitch");
             Assert.Contains("switch BiometricSwitch: on", Screen.Describe());
-            Assert.Equal("True", Setting(SettingConstants.UseBiometricAuthentication));
+            Assert.Equal("True", _app.Setting(SettingConstants.UseBiometricAuthentication));
 
             Screen.Toggle("BiometricSwitch");
-            Assert.Equal("False", Setting(SettingConstants.UseBiometricAuthentication));
+            Assert.Equal("False", _app.Setting(SettingConstants.UseBiometricAuthentication));
         }
 
         [Fact]
@@ -228,7 +226,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             JobApp.IdleFor(TimeSpan.FromSeconds(61));
             Screen.Tap("menu");
             Assert.IsType<LoginSeafarerPage>(_app.Page);
-            Assert.Null(Setting("vsid"));
+            Assert.Null(_app.Setting("vsid"));
 
             _app.LogIn();
             Assert.IsType<HomePage>(_app.Page);
@@ -251,13 +249,13 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void A13_StaySignedIn()
         {
             _app.LogIn();
-            string firstToken = Setting("vsid");
+            string firstToken = _app.Setting("vsid");
             // The backend refuses an expired token as it refuses an unknown one.
             Screen.Run(() => _app.Resolve<ISecurityService>().Token = "expired");
 
             _app.OpenSettings();
             Assert.Contains("\"john.mariner@example.com\"", Screen.Describe());
-            Assert.NotEqual(firstToken, Setting("vsid"));
+            Assert.NotEqual(firstToken, _app.Setting("vsid"));
 
             _app.Backend.Store.Revoke(_app.Crew());
             Screen.Tap("menu");
@@ -266,7 +264,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Answer("OK");
 
             Assert.IsType<LoginSeafarerPage>(_app.Page);
-            Assert.Null(Setting("rfid"));
+            Assert.Null(_app.Setting("rfid"));
         }
     }
 }

@@ -27,8 +27,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
         private AndroidHost.Screen Screen => _app.Screen;
 
-        private string Setting(string name) => _app.App.Store.Settings.GetSetting(name).Result?.SettingValue;
-
         [Fact]
         public void ANewPasswordMustFitTheServersRule()
         {
@@ -72,13 +70,13 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void ARefusedCallIsRetriedOnceAfterARefresh()
         {
             _app.LogIn();
-            string refreshToken = Setting("rfid");
+            string refreshToken = _app.Setting("rfid");
             int calls = 0;
             string result = null;
 
             Invoke(() => ++calls == 1 ? throw new SecurityException() : Task.FromResult("done"), r => result = r);
             Assert.Equal(("done", 2), (result, calls));
-            Assert.NotEqual(refreshToken, Setting("rfid"));
+            Assert.NotEqual(refreshToken, _app.Setting("rfid"));
 
             calls = 0;
             Invoke<string>(() => { calls++; throw new SecurityException(); }, r => result = r);
@@ -95,10 +93,10 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
             await Screen.Run(() => _app.Resolve<ISecurityService>().EndSession());
 
-            Assert.All(new[] { "vsid", "rfid", "loginTime" }, name => Assert.Null(Setting(name)));
-            Assert.Equal(JobApp.Email, Setting("emailName"));
+            Assert.All(new[] { "vsid", "rfid", "loginTime" }, name => Assert.Null(_app.Setting(name)));
+            Assert.Equal(JobApp.Email, _app.Setting("emailName"));
             Assert.NotNull(await _app.App.Store.Settings.GetSecureLoginKey());
-            Assert.Equal("True", Setting(SettingConstants.UseBiometricAuthentication));
+            Assert.Equal("True", _app.Setting(SettingConstants.UseBiometricAuthentication));
         }
 
         [Fact]
@@ -114,7 +112,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Open();
 
             Assert.IsType<LoginSeafarerPage>(_app.Page);
-            Assert.Null(Setting("vsid"));
+            Assert.Null(_app.Setting("vsid"));
         }
 
         /// <summary>

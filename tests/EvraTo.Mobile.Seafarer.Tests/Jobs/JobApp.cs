@@ -44,6 +44,9 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         /// <summary>The seeded crew member (or another) as the backend holds them.</summary>
         public JsonObject Crew(string email = Email) => Backend.Store.FindByEmail(email);
 
+        /// <summary>The value the app's local store now holds under the setting's name.</summary>
+        public string Setting(string name) => App.Store.Settings.GetSetting(name).Result?.SettingValue;
+
         /// <summary>The newest live code the backend sent to the email.</summary>
         public string Code(string email = Email) => (string)Backend.Store.CodesOf(email).First()["code"];
 
