@@ -13,6 +13,8 @@ using ATextView = Android.Widget.TextView;
 using AView = Android.Views.View;
 using AViewGroup = Android.Views.ViewGroup;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.WebView), typeof(Xamarin.Forms.Platform.Android.WebViewRenderer))]
+
 namespace Xamarin.Forms.Platform.Android
 {
     public interface IVisualElementRenderer : IRegisterable, IDisposable
@@ -273,6 +275,38 @@ namespace Xamarin.Forms.Platform.Android
         protected override AEditText CreateNativeControl() => new AEditText(Context);
 
         protected override string TextOf(TimePicker element) => DateTime.Today.Add(element.Time).ToString(element.Format);
+    }
+
+    /// <summary>
+    /// Loads the web view's source (nothing is drawn) and, once it is loaded, tells the element it navigated
+    /// there, as Android's web view client does when a page finishes.
+    /// </summary>
+    public class WebViewRenderer : ViewRenderer<WebView, AView>, IWebViewDelegate
+    {
+        public WebViewRenderer(Context context)
+            : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<WebView> e)
+        {
+            base.OnElementChanged(e);
+            e.NewElement?.Source?.Load(this);
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == WebView.SourceProperty.PropertyName)
+                Element?.Source?.Load(this);
+        }
+
+        public void LoadHtml(string html, string baseUrl) => Loaded(new HtmlWebViewSource { Html = html, BaseUrl = baseUrl }, baseUrl ?? "about:blank");
+
+        public void LoadUrl(string url) => Loaded(new UrlWebViewSource { Url = url }, url);
+
+        private void Loaded(WebViewSource source, string url) =>
+            ((IWebViewController)Element).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, WebNavigationResult.Success));
     }
 
     public abstract class CellRenderer : IRegisterable

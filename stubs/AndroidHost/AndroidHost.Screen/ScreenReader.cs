@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Content;
 using Android.Hardware.Fingerprints;
@@ -81,17 +82,18 @@ namespace AndroidHost
                 if (flyout.IsPresented && flyout.Flyout != null)
                 {
                     text.AppendLine("-- menu " + Menu(flyout).GetType().Name);
-                    DescribeElements(text, Menu(flyout));
+                    DescribeElements(text, Walk(Menu(flyout), 0, false));
                     text.AppendLine("-- " + page.GetType().Name);
                 }
             }
             foreach (var item in page.ToolbarItems)
                 Line(text, new Target(item), 0, "toolbar", Quote(item.Text) + (item.IsEnabled ? string.Empty : " (disabled)"));
-            DescribeElements(text, page);
+            DescribeElements(text, TitleBar(page));
+            DescribeElements(text, Walk(page, 0, false));
             foreach (var popup in Popups())
             {
                 text.AppendLine("== popup " + popup.GetType().Name);
-                DescribeElements(text, popup);
+                DescribeElements(text, Walk(popup, 0, false));
             }
         }
 
@@ -128,9 +130,9 @@ namespace AndroidHost
                 text.AppendLine("android: touch the fingerprint sensor; answer with finger yes|no");
         }
 
-        private void DescribeElements(StringBuilder text, Element root)
+        private void DescribeElements(StringBuilder text, IEnumerable<Shown> elements)
         {
-            foreach (var shown in Walk(root, 0, false))
+            foreach (var shown in elements)
             {
                 Line(text, new Target(shown.Element), shown.Depth, shown.Kind, shown.Text);
                 if (shown.Items != null)
@@ -219,9 +221,21 @@ namespace AndroidHost
             if (page != null)
             {
                 targets.AddRange(page.ToolbarItems.Select(t => new Target(t)));
+                targets.AddRange(TitleBar(page, true).Select(s => new Target(s.Element)));
                 targets.AddRange(Targets(page));
             }
             return targets;
+        }
+
+        /// <summary>
+        /// What the navigation bar shows of the page's NavigationPage.TitleView (not among its logical children).
+        /// </summary>
+        private static IEnumerable<Shown> TitleBar(Page page, bool all = false)
+        {
+            if (!(NavigationPage.GetTitleView(page) is View title) || !title.IsVisible || !NavigationPage.GetHasNavigationBar(page) || !(page.Parent is NavigationPage))
+                return Enumerable.Empty<Shown>();
+            var shown = Show(title, 0);
+            return shown == null ? Walk(title, 0, all) : new[] { shown }.Concat(Walk(title, 1, all));
         }
 
         /// <summary>
@@ -501,7 +515,7 @@ namespace AndroidHost
                 case ProgressBar progress:
                     return new Shown(element, depth, "progress", $"{progress.Progress:P0}");
                 case WebView web:
-                    return new Shown(element, depth, "web", (web.Source as UrlWebViewSource)?.Url ?? (web.Source as HtmlWebViewSource)?.Html);
+                    return new Shown(element, depth, "web", (web.Source as UrlWebViewSource)?.Url ?? PageText((web.Source as HtmlWebViewSource)?.Html));
                 case ListView _:
                 case ItemsView _:
                     var items = ListItems((VisualElement)element);
@@ -524,6 +538,12 @@ namespace AndroidHost
                 return new[] { LabelText(label) }.Where(t => !string.IsNullOrWhiteSpace(t));
             return Walk(root, 0, true).Select(s => s.Element is Label l ? LabelText(l) : s.Element is Button b ? b.Text : null).Where(t => !string.IsNullOrWhiteSpace(t));
         }
+
+        /// <summary>
+        /// The text a web page shows (its body without markup).
+        /// </summary>
+        private static string PageText(string html) => html == null ? null
+            : Quote(System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<head>.*?</head>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase), @"(<[^>]*>|\s)+", " ")).Trim());
 
         private static string LabelText(Label label) => NativeText(label) ?? (label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text);
 
