@@ -280,7 +280,7 @@ namespace EvraTo.Mobile.Seafarer
             if (data.ContainsKey("Action"))
             {
                 var pageName = data["Action"];
-                param.Add(NavigationParams.NotificationMessage, notificationMsg.Data);
+                param.Add(NavigationParams.NotificationMessage, notificationMsg);
                  if (data.ContainsKey("Id"))
                 {
                     Id = data["Id"].Trim();

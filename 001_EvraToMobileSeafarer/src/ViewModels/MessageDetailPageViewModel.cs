@@ -2,15 +2,18 @@
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Navigation;
 using Prism.Services;
+using Xamarin.Essentials;
 using EvraTo.Mobile.Seafarer.Data;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Models.Common;
+using EvraTo.Mobile.Seafarer.Models.Enums;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Services;
 using EvraTo.Mobile.Seafarer.Utility;
@@ -117,6 +120,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 {
                     GetActionMessage(Message);
                 }
+                // The message's web links (SystemUrlLink data) are listed under Links.
+                LinksList = Message.AdditionalData?.Where(d => d.Type == (int)MessageAdditionalDataType.SystemUrlLink).Select(d => JsonConvert.DeserializeObject<URLData>(d.Data.ToString())).ToList();
+                IsLinksAvailable = LinksList?.Count > 0;
             }
 
             // Message is only set when the navigation parameter is present. Without it, this line
@@ -156,8 +162,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     pageName = "DocumentMetaDataPage";
                 }
 
-                // The destination page receives the raw JSON payload, not the parsed dictionary.
-                param.Add(SeafarerResource.NavigationParams.NotificationMessage, obj.Data);
+                // The destination page receives the message itself, as the inbox and a push pass it.
+                param.Add(SeafarerResource.NavigationParams.NotificationMessage, obj);
 
                 _startPage = SeafarerResource.PageLibrary.GetPageWithPageRoot("HomePage");
 
@@ -351,9 +357,12 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             }
         }
 
+        /// <summary>
+        /// Opens a tapped link, with its query string, in the browser.
+        /// </summary>
         public async Task OpenUrl(URLData data)
         {
-            
+            await Browser.OpenAsync(string.IsNullOrWhiteSpace(data.QueryParameters) ? data.Url : data.Url + "?" + data.QueryParameters);
         }
         #endregion
     }

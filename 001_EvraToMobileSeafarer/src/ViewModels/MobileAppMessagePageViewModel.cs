@@ -279,8 +279,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
         /// <summary>
         /// Builds the target route from the JSON in message.Data. Without an "Action" key it always
-        /// goes to the home page root. The raw Data string is also passed on, so the target page
-        /// can read keys not copied here.
+        /// goes to the home page root. The message itself is also passed on, so the target page
+        /// can read what is not copied here.
         /// </summary>
         private async void PerformAction(NotificationMessage message)
         {
@@ -292,7 +292,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             if (data.ContainsKey("Action"))
             {
                 string pageName = data["Action"];
-                param.Add(NavigationParams.NotificationMessage, message.Data);
+                param.Add(NavigationParams.NotificationMessage, message);
                 _startPage = PageLibrary.GetPageWithPageRoot("HomePage");
 
 

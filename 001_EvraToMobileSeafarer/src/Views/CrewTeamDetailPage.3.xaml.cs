@@ -55,7 +55,7 @@ namespace EvraTo.Mobile.Seafarer.Views
             // LaunchEmailComposerCommand on that page's BindingContext.
             emailTapGesture.SetBinding(TapGestureRecognizer.CommandProperty,
                 new Binding("BindingContext.LaunchEmailComposerCommand",
-                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(ContentPage))));
+                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(ContentPage))));
             // Each row passes its own UserEmail as the command parameter, so the page-level
             // command receives the address of the member that was tapped.
             emailTapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("UserEmail"));

@@ -13,6 +13,7 @@ namespace EvraTo.Mobile.Seafarer.Views
 		public MobileAppMessagePage ()
 		{
 			InitializeComponent ();
+			MessagesList.FooterTemplate = CreateEndOfListTemplate();
 		}
 	}
 }

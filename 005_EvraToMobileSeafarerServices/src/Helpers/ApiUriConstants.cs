@@ -101,7 +101,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             CmsBaseUri = api + "cms/";
             HelpdeskSyncBaseUri = api + "helpdesk/";
             PolicySignURL = api + "policysign/";
-            FreshDeskBaseUrl = api + "freshdesk/";
+            FreshDeskBaseUrl = api + "freshdesk";
         }
     }
 }
