@@ -52,7 +52,7 @@ namespace SeafarerBackend
                         ["GroupGuidelines"] = (string)store.Data["taskGroupGuidelines"]?[g.Key],
                         ["GroupSequence"] = g.Key == "Completed" ? 1000 : i + 1,
                         ["Count"] = g.Count(),
-                        ["Tasks"] = new JsonArray(g.Select(t => t.DeepClone()).ToArray())
+                        ["Tasks"] = new JsonArray(g.Select(TaskEndpoints.Shaped).ToArray())
                     }).ToArray();
                 return Store.Json(new JsonObject { ["Results"] = new JsonArray(groups), ["Count"] = groups.Length, ["Success"] = true });
             });
@@ -61,7 +61,7 @@ namespace SeafarerBackend
             app.MapGet("wf/api/tasks/campaign", (HttpContext ctx) =>
             {
                 var campaigns = List(Store.User(ctx), "tasks").Where(t => t["CampaignData"] != null && (int?)t["Status"] != 10)
-                    .Select(t => t.DeepClone()).ToArray();
+                    .Select(TaskEndpoints.Shaped).ToArray();
                 return Store.Json(new JsonObject { ["Results"] = new JsonArray(campaigns), ["Count"] = campaigns.Length, ["Success"] = true });
             });
 

@@ -94,6 +94,8 @@ namespace SeafarerBackend
             UserEndpoints.Map(app, store);
             ContentEndpoints.Map(app, store);
             CrewEndpoints.Map(app, store);
+            TaskEndpoints.Map(app, store);
+            DocumentEndpoints.Map(app, store);
             ReferenceEndpoints.Map(app, store);
             NotificationEndpoints.Map(app, store);
             ProfileEndpoints.Map(app, store);
