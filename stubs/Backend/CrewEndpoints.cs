@@ -30,7 +30,7 @@ namespace SeafarerBackend
                     ["CRW_SurName"] = (string)profile["LastName"],
                     ["PCN"] = (string)user["pcn"],
                     ["STS_Desc"] = current != null ? "Onboard" : "On Leave",
-                    ["STS_FriendlyName"] = current != null ? $"Onboard {(string)current["VesselName"]}" : "On leave",
+                    ["STS_FriendlyName"] = current != null ? "ONBOARD" : "On leave",
                     ["STS_Onboard"] = current != null ? 1 : 0,
                     ["AttachmentCount"] = ((int?)current?["AttachmentCount"] ?? 0) + ((int?)next?["AttachmentCount"] ?? 0),
                     ["ShowAvailibitity"] = current == null,
@@ -52,7 +52,7 @@ namespace SeafarerBackend
                         ["GroupGuidelines"] = (string)store.Data["taskGroupGuidelines"]?[g.Key],
                         ["GroupSequence"] = g.Key == "Completed" ? 1000 : i + 1,
                         ["Count"] = g.Count(),
-                        ["Tasks"] = new JsonArray(g.Select(t => t.DeepClone()).ToArray())
+                        ["Tasks"] = new JsonArray(g.Select(UserTask).ToArray())
                     }).ToArray();
                 return Store.Json(new JsonObject { ["Results"] = new JsonArray(groups), ["Count"] = groups.Length, ["Success"] = true });
             });
@@ -61,7 +61,7 @@ namespace SeafarerBackend
             app.MapGet("wf/api/tasks/campaign", (HttpContext ctx) =>
             {
                 var campaigns = List(Store.User(ctx), "tasks").Where(t => t["CampaignData"] != null && (int?)t["Status"] != 10)
-                    .Select(t => t.DeepClone()).ToArray();
+                    .Select(UserTask).ToArray();
                 return Store.Json(new JsonObject { ["Results"] = new JsonArray(campaigns), ["Count"] = campaigns.Length, ["Success"] = true });
             });
 
@@ -192,6 +192,17 @@ namespace SeafarerBackend
         /// <summary>The list under a crew member's property, empty when there is none.</summary>
         public static System.Collections.Generic.IEnumerable<JsonObject> List(JsonObject user, string name) =>
             (user[name] as JsonArray)?.Select(n => n.AsObject()) ?? Enumerable.Empty<JsonObject>();
+
+        /// <summary>A copy of a task as the task details read it: each additional data's Content as JSON text.</summary>
+        public static JsonNode UserTask(JsonObject task)
+        {
+            var copy = task.DeepClone().AsObject();
+            foreach (var data in List(copy, "AdditionalData").Where(d => d["Content"] is JsonObject))
+            {
+                data["Content"] = data["Content"].ToJsonString();
+            }
+            return copy;
+        }
 
         /// <summary>The assignment running today, if any.</summary>
         public static JsonNode Current(JsonObject user) => Shaped(List(user, "assignments")

@@ -70,6 +70,13 @@ namespace SeafarerBackend
                 var assignment = CrewEndpoints.List(Store.User(ctx), "assignments").FirstOrDefault(a => (string)a["Id"] == id);
                 return assignment == null ? Store.NotFound("The assignment") : Store.Json(assignment);
             });
+            // The briefings given for an assignment (the set id comes Base64-encoded).
+            app.MapGet("wf/api/crew/GetBriefing/{**tail}", (HttpContext ctx, string tail) =>
+            {
+                var id = Store.Base64Path(tail, "*")?[0];
+                var assignment = CrewEndpoints.List(Store.User(ctx), "assignments").FirstOrDefault(a => (string)a["SetId"] == id);
+                return assignment == null ? Store.NotFound("The assignment") : Store.Json(assignment["Briefings"]?.DeepClone() ?? new JsonArray());
+            });
             app.MapGet("wf/api/crew/contractdocument/{**tail}", (HttpContext ctx, string tail) =>
             {
                 var name = Store.Base64Path(tail, "*")?[0];

@@ -124,6 +124,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             NextAssignment.ServiceAttachmentCount = (NextAssignment.IsEmbark != true ? NextAssignment?.CurrentAssignment?.AttachmentCount : NextAssignment?.NextAssignment?.AttachmentCount) ?? 0;
 
             NextAssignment.ShowServiceAttachmentCount = NextAssignment.ServiceAttachmentCount != 0;
+            // The card binds to these members, filled in after NextAssignment was set.
+            RaisePropertyChanged(nameof(NextAssignment));
             // The summary is saved first, then each assignment that exists.
             await _settingService.SaveAllNextAssignment(NextAssignment);
 
