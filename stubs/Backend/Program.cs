@@ -100,6 +100,7 @@ namespace SeafarerBackend
             CrewingEndpoints.Map(app, store);
             PayEndpoints.Map(app, store);
             SafetyEndpoints.Map(app, store);
+            SeaServiceEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

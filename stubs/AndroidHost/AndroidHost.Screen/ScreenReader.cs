@@ -437,7 +437,8 @@ namespace AndroidHost
         /// </summary>
         private static IEnumerable<Shown> Walk(Element root, int depth, bool all)
         {
-            foreach (var child in root.LogicalChildren.ToList())
+            // A list's header shows above its items.
+            foreach (var child in root.LogicalChildren.SelectMany(c => c is ListView list && list.HeaderElement != null ? new[] { list.HeaderElement, c } : new[] { c }).ToList())
             {
                 if (child is VisualElement visual && !visual.IsVisible)
                     continue;
