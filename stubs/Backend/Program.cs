@@ -101,6 +101,7 @@ namespace SeafarerBackend
             PayEndpoints.Map(app, store);
             SafetyEndpoints.Map(app, store);
             TaskEndpoints.Map(app, store);
+            SeaServiceEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
