@@ -94,7 +94,6 @@ namespace SeafarerBackend
             UserEndpoints.Map(app, store);
             ContentEndpoints.Map(app, store);
             CrewEndpoints.Map(app, store);
-            TaskEndpoints.Map(app, store);
             DocumentEndpoints.Map(app, store);
             ReferenceEndpoints.Map(app, store);
             NotificationEndpoints.Map(app, store);
@@ -102,6 +101,8 @@ namespace SeafarerBackend
             CrewingEndpoints.Map(app, store);
             PayEndpoints.Map(app, store);
             SafetyEndpoints.Map(app, store);
+            TaskEndpoints.Map(app, store);
+            SeaServiceEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
