@@ -4,12 +4,13 @@ namespace Rg.Plugins.Popup
     public static class Popup
     {
         /// <summary>
-        /// Called by the Android head at start-up. The popup stack needs no platform set-up here,
-        /// so the activity (Android Context) and bundle, typed object to keep this assembly free of
-        /// Android, are not used.
+        /// Called by the Android head at start-up: the new activity's window shows none of the
+        /// popups of an earlier one. The activity (Android Context) and bundle, typed object to keep
+        /// this assembly free of Android, are not used.
         /// </summary>
         public static void Init(object context, object bundle)
         {
+            Services.PopupNavigation.Instance.PopAllAsync(false);
         }
     }
 }
