@@ -84,9 +84,17 @@ namespace SeafarerBackend
             app.MapGet("wf/api/crew/nearestacceptednextassignment", (HttpContext ctx) => Maybe(Next(Store.User(ctx))));
             app.MapGet("wf/api/crew/plannedassignments", (HttpContext ctx) => Store.Json(new JsonArray(List(Store.User(ctx), "assignments")
                 .Where(a => Store.Date(a["StartDate"]) > DateTime.UtcNow).Select(Shaped).ToArray())));
+            // The offers still open, with the days left and the expiry date the home card shows.
             app.MapGet("wf/api/crew/nanassignments/summary", (HttpContext ctx) => Store.Json(new JsonArray(List(Store.User(ctx), "pencilledAssignments")
-                .Where(p => (string)p["ResponseTypeDescription"] != "Accepted" && (string)p["ResponseTypeDescription"] != "Rejected")
-                .Select(p => p.DeepClone()).ToArray())));
+                .Where(p => (string)p["ResponseTypeDescription"] != "Accept" && (string)p["ResponseTypeDescription"] != "Reject")
+                .Select(p =>
+                {
+                    var offer = p.DeepClone().AsObject();
+                    var expiry = Store.Date(p["OfferExpiry"]) ?? DateTime.UtcNow;
+                    offer["RemainingDay"] = Math.Round(Math.Abs((expiry - DateTime.Now).TotalDays)).ToString();
+                    offer["OfferExpiryExpectedFormat"] = expiry.ToString("dddd, dd MMMM yyyy");
+                    return (JsonNode)offer;
+                }).ToArray())));
 
             app.MapGet("wf/api/crew/crewprofile", (HttpContext ctx) =>
             {

@@ -36,9 +36,9 @@ namespace SeafarerBackend
                     return Store.NotFound("The assignment offer");
                 }
                 var state = (string)offer["ResponseTypeDescription"];
-                if (state == "Accepted" || state == "Rejected")
+                if (state == "Accept" || state == "Reject")
                 {
-                    return Store.Invalid("id", $"The offer was already {state.ToLowerInvariant()}.");
+                    return Store.Invalid("id", $"The offer was already answered ({state.ToLowerInvariant()}).");
                 }
                 if (answer == "reject")
                 {
@@ -48,9 +48,9 @@ namespace SeafarerBackend
                         return Store.Invalid("rejectReason", "A reject reason is required.");
                     }
                     offer["RejectReasonId"] = (string)reason["Id"];
-                    offer["RejectReason"] = (string)reason["Description"];
+                    offer["RejectReason"] = (string)reason["Name"];
                 }
-                offer["ResponseTypeDescription"] = answer == "accept" ? "Accepted" : answer == "reject" ? "Rejected" : "ReadBySeafarer";
+                offer["ResponseTypeDescription"] = answer == "accept" ? "Accept" : answer == "reject" ? "Reject" : "ReadBySeafarer";
                 offer["RejectReasonNote"] = answer == "reject" ? Store.Str(body, "note") : null;
                 offer["ResponseNote"] = Store.Str(body, "note");
                 offer["ResponseDateUtc"] = DateTime.UtcNow;
@@ -70,6 +70,12 @@ namespace SeafarerBackend
                 var assignment = CrewEndpoints.List(Store.User(ctx), "assignments").FirstOrDefault(a => (string)a["Id"] == id);
                 return assignment == null ? Store.NotFound("The assignment") : Store.Json(assignment);
             });
+            // The gangway (mobilisation runway) status of an assignment: 1 none, 2 to complete, 3 complete.
+            app.MapGet("wf/api/crew/mobilisationrunway/status/{setId}", (HttpContext ctx, string setId) =>
+            {
+                var assignment = CrewEndpoints.List(Store.User(ctx), "assignments").FirstOrDefault(a => (string)a["SetId"] == setId);
+                return assignment == null ? Store.NotFound("The assignment") : Store.Json(JsonValue.Create(((int?)assignment["RunwayStatus"] ?? 1).ToString()));
+            });
             // The briefings given for an assignment (the set id comes Base64-encoded).
             app.MapGet("wf/api/crew/GetBriefing/{**tail}", (HttpContext ctx, string tail) =>
             {
@@ -82,7 +88,7 @@ namespace SeafarerBackend
                 var name = Store.Base64Path(tail, "*")?[0];
                 var user = Store.User(ctx);
                 var assignment = CrewEndpoints.List(user, "assignments").FirstOrDefault(a =>
-                    (a["ContractList"] as JsonArray)?.Any(c => (string)c["FileName"] == name) == true || (string)a["CBA"]?["FileName"] == name);
+                    (a["ContractList"] as JsonArray)?.Any(c => (string)c["ETT_FILENAME"] == name) == true);
                 return assignment == null ? Store.NotFound("The contract document")
                     : Store.Pdf(name, name, $"{(string)user["profile"]["FullName"]} - {(string)assignment["RankDescription"]}", $"Vessel: {(string)assignment["VesselName"]}", $"From {(string)assignment["StartDate"]} to {(string)assignment["EndDate"]}");
             });

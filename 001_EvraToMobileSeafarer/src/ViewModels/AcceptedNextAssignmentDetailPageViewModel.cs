@@ -340,8 +340,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         }
                     });
                 }
-                //Bind the contracts
-                AcceptedNextAssignment.ContractList = contractFiles;
+                //Bind the contracts (the page lists the view model's ContractList and ContractCount)
+                ContractList = AcceptedNextAssignment.ContractList = contractFiles;
+                ContractCount = contractCount;
                 SetContractTitle(contractCount);
                 // CheckRunway is async void and is not awaited, so the runway check and the
                 // briefing fetch below run at the same time. Its exceptions are handled inside it.

@@ -271,6 +271,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // both show "3".
                 if (Double.TryParse((PencilledAssignment.OfferExpiry - DateTime.Now).TotalDays.ToString(), out RemainingDay))
                     PencilledAssignment.RemainingDay = Math.Round(Math.Abs(RemainingDay)).ToString();
+                // The page binds to the members filled in above.
+                RaisePropertyChanged(nameof(PencilledAssignment));
                 // A read receipt is recorded each time the details load. Its result is not used,
                 // and Busy is cleared only on this success path.
                 bool readReceiptResult = await AddReadReceiptPencilledAssignment(PencilledAssignment);

@@ -6,5 +6,6 @@ namespace EvraTo.Mobile.Seafarer.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AcceptedNextAssignmentDetailPage : BaseViewMasterDetail
     {
+        public AcceptedNextAssignmentDetailPage() => InitializeComponent();
     }
 }

@@ -2685,7 +2685,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
         {
             try
             {
-                string url = $"{ApiUriConstants.WebFrameworkApiBaseUri}/api/crew/mobilisationrunway/status/{setId}";
+                string url = $"{ApiUriConstants.WebFrameworkApiBaseUri}api/crew/mobilisationrunway/status/{setId}";
                 string response = await RestServiceCall<string>.GetObject(url, 
                     ct, new Dictionary<string, string>() { 
                         { ApiUriConstants.xApiKey, ApiUriConstants.VLoyaltyApiKey } 

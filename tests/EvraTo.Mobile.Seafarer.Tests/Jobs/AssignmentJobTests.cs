@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Views;
 using Xunit;
 
@@ -19,7 +23,72 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             _app.Dispose();
         }
 
+        private JsonObject Offer(string id) =>
+            _app.Crew()["pencilledAssignments"].AsArray().Single(o => (string)o["CrewAssignmentId"] == id).AsObject();
+
         private AndroidHost.Screen Screen => _app.Screen;
+
+        [Fact]
+        public void D1_RespondToAssignmentOffers()
+        {
+            _app.LogIn();
+            Screen.Tap("NAN pending:");
+            Assert.IsType<NewAssignmentPage>(_app.Page);
+            Assert.Contains("label Rank: \"Chief Officer\"", Screen.Describe());
+            Assert.Equal("ReadBySeafarer", (string)Offer("CA-950")["ResponseTypeDescription"]);
+
+            Screen.Tap("Decline");
+            Screen.Toggle("OtherSwitch");
+            Screen.Type("OtherEntry", "Family <reasons>");
+            Screen.Tap("RejectSubmitButton");
+            Assert.Equal(SeafarerResources.SpecialCharacterErrorMsg, _app.Alert);
+            Screen.Answer(SeafarerResources.ButtonOk);
+            Screen.Type("OtherEntry", "Family reasons");
+            Screen.Tap("RejectSubmitButton");
+            Screen.Answer(SeafarerResources.CancelText);
+            Assert.IsType<HomePage>(_app.Page);
+            Assert.Equal("R5", (string)Offer("CA-950")["RejectReasonId"]);
+            Assert.Equal("Family reasons", (string)Offer("CA-950")["RejectReasonNote"]);
+
+            Screen.Tap("NAN pending:");
+            Assert.Contains("\"Arctic Tern\"", Screen.Describe());
+            Screen.Tap("Accept");
+            Screen.Type("AssignmentNotesEditor", "Happy to join");
+            Screen.Tap("UnderstandButton");
+
+            Assert.IsType<HomePage>(_app.Page);
+            Assert.DoesNotContain("NAN pending", Screen.Describe());
+            Assert.Equal("Accept", (string)Offer("CA-951")["ResponseTypeDescription"]);
+            Assert.Equal("Happy to join", (string)Offer("CA-951")["ResponseNote"]);
+        }
+
+        [Fact]
+        public void D2_ViewPlannedAssignments()
+        {
+            _app.LogIn();
+            Screen.Push(new Dictionary<string, string> { { "Action", "PlannedAssignmentsPage" }, { "Id", "1" } });
+            Assert.IsType<PlannedAssignmentsPage>(_app.Page);
+            Assert.Contains("list PlannedAssignmentsList: 2 items", Screen.Describe());
+
+            Screen.Item("PlannedAssignmentsList", 2);
+            Assert.IsType<AcceptedNextAssignmentDetailPage>(_app.Page);
+            Assert.Contains("label AssignmentVesselName: \"Northern Light\"", Screen.Describe());
+        }
+
+        [Fact]
+        public void D3_AssignmentDetailsAndDocuments()
+        {
+            _app.LogIn();
+            Screen.Tap("Accepted next assigment:");
+            Assert.IsType<AcceptedNextAssignmentDetailPage>(_app.Page);
+            var page = Screen.Describe();
+            Assert.Contains("label AssignmentVesselName: \"Atlantic Dawn\"", page);
+            Assert.Contains("\"Travel and joining arrangements for Rotterdam\"", page);
+            Assert.Contains("button RunwayButton: \"Complete Your Gangway\"", page);
+
+            Screen.Tap("View");
+            Assert.Contains("contract-atlantic-dawn.pdf (application/pdf)", Screen.Describe());
+        }
 
         [Fact]
         public void D4_ContactThePortAgent()
