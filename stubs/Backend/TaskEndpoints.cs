@@ -9,10 +9,15 @@ using Microsoft.AspNetCore.Http;
 namespace SeafarerBackend
 {
     /// <summary>
-    /// The tasks of the signed-in crew member, in the task list shape (the app's Tasks model).
+    /// The tasks of the signed-in crew member, in the task list shape (the app's Tasks model), and
+    /// one task's detail, read receipt, answers and status. A task is found by its TaskId or its
+    /// TaskRecipientId (the app sends the recipient id for read receipts and status changes).
     /// </summary>
     public static class TaskEndpoints
     {
+        /// <summary>The task statuses a crew member may set: Open (0) and Completed (10); the others are the office's.</summary>
+        public static readonly int[] CrewStatuses = { 0, 10 };
+
         private static readonly string[] Statuses = { "Open", "Completed", "Cancelled", "AwaitingRelease", "AwaitingApproval", "Unassigned", "Deleted" };
         private static readonly string[] DataTypes = { "SystemUrlLink", "Information", "ContactDetails", "Appointment", "Document", "HelloSignContract", "AcceptReject" };
 
@@ -31,7 +36,74 @@ namespace SeafarerBackend
                     .Where(t => types == null || t["AdditionalData"].AsArray().Any(d => types.Contains((string)d["TypeDescription"], StringComparer.OrdinalIgnoreCase)));
                 return Store.Json(new JsonArray(tasks.Select(t => (JsonNode)t).ToArray()));
             });
+
+            app.MapGet("wf/api/tasks/details/{id}", (HttpContext ctx, string id) => Maybe(Find(Store.User(ctx), id)));
+            app.MapGet("wf/api/tasks/campaign/{id}", (HttpContext ctx, string id) =>
+                Maybe(Find(Store.User(ctx), id) is JsonObject task && task["CampaignData"] != null ? task : null));
+
+            app.MapPost("wf/api/tasks/{id}/readreceipt", (HttpContext ctx, string id) =>
+            {
+                var task = Find(Store.User(ctx), id);
+                if (task == null)
+                {
+                    return Store.Json(new JsonObject { ["OperationSuccess"] = false, ["ErrorMessage"] = "The task was not found." });
+                }
+                task["TaskReadDateUTC"] ??= DateTime.UtcNow;
+                return Store.Json(new JsonObject { ["OperationSuccess"] = true, ["Content"] = (string)task["TaskRecipientId"] });
+            });
+
+            app.MapPost("wf/api/tasks/{id}/status/{status}", (HttpContext ctx, string id, int status) =>
+            {
+                var task = Find(Store.User(ctx), id);
+                var error = task == null ? "The task was not found."
+                    : !CrewStatuses.Contains(status) ? $"Status {status} can't be set by the crew member." : null;
+                if (error == null)
+                {
+                    task["Status"] = status;
+                    task["StatusChangedDateUTC"] = DateTime.UtcNow;
+                }
+                return Store.Json(new JsonObject { ["OperationSuccess"] = error == null, ["ErrorMessage"] = error });
+            });
+
+            // The answers given to a task (a date, a note, accept or reject), oldest first.
+            app.MapGet("wf/api/tasks/{id}/information", (HttpContext ctx, string id) =>
+            {
+                var task = Find(Store.User(ctx), id);
+                return task == null ? Store.NotFound("The task") : Store.Json(task["Responses"]?.DeepClone() ?? new JsonArray());
+            });
+            app.MapPost("wf/api/tasks/information", async Task<IResult> (HttpContext ctx) =>
+            {
+                var body = await Store.Body(ctx);
+                var task = Find(Store.User(ctx), Store.Str(body, "TaskId"));
+                if (task == null || Store.Str(body, "RecipientId") != (string)task["TaskRecipientId"])
+                {
+                    return Store.Invalid("TaskId", "The task was not found.");
+                }
+                var answer = new JsonObject
+                {
+                    ["Id"] = Store.NewId(),
+                    ["TaskId"] = (string)task["TaskId"],
+                    ["RecipientId"] = (string)task["TaskRecipientId"],
+                    ["Name"] = (string)task["TaskTitle"],
+                    ["ContentTypeId"] = (int?)task["ResponseDataTypeId"] ?? 0,
+                    ["ContentType"] = (string)task["TaskTypeTitle"],
+                    ["Content"] = new JsonObject { ["Text"] = Store.Str(Store.Get(body, "Content"), "Text") },
+                    ["CreatedOnUTC"] = DateTime.UtcNow
+                };
+                if (task["Responses"] is not JsonArray answers)
+                {
+                    task["Responses"] = answers = new JsonArray();
+                }
+                answers.Add(answer);
+                return Store.Json(JsonValue.Create((string)answer["Id"]));
+            });
         }
+
+        /// <summary>The crew member's task with that TaskId or TaskRecipientId.</summary>
+        public static JsonObject Find(JsonObject user, string id) =>
+            CrewEndpoints.List(user, "tasks").FirstOrDefault(t => id != null && ((string)t["TaskId"] == id || (string)t["TaskRecipientId"] == id));
+
+        private static IResult Maybe(JsonObject task) => task == null ? Store.NotFound("The task") : Store.Json(CrewEndpoints.UserTask(task));
 
         /// <summary>A stored task (kept as the task details the home page reads) in the task list shape.</summary>
         public static JsonObject ToTasks(JsonObject task)
