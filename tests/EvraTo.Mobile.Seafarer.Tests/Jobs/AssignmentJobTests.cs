@@ -87,7 +87,12 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.Contains("button RunwayButton: \"Complete Your Gangway\"", page);
 
             Screen.Tap("View");
-            Assert.Contains("contract-atlantic-dawn.pdf (application/pdf)", Screen.Describe());
+            Assert.Contains("employment-contract.pdf (application/pdf)", Screen.Describe());
+            Screen.Tap("ViewCBAButton");
+            Screen.Tap("ViewLOGButton");
+            page = Screen.Describe();
+            Assert.Contains("cba-north-sea-marine.pdf (application/pdf)", page);
+            Assert.Contains("Letter%20of%20guaranteeATT-901-LOG.pdf (application/pdf)", page);
         }
 
         [Fact]
