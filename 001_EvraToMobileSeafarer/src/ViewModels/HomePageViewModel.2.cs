@@ -212,6 +212,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 });
                 await SaveSafetyObservationLookUpData();
+                await SendOfflineSafetyReports();
 
 
                 // set app globals
@@ -244,6 +245,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             _ = Task.Run(() => GetAndSavePotentialConsequenceList());
             _ = Task.Run(() => GetAndSaveOperationList());
             _ = Task.Run(() => GetAndSaveUnSafeActList());
+            // Places, observation types and rules, which the report page reads offline.
+            await GetSafetyRulesList();
+            await GetSafetyTypeOfIncidents();
+            await GetVRulesList();
             List<PotentialConsequence> consequences = new List<PotentialConsequence>();
             // The callback ignores a null result, so the list stays empty and the save step is
             // skipped.

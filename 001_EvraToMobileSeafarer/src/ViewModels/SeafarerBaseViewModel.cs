@@ -338,6 +338,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             {
                 IsOfflineMessageVisible = false;
                 VisibilitySafetyObservation();
+                _ = SendOfflineSafetyReports();
             }
             else
             {
@@ -347,6 +348,37 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 VisibilitySafetyObservation();
             }
         }
+        static readonly System.Threading.SemaphoreSlim _offlineSafetyReportsGate = new System.Threading.SemaphoreSlim(1, 1);
+
+        /// <summary>
+        /// Sends the safety reports that the report page saved while offline, with their rules and
+        /// photos, once the network is back and a user is signed in; each one sent leaves the
+        /// local store. One send runs at a time, however many pages see the network return.
+        /// </summary>
+        protected async Task SendOfflineSafetyReports()
+        {
+            if (!IsDataConnectionEnabled() || await _settingService.GetSetting("vsid") == null || !await _offlineSafetyReportsGate.WaitAsync(0))
+                return;
+            try
+            {
+                List<VRule> rules = await _settingService.GetAllIncidentSelectedVRule();
+                List<Attachment> attachments = await _settingService.GetAllAttachmentOfSafety();
+                foreach (IncidentDetails report in await _settingService.GetAllIncidentDetails())
+                {
+                    report.RuleIds = rules.Where(r => r.IncidentId == report.IncidentId).Select(r => r.RuleId).ToList();
+                    report.Attachment = attachments.FirstOrDefault(a => a.IncidentId == report.IncidentId);
+                    bool sent = false;
+                    await InvokeAsync(() => Security.PostSafetyIncidentDetails(report, report.IsAnonymousSubmission), res => sent = res, leaveBusyFlagAlone: true);
+                    if (sent)
+                        await _settingService.DeleteIncidentDetail(report);
+                }
+            }
+            finally
+            {
+                _offlineSafetyReportsGate.Release();
+            }
+        }
+
         private async Task VisibilitySafetyObservation()
         {
             try

@@ -83,7 +83,7 @@ namespace EvraTo.Mobile.Seafarer.Views
                 // for the command on the rule and find nothing.
                 tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding(
                     "BindingContext.SelectedRuleTapCommand",
-                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(ContentPage))));
+                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(ContentPage))));
                 // "." passes the whole rule item as the command parameter, so the command receives
                 // the tapped rule itself.
                 tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");

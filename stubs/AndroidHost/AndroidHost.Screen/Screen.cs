@@ -1,6 +1,6 @@
 // Stand-in for Android's screen and touch (the launcher's core): it runs the app's main thread, starts the
 // launcher activity as Android does, and carries out what a user does on the phone (typing, tapping,
-// picking, answering dialogs, the back key, files chosen in pickers, a finger on the sensor).
+// picking, answering dialogs, the back key, files chosen in pickers, a finger on the sensor, the network on or off).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +12,7 @@ using Android.Content;
 using Android.Hardware.Fingerprints;
 using Android.OS;
 using Android.Provider;
+using Plugin.Connectivity;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using WindowsAzure.Messaging.NotificationHubs;
@@ -42,7 +43,7 @@ namespace AndroidHost
 
     public sealed partial class Screen : IDisposable
     {
-        public const string Help = "commands: show | type <id> <text> | enter <id> | tap <id|text|#n> | item <list> <n> [<id|text>] | pick <id> <n|text|date|time> | toggle <id> | answer <button> | back | file <path> [<path>...] | ok | cancel | fail | finger yes|no | push <key>=<value>... | home | open | wait <ms> | help | quit";
+        public const string Help = "commands: show | type <id> <text> | enter <id> | tap <id|text|#n> | item <list> <n> [<id|text>] | pick <id> <n|text|date|time> | toggle <id> | answer <button> | back | file <path> [<path>...] | ok | cancel | fail | finger yes|no | network on|off | push <key>=<value>... | home | open | wait <ms> | help | quit";
 
         private const int QuietChecks = 10;
 
@@ -430,6 +431,11 @@ namespace AndroidHost
         public void Finger(bool matches) => Step(() => FingerprintManager.Touch(matches));
 
         /// <summary>
+        /// Turns the phone's network (mobile data and Wi-Fi) on or off, as the connectivity plugin sees it.
+        /// </summary>
+        public void Network(bool on) => Step(() => ((ConnectivityImplementation)CrossConnectivity.Current).IsConnected = on);
+
+        /// <summary>
         /// A push message arrives from the notification hub.
         /// </summary>
         public void Push(IDictionary<string, string> data) => Step(() =>
@@ -620,6 +626,10 @@ namespace AndroidHost
                     case "finger":
                         Need(2, "finger yes|no");
                         Finger(words[1].Equals("yes", StringComparison.OrdinalIgnoreCase));
+                        break;
+                    case "network":
+                        Need(2, "network on|off");
+                        Network(words[1].Equals("on", StringComparison.OrdinalIgnoreCase));
                         break;
                     case "push":
                         Push(words.Skip(1).Select(w => w.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : string.Empty));
