@@ -148,8 +148,9 @@ namespace SeafarerBackend
                 var shown = (bool?)menu?["ShowVLoyalty"] == true;
                 return Store.Json(new JsonObject
                 {
-                    ["UserRegisteredStatus"] = (int?)user["vloyalty"]?["Status"] ?? 0,
-                    ["ClientDisplayStatus"] = shown ? 1 : 0,
+                    // The app's codes: registered 0 or 1 (none otherwise); display 0 offers joining.
+                    ["UserRegisteredStatus"] = (string)user["vloyalty"]?["RegistrationStatus"] == "Registered" ? 1 : null,
+                    ["ClientDisplayStatus"] = shown ? 0 : null,
                     ["ShowVLoyaltyPanel"] = shown,
                     ["VLoyaltyName"] = (string)menu?["VLoyaltyDisplayName"],
                     ["VLoyaltyConfig"] = menu?["VLoyaltyConfig"]?.DeepClone()

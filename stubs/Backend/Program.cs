@@ -100,6 +100,8 @@ namespace SeafarerBackend
             CrewingEndpoints.Map(app, store);
             PayEndpoints.Map(app, store);
             SafetyEndpoints.Map(app, store);
+            LoyaltyEndpoints.Map(app, store);
+            PolicyEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

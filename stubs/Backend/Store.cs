@@ -49,7 +49,7 @@ namespace SeafarerBackend
         public static bool IsAnonymous(string path)
         {
             var open = new[] { "/token/", "/cms/", "/_test/", "/wf/api/user/validatecrewmemberrecord/",
-                "/wf/api/user/iscrewemailaddressvalid/", "/wf/api/content/globalsettings" };
+                "/wf/api/user/iscrewemailaddressvalid/", "/wf/api/content/globalsettings", "/policysign/" };
             return open.Any(p => path.StartsWith(p, StringComparison.OrdinalIgnoreCase));
         }
 
