@@ -94,6 +94,7 @@ namespace SeafarerBackend
             UserEndpoints.Map(app, store);
             ContentEndpoints.Map(app, store);
             CrewEndpoints.Map(app, store);
+            DocumentEndpoints.Map(app, store);
             ReferenceEndpoints.Map(app, store);
             NotificationEndpoints.Map(app, store);
             ProfileEndpoints.Map(app, store);
@@ -102,6 +103,8 @@ namespace SeafarerBackend
             SafetyEndpoints.Map(app, store);
             LoyaltyEndpoints.Map(app, store);
             PolicyEndpoints.Map(app, store);
+            TaskEndpoints.Map(app, store);
+            SeaServiceEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
