@@ -45,9 +45,8 @@ namespace SeafarerBackend
                 var attachment = Store.Get(report, "Attachment");
                 if (!string.IsNullOrEmpty(Store.Str(attachment, "Base64FileContent")))
                 {
-                    var file = new JsonObject { ["Id"] = Store.NewId(), ["FileName"] = Store.Str(attachment, "FileName"), ["ContentType"] = "application/pdf", ["Data"] = Store.Str(attachment, "Base64FileContent") };
-                    ProfileEndpoints.Part(user, "files", true).AsArray().Add(file);
-                    saved["Attachment"] = new JsonObject { ["Id"] = file["Id"].DeepClone(), ["Filename"] = file["FileName"].DeepClone() };
+                    var fileId = DocumentEndpoints.AddFile(user, Store.Str(attachment, "FileName"), "application/pdf", Convert.FromBase64String(Store.Str(attachment, "Base64FileContent")));
+                    saved["Attachment"] = new JsonObject { ["Id"] = fileId, ["Filename"] = Store.Str(attachment, "FileName") };
                 }
                 saved["ReportedBy"] = (bool?)Store.Get(report, "IsAnonymousSubmission") == true ? null : (string)user["profile"]["FullName"];
                 saved["CreatedOn"] = DateTime.UtcNow;

@@ -76,7 +76,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         }
 
         [Fact]
-        public void H2_ViewAndCancelMySafetyReport()
+        public void H2_ViewMySafetyReportItsPhotosAndCancelIt()
         {
             _app.LogIn();
             Screen.Tap("menu");
@@ -89,9 +89,11 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("Report Safety Observation");
             Assert.Contains("Atlantic Dawn | ", Screen.Describe());
 
-            Screen.Item("#2", 1);
+            Screen.Tap("Atlantic Dawn");
             Assert.IsType<SafetyIncidentDetailsPage>(_app.Page);
             Assert.Contains("label Observation: \"Oil on the engine room ladder\"", Screen.Describe());
+            Screen.Tap("ViewAttachmentButton");
+            Assert.Contains((string)Report()["Attachment"]["Filename"] + " (application/pdf)", Screen.Describe());
             Screen.Tap("CancelSafetyIncidentButton");
             Screen.Answer("Yes");
             Assert.Contains("\"Canceled Reported Safety observation\"", Screen.Describe());

@@ -103,8 +103,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             _app.LogIn();
             Screen.Tap("menu");
             Screen.Tap("Report Safety Observation");
-            Assert.Contains("Rotterdam office | ", Screen.Describe());
-            Screen.Item("#2", 1);
+            Screen.Tap("Rotterdam office");
 
             Assert.Contains("label Observation: \"Old report\"", Screen.Describe());
             Assert.DoesNotContain("CancelSafetyIncidentButton", Screen.Describe());
