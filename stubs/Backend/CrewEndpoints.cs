@@ -34,7 +34,7 @@ namespace SeafarerBackend
                     ["STS_Onboard"] = current != null ? 1 : 0,
                     ["AttachmentCount"] = ((int?)current?["AttachmentCount"] ?? 0) + ((int?)next?["AttachmentCount"] ?? 0),
                     ["ShowAvailibitity"] = current == null,
-                    ["AvailabilityDate"] = user["availability"]?["AvailableFrom"]?.DeepClone(),
+                    ["AvailabilityDate"] = user["availability"]?["FromDate"]?.DeepClone(),
                     ["NotificationUnreadCount"] = List(user, "notifications").Count(n => n["ReadOnTime"] == null),
                     ["Nationality"] = (string)profile["Nationality"],
                     ["NationalityId"] = (string)profile["NationalityId"],
@@ -105,7 +105,7 @@ namespace SeafarerBackend
                     ["PrimaryMobile"] = Has(profile, "CrewPrimaryMobileNumber"),
                     ["PrimaryPhone"] = Has(profile, "CrewPrimaryPhoneNumber"),
                     ["PPE"] = user["uniformSizes"] is JsonObject sizes && sizes.Count > 0,
-                    ["Availability"] = user["availability"]?["AvailableFrom"] != null,
+                    ["Availability"] = user["availability"]?["FromDate"] != null,
                     ["NextOfKin"] = List(user, "nextOfKin").Any(),
                     ["Addresses"] = Has(address, "AddressLine1") && Has(address, "CountryId"),
                     ["PlaceOfBirth"] = Has(profile, "PlaceOfBirth"),
@@ -136,8 +136,8 @@ namespace SeafarerBackend
                 return branding == null ? Store.NotFound("The client branding") : Store.Json(branding);
             });
 
-            app.MapGet("wf/api/crew", (HttpContext ctx) => Store.Json(Store.User(ctx)["profile"]));
-            app.MapGet("wf/api/crew/profiledetail", (HttpContext ctx) => Store.Json(Store.User(ctx)["profile"]));
+            app.MapGet("wf/api/crew", (HttpContext ctx) => Store.Json(ProfileEndpoints.Profile(store, Store.User(ctx))));
+            app.MapGet("wf/api/crew/profiledetail", (HttpContext ctx) => Store.Json(ProfileEndpoints.Profile(store, Store.User(ctx))));
             app.MapGet("wf/api/Crew/PrimaryAddressDetails", (HttpContext ctx) => Store.Json(Store.User(ctx)["address"]));
             app.MapGet("wf/api/crew/airportdetails", (HttpContext ctx) => Store.Json(Store.User(ctx)["airports"] ?? new JsonArray()));
 

@@ -34,11 +34,40 @@ namespace SeafarerBackend
                 });
             });
 
-            app.MapGet("wf/api/crew/uniformsizes", (HttpContext ctx) => Store.Json(Part(Store.User(ctx), "uniformSizes")));
+            // Uniform sizes are read with the boiler suit size's description; the PPE update sends the size's id and the shoe size.
+            app.MapGet("wf/api/crew/uniformsizes", (HttpContext ctx) =>
+            {
+                var sizes = Part(Store.User(ctx), "uniformSizes").DeepClone().AsObject();
+                sizes["BoilerSuitSizeDescription"] = (string)store.Data["reference"]["boilerSuitSizes"][(string)sizes["BoilerSuitSize"] ?? ""];
+                return Store.Json(sizes);
+            });
             app.MapPost("wf/api/crew/uniformsizes/update", async Task<IResult> (HttpContext ctx) => Store.Json(Merge(Part(Store.User(ctx), "uniformSizes"), await Store.Body(ctx))));
-            app.MapPost("wf/api/crew/ppe/update", async Task<IResult> (HttpContext ctx) => Saved(Merge(Part(Store.User(ctx), "uniformSizes"), await Store.Body(ctx))));
+            app.MapPost("wf/api/crew/ppe/update", async (HttpContext ctx) =>
+            {
+                var body = await Store.Body(ctx);
+                var boilerSuit = Store.Str(body, "BoilerSuitSize");
+                var shoe = Store.Str(body, "ShoeSize");
+                if (store.Data["reference"]["boilerSuitSizes"][boilerSuit ?? ""] == null || !int.TryParse(shoe, out _))
+                {
+                    return Store.Invalid("BoilerSuitSize", "A known boiler suit size and a shoe size are required.");
+                }
+                var sizes = Part(Store.User(ctx), "uniformSizes");
+                sizes["BoilerSuitSize"] = boilerSuit;
+                sizes["ShoeSizeCm"] = shoe;
+                return Store.Json(true);
+            });
             app.MapGet("wf/api/crew/physicalcharacteristics", (HttpContext ctx) => Store.Json(Part(Store.User(ctx), "physicalCharacteristics")));
-            app.MapPost("wf/api/crew/physicalcharacteristics/update", async Task<IResult> (HttpContext ctx) => Saved(Merge(Part(Store.User(ctx), "physicalCharacteristics"), await Store.Body(ctx))));
+            app.MapPost("wf/api/crew/physicalcharacteristics/update", async (HttpContext ctx) =>
+            {
+                var body = (await Store.Body(ctx)) as JsonObject;
+                if (string.IsNullOrWhiteSpace(Store.Str(body, "HeightInCm")) || string.IsNullOrWhiteSpace(Store.Str(body, "WeightInKg")))
+                {
+                    return Store.Invalid("HeightInCm", "The height and weight are required.");
+                }
+                body.Remove("CrewId");
+                var characteristics = Merge(Part(Store.User(ctx), "physicalCharacteristics"), body);
+                return Store.Json(new JsonObject { ["OperationSuccess"] = true, ["RecordsAffected"] = 1, ["Result"] = characteristics.DeepClone() });
+            });
 
             app.MapPost("wf/api/Crew/UpdateAddress", async (HttpContext ctx) =>
             {
@@ -49,7 +78,7 @@ namespace SeafarerBackend
                 }
                 var address = Part(Store.User(ctx), "address");
                 Merge(address, body);
-                return Store.Json(new JsonObject { ["OperationSuccess"] = true, ["RecordsAffected"] = 1, ["Result"] = (string)address["AddressId"] });
+                return Store.Json(new JsonObject { ["OperationSuccess"] = true, ["RecordsAffected"] = 1, ["Result"] = address.DeepClone() });
             });
 
             app.MapPost("wf/api/Crew/updatecrew", async (HttpContext ctx) =>
@@ -88,7 +117,7 @@ namespace SeafarerBackend
                 airports.Remove(airports.FirstOrDefault(a => string.Equals((string)a["Type"], "international", StringComparison.OrdinalIgnoreCase)));
                 var entry = new JsonObject { ["Id"] = Store.NewId(), ["CrewId"] = (string)user["crewId"], ["IsPrimary"] = false, ["Type"] = "International", ["Airport"] = airport.DeepClone() };
                 airports.Add(entry);
-                return Store.Json(new JsonObject { ["Success"] = true, ["Count"] = 1, ["Results"] = new JsonArray(entry.DeepClone()) });
+                return Store.Json(new JsonObject { ["Success"] = true, ["Count"] = 1, ["Results"] = entry.DeepClone() });
             });
 
             app.MapPost("wf/api/crew/profile/picture/add", async (HttpContext ctx) =>
@@ -144,15 +173,20 @@ namespace SeafarerBackend
             });
 
             app.MapGet("wf/api/crewing/availability", (HttpContext ctx) => Store.Json(Part(Store.User(ctx), "availability")));
+            // The update sends AvailabilityInput {fromDate, contractLength, contractLengthUnit}; both read the AvailabilityResponse shape.
             app.MapPost("wf/api/crewing/availability/update", async (HttpContext ctx) =>
             {
                 var body = await Store.Body(ctx);
-                var from = Store.Date(Store.Get(body, "AvailableFrom") ?? Store.Get(body, "AvailabilityDate"));
-                if (from == null || from < DateTime.UtcNow.Date)
+                var from = Store.Date(Store.Get(body, "fromDate"));
+                if (from == null || from < DateTime.UtcNow.Date || from > DateTime.UtcNow.Date.AddYears(1))
                 {
-                    return Store.Invalid("AvailableFrom", "The availability date must be today or later.");
+                    return Store.Invalid("fromDate", "The availability date must be from today to a year ahead.");
                 }
-                return Store.Json(Merge(Part(Store.User(ctx), "availability"), body));
+                var availability = Part(Store.User(ctx), "availability");
+                availability["FromDate"] = from.Value.ToString("yyyy-MM-ddTHH:mm:ss");
+                availability["ContractLength"] = Store.Get(body, "contractLength")?.DeepClone();
+                availability["ContractUnitType"] = Store.Str(body, "contractLengthUnit");
+                return Store.Json(availability);
             });
 
             // Bank accounts (allotments).
@@ -175,6 +209,18 @@ namespace SeafarerBackend
             app.MapPost("maint/api/CompanyMaintainer/ValidateIBANNumber", async Task<IResult> (HttpContext ctx) => Iban(store, await Store.Body(ctx)));
             app.MapPost("maint/api/CompanyMaintainer/ValidateIBANNumbeAndUpdateSouceTable", async Task<IResult> (HttpContext ctx) => Iban(store, await Store.Body(ctx)));
             app.MapPost("maint/api/CompanyMaintainer/UpdateIBANSourceMatchKeyId", () => Store.Json(true));
+        }
+
+        /// <summary>The crew member's profile as CrewMemberDetails reads it: with rank, date of birth, PCN and marital status.</summary>
+        public static JsonObject Profile(Store store, JsonObject user)
+        {
+            var profile = user["profile"].DeepClone().AsObject();
+            profile["Rank"] = (string)profile["RankDescription"];
+            profile["DOB"] = (string)user["dateOfBirth"];
+            profile["PCN"] = (string)user["pcn"];
+            profile["MaritalStatus"] = (string)store.Data["reference"]["maritalStatus"].AsArray()
+                .FirstOrDefault(m => (string)m["Identifier"] == (string)profile["MaritalStatusId"])?["Description"];
+            return profile;
         }
 
         /// <summary>The crew member's object (or list) under a name, made empty when missing.</summary>

@@ -35,6 +35,7 @@ namespace Prism
             initializer?.RegisterTypes(container);
 
             NavigationService = CreateNavigationService(null);
+            ModalPopped += (sender, e) => PageNavigationService.OnSystemGoBack(e.Modal);
             OnInitialized();
         }
 

@@ -211,6 +211,14 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         }
 
         /// <summary>
+        /// The profile set-up card opens the checklist with the profile the home page loaded.
+        /// </summary>
+        private Task NavigateToProfileChecklistPage()
+        {
+            return NavigateFromHome(PageLibrary.ProfileChecklistPage, new NavigationParameters { { "CrewProfile", crewProfile } });
+        }
+
+        /// <summary>
         /// Pushes a page over the home page, in the way PortAgentDetailsPage does.
         /// </summary>
         private async Task NavigateFromHome(string pageName, NavigationParameters param)
@@ -250,11 +258,26 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         }
 
         /// <summary>
-        /// Loads the current assignment, which rebuilds the assignment summary.
+        /// Loads the current assignment, which rebuilds the assignment summary, then the profile
+        /// checklist (crewProfile, reset with it) that the profile set-up card counts.
         /// </summary>
-        private Task GetPastAndCurrentAssignment()
+        private async Task GetPastAndCurrentAssignment()
         {
-            return GetCurrentAssignment();
+            await GetCurrentAssignment();
+            await InvokeAsync(() => _crewService.GetCrewProfileCheckList(!_cached, GetCurrentCancellationToken()), result => crewProfile = result,
+                leaveBusyFlagAlone: true);
+            if (crewProfile != null)
+            {
+                // The checklist's personal items and its documents, as the checklist page lists them.
+                var items = new[] { crewProfile.ProfilePic, crewProfile.PrimaryMobile, crewProfile.SocialSecurityAndTax, crewProfile.PPE, crewProfile.Availability,
+                    crewProfile.NextOfKin, crewProfile.Addresses, crewProfile.PlaceOfBirth, crewProfile.MaritalStatus, crewProfile.PhysicalCharacteristics,
+                    crewProfile.InternationalAirport }.Concat(crewProfile.Documents?.Where(d => !string.IsNullOrWhiteSpace(d.DocumentId)).Select(d => d.IsCompleted)
+                    ?? Enumerable.Empty<bool>()).ToList();
+                ProfileChecklistTitle = Resources.SeafarerResources.ProfileSetUp;
+                SetupCheckListCount = $"{items.Count(done => done)}/{items.Count}";
+                SetupCheckListColor = items.All(done => done) ? Color.Green : Color.FromHex("#DE1B09");
+            }
+            ShowProfileSetup = crewProfile != null;
         }
 
         /// <summary>

@@ -970,6 +970,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             _travelDetailCommand ?? (_travelDetailCommand = new DelegateCommand(async () => await NavigateToTravelDetailPage(),
               () => !Busy).ObservesProperty(() => Busy));
 
+        public DelegateCommand ProfileCheckListCommand =>
+                _profileCheckListCommand ?? (_profileCheckListCommand = new DelegateCommand(async () => await NavigateToProfileChecklistPage(),
+                  () => !Busy).ObservesProperty(() => Busy));
+
         public DelegateCommand NotificationDetailCommand =>
                 _notificationDetailCommand ?? (_notificationDetailCommand = new DelegateCommand(async () => await NavigateToMobileAppMessagePage(),
                   () => !Busy).ObservesProperty(() => Busy));

@@ -449,7 +449,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
         /// <summary>
         /// Makes sure uniform sizes are loaded before navigating, so the edit page receives the
-        /// current boiler suit and shoe size. If loading fails, both parameters are passed as null.
+        /// current boiler suit and shoe size (as "43 EU", the form the edit page matches). If loading
+        /// fails, the boiler suit is null and the shoe size just " EU".
         /// </summary>
         private async Task EditPPEDetailsAction()
         {
@@ -463,7 +464,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         await GetCrewUniformSizes();
                     }
                     parameter.Add("BoilerSuitSize", UniformSizes?.BoilerSuitSizeDescription);
-                    parameter.Add("ShoeSize", UniformSizes?.ShoeSizeCm);
+                    parameter.Add("ShoeSize", UniformSizes?.ShoeSizeCm + " EU");
                     await Navigation.NavigateAsync("EditPPEDetailsPage", parameter);
                 }
             }
@@ -636,6 +637,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     // this again on the label can flip it if the Female text starts with "M". A
                     // null Gender throws here.
                     CrewDetails.Gender = CrewDetails.Gender.Trim().StartsWith("M") ? SeafarerResources.Male : SeafarerResources.Female;
+                    // The details are changed in place, so the bound labels are told to read them again.
+                    RaisePropertyChanged(nameof(CrewDetails));
                     await _settingService.SaveCrewMemberDetails(CrewDetails);
                 }
 

@@ -23,6 +23,9 @@ namespace Prism.Navigation
 
         private readonly IContainerProvider _container;
 
+        /// <summary>True while this service pops pages; a pop at any other time is the device's back key.</summary>
+        private static bool _popping;
+
         public PageNavigationService(IContainerProvider container)
         {
             _container = container;
@@ -117,14 +120,14 @@ namespace Prism.Navigation
             {
                 leaving.AddRange(PagesIn(modal).SelectMany(Targets));
                 Invoke<INavigatedAware>(page, aware => aware.OnNavigatedFrom(backParameters));
-                await Application.Current.MainPage.Navigation.PopModalAsync(animated);
+                await Popping(() => Application.Current.MainPage.Navigation.PopModalAsync(animated));
             }
             else if (canPop)
             {
                 var top = navigationPage.CurrentPage;
                 leaving.AddRange(Targets(top));
                 Invoke<INavigatedAware>(top, aware => aware.OnNavigatedFrom(backParameters));
-                await navigationPage.PopAsync(animated);
+                await Popping(() => navigationPage.PopAsync(animated));
             }
             else
             {
@@ -145,7 +148,7 @@ namespace Prism.Navigation
             var backParameters = new NavigationParameters(null, NavigationMode.Back);
             var leaving = navigationPage.Navigation.NavigationStack.Skip(1).SelectMany(Targets).ToList();
             Invoke<INavigatedAware>(navigationPage.CurrentPage, aware => aware.OnNavigatedFrom(backParameters));
-            await navigationPage.PopToRootAsync(false);
+            await Popping(() => navigationPage.PopToRootAsync(false));
             Invoke<INavigatedAware>(navigationPage.RootPage, aware => aware.OnNavigatedTo(backParameters));
             Destroy(leaving);
             return true;
@@ -159,6 +162,8 @@ namespace Prism.Navigation
             // A page that neither asks about autowiring nor sets its own binding context gets its view model too.
             if (!page.IsSet(ViewModelLocator.AutowireViewModelProperty) && page.BindingContext == null)
                 ViewModelLocator.Autowire(page);
+            if (page is NavigationPage navigationPage)
+                navigationPage.Popped += (sender, e) => OnSystemGoBack(e.Page);
             Invoke<IInitialize>(page, aware => aware.Initialize(parameters));
             Invoke<INavigatingAware>(page, aware => aware.OnNavigatingTo(parameters));
             return page;
@@ -190,7 +195,7 @@ namespace Prism.Navigation
                     var modals = application.MainPage.Navigation.ModalStack.ToList();
                     leaving.AddRange(modals.Prepend(application.MainPage).SelectMany(PagesIn).SelectMany(Targets));
                     foreach (var modal in modals)
-                        await application.MainPage.Navigation.PopModalAsync(false);
+                        await Popping(() => application.MainPage.Navigation.PopModalAsync(false));
                 }
                 application.MainPage = page;
             }
@@ -211,11 +216,39 @@ namespace Prism.Navigation
             }
         }
 
-        /// <summary>The page the user sees: the top modal page or the main page, followed down into Detail and NavigationPage.</summary>
-        private static Page TopPage()
+        /// <summary>
+        /// A page the device's back key popped (from a navigation page or the modal stack), not
+        /// this service: as Prism's system go-back, the page left hears OnNavigatedFrom and the page
+        /// now shown OnNavigatedTo, both in Back mode, and the pages left are destroyed.
+        /// </summary>
+        internal static void OnSystemGoBack(Page popped)
+        {
+            if (_popping)
+                return;
+            var backParameters = new NavigationParameters(null, NavigationMode.Back);
+            Invoke<INavigatedAware>(TopPage(popped), aware => aware.OnNavigatedFrom(backParameters));
+            Invoke<INavigatedAware>(TopPage(), aware => aware.OnNavigatedTo(backParameters));
+            Destroy(PagesIn(popped).SelectMany(Targets).ToList());
+        }
+
+        private static async Task Popping(Func<Task> pop)
+        {
+            _popping = true;
+            try
+            {
+                await pop();
+            }
+            finally
+            {
+                _popping = false;
+            }
+        }
+
+        /// <summary>The page the user sees in <paramref name="root"/> (by default the top modal page or the main page), followed down into Detail and NavigationPage.</summary>
+        private static Page TopPage(Page root = null)
         {
             var main = Application.Current?.MainPage;
-            var page = main?.Navigation.ModalStack.LastOrDefault() ?? main;
+            var page = root ?? main?.Navigation.ModalStack.LastOrDefault() ?? main;
             while (true)
             {
                 if (page is FlyoutPage flyoutPage && flyoutPage.Detail != null)

@@ -56,6 +56,14 @@ namespace Telerik.XamarinForms.Input
 
         public event EventHandler<SuggestionItemSelectedEventArgs> SuggestionItemSelected;
 
+        /// <summary>The view's automation id names its entry, where the text is typed.</summary>
+        protected override void OnPropertyChanged(string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+            if (propertyName == nameof(AutomationId) && _entry.AutomationId == null)
+                _entry.AutomationId = AutomationId;
+        }
+
         public string Text
         {
             get => (string)GetValue(TextProperty);
