@@ -94,12 +94,14 @@ namespace SeafarerBackend
             UserEndpoints.Map(app, store);
             ContentEndpoints.Map(app, store);
             CrewEndpoints.Map(app, store);
+            DocumentEndpoints.Map(app, store);
             ReferenceEndpoints.Map(app, store);
             NotificationEndpoints.Map(app, store);
             ProfileEndpoints.Map(app, store);
             CrewingEndpoints.Map(app, store);
             PayEndpoints.Map(app, store);
             SafetyEndpoints.Map(app, store);
+            TaskEndpoints.Map(app, store);
             SeaServiceEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
