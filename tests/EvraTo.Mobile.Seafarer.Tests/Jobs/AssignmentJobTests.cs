@@ -45,7 +45,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Answer(SeafarerResources.ButtonOk);
             Screen.Type("OtherEntry", "Family reasons");
             Screen.Tap("RejectSubmitButton");
-            Screen.Answer(SeafarerResources.CancelText);
             Assert.IsType<HomePage>(_app.Page);
             Assert.Equal("R5", (string)Offer("CA-950")["RejectReasonId"]);
             Assert.Equal("Family reasons", (string)Offer("CA-950")["RejectReasonNote"]);
