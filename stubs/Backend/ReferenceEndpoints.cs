@@ -43,6 +43,11 @@ namespace SeafarerBackend
 
             app.MapGet("wf/api/reference/statecodes/{countryId}", (string countryId) =>
                 Store.Json(reference["states"][countryId] ?? new JsonArray()));
+            app.MapGet("wf/api/reference/jotformForms/{id}", (string id) =>
+            {
+                var form = reference["jotForms"]?.AsArray().FirstOrDefault(f => (string)f["Id"] == id);
+                return form == null ? Store.NotFound("The form") : Store.Json(form.DeepClone());
+            });
 
             app.MapGet("wf/api/reference/airport/{country}", (string country) => Store.Json(new JsonArray(reference["airports"].AsArray()
                 .Where(a => string.Equals((string)a["CountryId"], country, StringComparison.OrdinalIgnoreCase)).Select(a => a.DeepClone()).ToArray())));

@@ -47,6 +47,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 }
                 if (parameters.ContainsKey("Id"))
                 {
+                    await GetJotForm(parameters.GetValue<string>("Id"));
                 }
                 // This starts as an empty list, so a missing "AdditionalData" key gives no match
                 // rather than a null list.

@@ -267,6 +267,13 @@ namespace AndroidHost
                 if (item != null)
                     return new Target((VisualElement)list, item);
             }
+            foreach (var web in targets.Select(t => t.Element).OfType<WebView>())
+            {
+                var link = Regex.Matches((web.Source as HtmlWebViewSource)?.Html ?? string.Empty, @"<a\s[^>]*href\s*=\s*['""]([^'""]*)['""][^>]*>(.*?)</a>", RegexOptions.Singleline | RegexOptions.IgnoreCase)
+                    .Cast<Match>().FirstOrDefault(m => string.Equals(PageText(m.Groups[2].Value)?.Trim('"'), key, StringComparison.OrdinalIgnoreCase));
+                if (link != null)
+                    return new Target(web) { Href = System.Net.WebUtility.HtmlDecode(link.Groups[1].Value) };
+            }
             return targets.FirstOrDefault(t => t.IsTappable && t.Text != null && t.Text.IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0)
                 ?? throw new ScreenException($"Nothing on the screen is called \"{key}\".");
         }
@@ -300,6 +307,16 @@ namespace AndroidHost
             if (target.Item != null)
             {
                 TapItem((VisualElement)target.Element, target.Item);
+                return;
+            }
+            if (target.Href != null)
+            {
+                // A link in a web page: the page may take the navigation, else the web view follows it.
+                var web = (WebView)target.Element;
+                var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, web.Source, target.Href);
+                ((IWebViewController)web).SendNavigating(navigating);
+                if (!navigating.Cancel)
+                    web.Source = new UrlWebViewSource { Url = target.Href };
                 return;
             }
             var element = (VisualElement)target.Element;
@@ -652,6 +669,9 @@ namespace AndroidHost
             public ToolbarItem Toolbar { get; }
 
             public FlyoutPage Menu { get; }
+
+            /// <summary>The address of a link tapped in a web page.</summary>
+            public string Href { get; set; }
 
             public string Text => Toolbar != null ? Toolbar.Text : Menu != null ? "menu" : Item != null ? Item.Text : Element is Label label ? LabelText(label) : Element is Button button ? button.Text : Element is View view && Taps(view).Any() ? string.Join(" | ", Screen.Texts(view)) : Element?.GetType().GetProperty("Text")?.GetValue(Element) as string;
 
