@@ -68,11 +68,10 @@ namespace SeafarerBackend
             app.MapGet("wf/api/crew/documentsummary", (HttpContext ctx) =>
             {
                 var documents = List(Store.User(ctx), "documents").ToList();
-                var today = DateTime.UtcNow.Date;
                 return Store.Json(new JsonObject
                 {
-                    ["ExpiredCount"] = documents.Count(d => Store.Date(d["ExpiryDate"]) < today),
-                    ["ExpiringCount"] = documents.Count(d => Store.Date(d["ExpiryDate"]) is DateTime e && e >= today && e <= today.AddDays(90)),
+                    ["ExpiredCount"] = documents.Count(d => DocumentEndpoints.Expiry(d) == "Expired"),
+                    ["ExpiringCount"] = documents.Count(d => DocumentEndpoints.Expiry(d) == "Expiring"),
                     ["ValidatingCount"] = documents.Count(d => (string)d["Status"] == "Validating"),
                     ["MissingScanCount"] = documents.Count(d => (bool?)d["HasScan"] != true)
                 });

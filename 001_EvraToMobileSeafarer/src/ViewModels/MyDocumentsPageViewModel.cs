@@ -663,7 +663,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 Busy = true;
                 if (SelectedFilter == GetDynamicStringByKey("AllDocuments"))
                 {
-                    MyDocumentsList = new ObservableCollection<MyDocuments>(ActualMyDocumentList);
+                    MyDocumentsList = new ObservableCollection<MyDocuments>(ActualMyDocumentList ?? new List<MyDocuments>());
                     SelectedFilterMessage = GetDynamicStringByKey("AddOrUploadDocumentOrAttachment");
                 }
                 else if (SelectedFilter == GetDynamicStringByKey("AwaitingValidation"))

@@ -131,6 +131,8 @@ namespace Prism.Navigation
                 return false;
             }
 
+            // The page shown again hears of it as on arrival (its view model tells a return by the navigation mode).
+            Invoke<INavigatingAware>(TopPage(), aware => aware.OnNavigatingTo(backParameters));
             Invoke<INavigatedAware>(TopPage(), aware => aware.OnNavigatedTo(backParameters));
             Destroy(leaving);
             return true;
