@@ -34,7 +34,7 @@ namespace SeafarerBackend
                     ["STS_Onboard"] = current != null ? 1 : 0,
                     ["AttachmentCount"] = ((int?)current?["AttachmentCount"] ?? 0) + ((int?)next?["AttachmentCount"] ?? 0),
                     ["ShowAvailibitity"] = current == null,
-                    ["AvailabilityDate"] = user["availability"]?["AvailableFrom"]?.DeepClone(),
+                    ["AvailabilityDate"] = user["availability"]?["FromDate"]?.DeepClone(),
                     ["NotificationUnreadCount"] = List(user, "notifications").Count(n => n["ReadOnTime"] == null),
                     ["Nationality"] = (string)profile["Nationality"],
                     ["NationalityId"] = (string)profile["NationalityId"],
@@ -83,9 +83,17 @@ namespace SeafarerBackend
             app.MapGet("wf/api/crew/nearestacceptednextassignment", (HttpContext ctx) => Maybe(Next(Store.User(ctx))));
             app.MapGet("wf/api/crew/plannedassignments", (HttpContext ctx) => Store.Json(new JsonArray(List(Store.User(ctx), "assignments")
                 .Where(a => Store.Date(a["StartDate"]) > DateTime.UtcNow).Select(Shaped).ToArray())));
+            // The offers still open, with the days left and the expiry date the home card shows.
             app.MapGet("wf/api/crew/nanassignments/summary", (HttpContext ctx) => Store.Json(new JsonArray(List(Store.User(ctx), "pencilledAssignments")
-                .Where(p => (string)p["ResponseTypeDescription"] != "Accepted" && (string)p["ResponseTypeDescription"] != "Rejected")
-                .Select(p => p.DeepClone()).ToArray())));
+                .Where(p => (string)p["ResponseTypeDescription"] != "Accept" && (string)p["ResponseTypeDescription"] != "Reject")
+                .Select(p =>
+                {
+                    var offer = p.DeepClone().AsObject();
+                    var expiry = Store.Date(p["OfferExpiry"]) ?? DateTime.UtcNow;
+                    offer["RemainingDay"] = Math.Round(Math.Abs((expiry - DateTime.Now).TotalDays)).ToString();
+                    offer["OfferExpiryExpectedFormat"] = expiry.ToString("dddd, dd MMMM yyyy");
+                    return (JsonNode)offer;
+                }).ToArray())));
 
             app.MapGet("wf/api/crew/crewprofile", (HttpContext ctx) =>
             {
@@ -104,7 +112,7 @@ namespace SeafarerBackend
                     ["PrimaryMobile"] = Has(profile, "CrewPrimaryMobileNumber"),
                     ["PrimaryPhone"] = Has(profile, "CrewPrimaryPhoneNumber"),
                     ["PPE"] = user["uniformSizes"] is JsonObject sizes && sizes.Count > 0,
-                    ["Availability"] = user["availability"]?["AvailableFrom"] != null,
+                    ["Availability"] = user["availability"]?["FromDate"] != null,
                     ["NextOfKin"] = List(user, "nextOfKin").Any(),
                     ["Addresses"] = Has(address, "AddressLine1") && Has(address, "CountryId"),
                     ["PlaceOfBirth"] = Has(profile, "PlaceOfBirth"),
@@ -135,8 +143,8 @@ namespace SeafarerBackend
                 return branding == null ? Store.NotFound("The client branding") : Store.Json(branding);
             });
 
-            app.MapGet("wf/api/crew", (HttpContext ctx) => Store.Json(Store.User(ctx)["profile"]));
-            app.MapGet("wf/api/crew/profiledetail", (HttpContext ctx) => Store.Json(Store.User(ctx)["profile"]));
+            app.MapGet("wf/api/crew", (HttpContext ctx) => Store.Json(ProfileEndpoints.Profile(store, Store.User(ctx))));
+            app.MapGet("wf/api/crew/profiledetail", (HttpContext ctx) => Store.Json(ProfileEndpoints.Profile(store, Store.User(ctx))));
             app.MapGet("wf/api/Crew/PrimaryAddressDetails", (HttpContext ctx) => Store.Json(Store.User(ctx)["address"]));
             app.MapGet("wf/api/crew/airportdetails", (HttpContext ctx) => Store.Json(Store.User(ctx)["airports"] ?? new JsonArray()));
 
