@@ -38,7 +38,8 @@ namespace SeafarerBackend
                     ["NotificationUnreadCount"] = List(user, "notifications").Count(n => n["ReadOnTime"] == null),
                     ["Nationality"] = (string)profile["Nationality"],
                     ["NationalityId"] = (string)profile["NationalityId"],
-                    ["DocumentListCacheToken"] = Hash(user["documents"])
+                    ["DocumentListCacheToken"] = Hash(user["documents"]),
+                    ["TravelMainList"] = new JsonArray(TravelEndpoints.Upcoming(user, DateTime.UtcNow).ToArray())
                 });
             });
 

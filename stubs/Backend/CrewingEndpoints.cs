@@ -67,7 +67,7 @@ namespace SeafarerBackend
             app.MapGet("wf/api/crew/assignment/{**tail}", (HttpContext ctx, string tail) =>
             {
                 var id = Store.Base64Path(tail, "*")?[0];
-                var assignment = CrewEndpoints.List(Store.User(ctx), "assignments").FirstOrDefault(a => (string)a["Id"] == id);
+                var assignment = CrewEndpoints.List(Store.User(ctx), "assignments").FirstOrDefault(a => (string)a["Id"] == id || (string)a["SetId"] == id);
                 return assignment == null ? Store.NotFound("The assignment") : Store.Json(assignment);
             });
             // The gangway (mobilisation runway) status of an assignment: 1 none, 2 to complete, 3 complete.
@@ -93,26 +93,37 @@ namespace SeafarerBackend
                     : Store.Pdf(name, name, $"{(string)user["profile"]["FullName"]} - {(string)assignment["RankDescription"]}", $"Vessel: {(string)assignment["VesselName"]}", $"From {(string)assignment["StartDate"]} to {(string)assignment["EndDate"]}");
             });
 
-            // The schedule: assignments (service), then events, in date order.
+            // The schedule: services (ScheduleType 0; an assignment under way, SAS_ID 1, is placed
+            // at its sign-off) and travel booked outside Fly2C (ScheduleType 1), in date order. The
+            // app adds the calendar events and the Fly2C flights itself.
             app.MapGet("wf/api/crew/schedulelist", (HttpContext ctx) =>
             {
                 var user = Store.User(ctx);
+                var current = (string)CrewEndpoints.Current(user)?["Id"];
                 var services = CrewEndpoints.List(user, "assignments").Select(a => new JsonObject
                 {
-                    ["Id"] = (string)a["Id"], ["Type"] = "Service", ["Title"] = (string)a["VesselName"], ["Description"] = (string)a["RankDescription"],
-                    ["Start"] = a["StartDate"]?.DeepClone(), ["End"] = a["EndDate"]?.DeepClone(), ["Status"] = (string)a["ResponseStatus"]
+                    ["Id"] = (string)a["SetId"], ["ScheduleType"] = 0, ["SAS_ID"] = (string)a["Id"] == current ? 1 : 2,
+                    ["Title"] = (string)a["VesselName"], ["Description"] = (string)a["RankDescription"],
+                    ["StartDate"] = a["StartDate"]?.DeepClone(), ["EndDate"] = a["EndDate"]?.DeepClone(),
+                    ["StartLocation"] = (string)a["EmbarkationPortName"], ["EndLocation"] = (string)a["DisembarkationPortName"]
                 });
-                var events = CrewEndpoints.List(user, "events").Select(e => new JsonObject
+                var travel = CrewEndpoints.List(user, "travel").Where(t => (int?)t["TravelProvider"] != TravelEndpoints.Fly2C).Select(t => new JsonObject
                 {
-                    ["Id"] = (string)e["EventRequestId"], ["Type"] = "Event", ["Title"] = (string)e["Title"], ["Description"] = (string)e["Description"],
-                    ["Start"] = e["Start"]?.DeepClone(), ["End"] = e["End"]?.DeepClone(), ["Status"] = (string)e["Status"]
+                    ["Id"] = (string)t["TravelId"], ["ScheduleType"] = 1, ["Title"] = "Travel",
+                    ["Description"] = (string)CrewEndpoints.List(t, "TravelSegments").FirstOrDefault(s => (int?)s["Type"] == 10)?["Details"],
+                    ["StartDate"] = t["DepartureDate"]?.DeepClone(), ["EndDate"] = t["ArrivalDate"]?.DeepClone(),
+                    ["StartLocation"] = (string)t["From"], ["EndLocation"] = (string)t["To"]
                 });
-                return Store.Json(new JsonArray(services.Concat(events).OrderBy(x => Store.Date(x["Start"])).Select(x => (JsonNode)x).ToArray()));
+                return Store.Json(new JsonArray(services.Concat(travel).OrderBy(x => Store.Date(x["StartDate"])).Select(x => (JsonNode)x).ToArray()));
             });
+
+            // Events and trainings the crew member is invited to, each with their request
+            // (Response "Respond" until answered) and sessions.
             app.MapGet("wf/api/event/calendar/list", (HttpContext ctx) => Store.Json(ProfileEndpoints.Part(Store.User(ctx), "events", true)));
             app.MapGet("wf/api/event/calendar", (HttpContext ctx, string encodedEventId) =>
             {
-                var evt = Event(ctx, Store.Decode(encodedEventId ?? ""));
+                var id = Store.Decode(encodedEventId ?? "");
+                var evt = CrewEndpoints.List(Store.User(ctx), "events").FirstOrDefault(e => (string)e["Id"] == id);
                 return evt == null ? Store.NotFound("The event") : Store.Json(evt);
             });
             app.MapGet("wf/api/event/rejectreason", () => Store.Json(reference["eventRejectReasons"]));
@@ -124,28 +135,44 @@ namespace SeafarerBackend
                 {
                     return Store.NotFound("The event");
                 }
+                var request = evt["Request"];
                 if (answer == "readreceipt")
                 {
-                    evt["ReadOn"] ??= DateTime.UtcNow;
+                    request["ReadDateTime"] ??= DateTime.UtcNow;
                     return Store.Json(true);
                 }
-                if (answer == "rejected")
+                if ((string)request["Response"] != "Respond")
+                {
+                    return Store.Invalid("EventRequestId", "The invitation was already answered.");
+                }
+                if (answer == "accepted")
+                {
+                    var session = CrewEndpoints.List(evt, "Sessions").FirstOrDefault(x => (string)x["Id"] == Store.Str(body, "SessionId"));
+                    if (session == null)
+                    {
+                        return Store.Invalid("SessionId", "A session of the event is required.");
+                    }
+                    request["SessionId"] = (string)session["Id"];
+                }
+                else
                 {
                     var reason = reference["eventRejectReasons"].AsArray().FirstOrDefault(r => (string)r["Id"] == Store.Str(body, "RejectReasonId"));
                     if (reason == null)
                     {
                         return Store.Invalid("RejectReasonId", "A reject reason is required.");
                     }
-                    evt["RejectReason"] = (string)reason["Description"];
-                    evt["RejectResponse"] = Store.Str(body, "RejectResponse");
+                    request["RejectReasonId"] = (string)reason["Id"];
+                    request["RejectResponse"] = Store.Str(body, "RejectResponse");
                 }
-                evt["Status"] = answer == "accepted" ? "Accepted" : "Rejected";
-                evt["SessionId"] = Store.Str(body, "SessionId");
+                request["Response"] = answer == "accepted" ? "Accepted" : "Rejected";
+                request["BookingStatus"] = answer == "accepted" ? 1 : 2;
+                request["BookingActionDateTime"] = DateTime.UtcNow;
                 return Store.Json(true);
             });
         }
 
+        /// <summary>The event whose invitation (request) has the id.</summary>
         private static JsonObject Event(HttpContext ctx, string id) =>
-            CrewEndpoints.List(Store.User(ctx), "events").FirstOrDefault(e => (string)e["EventRequestId"] == id);
+            CrewEndpoints.List(Store.User(ctx), "events").FirstOrDefault(e => (string)e["Request"]?["Id"] == id);
     }
 }

@@ -102,6 +102,7 @@ namespace SeafarerBackend
             PayEndpoints.Map(app, store);
             SafetyEndpoints.Map(app, store);
             TaskEndpoints.Map(app, store);
+            TravelEndpoints.Map(app, store);
             SeaServiceEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();

@@ -194,6 +194,15 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 AcceptedAppointments = parameters.GetValue<List<EventViewModel>>(NavigationParams.AcceptedAppointments);
                 PageTitle = "Schedule Details";
             }
+            // By push only the event's id comes (as on the other pages a notification opens), so
+            // the event is loaded by it; no accepted appointments come with it.
+            if (!parameters.ContainsKey(NavigationParams.EventDetail) && parameters.ContainsKey(NavigationParams.NotificationMessage) && parameters.ContainsKey("Id"))
+            {
+                var calenderEvent = await _scheduleService.GetCalenderEventId(parameters.GetValue<string>("Id"), GetCurrentCancellationToken());
+                Event = EventViewModel.GetEventViewModel(ScheduleEvent.GetScheduleEvent(calenderEvent));
+                AcceptedAppointments = new List<EventViewModel>();
+                PageTitle = "Schedule Details";
+            }
             if (Event.Category == EventCategory.Task)
             {
                 await SetTasks(Event.Id);
@@ -579,6 +588,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 if (eventRejectReasonList != null)
                 {
                     EventRejectReasonList = eventRejectReasonList;
+                    // The reason picker binds to the list, set after the page is bound.
+                    RaisePropertyChanged(nameof(EventRejectReasonList));
                 }
 
             }

@@ -308,7 +308,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 Description = travelEvent.FlightDetails,
                 StartDate = travelEvent.DepartureDateTime,
                 EndDate = travelEvent.ArrivalDateTime,
-                ScheduleType = 2,
+                // Flight (ScheduleType 1), so the row is a flight and opens the travel details.
+                ScheduleType = 1,
                 EventType = 0,
                 StartLocation = travelEvent.FromDesc,
                 EndLocation = travelEvent.ToDesc,

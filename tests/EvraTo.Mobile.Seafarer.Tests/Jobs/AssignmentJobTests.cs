@@ -23,6 +23,9 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             _app.Dispose();
         }
 
+        private JsonObject Travel(string id) =>
+            _app.Crew()["travel"].AsArray().Single(t => (string)t["TravelId"] == id).AsObject();
+
         private JsonObject Offer(string id) =>
             _app.Crew()["pencilledAssignments"].AsArray().Single(o => (string)o["CrewAssignmentId"] == id).AsObject();
 
@@ -111,6 +114,90 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             page = Screen.Describe();
             Assert.Contains("mailto:agency@bergen-port.example.com", page);
             Assert.Contains("tel:+47 55 55 01 00", page);
+        }
+
+        [Fact]
+        public void D5_ViewMySchedule()
+        {
+            _app.LogIn();
+            Screen.Tap("CalendarIconGrid");
+            Assert.IsType<SchedulePage>(_app.Page);
+            var page = Screen.Describe();
+            Assert.Contains("list AgendaView: 7 items", page);
+            Assert.Contains("Joining : Atlantic Dawn | Second Officer", page);
+            Assert.Contains("Travel | KL1440 Aberdeen-Amsterdam, KL1351 Amsterdam-Rotterdam | Aberdeen (ABZ)", page);
+            Assert.Contains("Travel | KL1352 Rotterdam-Amsterdam, KL1439 Amsterdam-Aberdeen | Rotterdam", page);
+            Assert.Contains("Fire-fighting refresher", page);
+
+            Screen.Item("AgendaView", 5);
+            Assert.IsType<AcceptedNextAssignmentDetailPage>(_app.Page);
+            Assert.Contains("label AssignmentVesselName: \"Atlantic Dawn\"", Screen.Describe());
+        }
+
+        [Fact]
+        public void D6_AnswerATravelBooking()
+        {
+            _app.LogIn();
+            Screen.Tap("CalendarIconGrid");
+            Screen.Item("AgendaView", 6);
+            Assert.IsType<SeafarerTravelDetailsPage>(_app.Page);
+            Assert.Contains("\"Fly2C\"", Screen.Describe());
+
+            Screen.Tap("HomeIconGrid");
+            Screen.Tap("TravelDetail");
+            Assert.IsType<SeafarerTravelDetailsPage>(_app.Page);
+            Assert.Contains("\"VT4471\"", Screen.Describe());
+            Assert.NotNull((string)Travel("TR-1")["ReadDate"]);
+            Screen.Tap("RejectTravelBookingButton");
+            Assert.Throws<AndroidHost.ScreenException>(() => Screen.Tap("LabelSubmitTravelBookingReason"));
+            Screen.Type("CustomEditorRejectingTravelBookingReason", "The flight leaves before my medical");
+            Screen.Tap("LabelSubmitTravelBookingReason");
+            Assert.Equal(20, (int)Travel("TR-1")["ResponseStatus"]);
+            Assert.Equal("The flight leaves before my medical", (string)Travel("TR-1")["RejectReason"]);
+
+            Screen.Tap("AcceptTravelBookingButton");
+            Assert.Equal(10, (int)Travel("TR-1")["ResponseStatus"]);
+        }
+
+        [Fact]
+        public void D7_RespondToAnEventInvitation()
+        {
+            _app.LogIn();
+            Screen.Tap("CalendarIconGrid");
+            Screen.Item("AgendaView", 3);
+            Assert.IsType<EventDetailPage>(_app.Page);
+            Assert.Contains("label ContactName: \"Alan Grant\"", Screen.Describe());
+
+            Screen.Tap("AcceptEventButton");
+            Assert.Equal("Please select a session", _app.Alert);
+            Screen.Answer("OK");
+            Screen.Tap("Second course");
+            Screen.Tap("AcceptEventButton");
+            Assert.Contains("has been scheduled for Second course", Screen.Describe());
+            var request = _app.Crew()["events"][0]["Request"];
+            Assert.Equal("Accepted", (string)request["Response"]);
+            Assert.Equal("S-2", (string)request["SessionId"]);
+
+            Screen.Tap("CloseAcknowledgeButton");
+            Assert.IsType<SchedulePage>(_app.Page);
+            Assert.Contains("Fire-fighting refresher | Wednesday - Thu", Screen.Describe());
+            Assert.Contains("Aberdeen training centre | Accepted", Screen.Describe());
+        }
+
+        [Fact]
+        public void D8_ViewTheCalendar()
+        {
+            _app.LogIn();
+            Screen.Push(new Dictionary<string, string> { { "Action", "CalendarPage" }, { "Id", "1" } });
+            Assert.IsType<CalendarPage>(_app.Page);
+            var page = Screen.Describe();
+            Assert.Contains("list TaskList: 3 items", page);
+            Assert.Contains("| Pre-joining medical examination |", page);
+            Assert.Contains("| Aberdeen (ABZ)-Rotterdam (RTM)", page);
+
+            Screen.Item("TaskList", 3);
+            Assert.IsType<SeafarerTravelDetailsPage>(_app.Page);
+            Assert.Contains("\"VT4471\"", Screen.Describe());
         }
     }
 }
