@@ -104,6 +104,7 @@ namespace SeafarerBackend
             LoyaltyEndpoints.Map(app, store);
             PolicyEndpoints.Map(app, store);
             TaskEndpoints.Map(app, store);
+            TravelEndpoints.Map(app, store);
             SeaServiceEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
