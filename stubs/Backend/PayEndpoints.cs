@@ -19,7 +19,7 @@ namespace SeafarerBackend
                 var user = Store.User(ctx);
                 var slip = Payslip(user, Store.Base64Path(tail, "*")?[0]);
                 return slip == null ? Store.NotFound("The payslip")
-                    : Store.Pdf((string)slip["ETT_FileName"], (string)slip["ETTDesc"], (string)user["profile"]["FullName"], $"Paid {(string)slip["PayDate"]}", $"Net {(string)slip["Currency"]} {slip["NetAmount"]}");
+                    : Store.Pdf((string)slip["ETT_FileName"], (string)slip["ETTDesc"], (string)user["profile"]["FullName"], $"Period ending {(string)slip["EndDate"]}", $"Net {(string)slip["Currency"]} {slip["NetAmount"]}");
             });
             app.MapPost("wf/api/crew/emailpayslip", async Task<IResult> (HttpContext ctx) =>
             {
@@ -32,7 +32,15 @@ namespace SeafarerBackend
                 ProfileEndpoints.Part(user, "sentPayslips", true).AsArray().Add(body.DeepClone());
                 return Store.Json(true);
             });
-            app.MapGet("wf/api/crew/paymentcard", (HttpContext ctx) => Store.Json(ProfileEndpoints.Part(Store.User(ctx), "paymentCards", true)));
+            // Each card with the count of its live (not cancelled) companion cards.
+            app.MapGet("wf/api/crew/paymentcard", (HttpContext ctx) => Store.Json(new JsonArray(CrewEndpoints.List(Store.User(ctx), "paymentCards").Select(p =>
+            {
+                var card = p.DeepClone();
+                var total = CrewEndpoints.List(Store.User(ctx), "companionCards").Count(c => (string)c["CpcId"] == (string)p["Id"] && (bool?)c["IsCancelled"] != true);
+                card["TotalCompanionCard"] = total;
+                card["HasCompanionCard"] = total > 0;
+                return card;
+            }).ToArray())));
 
             app.MapGet("shipmoney/api/CompanionCard/get/max", () => Store.Json((int)store.Data["settings"]["maxCompanionCards"]));
             app.MapGet("shipmoney/api/CompanionCard/get", (HttpContext ctx, string cpcId) => Store.Json(new JsonArray(CrewEndpoints.List(Store.User(ctx), "companionCards")
@@ -52,8 +60,8 @@ namespace SeafarerBackend
                 }
                 var card = new JsonObject
                 {
-                    ["CcxId"] = Store.NewId(), ["CrwId"] = (string)user["crewId"], ["CpcId"] = (string)CrewEndpoints.List(user, "paymentCards").FirstOrDefault()?["CpcId"],
-                    ["Status"] = 10, ["StatusName"] = "Requested", ["IsCancelled"] = false, ["CreatedOn"] = DateTime.UtcNow
+                    ["CcxId"] = Store.NewId(), ["CrwId"] = (string)user["crewId"], ["CpcId"] = (string)CrewEndpoints.List(user, "paymentCards").FirstOrDefault(p => (string)p["IsActive"] == "true")?["Id"],
+                    ["Status"] = "10", ["StatusName"] = "Requested", ["IsCancelled"] = false, ["CreatedOn"] = DateTime.UtcNow
                 };
                 Copy(card, body);
                 cards.Add(card);
@@ -79,6 +87,7 @@ namespace SeafarerBackend
                     return Failed("CcxId", "Unknown companion card.");
                 }
                 card["IsCancelled"] = true;
+                card["Status"] = "90";
                 card["StatusName"] = "Cancelled";
                 card["UpdatedOn"] = DateTime.UtcNow;
                 return Store.Json(new JsonObject { ["Results"] = (string)card["CcxId"], ["Count"] = 1, ["Success"] = true });
@@ -91,14 +100,15 @@ namespace SeafarerBackend
 
         private static void Copy(JsonObject card, JsonNode body)
         {
-            foreach (var name in new[] { "Forename", "Surname", "MobilePhone", "MobilePhoneCountry", "Email", "CompanionCustomerId" })
+            // The request's names for the card's printed lines, the others as they are.
+            foreach (var (name, field) in new[] { ("Forename", "PrintLine1Forename"), ("Surname", "PrintLine2Surname"), ("MobilePhone", "MobilePhone"),
+                ("MobilePhoneCountry", "MobilePhoneCountry"), ("Email", "Email"), ("CompanionCustomerId", "CompanionCustomerId") })
             {
                 if (Store.Get(body, name) != null)
                 {
-                    card[name] = Store.Str(body, name);
+                    card[field] = Store.Str(body, name);
                 }
             }
-            card["DisplayName"] = $"{(string)card["Forename"]} {(string)card["Surname"]}".Trim();
         }
 
         private static IResult Failed(string field, string message) => Store.Json(new JsonObject
