@@ -9,6 +9,7 @@ using Prism.Navigation;
 using Prism.Services;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Resources;
+using EvraTo.Mobile.Seafarer.Resources.Dictionary;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Services;
 using EvraTo.Mobile.Seafarer.Utility;
@@ -57,7 +58,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         {
             base.OnNavigatedTo(parameters);
 
-            await GetVLoyaltyRegistrationContent("VLoyaltyPage");
+            await GetVLoyaltyRegistrationContent(PageLibrary.ShipMoneyRegistrationPage);
         }
 
         /// <summary>
