@@ -99,6 +99,7 @@ namespace SeafarerBackend
             ProfileEndpoints.Map(app, store);
             CrewingEndpoints.Map(app, store);
             PayEndpoints.Map(app, store);
+            ExpenseEndpoints.Map(app, store);
             SafetyEndpoints.Map(app, store);
             TaskEndpoints.Map(app, store);
             SeaServiceEndpoints.Map(app, store);
