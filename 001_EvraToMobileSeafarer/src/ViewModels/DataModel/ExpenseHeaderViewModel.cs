@@ -247,9 +247,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels.DataModel
             ExpenseCount = Expenses?.Count ?? 0;
             UpdateExpenseHeight();
             DiscriptionCount = Discription ?? "";
-            // Assigning the property to itself raises no change, because SetProperty ignores equal
-            // values.
-            TotalAmount = TotalAmount;
+            // The claim's total is the sum of its items' amounts (as loaded, or as entered).
+            TotalAmount = Expenses?.Sum(x => x.Amount ?? 0) ?? TotalAmount;
             // Formats the total with the currency code, or with an empty code when no currency is
             // set.
             TotalAmountText = TotalAmount.ToCurrencyString(Currency?.Code ?? string.Empty);
