@@ -271,12 +271,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         MinYear = new DateTime(allExpenseYearList.Min().Year, 1, 1);
                     }
 
-                    // The details are only narrowed to one year when a year is passed. The load on
-                    // navigation totals every year even though ExpenseYear is set to today.
-                    if (expenseYear.HasValue)
-                    {
-                        ExpenseDetailList = ExpenseDetailList.Where(x => x.ExpenseDate.Year == expenseYear.Value.Year).ToList();
-                    }
+                    // The details are narrowed to the year shown: the one passed, else ExpenseYear
+                    // (today on navigation).
+                    ExpenseDetailList = ExpenseDetailList.Where(x => x.ExpenseDate.Year == (expenseYear ?? ExpenseYear).Year).ToList();
 
                     // Groups details by CategoryId and sums their Value. Currency comes from the
                     // group's first detail, and values are added as plain numbers whatever
