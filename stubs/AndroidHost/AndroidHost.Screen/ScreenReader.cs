@@ -350,9 +350,20 @@ namespace AndroidHost
         {
             if (!list.IsEnabled)
                 throw new ScreenException($"{Name(list)} is disabled.");
-            // A tap gesture on the item's view takes the touch, as on Android; else the list gets it.
+            // A tap gesture on the item's view (or a view filling it) takes the touch, as on Android; else
+            // the list gets it. A list that handles item taps itself keeps them from a smaller view's
+            // gesture (such as a delete icon in the row); another list hands them to the first one.
             var root = item.View ?? (item.Cell as ViewCell)?.View;
-            var tappable = root == null ? null : new Element[] { root }.Concat(Walk(root, 0, true).Select(s => s.Element)).OfType<View>().FirstOrDefault(v => Taps(v).Any());
+            var tappable = root;
+            while (tappable != null && !Taps(tappable).Any())
+            {
+                var children = ((IElementController)tappable).LogicalChildren.OfType<View>().Where(v => v.IsVisible).ToList();
+                tappable = children.Count == 1 ? children[0] : null;
+            }
+            var ownsTaps = list is ListView rows ? typeof(ListView).GetField(nameof(ListView.ItemTapped), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(rows) != null
+                : list is SelectableItemsView selecting && selecting.SelectionMode != SelectionMode.None;
+            if (tappable == null && root != null && !ownsTaps)
+                tappable = new Element[] { root }.Concat(Walk(root, 0, true).Select(s => s.Element)).OfType<View>().FirstOrDefault(v => Taps(v).Any());
             if (tappable != null && !(list is CarouselView))
             {
                 foreach (var tap in Taps(tappable).ToList())

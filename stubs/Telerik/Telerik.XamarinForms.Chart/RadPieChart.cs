@@ -1,5 +1,5 @@
 // Stand-in for Telerik's pie chart (Telerik.XamarinForms.Chart): the chart, its series, palette and legend keep
-// their settings and bound data on plain Xamarin.Forms views; nothing is drawn.
+// their settings and bound data on plain Xamarin.Forms views; no pie is drawn, the legend lists its entries' titles.
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -34,7 +34,11 @@ namespace Telerik.XamarinForms.Chart
 
     public class PieSeries : BindableObject
     {
-        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(PieSeries));
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(PieSeries),
+            propertyChanged: (bindable, oldValue, newValue) => ((PieSeries)bindable).ItemsChanged?.Invoke(bindable, System.EventArgs.Empty));
+
+        /// <summary>Raised when the series gets another data source (the legend follows it).</summary>
+        public event System.EventHandler ItemsChanged;
 
         public IEnumerable ItemsSource
         {
@@ -72,12 +76,39 @@ namespace Telerik.XamarinForms.Chart
         public Color FillColor { get; set; }
     }
 
-    public class RadLegend : View
+    /// <summary>One line per data point of the provider's series: the point's legend title.</summary>
+    public class RadLegend : ContentView
     {
+        private RadPieChart _provider;
+
         public Color LegendItemFontColor { get; set; }
 
         public double LegendItemFontSize { get; set; }
 
-        public RadPieChart LegendProvider { get; set; }
+        public RadPieChart LegendProvider
+        {
+            get => _provider;
+            set
+            {
+                _provider = value;
+                foreach (var series in value?.Series ?? new ObservableCollection<PieSeries>())
+                    series.ItemsChanged += (sender, e) => Update();
+                Update();
+            }
+        }
+
+        private void Update()
+        {
+            var lines = new StackLayout();
+            foreach (var series in _provider?.Series ?? new ObservableCollection<PieSeries>())
+                foreach (var item in series.ItemsSource ?? new object[0])
+                    lines.Children.Add(new Label
+                    {
+                        Text = item.GetType().GetProperty(series.LegendTitleBinding?.Value ?? "")?.GetValue(item)?.ToString(),
+                        TextColor = LegendItemFontColor,
+                        FontSize = LegendItemFontSize
+                    });
+            Content = lines;
+        }
     }
 }
