@@ -2674,6 +2674,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     if (expenseItem.IsNew || this.ExpenseHeaderItem.IsNew)
                     {
                         this.ExpenseHeaderItem.Expenses.Remove(expenseItem);
+                        this.ExpenseHeaderItem.ExpenseUpdateUI();
                     }
                     else
                     {
@@ -2703,6 +2704,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         if (detail != null)
                         {
                             this.ExpenseHeaderItem.Expenses.Remove(expenseItem);
+                            this.ExpenseHeaderItem.ExpenseUpdateUI();
                         }
                     }
                 }
