@@ -103,6 +103,7 @@ namespace SeafarerBackend
             ExpenseEndpoints.Map(app, store);
             SafetyEndpoints.Map(app, store);
             TaskEndpoints.Map(app, store);
+            TravelEndpoints.Map(app, store);
             SeaServiceEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
