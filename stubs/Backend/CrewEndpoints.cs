@@ -34,11 +34,12 @@ namespace SeafarerBackend
                     ["STS_Onboard"] = current != null ? 1 : 0,
                     ["AttachmentCount"] = ((int?)current?["AttachmentCount"] ?? 0) + ((int?)next?["AttachmentCount"] ?? 0),
                     ["ShowAvailibitity"] = current == null,
-                    ["AvailabilityDate"] = user["availability"]?["AvailableFrom"]?.DeepClone(),
+                    ["AvailabilityDate"] = user["availability"]?["FromDate"]?.DeepClone(),
                     ["NotificationUnreadCount"] = List(user, "notifications").Count(n => n["ReadOnTime"] == null),
                     ["Nationality"] = (string)profile["Nationality"],
                     ["NationalityId"] = (string)profile["NationalityId"],
-                    ["DocumentListCacheToken"] = Hash(user["documents"])
+                    ["DocumentListCacheToken"] = Hash(user["documents"]),
+                    ["TravelMainList"] = new JsonArray(TravelEndpoints.Upcoming(user, DateTime.UtcNow).ToArray())
                 });
             });
 
@@ -68,11 +69,10 @@ namespace SeafarerBackend
             app.MapGet("wf/api/crew/documentsummary", (HttpContext ctx) =>
             {
                 var documents = List(Store.User(ctx), "documents").ToList();
-                var today = DateTime.UtcNow.Date;
                 return Store.Json(new JsonObject
                 {
-                    ["ExpiredCount"] = documents.Count(d => Store.Date(d["ExpiryDate"]) < today),
-                    ["ExpiringCount"] = documents.Count(d => Store.Date(d["ExpiryDate"]) is DateTime e && e >= today && e <= today.AddDays(90)),
+                    ["ExpiredCount"] = documents.Count(d => DocumentEndpoints.Expiry(d) == "Expired"),
+                    ["ExpiringCount"] = documents.Count(d => DocumentEndpoints.Expiry(d) == "Expiring"),
                     ["ValidatingCount"] = documents.Count(d => (string)d["Status"] == "Validating"),
                     ["MissingScanCount"] = documents.Count(d => (bool?)d["HasScan"] != true)
                 });
@@ -113,7 +113,7 @@ namespace SeafarerBackend
                     ["PrimaryMobile"] = Has(profile, "CrewPrimaryMobileNumber"),
                     ["PrimaryPhone"] = Has(profile, "CrewPrimaryPhoneNumber"),
                     ["PPE"] = user["uniformSizes"] is JsonObject sizes && sizes.Count > 0,
-                    ["Availability"] = user["availability"]?["AvailableFrom"] != null,
+                    ["Availability"] = user["availability"]?["FromDate"] != null,
                     ["NextOfKin"] = List(user, "nextOfKin").Any(),
                     ["Addresses"] = Has(address, "AddressLine1") && Has(address, "CountryId"),
                     ["PlaceOfBirth"] = Has(profile, "PlaceOfBirth"),
@@ -144,8 +144,8 @@ namespace SeafarerBackend
                 return branding == null ? Store.NotFound("The client branding") : Store.Json(branding);
             });
 
-            app.MapGet("wf/api/crew", (HttpContext ctx) => Store.Json(Store.User(ctx)["profile"]));
-            app.MapGet("wf/api/crew/profiledetail", (HttpContext ctx) => Store.Json(Store.User(ctx)["profile"]));
+            app.MapGet("wf/api/crew", (HttpContext ctx) => Store.Json(ProfileEndpoints.Profile(store, Store.User(ctx))));
+            app.MapGet("wf/api/crew/profiledetail", (HttpContext ctx) => Store.Json(ProfileEndpoints.Profile(store, Store.User(ctx))));
             app.MapGet("wf/api/Crew/PrimaryAddressDetails", (HttpContext ctx) => Store.Json(Store.User(ctx)["address"]));
             app.MapGet("wf/api/crew/airportdetails", (HttpContext ctx) => Store.Json(Store.User(ctx)["airports"] ?? new JsonArray()));
 
@@ -156,8 +156,9 @@ namespace SeafarerBackend
                 var shown = (bool?)menu?["ShowVLoyalty"] == true;
                 return Store.Json(new JsonObject
                 {
-                    ["UserRegisteredStatus"] = (int?)user["vloyalty"]?["Status"] ?? 0,
-                    ["ClientDisplayStatus"] = shown ? 1 : 0,
+                    // The app's codes: registered 0 or 1 (none otherwise); display 0 offers joining.
+                    ["UserRegisteredStatus"] = (string)user["vloyalty"]?["RegistrationStatus"] == "Registered" ? 1 : null,
+                    ["ClientDisplayStatus"] = shown ? 0 : null,
                     ["ShowVLoyaltyPanel"] = shown,
                     ["VLoyaltyName"] = (string)menu?["VLoyaltyDisplayName"],
                     ["VLoyaltyConfig"] = menu?["VLoyaltyConfig"]?.DeepClone()

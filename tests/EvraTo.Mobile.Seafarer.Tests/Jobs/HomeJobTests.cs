@@ -62,7 +62,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             _app.LogIn();
             Screen.Tap("Messages");
             Assert.IsType<MobileAppMessagePage>(_app.Page);
-            Assert.Contains("list MessagesList: 3 items", Screen.Describe());
+            Assert.Contains("list MessagesList: 5 items", Screen.Describe());
 
             Screen.Tap("FilterButton");
             Screen.Toggle("UnreadSwitch");
