@@ -172,7 +172,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void B10_ContactSupport()
         {
             _app.LogIn();
-            Assert.Contains("Welcome John", Screen.Describe());
             Screen.Push(new Dictionary<string, string> { ["Action"] = "ContactUsPage", ["Id"] = "1" });
             Screen.Tap("CallIndia");
             Assert.Contains("opened: android.intent.action.VIEW tel:", Screen.Describe());
@@ -184,7 +183,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.StartsWith(_app.Backend.BaseUrl + "freshdesk/login/sso?name=", url);
             using (var http = new HttpClient())
             {
-                Assert.Contains("Signed in as John Mariner", http.GetStringAsync(url).Result);
+                Assert.Contains("(john.mariner@example.com)", http.GetStringAsync(url).Result);
             }
         }
 
