@@ -103,6 +103,7 @@ namespace SeafarerBackend
             SafetyEndpoints.Map(app, store);
             TaskEndpoints.Map(app, store);
             SeaServiceEndpoints.Map(app, store);
+            AppraisalEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

@@ -243,9 +243,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 IsPopUpDisplayed = false;
                 return false;
             }
-            // Weight is parsed with int.Parse, so a decimal entry such as "72.5" throws here even
-            // though the save rounds decimals.
-            if (!string.IsNullOrWhiteSpace(WeightKg) && (int.Parse(WeightKg) < 1 || int.Parse(WeightKg) > 999))
+            // Weight may hold decimals, such as "72.5"; the save rounds them.
+            if (!string.IsNullOrWhiteSpace(WeightKg) && (decimal.Parse(WeightKg) < 1 || decimal.Parse(WeightKg) > 999))
             {
                 IsPopUpDisplayed = true;
                 await _pageDialogService.DisplayAlertAsync(SeafarerResources.PhysicalCharacteristicsDetails, SeafarerResources.EnterValidWeight, SeafarerResources.ButtonOk);

@@ -449,8 +449,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
         /// <summary>
         /// Makes sure uniform sizes are loaded before navigating, so the edit page receives the
-        /// current boiler suit and shoe size (as "43 EU", the form the edit page matches). If loading
-        /// fails, the boiler suit is null and the shoe size just " EU".
+        /// current boiler suit and shoe size. If loading fails, both parameters are passed as null.
         /// </summary>
         private async Task EditPPEDetailsAction()
         {
@@ -464,7 +463,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         await GetCrewUniformSizes();
                     }
                     parameter.Add("BoilerSuitSize", UniformSizes?.BoilerSuitSizeDescription);
-                    parameter.Add("ShoeSize", UniformSizes?.ShoeSizeCm + " EU");
+                    parameter.Add("ShoeSize", UniformSizes?.ShoeSizeCm);
                     await Navigation.NavigateAsync("EditPPEDetailsPage", parameter);
                 }
             }

@@ -211,17 +211,17 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         ShowSecurityLabel = true;
                     }
 
-                    // The form models start with the country display text for display. Before
+                    // The form models start with the country's name, as its picker shows it. Before
                     // sending, UpdateSecurityAndTax overwrites the social security origin with the
                     // country Id, while the tax request reads its Id straight from the selection.
                     SocialSecurity = new UpdateSocialSecurityCode()
                     {
-                        SocialSecurityOrigin = SelectedSecurityCountries.CountryDisplayText,
+                        SocialSecurityOrigin = SelectedSecurityCountries.Description,
                         SocialSecurityCode = CrewDetails.CrewSocialSecNo
                     };
                     TaxCode = new UpdateTaxCodeRequest()
                     {
-                        TaxOrigin = SelectedTaxCountries.CountryDisplayText,
+                        TaxOrigin = SelectedTaxCountries.Description,
                         TaxCode = CrewDetails.CrewTaxNo
                     };
                 }

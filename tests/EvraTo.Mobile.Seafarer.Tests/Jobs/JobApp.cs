@@ -73,6 +73,19 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Seafarer.App.stopWatch = stopwatch;
         }
 
+        /// <summary>A 320x240 JPEG photo written to a new temporary file, for the gallery or camera.</summary>
+        public static string Photo(string name = "photo.jpg")
+        {
+            var path = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, name);
+            using (var bitmap = new SkiaSharp.SKBitmap(320, 240))
+            {
+                bitmap.Erase(SkiaSharp.SKColors.SteelBlue);
+                using var data = SkiaSharp.SKImage.FromBitmap(bitmap).Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 80);
+                System.IO.File.WriteAllBytes(path, data.ToArray());
+            }
+            return path;
+        }
+
         /// <summary>Opens the account settings from the menu.</summary>
         public void OpenSettings()
         {
