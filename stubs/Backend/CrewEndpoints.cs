@@ -38,7 +38,8 @@ namespace SeafarerBackend
                     ["NotificationUnreadCount"] = List(user, "notifications").Count(n => n["ReadOnTime"] == null),
                     ["Nationality"] = (string)profile["Nationality"],
                     ["NationalityId"] = (string)profile["NationalityId"],
-                    ["DocumentListCacheToken"] = Hash(user["documents"])
+                    ["DocumentListCacheToken"] = Hash(user["documents"]),
+                    ["TravelMainList"] = new JsonArray(TravelEndpoints.Upcoming(user, DateTime.UtcNow).ToArray())
                 });
             });
 
@@ -68,11 +69,10 @@ namespace SeafarerBackend
             app.MapGet("wf/api/crew/documentsummary", (HttpContext ctx) =>
             {
                 var documents = List(Store.User(ctx), "documents").ToList();
-                var today = DateTime.UtcNow.Date;
                 return Store.Json(new JsonObject
                 {
-                    ["ExpiredCount"] = documents.Count(d => Store.Date(d["ExpiryDate"]) < today),
-                    ["ExpiringCount"] = documents.Count(d => Store.Date(d["ExpiryDate"]) is DateTime e && e >= today && e <= today.AddDays(90)),
+                    ["ExpiredCount"] = documents.Count(d => DocumentEndpoints.Expiry(d) == "Expired"),
+                    ["ExpiringCount"] = documents.Count(d => DocumentEndpoints.Expiry(d) == "Expiring"),
                     ["ValidatingCount"] = documents.Count(d => (string)d["Status"] == "Validating"),
                     ["MissingScanCount"] = documents.Count(d => (bool?)d["HasScan"] != true)
                 });
