@@ -32,6 +32,28 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         }
 
         [Fact]
+        public void I2_UseTheLoyaltyProgramme()
+        {
+            _app.LogIn();
+            Screen.Tap("VCrewIconGrid");
+            Assert.IsType<VLoyaltyPage>(_app.Page);
+            Assert.Contains("web VLoyaltyView: \"Welcome back", Screen.Describe());
+
+            Screen.Tap("Go to V-Loyalty");
+            Assert.Contains("web WebView: \"V-Loyalty terms", Screen.Describe());
+            Screen.Tap("Save");
+            Assert.Equal("Please tick the checkbox", _app.Alert);
+            Screen.Answer(Resources.SeafarerResources.ButtonOk);
+            Screen.Toggle("#7");
+            Screen.Tap("Save");
+            Assert.Contains("\"Terms and Condition Signed Successfull\"", Screen.Describe());
+            Screen.Tap("Okay");
+
+            Assert.Contains($"web CmsDetailView: {_app.Backend.BaseUrl}vloyalty/portal?session=", Screen.Describe());
+            Assert.Equal("2", (string)_app.Crew()["vloyaltyTerms"][0]["TermsAcceptedVersion"]);
+        }
+
+        [Fact]
         public void I3_OpenTheVCarePortal()
         {
             _app.LogIn();
