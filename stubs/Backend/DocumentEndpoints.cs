@@ -22,8 +22,11 @@ namespace SeafarerBackend
             app.MapGet("wf/api/Crew/attachmentdetails", (HttpContext ctx) => Attachments(Store.User(ctx), a => true));
             app.MapGet("wf/api/Crew/attachmentdetails/{**tail}", (HttpContext ctx, string tail) =>
             {
-                var serviceId = Store.Base64Path(tail, "*")?[0];
-                return serviceId == null ? Store.NotFound("The service") : Attachments(Store.User(ctx), a => (string)a["ServiceId"] == serviceId);
+                // A planned assignment's page sends its set id, the sea service history its service record's id.
+                var id = Store.Base64Path(tail, "*")?[0];
+                var user = Store.User(ctx);
+                var serviceId = (string)CrewEndpoints.List(user, "assignments").FirstOrDefault(a => id != null && (string)a["SetId"] == id)?["ServiceId"] ?? id;
+                return serviceId == null ? Store.NotFound("The service") : Attachments(user, a => (string)a["ServiceId"] == serviceId);
             });
             app.MapPost("wf/api/Crew/attachmentdetails/Id", async Task<IResult> (HttpContext ctx) =>
             {

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using EvraTo.Mobile.Seafarer.CustomControls;
+using EvraTo.Mobile.Seafarer.Event;
 using EvraTo.Mobile.Seafarer.Data;
 using EvraTo.Mobile.Seafarer.Interface;
 using EvraTo.Mobile.Seafarer.Models;
@@ -31,6 +32,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         private readonly IDocumentService _documentService;
         DocGuidlinesPopUp _docGuidlinesPopup;
         DelegateCommand _closePopUpCommand;
+        DelegateCommand _uploadCommand;
         #endregion
 
         #region--Constructor--
@@ -86,6 +88,13 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         /// Pops only the topmost popup, whatever the command's name suggests.
         /// </summary>
         public DelegateCommand ClosePopUpCommand => _closePopUpCommand ?? (_closePopUpCommand = new DelegateCommand(async () => await CloseAllPopup()));
+
+        /// <summary>
+        /// Takes a photo of, or uploads, the document whose guidelines were shown: the upload page
+        /// opens with its type chosen.
+        /// </summary>
+        public DelegateCommand UploadCommand => _uploadCommand ?? (_uploadCommand = new DelegateCommand(async () =>
+            await Navigation.NavigateAsync("DocumentMetaDataPage", new NavigationParameters { { "Id", DocumentTypeSelectedItem?.Id } })));
         #endregion
 
         #region-- Overrides --
@@ -111,12 +120,22 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 IssuedPlace = Convert.ToString(parameters["IssuedPlace"]);
                 IssuedBy = Convert.ToString(parameters["IssuedBy"]);
                 DocGuidlines = Convert.ToString(parameters["Guidlines"]);
+                // A notification names the document type by its "Id": its guidelines are the
+                // type's own, as the upload pages show them.
+                if (string.IsNullOrEmpty(DocGuidlines) && parameters.ContainsKey("Id"))
+                {
+                    DocumentDetailsResponse details = null;
+                    await InvokeAsync(() => _documentService.GetDocumentDetails(GetCurrentCancellationToken(), parameters.GetValue<string>("Id")), (result) => details = result);
+                    DocumentTypeSelectedItem = details == null ? null : new DocumentTypeResponses { Id = details.Id, Name = details.Name };
+                    DocGuidlines = details?.DocGuidelines;
+                }
             }
            
             // A new popup instance is pushed on every navigation to this page, so returning here
             // twice stacks two popups.
             _docGuidlinesPopup = new DocGuidlinesPopUp();
             await PopupNavigation.Instance.PushAsync(_docGuidlinesPopup, true);
+            _eventAggregator.GetEvent<DocGuidlinesEvent>().Publish(DocGuidlines);
         }
         #endregion
         #region--Commands--

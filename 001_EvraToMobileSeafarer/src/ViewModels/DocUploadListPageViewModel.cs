@@ -668,8 +668,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             {
                 // DateTime.Parse uses the current culture, so the completion date string must be
                 // in a format that culture accepts, or this throws.
-                inputParams.Add("IssueDate", DateTime.Parse(_vaccineCompletedOn).ToString());
-                request.IssueDate = DateTime.Parse(_vaccineCompletedOn);
+                inputParams.Add("IssueDate", _vaccineCompletedOn.ToDateTime().ToString());
+                request.IssueDate = _vaccineCompletedOn.ToDateTime();
             }
 
             if (_documentTypeSelecteItem.DocRequiresPlace)
@@ -688,7 +688,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             // present. The provider and type identifiers must be integer strings for int.Parse.
             if (_vaccineProvider != null && _vaccineCompletedOn != null)
             {
-                request.IssueDate = DateTime.Parse(_vaccineCompletedOn);
+                request.IssueDate = _vaccineCompletedOn.ToDateTime();
                 CovidVaccine covidVaccine = new CovidVaccine();
                 covidVaccine.ProviderId = int.Parse(_vaccineProvider.Id);
                 covidVaccine.TypeId = int.Parse(_vaccineType.Identifier);
@@ -696,9 +696,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // default value.
                 if (!string.IsNullOrWhiteSpace(_vaccineDate))
                 {
-                    covidVaccine.VaccineDate = DateTime.Parse(_vaccineDate);
+                    covidVaccine.VaccineDate = _vaccineDate.ToDateTime();
                 }
-                covidVaccine.VaccineCompletedOn = DateTime.Parse(_vaccineCompletedOn);
+                covidVaccine.VaccineCompletedOn = _vaccineCompletedOn.ToDateTime();
                 request.CovidVaccine = covidVaccine;
             }
 

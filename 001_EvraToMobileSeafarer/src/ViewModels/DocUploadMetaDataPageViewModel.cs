@@ -1147,7 +1147,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     IsPopUpDisplayed = false;
                     return;
                 }
-                else if (VaccineDate != null && DateTime.Parse(VaccineCompletedOn) <= DateTime.Parse(VaccineDate))
+                else if (VaccineDate != null && VaccineCompletedOn.ToDateTime() <= VaccineDate.ToDateTime())
                 {
                     IsPopUpDisplayed = true;
                     await _pageDialogService.DisplayAlertAsync(SeafarerResources.VaccineCompletedOn, "Vaccine completion Date should be greater then first dose Date", SeafarerResources.ButtonOk);

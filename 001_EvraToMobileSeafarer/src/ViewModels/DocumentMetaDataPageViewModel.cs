@@ -1192,7 +1192,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 }
                 // Both dates are in dd/MM/yyyy by this point. The first dose must fall strictly
                 // before completion, so equal dates are refused.
-                if (!string.IsNullOrWhiteSpace(VaccineDate) && DateTime.Parse(VaccineDate) >= DateTime.Parse(VaccineCompletedOn))
+                if (!string.IsNullOrWhiteSpace(VaccineDate) && VaccineDate.ToDateTime() >= VaccineCompletedOn.ToDateTime())
                 {
                     IsPopUpDisplayed = true;
                     await _pageDialogService.DisplayAlertAsync(SeafarerResources.VaccineCompletedOn, "Vaccine completion Date should be greater then first dose Date", SeafarerResources.ButtonOk);
@@ -1872,8 +1872,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             {
                 // For COVID documents the completion date stands in as the issue date. It is
                 // reparsed from the dd/MM/yyyy string left by SaveVaccineDetails.
-                inputParams.Add("IssueDate", DateTime.Parse(VaccineCompletedOn).ToString());
-                request.IssueDate = DateTime.Parse(VaccineCompletedOn);
+                inputParams.Add("IssueDate", VaccineCompletedOn.ToDateTime().ToString());
+                request.IssueDate = VaccineCompletedOn.ToDateTime();
             }
             if (DocumentTypeSelectedItem.DocRequiresPlace)
             {
@@ -1890,7 +1890,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             // exists. The provider Id and type Identifier must parse as integers.
             if (SelectedVaccineProvider != null && VaccineCompletedOn != null)
             {
-                request.IssueDate = DateTime.Parse(VaccineCompletedOn);
+                request.IssueDate = VaccineCompletedOn.ToDateTime();
                 CovidVaccine covidVaccine = new CovidVaccine();
                 covidVaccine.ProviderId = int.Parse(SelectedVaccineProvider.Id);
                 covidVaccine.TypeId = int.Parse(SelectedVaccineType.Identifier);
@@ -1898,9 +1898,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // first-dose case that SaveVaccineDetails validated.
                 if (!string.IsNullOrWhiteSpace(VaccineDate))
                 {
-                    covidVaccine.VaccineDate = DateTime.Parse(VaccineDate);
+                    covidVaccine.VaccineDate = VaccineDate.ToDateTime();
                 }
-                covidVaccine.VaccineCompletedOn = DateTime.Parse(VaccineCompletedOn);
+                covidVaccine.VaccineCompletedOn = VaccineCompletedOn.ToDateTime();
                 request.CovidVaccine = covidVaccine;
             }
             await InvokeAsync<UploadCrewDocumentResponse>(() => _documentService.UploadCovidVaccineDocument(request, GetCurrentCancellationToken()), async (UploadCrewDocumentResponse ucdr) =>

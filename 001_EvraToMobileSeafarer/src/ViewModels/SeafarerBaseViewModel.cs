@@ -1125,6 +1125,20 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             }
         }
 
+        /// <summary>
+        /// The task a notification names by its "Id", loaded as the task page loads it; null when
+        /// the page was not opened from a notification or the task is not found.
+        /// </summary>
+        public async Task<Tasks> GetNotifiedTask(NavigationParameters parameters)
+        {
+            if (!parameters.ContainsKey(NavigationParams.NotificationMessage) || !parameters.ContainsKey("Id"))
+                return null;
+            UserTaskDetail taskDetail = null;
+            ITaskService taskService = ((PrismApplicationBase)Application.Current).Container.Resolve<ITaskService>();
+            await InvokeAsync(() => taskService.GetTaskDetailsById(parameters.GetValue<string>("Id"), GetCurrentCancellationToken()), (result) => taskDetail = result);
+            return taskDetail == null ? null : UserTaskDetail.ToTasks(taskDetail);
+        }
+
         public async Task<bool> AddReadReceiptPencilledAssignment(PencilledAssignments pencilledAssignments)
         {
             try

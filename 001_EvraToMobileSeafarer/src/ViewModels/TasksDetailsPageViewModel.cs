@@ -281,6 +281,11 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             base.OnNavigatingTo(parameters);
             var keys = new List<string> { "ToBeCompleted", "DocName", "ExternalLinks", "DocumentInstruction", "AdditionalInformation", "MarkComplete", "AddDocument", "Complete", "Uncheck" };
             SetSelectedLanguageByKey(keys);
+            // A notification hands on the task's id.
+            if (await GetNotifiedTask(parameters) is Models.Tasks task)
+            {
+                parameters.Add("SelectedItem", task);
+            }
             if (parameters.ContainsKey("SelectedItem"))
             {
                 SelectedItem = parameters.GetValue<Models.Tasks>("SelectedItem");

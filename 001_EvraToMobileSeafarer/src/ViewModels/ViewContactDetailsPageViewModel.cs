@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using EvraTo.Mobile.Seafarer.Data;
 using EvraTo.Mobile.Seafarer.Interface;
 using EvraTo.Mobile.Seafarer.Models;
-using EvraTo.Mobile.Seafarer.Resources.Dictionary;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Services;
 
@@ -100,15 +99,11 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 if (parameters != null)
                 {
-                    // A notification hands on the task's id: the task and its contact entry are
-                    // loaded as the task page loads them.
-                    if (parameters.ContainsKey(NavigationParams.NotificationMessage) && parameters.ContainsKey("Id"))
+                    // A notification hands on the task's id: the task and its contact entry.
+                    if (await GetNotifiedTask(parameters) is Tasks task)
                     {
-                        UserTaskDetail taskDetail = null;
-                        await InvokeAsync(() => _taskService.GetTaskDetailsById(parameters.GetValue<string>("Id"), GetCurrentCancellationToken()), (result) => taskDetail = result);
-                        Tasks task = taskDetail == null ? null : UserTaskDetail.ToTasks(taskDetail);
                         parameters.Add("SelectedItem", task);
-                        parameters.Add("ContactDetails", task?.AdditionalData?.FirstOrDefault(x => x.Type == 20)?.Value);
+                        parameters.Add("ContactDetails", task.AdditionalData?.FirstOrDefault(x => x.Type == 20)?.Value);
                     }
                     // Without "SelectedItem" nothing is loaded and both buttons stay hidden.
                     if (parameters.ContainsKey("SelectedItem"))
