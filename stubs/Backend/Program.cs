@@ -100,8 +100,10 @@ namespace SeafarerBackend
             ProfileEndpoints.Map(app, store);
             CrewingEndpoints.Map(app, store);
             PayEndpoints.Map(app, store);
+            ExpenseEndpoints.Map(app, store);
             SafetyEndpoints.Map(app, store);
             TaskEndpoints.Map(app, store);
+            TravelEndpoints.Map(app, store);
             SeaServiceEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
