@@ -225,7 +225,7 @@ namespace SeafarerBackend
 
         public static string Str(JsonNode node, string name) => Get(node, name) is JsonValue v ? v.ToString() : null;
 
-        public static DateTime? Date(JsonNode node) => node is JsonValue v && DateTime.TryParse(v.ToString(), out var d) ? d : (DateTime?)null;
+        public static DateTime? Date(JsonNode node) => node is JsonValue v && (v.TryGetValue(out DateTime d) || DateTime.TryParse(v.ToString(), out d)) ? d : (DateTime?)null;
 
         public static string NewId() => Guid.NewGuid().ToString();
 

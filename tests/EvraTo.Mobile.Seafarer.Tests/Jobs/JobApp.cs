@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using AndroidHost;
+using EvraTo.Mobile.Seafarer.Interface;
+using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Services.Helpers;
 using Prism;
 using Prism.Ioc;
@@ -82,6 +84,9 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
         public void Dispose()
         {
+            // Android ends the process with the app; here the next test's app shares it, so this
+            // app stops hearing push messages.
+            Screen.Run(() => MessagingCenter.Instance.Unsubscribe<INotificationManager, NotificationMessage>(Application.Current, "MessageRecieved"));
             App.Dispose();
             Backend.Dispose();
             Seafarer.App.OfficeModeVal = false;

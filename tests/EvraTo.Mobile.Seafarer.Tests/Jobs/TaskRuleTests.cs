@@ -1,0 +1,55 @@
+using System;
+using EvraTo.Mobile.Seafarer.Resources;
+using Xunit;
+
+namespace EvraTo.Mobile.Seafarer.Tests.Jobs
+{
+    /// <summary>
+    /// The rules the task jobs rest on, on the app started as MainActivity starts it, against the
+    /// backend stand-in.
+    /// </summary>
+    [Collection(AndroidCollection.Name)]
+    public sealed class TaskRuleTests : IDisposable
+    {
+        private readonly JobApp _app = new JobApp();
+
+        public void Dispose()
+        {
+            _app.Dispose();
+        }
+
+        private AndroidHost.Screen Screen => _app.Screen;
+
+        [Fact]
+        public void ACompletedTaskIsGroupedAsCompletedUntilUnchecked()
+        {
+            _app.LogIn();
+            TaskJobTests.Push(_app, "ViewContactDetails", "T-6");
+            Screen.Tap("MarkRead");
+            Screen.Tap("HomeIconGrid");
+            Assert.Contains("| Completed | (1) |", Screen.Describe());
+
+            TaskJobTests.Push(_app, "ViewContactDetails", "T-6");
+            Screen.Tap("MarkUndoButton");
+
+            Assert.Contains("button MarkRead", Screen.Describe());
+            Assert.Equal(0, (int)TaskJobTests.Task(_app, "T-6")["Status"]);
+            Screen.Tap("HomeIconGrid");
+            Assert.DoesNotContain("| Completed |", Screen.Describe());
+        }
+
+        [Fact]
+        public void AStatusChangeTheServerRefusesShowsItsReason()
+        {
+            _app.LogIn();
+            TaskJobTests.Push(_app, "ViewContactDetails", "T-6");
+            _app.Crew()["tasks"].AsArray().Remove(TaskJobTests.Task(_app, "T-6"));
+
+            Screen.Tap("MarkRead");
+
+            Assert.Equal("The task was not found.", _app.Alert);
+            Screen.Answer(SeafarerResources.ButtonOk);
+            Assert.Contains("button MarkRead", Screen.Describe());
+        }
+    }
+}
