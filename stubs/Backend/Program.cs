@@ -102,6 +102,8 @@ namespace SeafarerBackend
             PayEndpoints.Map(app, store);
             ExpenseEndpoints.Map(app, store);
             SafetyEndpoints.Map(app, store);
+            LoyaltyEndpoints.Map(app, store);
+            PolicyEndpoints.Map(app, store);
             TaskEndpoints.Map(app, store);
             TravelEndpoints.Map(app, store);
             SeaServiceEndpoints.Map(app, store);
