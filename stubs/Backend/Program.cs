@@ -107,6 +107,7 @@ namespace SeafarerBackend
             TaskEndpoints.Map(app, store);
             TravelEndpoints.Map(app, store);
             SeaServiceEndpoints.Map(app, store);
+            AppraisalEndpoints.Map(app, store);
             FreshdeskEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();

@@ -164,7 +164,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("V-Loyalty Policy");
 
             Assert.IsType<WebContentPage>(_app.Page);
-            Assert.Contains("SeaStars are earned on completed contracts", Screen.Describe());
+            Assert.Contains("Points are earned for time on board", Screen.Describe());
             Assert.False(((WebContentPageViewModel)_app.Page.BindingContext).Busy);
         }
 

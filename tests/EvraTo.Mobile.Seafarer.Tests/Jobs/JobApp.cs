@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using AndroidHost;
+using EvraTo.Mobile.Seafarer.Interface;
+using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Services.Helpers;
 using Prism;
 using Prism.Ioc;
@@ -73,6 +75,19 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Seafarer.App.stopWatch = stopwatch;
         }
 
+        /// <summary>A 320x240 JPEG photo written to a new temporary file, for the gallery or camera.</summary>
+        public static string Photo(string name = "photo.jpg")
+        {
+            var path = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, name);
+            using (var bitmap = new SkiaSharp.SKBitmap(320, 240))
+            {
+                bitmap.Erase(SkiaSharp.SKColors.SteelBlue);
+                using var data = SkiaSharp.SKImage.FromBitmap(bitmap).Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 80);
+                System.IO.File.WriteAllBytes(path, data.ToArray());
+            }
+            return path;
+        }
+
         /// <summary>Opens the account settings from the menu.</summary>
         public void OpenSettings()
         {
@@ -82,6 +97,9 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
         public void Dispose()
         {
+            // Android ends the process with the app; here the next test's app shares it, so this
+            // app stops hearing push messages.
+            Screen.Run(() => MessagingCenter.Instance.Unsubscribe<INotificationManager, NotificationMessage>(Application.Current, "MessageRecieved"));
             App.Dispose();
             Backend.Dispose();
             Seafarer.App.OfficeModeVal = false;
