@@ -422,7 +422,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 else
                 {
                     IsPopUpDisplayed = true;
-                    await _pageDialogService.DisplayAlertAsync(GetDynamicStringByKey("Error"), status.ErrorMessage, GetDynamicStringByKey("ButtonOk"));
+                    await _pageDialogService.DisplayAlertAsync(GetDynamicStringByKey("Error"), status?.ErrorMessage ?? SeafarerResources.TryAgain, GetDynamicStringByKey("ButtonOk"));
                     IsPopUpDisplayed = false;
                 }
                 // This is set after either outcome of the post. OnNavigatedFrom then hands it back

@@ -412,7 +412,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 else
                 {
                     IsPopUpDisplayed = true;
-                    await _dialogService.DisplayAlertAsync(SeafarerResources.Error, status.ErrorMessage, SeafarerResources.ButtonOk);
+                    await _dialogService.DisplayAlertAsync(SeafarerResources.Error, status?.ErrorMessage ?? SeafarerResources.TryAgain, SeafarerResources.ButtonOk);
                     IsPopUpDisplayed = false;
                 }
 

@@ -39,6 +39,22 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         }
 
         [Fact]
+        public void AnAnswerTheServerRefusesIsToBeTriedAgain()
+        {
+            _app.LogIn();
+            Screen.Tap("Pre-joining");
+            Screen.Tap("Tell us your joining hotel");
+            _app.Crew()["tasks"].AsArray().Remove(TaskJobTests.Task(_app, "T-4"));
+            Screen.Type("AdditionalInfoEntry", "Room at Hotel Maas, Rotterdam");
+
+            Screen.Tap("MarkCompleteButton");
+
+            Assert.Equal(SeafarerResources.TryAgain, _app.Alert);
+            Screen.Answer(SeafarerResources.ButtonOk);
+            Assert.Contains("button MarkCompleteButton", Screen.Describe());
+        }
+
+        [Fact]
         public void AStatusChangeTheServerRefusesShowsItsReason()
         {
             _app.LogIn();
