@@ -60,6 +60,7 @@ namespace Android.App
         private static readonly NotificationManager Notifications = new NotificationManager();
         private static readonly Android.Views.WindowManager Window = new Android.Views.WindowManager();
         private static readonly Android.Hardware.Fingerprints.FingerprintManager Fingerprint = new Android.Hardware.Fingerprints.FingerprintManager();
+        private static readonly Android.Content.ClipboardManager Clipboard = new Android.Content.ClipboardManager();
 
         public static Java.Lang.Object Get(string name)
         {
@@ -71,6 +72,8 @@ namespace Android.App
                     return Window;
                 case Android.Content.Context.FingerprintService:
                     return Fingerprint;
+                case Android.Content.Context.ClipboardService:
+                    return Clipboard;
                 default:
                     return null;
             }

@@ -10,6 +10,7 @@ namespace Android.Content
         public const string NotificationService = "notification";
         public const string WindowService = "window";
         public const string FingerprintService = "fingerprint";
+        public const string ClipboardService = "clipboard";
 
         public virtual Context ApplicationContext => Android.App.Application.Context;
 

@@ -1,6 +1,7 @@
-// Stand-in for Android.Content.Intent and ClipData of Mono.Android: what an activity asks another to do,
-// and the items it gets back.
+// Stand-in for Android.Content.Intent, ClipData and ClipboardManager of Mono.Android: what an activity asks
+// another to do, the items it gets back, and the clipboard.
 using System.Collections.Generic;
+using System.Linq;
 using Android.OS;
 
 namespace Android.Content
@@ -150,6 +151,9 @@ namespace Android.Content
 
         public void AddItem(Item item) => _items.Add(item);
 
+        /// <summary>A clip of one piece of plain text, as the clipboard holds it.</summary>
+        public static ClipData NewPlainText(string label, string text) => new ClipData(label, new[] { "text/plain" }, new Item(text));
+
         public class Item : Java.Lang.Object
         {
             public Item(Android.Net.Uri uri)
@@ -157,7 +161,44 @@ namespace Android.Content
                 Uri = uri;
             }
 
+            public Item(string text)
+            {
+                Text = text;
+            }
+
             public Android.Net.Uri Uri { get; }
+
+            public string Text { get; }
+        }
+    }
+
+    /// <summary>
+    /// The device's clipboard: the clip last put there, and who is told when it changes.
+    /// </summary>
+    public class ClipboardManager : Java.Lang.Object
+    {
+        private readonly List<IOnPrimaryClipChangedListener> _listeners = new List<IOnPrimaryClipChangedListener>();
+        private ClipData _primaryClip;
+
+        public ClipData PrimaryClip
+        {
+            get => _primaryClip;
+            set
+            {
+                _primaryClip = value;
+                _listeners.ToList().ForEach(l => l.OnPrimaryClipChanged());
+            }
+        }
+
+        public bool HasPrimaryClip => _primaryClip != null;
+
+        public void AddPrimaryClipChangedListener(IOnPrimaryClipChangedListener listener) => _listeners.Add(listener);
+
+        public void RemovePrimaryClipChangedListener(IOnPrimaryClipChangedListener listener) => _listeners.Remove(listener);
+
+        public interface IOnPrimaryClipChangedListener
+        {
+            void OnPrimaryClipChanged();
         }
     }
 
