@@ -107,6 +107,7 @@ namespace SeafarerBackend
             TaskEndpoints.Map(app, store);
             TravelEndpoints.Map(app, store);
             SeaServiceEndpoints.Map(app, store);
+            AppraisalEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
