@@ -195,20 +195,34 @@ namespace SeafarerBackend
             app.MapPost("wf/api/crew/bank/account/add", async (HttpContext ctx) =>
             {
                 var body = await Store.Body(ctx) as JsonObject;
-                if (string.IsNullOrWhiteSpace(Store.Str(body, "AccountNo")) || string.IsNullOrWhiteSpace(Store.Str(body, "BankName")))
+                if (string.IsNullOrWhiteSpace(Store.Str(body, "AccountNo")) || string.IsNullOrWhiteSpace(Store.Str(body, "BankName"))
+                    || string.IsNullOrWhiteSpace(Store.Str(body, "Base64Attachment")))
                 {
-                    return Store.Json(new JsonObject { ["Success"] = false, ["Count"] = 0, ["Error"] = new JsonObject { ["PropertyName"] = "AccountNo", ["ErrorMessage"] = "The account number and bank are required." } });
+                    return Store.Json(new JsonObject { ["Success"] = false, ["Count"] = 0, ["Error"] = new JsonObject { ["PropertyName"] = "AccountNo", ["ErrorMessage"] = "The account number, bank and a bank document are required." } });
                 }
                 var user = Store.User(ctx);
                 var account = new JsonObject { ["Id"] = Store.NewId(), ["CrewId"] = (string)user["crewId"], ["IsActive"] = true, ["ApprovalStatus"] = "Pending" };
                 Merge(account, body);
-                account.Remove("FileContent");
+                // The code types and country are named as the lists name them; the document's bytes are not kept.
+                string CodeType(string type, string id) => (string)store.Data["reference"]["bankCodeTypes"][type].AsArray().FirstOrDefault(c => (string)c["Identifier"] == id)?["Description"];
+                account["BankCodeType1Description"] = CodeType("1", Store.Str(body, "BankCodeType1"));
+                account["BankCodeType2Description"] = CodeType("2", Store.Str(body, "BankCodeType2"));
+                account["CountryDescription"] = (string)UserEndpoints.Country(store, Store.Str(body, "CountryId"))?["Description"];
+                account["ShowAllotments"] = Store.Get(body, "FixedAllotment")?.GetValue<bool>() == true;
+                // The account's exchange rate is a whole number (the request sends a decimal).
+                account["ExchangeRate"] = (int)Math.Round(Store.Get(body, "ExchangeRate")?.GetValue<decimal>() ?? 0);
+                account.Remove("Base64Attachment");
                 Part(user, "bankAccounts", true).AsArray().Add(account);
                 return Store.Json(new JsonObject { ["Success"] = true, ["Count"] = 1, ["Results"] = account.DeepClone() });
             });
             app.MapPost("maint/api/CompanyMaintainer/ValidateIBANNumber", async Task<IResult> (HttpContext ctx) => Iban(store, await Store.Body(ctx)));
             app.MapPost("maint/api/CompanyMaintainer/ValidateIBANNumbeAndUpdateSouceTable", async Task<IResult> (HttpContext ctx) => Iban(store, await Store.Body(ctx)));
-            app.MapPost("maint/api/CompanyMaintainer/UpdateIBANSourceMatchKeyId", () => Store.Json(true));
+            app.MapPost("maint/api/CompanyMaintainer/UpdateIBANSourceMatchKeyId", async (HttpContext ctx) =>
+            {
+                var body = await Store.Body(ctx);
+                var request = (store.Data["ibanRequests"] as JsonArray)?.FirstOrDefault(r => (string)r["Id"] == Store.Str(body, "IbanRequestHistoryId"));
+                return request == null ? Store.NotFound("The IBAN request") : Saved(request["RequestSourceMatchedId"] = Store.Str(body, "RequestSourceMatchedId"));
+            });
         }
 
         /// <summary>The crew member's profile as CrewMemberDetails reads it: with rank, date of birth, PCN and marital status.</summary>
@@ -273,7 +287,11 @@ namespace SeafarerBackend
                 }
                 valid = remainder == 1;
             }
-            var reply = new JsonObject { ["IBANNo"] = iban, ["IBANValidationStatus"] = valid ? "Valid" : "Invalid" };
+            // Each check is kept, so the record it was for can be matched to it afterwards.
+            var request = new JsonObject { ["Id"] = Store.NewId(), ["IBANNo"] = iban, ["IBANValidationStatus"] = valid ? "Valid" : "Invalid",
+                ["RequestSource"] = Store.Str(body, "RequestSource"), ["RequestSourceTable"] = Store.Str(body, "RequestSourceTable"), ["RequestSourceMatchedId"] = Store.Str(body, "RequestSourceMatchedId") };
+            (store.Data["ibanRequests"] ??= new JsonArray()).AsArray().Add(request);
+            var reply = new JsonObject { ["IBANNo"] = iban, ["IBANValidationStatus"] = valid ? "Valid" : "Invalid", ["IBANRequestHistoryId"] = (string)request["Id"] };
             if (valid && store.Data["reference"]["ibanBanks"][iban.Substring(0, 2) + iban.Substring(4, 4)] is JsonObject bank)
             {
                 Merge(reply, bank);

@@ -848,6 +848,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     SelectedCountry = Countries.Where(x => IbanResponse.Country.ToLower().Contains(x.Description.ToLower())).FirstOrDefault();
                     BankDetails.CountryId = SelectedCountry?.Id;
                     BankDetails.BankPostCode = IbanResponse.Zip;
+                    // The details are changed in place, so the bound entries are told to read them again.
+                    RaisePropertyChanged(nameof(BankDetails));
                 }
                 else
                 {

@@ -90,6 +90,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             }
 
             // The bank code section is shown when at least one of the two code values is present.
+            // The currencies are changed in place, so the bound labels are told to read them again.
+            RaisePropertyChanged(nameof(BankDetails));
             if (BankDetails == null || (BankDetails?.BankCodeType1Value == null && BankDetails?.BankCodeType2Value == null))
             {
                 IsCodeAvailable = false;

@@ -294,6 +294,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             var param = new NavigationParameters { { "ByteImage", byteImage } };
             if (_returnImages)
             {
+                // The bank wizard gets back the details it handed over with the images, and goes on
+                // from there.
+                if (_docMetaData.ContainsKey("BankDetails"))
+                    param.Add("BankDetails", _docMetaData["BankDetails"]);
                 await Navigation.GoBackAsync(param);
                 return;
             }

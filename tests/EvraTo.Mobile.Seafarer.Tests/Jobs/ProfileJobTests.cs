@@ -392,5 +392,61 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.True((bool)appraisal["IsAgreedBySeaferer"]);
             Assert.Equal("Agreed, thank you.", (string)appraisal["AppraiseeComment"]);
         }
+        [Fact]
+        public void C17_ViewMyBankAccounts()
+        {
+            Screen.Tap("ProfileIconGrid");
+            Screen.Tap("BankAccountRow");
+            var shown = Screen.Describe();
+            Assert.Contains("John Mariner | National Westminster Bank | Salary", shown);
+            Assert.Contains("Anna Mariner | Harbour Savings Bank | Fixed allotment", shown);
+            Screen.Item("#3", 2);
+
+            Assert.IsType<BankAccountDetailsPage>(_app.Page);
+            shown = Screen.Describe();
+            Assert.Contains("BankDetailsAccountCurrencyLabel: \"GBP - Pound sterling\"", shown);
+            Assert.Contains("BankDetailsBankCodeType1DescriptionLabel: \"Sort code\"", shown);
+            Assert.Contains("BankDetailsAmountLabel: \"500\"", shown);
+        }
+
+        [Fact]
+        public void C18_AddABankAccount()
+        {
+            Screen.Tap("ProfileIconGrid");
+            Screen.Tap("BankAccountRow");
+            Screen.Tap("AddBankAccountButton");
+            Screen.Toggle("NokYes");
+            Screen.Pick("NextOfKinPicker", "Anna Mariner");
+            Screen.Toggle("salaryAccountNo");
+            Screen.Toggle("IbanYes");
+            Screen.Type("IbanEntry", "GB82WEST12345698765432");
+            Screen.Tap("ValidateIbanButton");
+            Assert.Contains("IbanPopupTitle: \"GB82WEST12345698765432 IBAN is VALID\"", Screen.Describe());
+            Screen.Tap("CloseIbanPopupButton");
+            Screen.Tap("NextStepButton");
+            Assert.Contains("entry BankNameEntry: \"Westminster Bank\"", Screen.Describe());
+            Screen.Type("AccountNumberEntry", "98765432");
+            Screen.Pick("currencyPicker", "GBP - Pound sterling");
+            Screen.Type("SwiftCodeEntry", "WESTGB2A");
+            Screen.Tap("NextStepButton");
+            Screen.Tap("NextStepButton");
+            Screen.Tap("AddAttachmentButton");
+            Screen.Tap("UploadFromGalleryButton");
+            Screen.File(JobApp.Photo("statement.jpg"));
+            Screen.Tap("DoneButton");
+
+            Assert.Contains("image attachmentThumbNail", Screen.Describe());
+            Screen.Tap("NextStepButton");
+            Screen.Tap("AddBankButton");
+            Assert.Contains($"StatusText: \"{SeafarerResources.BankDetailsSavedSuccessfully}\"", Screen.Describe());
+            Screen.Tap("Okay");
+
+            Assert.IsType<BankAccountListPage>(_app.Page);
+            Assert.Contains("Anna | Westminster Bank", Screen.Describe());
+            var account = _app.Crew()["bankAccounts"].AsArray().Last();
+            Assert.Equal("GB82WEST12345698765432", (string)account["BankCodeType1Value"]);
+            Assert.Equal("statement.jpg", (string)account["FileName"]);
+            Assert.Equal((string)account["Id"], (string)_app.Backend.Store.Data["ibanRequests"][0]["RequestSourceMatchedId"]);
+        }
     }
 }
