@@ -95,6 +95,10 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             page = Screen.Describe();
             Assert.Contains("cba-north-sea-marine.pdf (application/pdf)", page);
             Assert.Contains("Letter%20of%20guaranteeATT-901-LOG.pdf (application/pdf)", page);
+
+            Screen.Tap("MobilisationButton");
+            Assert.IsType<CmsContentDetailsPage>(_app.Page);
+            Assert.Contains("Check in at the agent's office in Rotterdam", Screen.Describe());
         }
 
         [Fact]
