@@ -540,10 +540,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 FilteredNotificationMessages = new ObservableCollection<NotificationMessage>(filteredList);
             }
 
-            if ((FilteredNotificationMessages == null) || !(FilteredNotificationMessages.Any()))
-            {
-                IsNoMessageVisible = true;
-            }
+            IsNoMessageVisible = (FilteredNotificationMessages == null) || !(FilteredNotificationMessages.Any());
 
             // Only the Apply command passes true. Filtering caused by typing or by the unread
             // toggle leaves the popup as it is.

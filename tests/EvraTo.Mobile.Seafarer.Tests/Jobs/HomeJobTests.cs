@@ -74,6 +74,8 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
             Screen.Type("SearchEntry", "medical");
             Assert.Contains($"NoMessages: \"{SeafarerResources.NoMessagesAvailable}\"", Screen.Describe());
+            Screen.Tap("ClearSearch");
+            Assert.DoesNotContain("NoMessages", Screen.Describe());
         }
 
         [Fact]
