@@ -122,5 +122,19 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.DoesNotContain(SeafarerResources.Acknowledge, Screen.Describe());
             Assert.Equal(10, (int)Task(_app, "T-7")["Status"]);
         }
+
+        [Fact]
+        public void E6_FillInAJotForm()
+        {
+            _app.LogIn();
+            Screen.Tap("Messages");
+            Screen.Tap("Tell us about your last contract");
+            Screen.Tap("Open form");
+
+            Assert.IsType<JobFormPage>(_app.Page);
+            var page = Screen.Describe();
+            Assert.Contains("\"End of contract feedback\"", page);
+            Assert.Contains("web jotFormView: https://form.jotform.example/241201?crewId=CRW100245&vessel=Northern%20Star", page);
+        }
     }
 }
