@@ -108,6 +108,7 @@ namespace SeafarerBackend
             TravelEndpoints.Map(app, store);
             SeaServiceEndpoints.Map(app, store);
             AppraisalEndpoints.Map(app, store);
+            FreshdeskEndpoints.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
