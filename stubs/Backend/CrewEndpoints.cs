@@ -180,7 +180,7 @@ namespace SeafarerBackend
                 var user = Store.User(ctx);
                 if (crewId != (string)user["crewId"])
                 {
-                    return Results.Json(new { Message = "Not the signed-in crew member." }, statusCode: StatusCodes.Status403Forbidden);
+                    return Store.Forbidden();
                 }
                 var loyalty = user["vloyalty"];
                 return Store.Json(new JsonObject
@@ -212,6 +212,10 @@ namespace SeafarerBackend
             }
             return copy;
         }
+
+        /// <summary>The crew member's assignment with the set id, if any.</summary>
+        public static JsonObject Assignment(JsonObject user, string setId) =>
+            List(user, "assignments").FirstOrDefault(a => setId != null && (string)a["SetId"] == setId);
 
         /// <summary>The assignment running today, if any.</summary>
         public static JsonNode Current(JsonObject user) => Shaped(List(user, "assignments")

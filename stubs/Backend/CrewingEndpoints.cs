@@ -73,14 +73,14 @@ namespace SeafarerBackend
             // The gangway (mobilisation runway) status of an assignment: 1 none, 2 to complete, 3 complete.
             app.MapGet("wf/api/crew/mobilisationrunway/status/{setId}", (HttpContext ctx, string setId) =>
             {
-                var assignment = CrewEndpoints.List(Store.User(ctx), "assignments").FirstOrDefault(a => (string)a["SetId"] == setId);
+                var assignment = CrewEndpoints.Assignment(Store.User(ctx), setId);
                 return assignment == null ? Store.NotFound("The assignment") : Store.Json(JsonValue.Create(((int?)assignment["RunwayStatus"] ?? 1).ToString()));
             });
             // The briefings given for an assignment (the set id comes Base64-encoded).
             app.MapGet("wf/api/crew/GetBriefing/{**tail}", (HttpContext ctx, string tail) =>
             {
                 var id = Store.Base64Path(tail, "*")?[0];
-                var assignment = CrewEndpoints.List(Store.User(ctx), "assignments").FirstOrDefault(a => (string)a["SetId"] == id);
+                var assignment = CrewEndpoints.Assignment(Store.User(ctx), id);
                 return assignment == null ? Store.NotFound("The assignment") : Store.Json(assignment["Briefings"]?.DeepClone() ?? new JsonArray());
             });
             app.MapGet("wf/api/crew/contractdocument/{**tail}", (HttpContext ctx, string tail) =>

@@ -25,7 +25,7 @@ namespace SeafarerBackend
                 // A planned assignment's page sends its set id, the sea service history its service record's id.
                 var id = Store.Base64Path(tail, "*")?[0];
                 var user = Store.User(ctx);
-                var serviceId = (string)CrewEndpoints.List(user, "assignments").FirstOrDefault(a => id != null && (string)a["SetId"] == id)?["ServiceId"] ?? id;
+                var serviceId = (string)CrewEndpoints.Assignment(user, id)?["ServiceId"] ?? id;
                 return serviceId == null ? Store.NotFound("The service") : Attachments(user, a => (string)a["ServiceId"] == serviceId);
             });
             app.MapPost("wf/api/Crew/attachmentdetails/Id", async Task<IResult> (HttpContext ctx) =>
@@ -107,7 +107,7 @@ namespace SeafarerBackend
                 foreach (var older in same.Take(same.Count - 1))
                 {
                     user["documents"].AsArray().Remove(older);
-                    Add(user, "archivedDocuments", older);
+                    ProfileEndpoints.Part(user, "archivedDocuments", true).AsArray().Add(older);
                 }
                 return Store.Json(same.Count > 1);
             });
@@ -196,7 +196,7 @@ namespace SeafarerBackend
                 ["HasScan"] = false,
                 ["UploadedOn"] = DateTime.UtcNow
             };
-            Add(user, "documents", document);
+            ProfileEndpoints.Part(user, "documents", true).AsArray().Add(document);
             if (Store.Str(body, "Base64FileContent") is string data)
             {
                 Attach(user, document, Store.Str(body, "FileName"), "application/pdf", Convert.FromBase64String(data));
@@ -212,15 +212,6 @@ namespace SeafarerBackend
             document["Filename"] = fileName;
             document["HasScan"] = true;
             return id;
-        }
-
-        private static void Add(JsonObject user, string name, JsonObject item)
-        {
-            if (user[name] is not JsonArray list)
-            {
-                user[name] = list = new JsonArray();
-            }
-            list.Add(item);
         }
 
         private static IResult Attachments(JsonObject user, Func<JsonObject, bool> which) =>
@@ -271,7 +262,7 @@ namespace SeafarerBackend
         public static string AddFile(JsonObject user, string fileName, string contentType, byte[] data)
         {
             var id = Store.NewId();
-            Add(user, "files", new JsonObject { ["Id"] = id, ["FileName"] = fileName, ["ContentType"] = contentType, ["Data"] = Convert.ToBase64String(data) });
+            ProfileEndpoints.Part(user, "files", true).AsArray().Add(new JsonObject { ["Id"] = id, ["FileName"] = fileName, ["ContentType"] = contentType, ["Data"] = Convert.ToBase64String(data) });
             return id;
         }
 

@@ -43,20 +43,16 @@ namespace SeafarerBackend
             {
                 var user = Store.User(ctx);
                 var expense = ContentEndpoints.Company(store, user)?["expense"];
-                return Store.Json(new JsonArray(CrewEndpoints.List(user, "seaService").OrderByDescending(s => Store.Date(s["StartDate"])).Select(s =>
+                return Store.Json(new JsonArray(SeaServiceEndpoints.Services(store, user).OrderByDescending(s => Store.Date(s["StartDate"])).Select(s => (JsonNode)new JsonObject
                 {
-                    var vessel = store.Data["reference"]["vessels"].AsArray().FirstOrDefault(v => (string)v["Id"] == (string)s["VesselId"]);
-                    return (JsonNode)new JsonObject
-                    {
-                        ["CrewServiceId"] = (string)s["ServiceDetailId"],
-                        ["VesselId"] = (string)s["VesselId"],
-                        ["VesselName"] = (string)vessel?["Name"],
-                        ["RankDescription"] = (string)s["Rank"],
-                        ["AccountingId"] = (string)expense?["AccountingId"],
-                        ["ServiceStartDate"] = Store.Date(s["StartDate"]),
-                        ["ServiceEndDate"] = Store.Date(s["EndDate"]),
-                        ["ContractCurrency"] = (string)expense?["ContractCurrency"]
-                    };
+                    ["CrewServiceId"] = (string)s["ServiceDetailId"],
+                    ["VesselId"] = (string)s["VesselId"],
+                    ["VesselName"] = (string)s["VesselName"],
+                    ["RankDescription"] = (string)s["Rank"],
+                    ["AccountingId"] = (string)expense?["AccountingId"],
+                    ["ServiceStartDate"] = Store.Date(s["StartDate"]),
+                    ["ServiceEndDate"] = Store.Date(s["EndDate"]),
+                    ["ContractCurrency"] = (string)expense?["ContractCurrency"]
                 }).ToArray()));
             });
 
@@ -65,7 +61,7 @@ namespace SeafarerBackend
                 var user = Store.User(ctx);
                 if (Store.Decode(encodedCrewId ?? "") != (string)user["crewId"])
                 {
-                    return Results.Json(new { Message = "Not the signed-in crew member." }, statusCode: StatusCodes.Status403Forbidden);
+                    return Store.Forbidden();
                 }
                 return Store.Json(new JsonArray(Claims(user).Select(Shaped).ToArray()));
             });

@@ -20,7 +20,7 @@ namespace SeafarerBackend
             {
                 var user = Store.User(ctx);
                 return crewId != (string)user["crewId"]
-                    ? Results.Json(new { Message = "Not the signed-in crew member." }, statusCode: StatusCodes.Status403Forbidden)
+                    ? Store.Forbidden()
                     : Store.Json(CrewEndpoints.List(user, "vloyaltyTerms").LastOrDefault(t => (string)t["Company"] == company)?.DeepClone());
             });
 
@@ -30,7 +30,7 @@ namespace SeafarerBackend
                 var body = await Store.Body(ctx) as JsonObject;
                 if (Store.Str(body, "CrewId") != (string)user["crewId"])
                 {
-                    return Results.Json(new { Message = "Not the signed-in crew member." }, statusCode: StatusCodes.Status403Forbidden);
+                    return Store.Forbidden();
                 }
                 if (string.IsNullOrWhiteSpace(Store.Str(body, "TermsAcceptedVersion")))
                 {

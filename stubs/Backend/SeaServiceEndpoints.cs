@@ -38,7 +38,7 @@ namespace SeafarerBackend
         }
 
         /// <summary>Each service of the crew member with its vessel's details; one still running is Active with its DaysLeft.</summary>
-        private static System.Collections.Generic.IEnumerable<JsonObject> Services(Store store, JsonObject user) =>
+        public static System.Collections.Generic.IEnumerable<JsonObject> Services(Store store, JsonObject user) =>
             CrewEndpoints.List(user, "seaService").Select(s =>
             {
                 var vessel = store.Data["reference"]["vessels"].AsArray().FirstOrDefault(v => (string)v["Id"] == (string)s["VesselId"]);

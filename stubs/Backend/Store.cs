@@ -205,6 +205,9 @@ namespace SeafarerBackend
 
         public static IResult NotFound(string what) => Results.Json(new { Message = what + " was not found." }, statusCode: StatusCodes.Status404NotFound);
 
+        /// <summary>A 403 for a request about another crew member than the signed-in one.</summary>
+        public static IResult Forbidden() => Results.Json(new { Message = "Not the signed-in crew member." }, statusCode: StatusCodes.Status403Forbidden);
+
         public static async Task<JsonNode> Body(HttpContext ctx)
         {
             using var reader = new StreamReader(ctx.Request.Body);
