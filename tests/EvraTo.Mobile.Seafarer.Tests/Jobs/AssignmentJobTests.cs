@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using EvraTo.Mobile.Seafarer.Resources;
@@ -26,8 +25,8 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         private JsonObject Travel(string id) =>
             _app.Crew()["travel"].AsArray().Single(t => (string)t["TravelId"] == id).AsObject();
 
-        private JsonObject Offer(string id) =>
-            _app.Crew()["pencilledAssignments"].AsArray().Single(o => (string)o["CrewAssignmentId"] == id).AsObject();
+        public static JsonObject Offer(JobApp app, string id) =>
+            app.Crew()["pencilledAssignments"].AsArray().Single(o => (string)o["CrewAssignmentId"] == id).AsObject();
 
         private AndroidHost.Screen Screen => _app.Screen;
 
@@ -38,7 +37,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("NAN pending:");
             Assert.IsType<NewAssignmentPage>(_app.Page);
             Assert.Contains("label Rank: \"Chief Officer\"", Screen.Describe());
-            Assert.Equal("ReadBySeafarer", (string)Offer("CA-950")["ResponseTypeDescription"]);
+            Assert.Equal("ReadBySeafarer", (string)Offer(_app, "CA-950")["ResponseTypeDescription"]);
 
             Screen.Tap("Decline");
             Screen.Toggle("OtherSwitch");
@@ -49,8 +48,8 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Type("OtherEntry", "Family reasons");
             Screen.Tap("RejectSubmitButton");
             Assert.IsType<HomePage>(_app.Page);
-            Assert.Equal("R5", (string)Offer("CA-950")["RejectReasonId"]);
-            Assert.Equal("Family reasons", (string)Offer("CA-950")["RejectReasonNote"]);
+            Assert.Equal("R5", (string)Offer(_app, "CA-950")["RejectReasonId"]);
+            Assert.Equal("Family reasons", (string)Offer(_app, "CA-950")["RejectReasonNote"]);
 
             Screen.Tap("NAN pending:");
             Assert.Contains("\"Arctic Tern\"", Screen.Describe());
@@ -60,15 +59,15 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
             Assert.IsType<HomePage>(_app.Page);
             Assert.DoesNotContain("NAN pending", Screen.Describe());
-            Assert.Equal("Accept", (string)Offer("CA-951")["ResponseTypeDescription"]);
-            Assert.Equal("Happy to join", (string)Offer("CA-951")["ResponseNote"]);
+            Assert.Equal("Accept", (string)Offer(_app, "CA-951")["ResponseTypeDescription"]);
+            Assert.Equal("Happy to join", (string)Offer(_app, "CA-951")["ResponseNote"]);
         }
 
         [Fact]
         public void D2_ViewPlannedAssignments()
         {
             _app.LogIn();
-            Screen.Push(new Dictionary<string, string> { { "Action", "PlannedAssignmentsPage" }, { "Id", "1" } });
+            _app.Push("PlannedAssignmentsPage", "1");
             Assert.IsType<PlannedAssignmentsPage>(_app.Page);
             Assert.Contains("list PlannedAssignmentsList: 2 items", Screen.Describe());
 
@@ -191,7 +190,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void D8_ViewTheCalendar()
         {
             _app.LogIn();
-            Screen.Push(new Dictionary<string, string> { { "Action", "CalendarPage" }, { "Id", "1" } });
+            _app.Push("CalendarPage", "1");
             Assert.IsType<CalendarPage>(_app.Page);
             var page = Screen.Describe();
             Assert.Contains("list TaskList: 3 items", page);

@@ -25,9 +25,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
         private AndroidHost.Screen Screen => _app.Screen;
 
-        private JsonObject Offer(string id) =>
-            _app.Crew()["pencilledAssignments"].AsArray().Single(o => (string)o["CrewAssignmentId"] == id).AsObject();
-
         [Fact]
         public void DecliningSendsTheReasonNamedByTheSwitchElseTheFirstReason()
         {
@@ -36,7 +33,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("Decline");
             Screen.Toggle("VesselSwitch");
             Screen.Tap("RejectSubmitButton");
-            Assert.Equal("R4", (string)Offer("CA-950")["RejectReasonId"]);
+            Assert.Equal("R4", (string)AssignmentJobTests.Offer(_app, "CA-950")["RejectReasonId"]);
 
             // No reason's name says "contract duration": the first reason goes.
             _app.Backend.Store.Data["reference"]["pencilledRejectReasons"][1]["Name"] = "Length of the contract";
@@ -44,7 +41,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("Decline");
             Screen.Toggle("ContractDurationSwitch");
             Screen.Tap("RejectSubmitButton");
-            Assert.Equal("R1", (string)Offer("CA-951")["RejectReasonId"]);
+            Assert.Equal("R1", (string)AssignmentJobTests.Offer(_app, "CA-951")["RejectReasonId"]);
         }
 
         [Fact]
@@ -53,13 +50,13 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             _app.LogIn();
             Screen.Tap("NAN pending:");
             // Answered elsewhere meanwhile: the server refuses, the page stays with an error.
-            Offer("CA-950")["ResponseTypeDescription"] = "Reject";
+            AssignmentJobTests.Offer(_app, "CA-950")["ResponseTypeDescription"] = "Reject";
             Screen.Tap("Accept");
             Screen.Tap("UnderstandButton");
             Assert.Equal(SeafarerResources.PencilledAssignmentErrorMsg, _app.Alert);
             Screen.Answer(SeafarerResources.ButtonOk);
             Assert.IsType<NewAssignmentPage>(_app.Page);
-            Assert.Equal("Reject", (string)Offer("CA-950")["ResponseTypeDescription"]);
+            Assert.Equal("Reject", (string)AssignmentJobTests.Offer(_app, "CA-950")["ResponseTypeDescription"]);
         }
 
         [Fact]

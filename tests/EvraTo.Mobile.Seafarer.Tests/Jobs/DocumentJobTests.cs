@@ -35,7 +35,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public static void AddPages(JobApp app, params string[] names)
         {
             app.Screen.Tap("UploadFromGalleryButton");
-            app.Screen.File(names.Select(PayJobTests.Receipt).ToArray());
+            app.Screen.File(names.Select(JobApp.Photo).ToArray());
             app.Screen.Tap("DoneButton");
         }
 
@@ -69,7 +69,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void F2_UploadADocumentOlderFlow()
         {
             _app.LogIn();
-            TaskJobTests.Push(_app, "DocUploadMetaDataPage", "SEAM");
+            _app.Push("DocUploadMetaDataPage", "SEAM");
             Assert.Contains("DocumentTypeName: \"Seaman's book\"", Screen.Describe());
             Screen.Type("DocumentNumberEntry", "SB-40917");
             Screen.Tap("SubmitButton");
@@ -93,7 +93,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void F3_ViewDocumentUploadGuidelines()
         {
             _app.LogIn();
-            TaskJobTests.Push(_app, "DocGuidlinesContainerPage", "PASS");
+            _app.Push("DocGuidlinesContainerPage", "PASS");
             Assert.Contains("Guidelines: \"Scan the photo page in colour, all four corners showing.\"", Screen.Describe());
             Screen.Tap("CloseIcon");
             Screen.Tap("Upload");

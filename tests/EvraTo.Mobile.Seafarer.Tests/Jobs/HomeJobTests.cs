@@ -115,7 +115,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void B6_ReadTheFaq()
         {
             _app.LogIn();
-            Screen.Push(new Dictionary<string, string> { ["Action"] = "PlannedAssignmentsPage", ["Id"] = "ASN-901" });
+            _app.Push("PlannedAssignmentsPage", "ASN-901");
             Screen.Tap("HelpButton");
             Screen.Tap("ViewFaqButton");
 
@@ -174,7 +174,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void B10_ContactSupport()
         {
             _app.LogIn();
-            Screen.Push(new Dictionary<string, string> { ["Action"] = "ContactUsPage", ["Id"] = "1" });
+            _app.Push("ContactUsPage", "1");
             Screen.Tap("CallIndia");
             Assert.Contains("opened: android.intent.action.VIEW tel:", Screen.Describe());
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Views;
 using Xunit;
@@ -57,7 +56,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         {
             _app.Backend.Store.Data["cms"]["stories"]["4513"]["content"].AsObject().Remove("ShowFAQButton");
             _app.LogIn();
-            Screen.Push(new Dictionary<string, string> { ["Action"] = "PlannedAssignmentsPage", ["Id"] = "ASN-901" });
+            _app.Push("PlannedAssignmentsPage", "ASN-901");
             Screen.Tap("HelpButton");
 
             var page = Screen.Describe();

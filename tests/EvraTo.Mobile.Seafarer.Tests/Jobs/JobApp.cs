@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
@@ -75,18 +76,22 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Seafarer.App.stopWatch = stopwatch;
         }
 
-        /// <summary>A 320x240 JPEG photo written to a new temporary file, for the gallery or camera.</summary>
+        /// <summary>A 320x240 photo (PNG when the name says so, else JPEG) written to a new temporary file, for the gallery or camera.</summary>
         public static string Photo(string name = "photo.jpg")
         {
             var path = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, name);
             using (var bitmap = new SkiaSharp.SKBitmap(320, 240))
             {
                 bitmap.Erase(SkiaSharp.SKColors.SteelBlue);
-                using var data = SkiaSharp.SKImage.FromBitmap(bitmap).Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 80);
+                var format = name.EndsWith(".png", StringComparison.OrdinalIgnoreCase) ? SkiaSharp.SKEncodedImageFormat.Png : SkiaSharp.SKEncodedImageFormat.Jpeg;
+                using var data = SkiaSharp.SKImage.FromBitmap(bitmap).Encode(format, 80);
                 System.IO.File.WriteAllBytes(path, data.ToArray());
             }
             return path;
         }
+
+        /// <summary>A push message that opens the page with the id, as App.NotificationAction routes it.</summary>
+        public void Push(string page, string id) => Screen.Push(new Dictionary<string, string> { { "Action", page }, { "Id", id } });
 
         /// <summary>Opens the account settings from the menu.</summary>
         public void OpenSettings()

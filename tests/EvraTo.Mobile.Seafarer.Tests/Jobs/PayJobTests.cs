@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using EvraTo.Mobile.Seafarer.Resources;
@@ -32,15 +30,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         }
 
         private AndroidHost.Screen Screen => _app.Screen;
-
-        /// <summary>A one-pixel PNG receipt in a fresh file.</summary>
-        public static string Receipt(string name)
-        {
-            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), name);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
-            return path;
-        }
 
         /// <summary>The crew member's claim with the id, as the backend holds it.</summary>
         public static JsonObject Claim(JobApp app, int id) => app.Crew()["expenses"].AsArray().Single(c => (int)c["Id"] == id).AsObject();
@@ -126,7 +115,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         [Fact]
         public void G4_ReadShipMoneyRegistrationInfo()
         {
-            Screen.Push(new Dictionary<string, string> { ["Action"] = "ShipMoneyRegistrationPage", ["Id"] = "1" });
+            _app.Push("ShipMoneyRegistrationPage", "1");
 
             Assert.IsType<ShipMoneyRegistrationPage>(_app.Page);
             Assert.Contains("\"Get your ShipMoney card\"", Screen.Describe());
@@ -178,7 +167,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Type("AmountEntry", "80");
             Screen.Type("AmountFractionEntry", "25");
             Screen.Tap("UploadButton");
-            Screen.File(Receipt("visa.png"));
+            Screen.File(JobApp.Photo("visa.png"));
             Screen.Tap("SaveItemButton");
             Assert.Contains("\"80.25 USD\"", Screen.Describe());
             Screen.Tap("StepTwoNextButton");
@@ -206,7 +195,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Pick("ItemCurrencyPicker", "USD");
             Screen.Type("AmountEntry", "62");
             Screen.Tap("UploadButton");
-            Screen.File(Receipt("train.png"));
+            Screen.File(JobApp.Photo("train.png"));
             Screen.Tap("SaveItemButton");
             Screen.Tap("StepTwoNextButton");
             Screen.Toggle("PrepaidCardCheckBox");

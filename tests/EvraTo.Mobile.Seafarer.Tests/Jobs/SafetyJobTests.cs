@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using EvraTo.Mobile.Seafarer.Resources;
@@ -24,14 +23,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
         private AndroidHost.Screen Screen => _app.Screen;
 
-        /// <summary>A small photo on disk, for the gallery.</summary>
-        internal static string Photo()
-        {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
-            File.WriteAllBytes(path, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAACgAAAAeCAIAAADRv8uKAAAAK0lEQVR4nO3NMQ0AAAgDsCmZfynIQgYcTfo3056IWCwWi8VisVgsFov/xgvk2cL9h1Oh3gAAAABJRU5ErkJggg=="));
-            return path;
-        }
-
         /// <summary>Fills the report form up to its last step: seen on a vessel, with a photo.</summary>
         internal static void FillReport(JobApp app, string observation)
         {
@@ -47,7 +38,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             screen.Type("HelpEditor", "New bolts for the grating");
             screen.Tap("NextButton");
             screen.Tap("UploadFromGalleryButton");
-            screen.File(Photo());
+            screen.File(JobApp.Photo("photo.png"));
         }
 
         private JsonObject Report() => (JsonObject)_app.Crew()["safetyReports"].AsArray().Last();
@@ -105,7 +96,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void H3_AnswerTheSafetyPreCheckQuestions()
         {
             _app.LogIn();
-            Screen.Push(new System.Collections.Generic.Dictionary<string, string> { ["Action"] = "ReportSafetyQuestionPage", ["Id"] = "1" });
+            _app.Push("ReportSafetyQuestionPage", "1");
             Assert.IsType<ReportSafetyQuestionPage>(_app.Page);
             Assert.DoesNotContain("QuestionTwo", Screen.Describe());
 

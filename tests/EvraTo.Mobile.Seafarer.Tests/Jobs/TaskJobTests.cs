@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using EvraTo.Mobile.Seafarer.Resources;
@@ -26,9 +25,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
         /// <summary>The crew member's task with the id, as the backend holds it.</summary>
         public static JsonObject Task(JobApp app, string id) => app.Crew()["tasks"].AsArray().Single(t => (string)t["TaskId"] == id).AsObject();
-
-        /// <summary>A push notification that opens the page with the id (the only way into some pages).</summary>
-        public static void Push(JobApp app, string page, string id) => app.Screen.Push(new Dictionary<string, string> { { "Action", page }, { "Id", id } });
 
         [Fact]
         public void E1_ViewATaskAndCompleteIt()
@@ -58,7 +54,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void E2_CompleteAnAppointmentTask()
         {
             _app.LogIn();
-            Push(_app, "CalendarPage", "1");
+            _app.Push("CalendarPage", "1");
             Screen.Tap("Book your pre-joining medical");
             Assert.IsType<AppointmentPage>(_app.Page);
 
@@ -79,7 +75,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void E3_AcknowledgeAMedicalDetailsTask()
         {
             _app.LogIn();
-            Push(_app, "CalendarPage", "1");
+            _app.Push("CalendarPage", "1");
             Screen.Tap("Pre-joining medical examination");
             Assert.IsType<ViewMedicalDetailsPage>(_app.Page);
             Assert.Contains("AddressLine1: \"Aberdeen Medical Centre, 5 Union Row\"", Screen.Describe());
@@ -94,7 +90,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void E4_AcknowledgeAContactDetailsTask()
         {
             _app.LogIn();
-            Push(_app, "ViewContactDetails", "T-6");
+            _app.Push("ViewContactDetails", "T-6");
             Assert.IsType<ViewContactDetails>(_app.Page);
             var page = Screen.Describe();
             Assert.Contains("\"fiona.reid@northseamarine.example.com\"", page);

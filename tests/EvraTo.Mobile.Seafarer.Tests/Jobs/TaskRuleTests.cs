@@ -24,12 +24,12 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void ACompletedTaskIsGroupedAsCompletedUntilUnchecked()
         {
             _app.LogIn();
-            TaskJobTests.Push(_app, "ViewContactDetails", "T-6");
+            _app.Push("ViewContactDetails", "T-6");
             Screen.Tap("MarkRead");
             Screen.Tap("HomeIconGrid");
             Assert.Contains("| Completed | (1) |", Screen.Describe());
 
-            TaskJobTests.Push(_app, "ViewContactDetails", "T-6");
+            _app.Push("ViewContactDetails", "T-6");
             Screen.Tap("MarkUndoButton");
 
             Assert.Contains("button MarkRead", Screen.Describe());
@@ -58,7 +58,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void AStatusChangeTheServerRefusesShowsItsReason()
         {
             _app.LogIn();
-            TaskJobTests.Push(_app, "ViewContactDetails", "T-6");
+            _app.Push("ViewContactDetails", "T-6");
             _app.Crew()["tasks"].AsArray().Remove(TaskJobTests.Task(_app, "T-6"));
 
             Screen.Tap("MarkRead");
