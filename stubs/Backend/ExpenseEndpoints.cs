@@ -96,14 +96,10 @@ namespace SeafarerBackend
             app.MapMethods("exp/api/Expense/header", new[] { "PATCH" }, async Task<IResult> (HttpContext ctx) =>
             {
                 var body = await Store.Body(ctx);
-                var claim = Claim(ctx, (int?)Store.Get(body, "Id") ?? 0);
-                if (claim == null)
+                var (claim, refusal) = DraftClaim(ctx, body);
+                if (refusal != null)
                 {
-                    return Store.NotFound("The expense claim");
-                }
-                if ((int?)claim["StatusId"] != Draft)
-                {
-                    return Store.Invalid("StatusId", "The claim is with the office and can't be changed.");
+                    return refusal;
                 }
                 Copy(claim, body, "AssignmentDescription", "VesselId", "VesselName", "StatusId", "ActivityId", "Comments", "Currency", "SubmittedDate", "PaymentType", "PaymentMethodId", "IsCancelled");
                 return Store.Json(Shaped(claim));
@@ -125,14 +121,10 @@ namespace SeafarerBackend
             app.MapMethods("exp/api/Expense/header/office", new[] { "PATCH" }, async Task<IResult> (HttpContext ctx) =>
             {
                 var body = await Store.Body(ctx);
-                var claim = Claim(ctx, (int?)Store.Get(body, "Id") ?? 0);
-                if (claim == null)
+                var (claim, refusal) = DraftClaim(ctx, body);
+                if (refusal != null)
                 {
-                    return Store.NotFound("The expense claim");
-                }
-                if ((int?)claim["StatusId"] != Draft)
-                {
-                    return Store.Invalid("StatusId", "The claim is with the office and can't be changed.");
+                    return refusal;
                 }
                 Copy(claim, body, "AssignmentDescription", "VesselId", "VesselName", "StatusId", "ActivityId", "Comments", "Currency", "SubmittedDate", "PaymentType", "PaymentMethodId", "RankId", "RankShortCode");
                 foreach (var line in (Store.Get(body, "ExpenseDetails") as JsonArray) ?? new JsonArray())
@@ -243,6 +235,14 @@ namespace SeafarerBackend
         }
 
         private static JsonObject Claim(HttpContext ctx, int id) => Claims(Store.User(ctx)).FirstOrDefault(c => (int)c["Id"] == id);
+
+        /// <summary>The claim the body names by its Id, or the reply refusing the change: not found, or no longer a draft.</summary>
+        private static (JsonObject, IResult) DraftClaim(HttpContext ctx, JsonNode body)
+        {
+            var claim = Claim(ctx, (int?)Store.Get(body, "Id") ?? 0);
+            return (claim, claim == null ? Store.NotFound("The expense claim")
+                : (int?)claim["StatusId"] != Draft ? Store.Invalid("StatusId", "The claim is with the office and can't be changed.") : null);
+        }
 
         private static JsonObject Detail(JsonObject claim, int id) => Lines(claim).FirstOrDefault(d => (int)d["Id"] == id);
 
