@@ -39,7 +39,7 @@ namespace SeafarerBackend
                     ["Nationality"] = (string)profile["Nationality"],
                     ["NationalityId"] = (string)profile["NationalityId"],
                     ["DocumentListCacheToken"] = Hash(user["documents"]),
-                    ["TravelMainList"] = new JsonArray(TravelEndpoints.Upcoming(user, DateTime.UtcNow).ToArray())
+                    ["TravelMainList"] = new JsonArray(TravelEndpoints.Upcoming(user, DateTime.Now).ToArray())
                 });
             });
 
@@ -83,14 +83,14 @@ namespace SeafarerBackend
             app.MapGet("wf/api/crew/nextassignment/summary", (HttpContext ctx) => Maybe(Next(Store.User(ctx))));
             app.MapGet("wf/api/crew/nearestacceptednextassignment", (HttpContext ctx) => Maybe(Next(Store.User(ctx))));
             app.MapGet("wf/api/crew/plannedassignments", (HttpContext ctx) => Store.Json(new JsonArray(List(Store.User(ctx), "assignments")
-                .Where(a => Store.Date(a["StartDate"]) > DateTime.UtcNow).Select(Shaped).ToArray())));
+                .Where(a => Store.Date(a["StartDate"]) > DateTime.Now).Select(Shaped).ToArray())));
             // The offers still open, with the days left and the expiry date the home card shows.
             app.MapGet("wf/api/crew/nanassignments/summary", (HttpContext ctx) => Store.Json(new JsonArray(List(Store.User(ctx), "pencilledAssignments")
                 .Where(p => (string)p["ResponseTypeDescription"] != "Accept" && (string)p["ResponseTypeDescription"] != "Reject")
                 .Select(p =>
                 {
                     var offer = p.DeepClone().AsObject();
-                    var expiry = Store.Date(p["OfferExpiry"]) ?? DateTime.UtcNow;
+                    var expiry = Store.Date(p["OfferExpiry"]) ?? DateTime.Now;
                     offer["RemainingDay"] = Math.Round(Math.Abs((expiry - DateTime.Now).TotalDays)).ToString();
                     offer["OfferExpiryExpectedFormat"] = expiry.ToString("dddd, dd MMMM yyyy");
                     return (JsonNode)offer;
@@ -219,11 +219,11 @@ namespace SeafarerBackend
 
         /// <summary>The assignment running today, if any.</summary>
         public static JsonNode Current(JsonObject user) => Shaped(List(user, "assignments")
-            .FirstOrDefault(a => Store.Date(a["StartDate"]) <= DateTime.UtcNow && DateTime.UtcNow < Store.Date(a["EndDate"])));
+            .FirstOrDefault(a => Store.Date(a["StartDate"]) <= DateTime.Now && DateTime.Now < Store.Date(a["EndDate"])));
 
         /// <summary>The nearest accepted assignment still to start, if any.</summary>
         public static JsonNode Next(JsonObject user) => Shaped(List(user, "assignments")
-            .Where(a => Store.Date(a["StartDate"]) > DateTime.UtcNow && (string)a["ResponseStatus"] == "Accepted")
+            .Where(a => Store.Date(a["StartDate"]) > DateTime.Now && (string)a["ResponseStatus"] == "Accepted")
             .OrderBy(a => Store.Date(a["StartDate"])).FirstOrDefault());
 
         /// <summary>A copy of an assignment with the day counts the app shows filled in.</summary>
@@ -234,12 +234,12 @@ namespace SeafarerBackend
                 return null;
             }
             var copy = assignment.DeepClone().AsObject();
-            var today = DateTime.UtcNow.Date;
+            var today = DateTime.Today;
             var start = Store.Date(assignment["StartDate"]) ?? today;
             var end = Store.Date(assignment["EndDate"]) ?? today;
             copy["StartIn"] = Math.Max(0, (start.Date - today).Days);
             copy["RemainingDays"] = Math.Max(0, (end.Date - today).Days);
-            copy["IsEmbark"] = start > DateTime.UtcNow;
+            copy["IsEmbark"] = start > DateTime.Now;
             return copy;
         }
 

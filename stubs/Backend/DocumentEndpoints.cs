@@ -158,7 +158,7 @@ namespace SeafarerBackend
         /// <summary>"Expired" before today, "Expiring" within 90 days, else null: the counts on the home page and the documents page's filter.</summary>
         public static string Expiry(JsonObject document)
         {
-            var today = DateTime.UtcNow.Date;
+            var today = DateTime.Today;
             var expiry = Store.Date(document["ExpiryDate"]);
             return expiry < today ? "Expired" : expiry <= today.AddDays(90) ? "Expiring" : null;
         }
@@ -174,7 +174,7 @@ namespace SeafarerBackend
             var error = type == null ? "The document type was not found."
                 : (int?)type["DocRequiresNumber"] == 1 && string.IsNullOrWhiteSpace(Store.Str(body, "DocumentNumber")) ? $"The {(string)type["Name"]} number is missing."
                 : (bool?)type["DocRequiresCountry"] == true && string.IsNullOrWhiteSpace(Store.Str(body, "CountryId")) ? "The issuing country is missing."
-                : (bool?)type["DocValidationCheckExpiry"] == true && !(expiry > DateTime.UtcNow.Date) ? "The document has expired." : null;
+                : (bool?)type["DocValidationCheckExpiry"] == true && !(expiry > DateTime.Today) ? "The document has expired." : null;
             if (error != null)
             {
                 return Store.Json(new JsonObject { ["OperationSuccess"] = false, ["ErrorMessage"] = error });

@@ -19,7 +19,7 @@ namespace SeafarerBackend
             {
                 var user = Store.User(ctx);
                 var profile = user["profile"];
-                var past = CrewEndpoints.List(user, "assignments").Where(a => Store.Date(a["EndDate"]) <= DateTime.UtcNow).ToList();
+                var past = CrewEndpoints.List(user, "assignments").Where(a => Store.Date(a["EndDate"]) <= DateTime.Now).ToList();
                 return Store.Json(new JsonObject
                 {
                     ["CrewId"] = (string)user["crewId"],
@@ -178,7 +178,7 @@ namespace SeafarerBackend
             {
                 var body = await Store.Body(ctx);
                 var from = Store.Date(Store.Get(body, "fromDate"));
-                if (from == null || from < DateTime.UtcNow.Date || from > DateTime.UtcNow.Date.AddYears(1))
+                if (from == null || from < DateTime.Today || from > DateTime.Today.AddYears(1))
                 {
                     return Store.Invalid("fromDate", "The availability date must be from today to a year ahead.");
                 }

@@ -44,7 +44,7 @@ namespace SeafarerBackend
                 var vessel = store.Data["reference"]["vessels"].AsArray().FirstOrDefault(v => (string)v["Id"] == (string)s["VesselId"]);
                 var start = Store.Date(s["StartDate"]);
                 var end = Store.Date(s["EndDate"]);
-                var active = start <= DateTime.UtcNow && (end == null || end > DateTime.UtcNow);
+                var active = start <= DateTime.Now && (end == null || end > DateTime.Now);
                 var service = s.DeepClone().AsObject();
                 service["VesselName"] = (string)vessel?["Name"];
                 service["VesselFlag"] = (string)vessel?["Flag"];
@@ -54,12 +54,12 @@ namespace SeafarerBackend
                 service["Year"] = start?.Year.ToString();
                 service["ContractMonths"] = end == null || start == null ? 0 : (int)Math.Round((end.Value - start.Value).TotalDays / 30);
                 service["Active"] = active;
-                service["DaysLeft"] = active && end != null ? (end.Value - DateTime.UtcNow.Date).Days : 0;
+                service["DaysLeft"] = active && end != null ? (end.Value - DateTime.Today).Days : 0;
                 return service;
             });
 
         /// <summary>Whole months served (30-day months), to today for a service still running.</summary>
         private static int Months(JsonObject service) =>
-            (int)(((Store.Date(service["EndDate"]) ?? DateTime.UtcNow.Date) - (Store.Date(service["StartDate"]) ?? DateTime.UtcNow.Date)).TotalDays / 30);
+            (int)(((Store.Date(service["EndDate"]) ?? DateTime.Today) - (Store.Date(service["StartDate"]) ?? DateTime.Today)).TotalDays / 30);
     }
 }

@@ -55,7 +55,8 @@ namespace SeafarerBackend
 
         /// <summary>
         /// Seed dates are written relative to the day the backend starts ("today", "today+30",
-        /// "today-400"), so expiries and assignments stay current; they become ISO dates here.
+        /// "today-400"), so expiries and assignments stay current; they become ISO dates here, on
+        /// the local date that the app on the same machine reads.
         /// </summary>
         private static void ResolveDates(JsonNode node)
         {
@@ -66,7 +67,7 @@ namespace SeafarerBackend
                 var match = value is JsonValue v && v.TryGetValue(out string text) ? Regex.Match(text, @"^today([+-]\d+)?$") : null;
                 if (match != null && match.Success)
                 {
-                    var date = JsonValue.Create(DateTime.UtcNow.Date.AddDays(match.Groups[1].Success ? int.Parse(match.Groups[1].Value) : 0).ToString("yyyy-MM-ddTHH:mm:ss"));
+                    var date = JsonValue.Create(DateTime.Today.AddDays(match.Groups[1].Success ? int.Parse(match.Groups[1].Value) : 0).ToString("yyyy-MM-ddTHH:mm:ss"));
                     if (key is string name)
                     {
                         node[name] = date;

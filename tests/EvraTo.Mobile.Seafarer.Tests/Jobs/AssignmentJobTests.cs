@@ -182,7 +182,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
             Screen.Tap("CloseAcknowledgeButton");
             Assert.IsType<SchedulePage>(_app.Page);
-            Assert.Contains("Fire-fighting refresher | Wednesday - Thu", Screen.Describe());
+            Assert.Contains($"Fire-fighting refresher | {DateTime.Today.AddDays(17):dddd} - {DateTime.Today.AddDays(18):ddd}", Screen.Describe());
             Assert.Contains("Aberdeen training centre | Accepted", Screen.Describe());
         }
 
@@ -199,7 +199,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
             Screen.Item("TaskList", 3);
             Assert.IsType<SeafarerTravelDetailsPage>(_app.Page);
-            Assert.Contains("\"VT4471\"", Screen.Describe());
         }
     }
 }

@@ -47,7 +47,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Pick("DocumentTypePicker", "Passport");
             Screen.Type("DocumentNumberEntry", "925114477");
             Screen.Type("IssuedDateEntry", "02/03/2024");
-            Screen.Type("ExpiryDateEntry", "01/03/2034");
+            Screen.Type("ExpiryDateEntry", $"{DateTime.Today.AddYears(8):dd/MM/yyyy}");
             Screen.Type("IssuedPlaceEntry", "London");
             Screen.Tap("SubmitButton");
             Assert.Equal("Please Add Attachment(s)", _app.Alert);
@@ -76,7 +76,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.Equal(SeafarerResources.ValidIssueDate, _app.Alert);
             Screen.Answer(SeafarerResources.ButtonOk);
             Screen.Type("IssuedDateEntry", "10/04/2023");
-            Screen.Type("ExpiryDateEntry", "10/04/2033");
+            Screen.Type("ExpiryDateEntry", $"{DateTime.Today.AddYears(8):dd/MM/yyyy}");
             Screen.Tap("SubmitButton");
 
             AddPages(_app, "details-page.png");

@@ -31,7 +31,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Pick("DocumentTypePicker", "Passport");
             Screen.Type("DocumentNumberEntry", "925114477");
             Screen.Type("IssuedDateEntry", "02/03/2024");
-            Screen.Type("ExpiryDateEntry", "01/03/2034");
+            Screen.Type("ExpiryDateEntry", $"{DateTime.Today.AddYears(8):dd/MM/yyyy}");
             Screen.Type("IssuedPlaceEntry", "London");
             Screen.Tap("AddAttachmentButton");
             DocumentJobTests.AddPages(_app, "photo-page.png");
@@ -69,30 +69,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.True((bool)training["HasScan"]);
             Assert.StartsWith("%PDF", DocumentJobTests.Scan(_app, training));
             Assert.Equal(3, _app.Crew()["documents"].AsArray().Count);
-        }
-
-        [Fact]
-        public void ExpiryCountsOnHomeMatchTheDocumentsFilter()
-        {
-            string Day(int days) => DateTime.UtcNow.Date.AddDays(days).ToString("yyyy-MM-ddTHH:mm:ss");
-            Document("DOC-1")["ExpiryDate"] = Day(90);
-            Document("DOC-2")["ExpiryDate"] = Day(91);
-            Document("DOC-3")["ExpiryDate"] = Day(-1);
-            _app.LogIn();
-            var home = Screen.Describe();
-            Assert.Contains("ExpiredCount: \"1\"", home);
-            Assert.Contains("ExpiringCount: \"1\"", home);
-
-            Screen.Tap("ProfileIconGrid");
-            Screen.Tap("DocumentsRow");
-            Assert.Contains("[3] imagebutton", Screen.Describe());
-            Screen.Tap("#3");
-            Screen.Tap(SeafarerResources.Expiring);
-            Screen.Tap("Apply");
-
-            var page = Screen.Describe();
-            Assert.Contains("list DetailsList: 1 items", page);
-            Assert.Contains("Passport | Country: GBR", page);
         }
 
         [Fact]

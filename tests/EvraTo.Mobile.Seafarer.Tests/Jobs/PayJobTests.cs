@@ -41,7 +41,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("Payslips");
             Assert.IsType<PayslipPage>(_app.Page);
             var shown = Screen.Describe();
-            Assert.Contains($" | {DateTime.UtcNow.Date.AddDays(-20):MMMM yyyy} | ", shown);
+            Assert.Contains($" | {DateTime.Today.AddDays(-20):MMMM yyyy} | ", shown);
             Assert.Contains(" | Northern Star | ", shown);
 
             Screen.Item("DetailsList", 1, Download);

@@ -64,7 +64,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.Contains("\"Large\"", shown);
 
             Screen.Tap("AvailabilityHeader");
-            Assert.Contains($"\"{DateTime.UtcNow.Date.AddDays(20):dd MMM yyyy}\"", Screen.Describe());
+            Assert.Contains($"\"{DateTime.Today.AddDays(20):dd MMM yyyy}\"", Screen.Describe());
 
             Screen.Tap("AirportsHeader");
             Assert.Contains("\"ABZ - Aberdeen\"", Screen.Describe());

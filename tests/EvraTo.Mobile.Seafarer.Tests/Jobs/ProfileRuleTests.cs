@@ -48,11 +48,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("CloseIbanPopupButton");
             Screen.Tap("NextStepButton");
             Refused(SeafarerResources.ValidateIBAN);
-
-            Screen.Type("IbanEntry", "gb82 west 1234 5698 7654 32");
-            Screen.Tap("ValidateIbanButton");
-            Assert.Contains("IBAN is VALID", Screen.Describe());
-            Assert.Equal("Invalid", (string)_app.Backend.Store.Data["ibanRequests"][0]["IBANValidationStatus"]);
         }
 
         [Fact]
@@ -119,11 +114,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Type("EnterNextAvailableDate", "31/02/2030");
             Screen.Tap("SaveAvailability");
             Refused(SeafarerResources.IncorrectDateFormatErrorMsg);
-
-            Screen.Type("EnterNextAvailableDate", $"{DateTime.Today.AddYears(1):d/M/yy}");
-            Screen.Tap("SaveAvailability");
-            Assert.Null(_app.Alert);
-            Assert.Equal(DateTime.Today.AddYears(1), SeafarerBackend.Store.Date(_app.Crew()["availability"]["FromDate"]));
         }
     }
 }

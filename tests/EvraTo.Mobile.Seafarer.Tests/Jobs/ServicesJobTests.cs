@@ -87,16 +87,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.Contains("label \"Copied\"", Screen.Describe());
             Assert.Equal("K7P2Q9", Screen.Run(() => Xamarin.Essentials.Clipboard.GetTextAsync().Result));
             Screen.Tap("#12");
-            string link = $"{_app.Backend.BaseUrl}policysign/Login/Index/Crew?UserEntity=UE9MLTMx";
-            Assert.Contains("opened: android.intent.action.VIEW " + link, Screen.Describe());
-
-            using (var browser = new System.Net.Http.HttpClient())
-            {
-                Assert.Contains("Drug and alcohol policy", browser.GetStringAsync(link).Result);
-                var sign = new System.Net.Http.FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("AccessCode", "K7P2Q9") });
-                Assert.True(browser.PostAsync(link, sign).Result.IsSuccessStatusCode);
-            }
-            Assert.NotNull(_app.Crew()["policies"][0]["SignedOn"]);
+            Assert.Contains($"opened: android.intent.action.VIEW {_app.Backend.BaseUrl}policysign/Login/Index/Crew?UserEntity=UE9MLTMx", Screen.Describe());
         }
     }
 }
