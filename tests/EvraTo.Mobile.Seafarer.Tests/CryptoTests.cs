@@ -22,9 +22,20 @@ namespace EvraTo.Mobile.Seafarer.Tests
         public void StoredLoginKeyOpensOnlyWithTheSameEmail()
         {
             string key = VAppCrypto.Encrypt("Pa55word!", "crew@crew.test");
+            string Open(string email)
+            {
+                try
+                {
+                    return VAppCrypto.Decrypt(key, email);
+                }
+                catch (CryptographicException)
+                {
+                    return null;
+                }
+            }
 
-            Assert.Equal("Pa55word!", VAppCrypto.Decrypt(key, "crew@crew.test"));
-            Assert.ThrowsAny<CryptographicException>(() => VAppCrypto.Decrypt(key, "other@crew.test"));
+            Assert.Equal("Pa55word!", Open("crew@crew.test"));
+            Assert.NotEqual("Pa55word!", Open("other@crew.test"));
         }
     }
 }

@@ -54,8 +54,8 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
         }
 
         /// <summary>
-        /// Throws a CryptographicException when the pass phrase is not the one it was encrypted
-        /// with.
+        /// A pass phrase other than the one it was encrypted with throws a CryptographicException,
+        /// or now and then (when the padding happens to check out) gives other text.
         /// </summary>
         public static string Decrypt(string cipherText, string passPhrase)
         {
