@@ -48,10 +48,17 @@ namespace AndroidHost
         private const int QuietChecks = 10;
 
         /// <summary>
-        /// Async work that lets the main thread sit idle this long is taken to wait for something the screen
-        /// can't see (a reply that never comes, a popup's choice).
+        /// Async work that lets the main thread sit idle this long, with no HTTP request under way, is taken to
+        /// wait for something the screen can't see (a reply that never comes, a popup's choice).
         /// </summary>
         private const long StalledMillis = 3000;
+
+        /// <summary>
+        /// The process's HTTP requests under way (HttpClient's own diagnostic events): a slow reply is awaited.
+        /// </summary>
+        private static int _requests;
+
+        static Screen() => System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new HttpRequests());
 
         private readonly Thread _thread;
         private Looper _looper;
@@ -202,7 +209,7 @@ namespace AndroidHost
             {
                 if (_looper.IsQuit)
                     return;
-                bool idle = !_looper.IsBusy && (_looper.PendingOperations <= 0 || IsWaitingForUser || _looper.IdleMillis > StalledMillis);
+                bool idle = !_looper.IsBusy && (_looper.PendingOperations <= 0 || IsWaitingForUser || (_looper.IdleMillis > StalledMillis && Volatile.Read(ref _requests) == 0));
                 quiet = idle ? quiet + 1 : 0;
                 if (DateTime.UtcNow > deadline)
                 {
@@ -652,6 +659,31 @@ namespace AndroidHost
             catch (ScreenException e)
             {
                 return "! " + e.Message;
+            }
+        }
+
+        private sealed class HttpRequests : IObserver<System.Diagnostics.DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        {
+            public void OnNext(System.Diagnostics.DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    listener.Subscribe(this);
+            }
+
+            public void OnNext(KeyValuePair<string, object> e)
+            {
+                if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+                    Interlocked.Increment(ref _requests);
+                else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+                    Interlocked.Decrement(ref _requests);
+            }
+
+            public void OnCompleted()
+            {
+            }
+
+            public void OnError(Exception error)
+            {
             }
         }
 
