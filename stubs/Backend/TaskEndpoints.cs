@@ -48,7 +48,7 @@ namespace SeafarerBackend
                 {
                     return Store.Json(new JsonObject { ["OperationSuccess"] = false, ["ErrorMessage"] = "The task was not found." });
                 }
-                task["TaskReadDateUTC"] ??= DateTime.UtcNow;
+                task["TaskReadDateUTC"] ??= DateTime.UtcNow.ToString("o");
                 return Store.Json(new JsonObject { ["OperationSuccess"] = true, ["Content"] = (string)task["TaskRecipientId"] });
             });
 

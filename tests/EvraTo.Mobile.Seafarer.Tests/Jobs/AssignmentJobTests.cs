@@ -191,6 +191,10 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         {
             _app.LogIn();
             _app.Push("CalendarPage", "1");
+            Screen.Item("TaskList", 1);
+            Assert.IsType<AppointmentPage>(_app.Page);
+
+            _app.Push("CalendarPage", "1");
             Assert.IsType<CalendarPage>(_app.Page);
             var page = Screen.Describe();
             Assert.Contains("list TaskList: 3 items", page);
