@@ -10,7 +10,7 @@ namespace SeafarerBackend
 {
     /// <summary>
     /// The crew member's acceptances of the loyalty terms: the latest one for a company (null when
-    /// there is none), and a new one recorded with the version it accepts.
+    /// there is none), and a new one recorded with the version it accepts (which enrols a new member).
     /// </summary>
     public static class LoyaltyEndpoints
     {
@@ -39,6 +39,7 @@ namespace SeafarerBackend
                 var accepted = body.DeepClone().AsObject();
                 accepted["TermsAcceptedDate"] = DateTime.UtcNow;
                 ProfileEndpoints.Part(user, "vloyaltyTerms", true).AsArray().Add(accepted);
+                user["vloyalty"] ??= new JsonObject { ["RegistrationStatus"] = "Registered", ["RegistrationDate"] = DateTime.UtcNow, ["PointsTotal"] = 0 };
                 return Store.Json(accepted.DeepClone());
             });
         }

@@ -34,12 +34,13 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         [Fact]
         public void I2_UseTheLoyaltyProgramme()
         {
-            _app.LogIn();
+            _app.LogIn(HomeJobTests.OnBoard);
+            Screen.Tap("CloseIcon");
             Screen.Tap("VCrewIconGrid");
             Assert.IsType<VLoyaltyPage>(_app.Page);
-            Assert.Contains("web VLoyaltyView: \"Welcome back", Screen.Describe());
+            Assert.Contains("web VLoyaltyView: \"Join V-Loyalty", Screen.Describe());
 
-            Screen.Tap("Go to V-Loyalty");
+            Screen.Tap("Register for V-Loyalty");
             Assert.Contains("web WebView: \"V-Loyalty terms", Screen.Describe());
             Screen.Tap("Save");
             Assert.Equal("Please tick the checkbox", _app.Alert);
@@ -50,7 +51,10 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("Okay");
 
             Assert.Contains($"web CmsDetailView: {_app.Backend.BaseUrl}vloyalty/portal?session=", Screen.Describe());
-            Assert.Equal("2", (string)_app.Crew()["vloyaltyTerms"][0]["TermsAcceptedVersion"]);
+            Assert.Equal("2", (string)_app.Crew(HomeJobTests.OnBoard)["vloyaltyTerms"][0]["TermsAcceptedVersion"]);
+            Screen.Tap("HomeIconGrid");
+            Screen.Tap("VCrewIconGrid");
+            Assert.Contains("web VLoyaltyView: \"Welcome back", Screen.Describe());
         }
 
         [Fact]
