@@ -38,7 +38,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         public void G1_ViewDownloadAndEmailAPayslip()
         {
             Screen.Tap("menu");
-            Screen.Tap("Payslips");
+            Screen.Tap(SeafarerResources.PayslipMenuLabel);
             Assert.IsType<PayslipPage>(_app.Page);
             var shown = Screen.Describe();
             Assert.Contains($" | {DateTime.UtcNow.Date.AddDays(-20):MMMM yyyy} | ", shown);
