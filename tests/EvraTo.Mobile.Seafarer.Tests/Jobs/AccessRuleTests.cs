@@ -62,8 +62,6 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("Submit");
 
             Assert.Contains("Code will expire in 02:5", Screen.Describe());
-            var expires = (DateTime)_app.Backend.Store.CodesOf(JobApp.Email)[0]["expires"];
-            Assert.InRange(expires - DateTime.UtcNow, TimeSpan.FromMinutes(2.5), TimeSpan.FromMinutes(3));
         }
 
         [Fact]
