@@ -477,7 +477,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     // under a fixed "SWIFT" description.
                     filteredCodeList.AddRange(codeList1.Where(x => !x.Description.ToLower().Contains("iban") && !x.Description.ToLower().Contains("swift") && !x.Description.ToLower().Contains("none")).ToList());
 
-                    // The identifier of the IBAN entry is sent as BankCodeType1 on save. It stays
+                    // The identifier of the IBAN entry is BankCodeType1 of an IBAN account. It stays
                     // 0 when no entry matches. A non-numeric identifier makes Convert.ToInt32
                     // throw, which the catch below reports.
                     var id = codeList1.Where(x => x.Description.ToLower().Contains("iban")).FirstOrDefault()?.Identifier;
@@ -556,6 +556,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             {
                 BankDetails.AlloteeName = SelectedNextOfKin.Name;
             }
+            BankDetails.CrewNOKId = SelectedNextOfKin?.NextOfKinId;
 
             // Null means the salary account question is unanswered. mapAddBankRequest reads
             // IsSalaryAccount.Value and relies on this check having passed.
@@ -942,7 +943,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             addBankRequest.AccountCurrency = CurrencyList.Where(x => x.CurrencyText.ToLower().Equals(BankDetails.AccountCurrency.ToLower())).FirstOrDefault().Code;
             addBankRequest.IsSalaryAccount = BankDetails.IsSalaryAccount.Value;
             addBankRequest.CrewNOKId = BankDetails.CrewNOKId;
-            addBankRequest.BankCodeType1 = _bankType1;
+            addBankRequest.BankCodeType1 = "iban".Equals(BankDetails.BankCodeType1Description?.ToLower()) ? _bankType1 : Convert.ToInt32(CodeTypeList.FirstOrDefault(x => x.Description == BankDetails.BankCodeType1Description)?.Identifier);
             addBankRequest.BankCodeType1Value = BankDetails.BankCodeType1Value;
             addBankRequest.BankCodeType2 = _bankType2;
             addBankRequest.BankCodeType2Value = BankDetails.BankCodeType2Value;
