@@ -746,7 +746,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 SVL_CostCentre = assignment.SVL_CostCentre,
                 ContractDuration = assignment.StartDate.ToString("dd MMMM yyyy") + " - " + assignment.EndDate.ToString("dd MMMM yyyy"),
                 MobilisationGuidance = assignment.MobilisationGuidance,
-                LetterOfGuaranteeId = assignment.LetterOfGuaranteeId
+                LetterOfGuaranteeId = assignment.LetterOfGuaranteeId,
+                CBA = assignment.CBA,
+                ShowCBA = assignment.ShowCBA
             };
         }
 

@@ -155,7 +155,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 ContractDuration = assignment.StartDate.ToString("dd MMMM yyyy") + " - " + assignment.EndDate.ToString("dd MMMM yyyy"),
                 MobilisationGuidance = assignment.MobilisationGuidance,
                 CBA = assignment.CBA,
-                ShowCBA = assignment.ShowCBA
+                ShowCBA = assignment.ShowCBA,
+                LetterOfGuaranteeId = assignment.LetterOfGuaranteeId
             };
             return nextAssignment;
         }
