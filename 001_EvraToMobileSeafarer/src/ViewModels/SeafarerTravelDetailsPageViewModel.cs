@@ -103,10 +103,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         {
             if (parameter == "Accepted")
             {
-                // The list is refreshed even when the save fails, because the bool from the save
+                // The booking is reloaded even when the save fails, because the bool from the save
                 // is ignored.
                 await SaveAcceptRejectTravelBooking(TravelResponseStatus.Accepted);
-                await GetTravelList();
+                await GetTravel(FirstOrDefaultTravelResponse?.TravelId);
             }
             else if (parameter == "Rejected")
             {
@@ -115,7 +115,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // earlier would send an empty reason.
                 CloseTravelBookingRejectPopup();
                 RejectingTravelBookingReason = string.Empty;
-                await GetTravelList();
+                await GetTravel(FirstOrDefaultTravelResponse?.TravelId);
             }
         }
 
