@@ -217,7 +217,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             }
 
             // This runs after GetEventDetail and overrides the true it sets for events with
-            // several sessions. Sessions stay selectable only while the event awaits a response;
+            // sessions. Sessions stay selectable only while the event awaits a response;
             // an accepted event still shows its chosen session highlighted but locked.
             CanSelectSession = Event.Status == EventStatus.Respond;
 
@@ -234,7 +234,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             if (!CanSelectSession) return;
             // Every session in every group is cleared first, so at most one session is marked
             // selected. This needs SessionGroupList to exist, and it is only built when there is
-            // more than one session.
+            // a session.
             SessionGroupList.ForEach(sgrp => sgrp.Lists.ForEach(s => s.IsSelected = false));
             SelectedSession = session;
             SelectedSession.IsSelected = true;
@@ -539,18 +539,17 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     Event.ContactEmail = calenderEvent.ContactEmail;
                     Event.Session = calenderEvent.Sessions;
 
-                    // The session picker is shown only for more than one session. With a single
-                    // session, none is selected here, so AcceptEvent will ask the user to select
-                    // one.
+                    // The session picker is shown only for more than one session. A single
+                    // session is selected here without a picker.
                     IsSessionVisible = calenderEvent.Sessions.Count > 1;
-                    if (IsSessionVisible)
+                    if (calenderEvent.Sessions.Count > 0)
                     {
                         CanSelectSession = true;
                         // Sessions are grouped by calendar day of their start time. Every session
                         // must have a StartDateTime, or Value throws.
                         SessionGroupList = calenderEvent.Sessions.GroupBy(e => e.StartDateTime.Value.Date, (k, g) => new EventSessionGroup(k.Date, g.ToList())).ToList();
                         // For an accepted event, the session chosen earlier is preselected, found
-                        // through the request's SessionId. Otherwise nothing is selected.
+                        // through the request's SessionId. Otherwise only a single session is selected.
                         CalenderEventSession selectedSession = eventdetail.Status== EventStatus.Accepted ? calenderEvent.Sessions.FirstOrDefault(x => x.Id == calenderEvent.Request.SessionId) : calenderEvent.Sessions.Count == 1 ? calenderEvent.Sessions.FirstOrDefault() : null;
                         SelectSession(selectedSession);
                     }

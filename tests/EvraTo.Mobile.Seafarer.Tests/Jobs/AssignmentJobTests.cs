@@ -125,7 +125,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("CalendarIconGrid");
             Assert.IsType<SchedulePage>(_app.Page);
             var page = Screen.Describe();
-            Assert.Contains("list AgendaView: 7 items", page);
+            Assert.Contains("list AgendaView: 8 items", page);
             Assert.Contains("Joining : Atlantic Dawn | Second Officer", page);
             Assert.Contains("Travel | KL1440 Aberdeen-Amsterdam, KL1351 Amsterdam-Rotterdam | Aberdeen (ABZ)", page);
             Assert.Contains("Travel | KL1352 Rotterdam-Amsterdam, KL1439 Amsterdam-Aberdeen | Rotterdam", page);

@@ -104,6 +104,20 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         }
 
         [Fact]
+        public void TheOnlySessionOfAnInvitationIsAcceptedWithoutAPick()
+        {
+            _app.LogIn();
+            Screen.Tap("CalendarIconGrid");
+            Screen.Item("AgendaView", 7);
+            Assert.Contains("EventTitle: \"Ship security awareness\"", Screen.Describe());
+            Screen.Tap("AcceptEventButton");
+
+            Assert.Contains("has been scheduled for Security course", Screen.Describe());
+            var request = _app.Crew()["events"][2]["Request"];
+            Assert.Equal(("Accepted", "S-4"), ((string)request["Response"], (string)request["SessionId"]));
+        }
+
+        [Fact]
         public void RejectingAnEventNeedsAReasonAndForOtherAComment()
         {
             _app.LogIn();
