@@ -1133,7 +1133,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     IsPopUpDisplayed = false;
                     return;
                 }
-                else if (SelectedVaccineProvider.RequiredDoses > 1 && SelectedVaccineType.Identifier.ToLower().Contains("first") && string.IsNullOrWhiteSpace(VaccineDate))
+                else if (SelectedVaccineProvider.RequiredDoses > 1 && SelectedVaccineType.Description.ToLower().Contains("first") && string.IsNullOrWhiteSpace(VaccineDate))
                 {
                     IsPopUpDisplayed = true;
                     await _pageDialogService.DisplayAlertAsync(SeafarerResources.VaccineDate, "Enter first vaccine dose date", SeafarerResources.ButtonOk);

@@ -96,6 +96,23 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         }
 
         [Fact]
+        public void AFirstDoseNeedsItsDateInTheOlderFlow()
+        {
+            _app.LogIn();
+            _app.Push("DocUploadMetaDataPage", "CVAC");
+            Screen.Pick("VaccineProviderPicker", "Pfizer-BioNTech");
+            Screen.Pick("VaccineTypePicker", "First dose");
+            Screen.Type("VaccineCompletedOnEntry", "20/09/2021");
+            Screen.Tap("SubmitVaccineButton");
+            Assert.Equal("Enter first vaccine dose date", _app.Alert);
+            Screen.Answer(SeafarerResources.ButtonOk);
+
+            Screen.Type("VaccineDateEntry", "23/08/2021");
+            Screen.Tap("SubmitVaccineButton");
+            Assert.IsType<ExpiringCertsUploadPage>(_app.Page);
+        }
+
+        [Fact]
         public void AVaccineRecordKeepsItsDosesInOrder()
         {
             _app.LogIn();
