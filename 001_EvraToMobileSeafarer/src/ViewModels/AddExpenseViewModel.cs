@@ -1561,7 +1561,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                             SelectedLineItem.Amount1 = int.Parse(amountParts[0]);
                             if (amountParts.Count > 1)
                             {
-                                SelectedLineItem.Amount2 = int.Parse(amountParts[1]);
+                                SelectedLineItem.Amount2 = amountParts[1];
                             }
                         }
 
@@ -2167,7 +2167,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 SelectedLineItem.Amount1 = int.Parse(amountParts[0]);
                 if (amountParts.Count > 1)
                 {
-                    SelectedLineItem.Amount2 = int.Parse(amountParts[1]);
+                    SelectedLineItem.Amount2 = amountParts[1];
                 }
             }
 

@@ -121,6 +121,24 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         }
 
         [Fact]
+        public void CentsKeepTheirLeadingZeroWhenALineIsSavedAgain()
+        {
+            NewClaim();
+            Screen.Type("AmountFractionEntry", "05");
+            SaveLine("Taxi", "15");
+            Screen.Item("ExpenseItemsList", 1);
+            Assert.Contains("entry AmountFractionEntry: \"05\"", Screen.Describe());
+            Screen.Tap("SaveItemButton");
+            Assert.Contains("General | 15.05 USD", Row("Taxi"));
+            Screen.Tap("StepTwoNextButton");
+            Screen.Toggle("PrepaidCardCheckBox");
+            Screen.Tap("SaveExpenseButton");
+            Screen.Answer(SeafarerResources.SaveToDraft);
+
+            Assert.Equal(15.05, (double)PayJobTests.Claim(_app, 105)["Details"].AsArray().Single()["Value"]);
+        }
+
+        [Fact]
         public void AClaimsTotalFollowsItsLines()
         {
             NewClaim();

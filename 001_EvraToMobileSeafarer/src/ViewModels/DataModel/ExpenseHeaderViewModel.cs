@@ -477,7 +477,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels.DataModel
                         itemVM.Amount1 = int.Parse(arrMount[0], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
                         if (arrMount.Count>1)
                         {
-                            itemVM.Amount2 = int.Parse(arrMount[1], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
+                            itemVM.Amount2 = arrMount[1];
                         }
                     }
                     // Stops at the first item that fails its own validation.

@@ -108,9 +108,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels.DataModel
                 IsDirty = true;
 
             } }
-        public int? Amount2 { get => amount2; set 
+        public string Amount2 { get => strAmount2; set 
             {
-                SetProperty(ref amount2, value);
+                SetProperty(ref strAmount2, value);
                 IsDirty = true;
 
             } }
@@ -355,16 +355,17 @@ namespace EvraTo.Mobile.Seafarer.ViewModels.DataModel
                 return "PleaseEnterAmount";
 
             // Joins the whole part and the fractional digits into Amount. For example, Amount1 =
-            // 12 and Amount2 = 5 give "0.5", so Amount is 12.5. Amount2 = 50 gives 12.50.
+            // 12 and Amount2 = "5" give "0.5", so Amount is 12.5. Amount2 = "05" gives 12.05.
             try
             {
-                if (!Amount2.HasValue)
-                    Amount2 = 0;
+                if (string.IsNullOrWhiteSpace(Amount2))
+                    Amount2 = "0";
                 string amount11 = "0." + Amount2;
                 double amount12 = 0;
                 amount12 = double.Parse(amount11, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
                 Amount = Amount1 + amount12;
                 RaisePropertyChanged(nameof(Amount));
+                RaisePropertyChanged(nameof(AmountText));
             }
             catch (Exception ex)
             {
