@@ -1456,6 +1456,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 details.RuleIds = RulesIds;
                 details.ApplicationId = ApiUriConstants.ApplicationId;
                 details.IsWorkStopped = IsWorkStopped;
+                details.OperationId = SelectedOperationDropDown?.Identifier;
+                details.ActionId = IsUnsafeActDropdownVisible ? SelectedUnsafeActDropDown?.Identifier : IsUnsafeConditionDropdownVisible ? SelectedUnsafeConditionDropDown?.Identifier : null;
+                details.PotentialConsequencesId = ShowPotentialConsequesces ? SelectedPotentialConsequence?.IAD_ID : null;
                 if (SelectedObservation != null)
                 {
                     details.ReportTypeId = SelectedObservation.ReportTypeId;
