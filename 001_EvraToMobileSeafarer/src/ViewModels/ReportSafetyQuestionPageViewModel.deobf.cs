@@ -3,6 +3,7 @@ using Prism.Events;
 using Prism.Navigation;
 using Prism.Services;
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using EvraTo.Mobile.Seafarer.Services;
 using EvraTo.Mobile.Seafarer.Services.Services;
@@ -287,6 +288,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         {
             // set any relevant properties (used both at construction and when resuming an existing instance of the view model)
             base.OnNavigatingTo(parameters);
+            List<string> keys = new List<string>() { "Yes", "No", "Back" };
+            SetSelectedLanguageByKey(keys);
             CurrentStep = 1;
             StepOneYesBtn = Color.White;
             StepTwoYesBtn = Color.White;
