@@ -58,6 +58,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         public override async void OnNavigatedTo(NavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
+            List<string> keys = new List<string>() { "PolicyInstructionsHeader", "StepOnePolicyPopupInstrustion", "StepTwoPolicyPopupInstrustion", "StepThreePolicyPopupInstrustion" };
+            SetSelectedLanguageByKey(keys);
             try
             {
                 if (parameters.ContainsKey("Description"))
