@@ -446,6 +446,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             var account = _app.Crew()["bankAccounts"].AsArray().Last();
             Assert.Equal("GB82WEST12345698765432", (string)account["BankCodeType1Value"]);
             Assert.Equal("statement.jpg", (string)account["FileName"]);
+            Assert.Equal("NOK-1", (string)account["CrewNOKId"]);
         }
     }
 }

@@ -101,41 +101,15 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("NextStepButton");
             Refused(SeafarerResources.AddAttachment);
             Assert.Empty(_app.Crew()["bankAccounts"].AsArray().Where(a => (string)a["AccountNo"] == "50100123456"));
-        }
 
-        [Fact]
-        public void AnAccountWithoutIbanKeepsThePickedCodeTypeAndNextOfKin()
-        {
-            Screen.Tap("BankAccountRow");
-            Screen.Tap("AddBankAccountButton");
-            Screen.Toggle("NokYes");
-            Screen.Pick("NextOfKinPicker", "Robert Mariner");
-            Screen.Toggle("salaryAccountNo");
-            Screen.Toggle("IbanNo");
-            Screen.Pick("CodeTypePicker", "Sort code");
-            Screen.Type("CodeValueEntry", "401276");
-            Screen.Tap("NextStepButton");
-            Screen.Type("AccountNumberEntry", "31926819");
-            Screen.Type("BankNameEntry", "Coastal Bank");
-            Screen.Type("BranchNameEntry", "Leith");
-            Screen.Pick("currencyPicker", "GBP - Pound sterling");
-            Screen.Type("SwiftCodeEntry", "CBKAGB2L");
-            Screen.Tap("NextStepButton");
-            Screen.Type("AddressLine1Entry", "1 Shore Road");
-            Screen.Type("BankCountryEntry", "Uni");
-            Screen.Tap("UNITED KINGDOM");
-            Screen.Type("CityEntry", "Edinburgh");
-            Screen.Type("PostcodeEntry", "EH6 6QW");
-            Screen.Tap("NextStepButton");
             Screen.Tap("AddAttachmentButton");
             Screen.Tap("UploadFromGalleryButton");
             Screen.File(JobApp.Photo("statement.jpg"));
             Screen.Tap("DoneButton");
             Screen.Tap("NextStepButton");
             Screen.Tap("AddBankButton");
-
             var account = _app.Crew()["bankAccounts"].AsArray().Last();
-            Assert.Equal(("Sort code", "401276", "NOK-2"), ((string)account["BankCodeType1Description"], (string)account["BankCodeType1Value"], (string)account["CrewNOKId"]));
+            Assert.Equal(("IFSC", "HDFC0001234"), ((string)account["BankCodeType1Description"], (string)account["BankCodeType1Value"]));
         }
 
         [Fact]
