@@ -431,9 +431,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("NextStepButton");
             Screen.Tap("NextStepButton");
             Screen.Tap("AddAttachmentButton");
-            Screen.Tap("UploadFromGalleryButton");
-            Screen.File(JobApp.Photo("statement.jpg"));
-            Screen.Tap("DoneButton");
+            DocumentJobTests.AddPages(_app, "statement.jpg");
 
             Assert.Contains("image attachmentThumbNail", Screen.Describe());
             Screen.Tap("NextStepButton");

@@ -103,9 +103,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.Empty(_app.Crew()["bankAccounts"].AsArray().Where(a => (string)a["AccountNo"] == "50100123456"));
 
             Screen.Tap("AddAttachmentButton");
-            Screen.Tap("UploadFromGalleryButton");
-            Screen.File(JobApp.Photo("statement.jpg"));
-            Screen.Tap("DoneButton");
+            DocumentJobTests.AddPages(_app, "statement.jpg");
             Screen.Tap("NextStepButton");
             Screen.Tap("AddBankButton");
             var account = _app.Crew()["bankAccounts"].AsArray().Last();
