@@ -291,9 +291,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     ExpenseHeaderItem.Expenses = new ObservableCollection<ExpenseItemViewModel>();
                 SelectedLineItem.IsNew = false;
                 ExpenseHeaderItem.Expenses.Add(SelectedLineItem);
-                ExpenseHeaderItem.ExpenseUpdateUI();
                 RaisePropertyChanged("Expenses");
             }
+            ExpenseHeaderItem.ExpenseUpdateUI();
 
             ClosePopUpAsync(false);
         }));

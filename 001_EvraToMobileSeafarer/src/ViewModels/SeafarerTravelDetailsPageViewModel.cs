@@ -445,10 +445,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         private void SetTravelReponseForFly2C(Fly2cTravelResponse travelResponseFly2C)
         {
             TravelBookingStatus travelBookingStatus = (TravelBookingStatus)travelResponseFly2C.BookingStatus;
-            // CrewId is never set here, so SaveAcceptRejectTravelBooking and the read-date update
-            // skip Fly2C bookings.
             TravelResponse travelResponse = new TravelResponse()
             {
+                CrewId = GetSeafarereCrewID(),
                 BookingStatusDescription = travelBookingStatus.GetEnumAttribute().Name,
             };
             TravelProvider travelProvider = TravelProvider.Fly2C;

@@ -144,6 +144,11 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Item("AgendaView", 6);
             Assert.IsType<SeafarerTravelDetailsPage>(_app.Page);
             Assert.Contains("\"Fly2C\"", Screen.Describe());
+            Screen.Tap("RejectTravelBookingButton");
+            Screen.Type("CustomEditorRejectingTravelBookingReason", "My sign-off moved");
+            Screen.Tap("LabelSubmitTravelBookingReason");
+            Assert.Equal(20, (int)Travel("TR-2")["ResponseStatus"]);
+            Assert.Equal("My sign-off moved", (string)Travel("TR-2")["RejectReason"]);
 
             Screen.Tap("HomeIconGrid");
             Screen.Tap("TravelDetail");

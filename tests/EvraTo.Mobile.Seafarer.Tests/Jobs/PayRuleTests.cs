@@ -146,6 +146,10 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("AddExpenseItemButton");
             SaveLine("Meals", "32");
             Assert.Contains("\"42 USD\"", Screen.Describe());
+            Screen.Item("ExpenseItemsList", 2);
+            Screen.Type("AmountEntry", "35");
+            Screen.Tap("SaveItemButton");
+            Assert.Contains("\"45 USD\"", Screen.Describe());
 
             Screen.Item("ExpenseItemsList", 2, PayJobTests.Delete);
             Assert.Contains("\"10 USD\"", Screen.Describe());
