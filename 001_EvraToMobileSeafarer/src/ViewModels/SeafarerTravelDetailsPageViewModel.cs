@@ -172,59 +172,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         }
 
         /// <summary>
-        /// Loads today's bookings and takes the first as the current one. Returns false when
-        /// offline or after a reported error.
-        /// </summary>
-        private async Task<bool> GetTravelList()
-        {
-            try
-            {
-                if (!IsDataConnectionEnabled())
-                {
-                    IsPopUpDisplayed = true;
-                    await _dialogService.DisplayAlertAsync(SeafarerResources.Information, "No internet connection detected. Please ensure mobile data or WiFi is enabled on your device", "OK");
-                    IsPopUpDisplayed = false;
-                    return false;
-                }
-
-                // The stored copy is read before the fetch so the fetched booking can be compared
-                // with what was saved earlier.
-                TravelResponsesFromDb = await _settingService.GetTravelResponse();
-
-                await InvokeAsync(() => _travelService.GetTravelDetails(System.DateTime.Today, GetCurrentCancellationToken()), result => TravelDetails = result);
-                // When the fetch fails, TravelDetails keeps its earlier value, so the current
-                // booking may come from an older list.
-                FirstOrDefaultTravelResponse = TravelDetails?.FirstOrDefault();
-                if (FirstOrDefaultTravelResponse != null)
-                {
-                    // Local storage holds one booking: it is saved when nothing is stored and
-                    // replaced only when the TravelId differs. An empty stored list is neither
-                    // saved nor replaced.
-                    if (TravelResponsesFromDb == null)
-                    {
-                        await _settingService.SaveTravelResponse(FirstOrDefaultTravelResponse);
-                    }
-                    else if (TravelResponsesFromDb.Any() && TravelResponsesFromDb.FirstOrDefault().TravelId != FirstOrDefaultTravelResponse.TravelId)
-                    {
-                        await _settingService.DeleteTravelResponse();
-                        await _settingService.SaveTravelResponse(FirstOrDefaultTravelResponse);
-                    }
-                }
-
-                return true;
-            }
-            catch (System.Exception ex)
-            {
-                IsPopUpDisplayed = true;
-                Exception.Error(GetType().Name, ex, true);
-                IsPopUpDisplayed = false;
-                return false;
-            }
-        }
-
-        /// <summary>
-        /// Same as GetTravelList, except a single booking is fetched by Id. If nothing comes back,
-        /// the booking already shown is the one stored.
+        /// Fetches a single booking by Id as the current one. Local storage holds one booking: it
+        /// is saved when nothing is stored and replaced only when the TravelId differs. If nothing
+        /// comes back, the booking already shown is the one stored.
         /// </summary>
         private async Task<bool> GetTravel(string Id)
         {

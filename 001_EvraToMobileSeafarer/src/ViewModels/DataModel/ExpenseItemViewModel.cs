@@ -24,7 +24,6 @@ namespace EvraTo.Mobile.Seafarer.ViewModels.DataModel
         private ExpenseStatus status;
         private double? amount;
         private int? amount1;
-        private int? amount2;
         private DateTime? createdOn;
         private ObservableCollection<AddExpenseImageRequest> attachmentDetails;
         private Currency currency;
