@@ -82,9 +82,9 @@ namespace EvraTo.Mobile.Seafarer.Behaviors
             {
                 // Keeps text up to one character past the last '.', e.g. "Saved. Done.x" gives
                 // "Saved. Done.x" cut to "Saved. Done.x"[0..13]; with no '.', index is -1 and two
-                // characters remain. Throws if the string is shorter than index + 2.
+                // characters remain. Stops at the end of the string if it is shorter than index + 2.
                 var index = messageValue.LastIndexOf('.');
-                return messageValue.Substring(0, index + 2);
+                return messageValue.Substring(0, Math.Min(index + 2, messageValue.Length));
             }
 
             return string.Empty;
