@@ -36,7 +36,7 @@ namespace EvraTo.Mobile.Seafarer.CustomControls
             
             set
             {
-                SetValue(CmsGuidanceHtmlContentProperty, value);
+                SetValue(CmsGuidanceHtmlContentProperty, (value as HtmlWebViewSource)?.Html);
             }
         }
 
