@@ -103,16 +103,15 @@ namespace EvraTo.Mobile.Seafarer.CustomControls
         }
 
         /// <summary>
-        /// Sets both chevrons to the same value without reading ShowDocument. If this changes after
-        /// ShowDocument, both chevrons show or both hide, so the pair follows whichever of the two
-        /// properties changed last.
+        /// Reads ShowDocument to pick which chevron this value applies to, so the result is the
+        /// same whichever of the two properties changed last.
         /// </summary>
         private static void OnShowNextIconChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var assignmentDetailView = (VAssignmentDetailView)bindable;
             var IsShowNext = (bool)newValue;
-            assignmentDetailView.LblRightIcon.IsVisible = IsShowNext;
-            assignmentDetailView.LblRightDocIcon.IsVisible = IsShowNext;
+            assignmentDetailView.LblRightIcon.IsVisible = assignmentDetailView.ShowDocument ? false : IsShowNext;
+            assignmentDetailView.LblRightDocIcon.IsVisible = assignmentDetailView.ShowDocument ? IsShowNext : false;
         }
         public static readonly BindableProperty ShowPolicyProperty = BindableProperty.Create(nameof(ShowPolicy), typeof(bool), typeof(VAssignmentDetailView), propertyChanged: OnShowPolicyChanged, defaultBindingMode: BindingMode.TwoWay, defaultValue: false);
         public bool ShowPolicy
