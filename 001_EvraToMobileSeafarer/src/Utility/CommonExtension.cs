@@ -63,10 +63,13 @@ namespace EvraTo.Mobile.Seafarer.Utility
 
         public static string ToBase64String(this Stream stream)
         {
-            StreamReader reader = new StreamReader(stream);
-            // The stream is read as text and re-encoded with the platform default encoding, so
-            // only text content keeps its bytes.
-            byte[] binary = System.Text.Encoding.Default.GetBytes(reader.ReadToEnd());
+            // The stream is copied as raw bytes, so any content keeps its bytes.
+            byte[] binary;
+            using (var memory = new MemoryStream())
+            {
+                stream.CopyTo(memory);
+                binary = memory.ToArray();
+            }
             string base64EncodedData = Convert.ToBase64String(binary);
             return base64EncodedData;
         }
@@ -83,9 +86,9 @@ namespace EvraTo.Mobile.Seafarer.Utility
         public static DateTime ToDateTime(this string time)
         {
             // Dates are parsed day first, with one- or two-digit day and month and a two- or
-            // four-digit year. A null provider means the current culture.
+            // four-digit year. The invariant culture keeps the slash as the separator.
             string[] formats ={"dd/MM/yyyy", "dd/M/yyyy", "d/M/yyyy", "d/MM/yyyy", "dd/MM/yy", "dd/M/yy", "d/M/yy", "d/MM/yy"};
-            if (DateTime.TryParseExact(time, formats, null, DateTimeStyles.None, out DateTime timeResult))
+            if (DateTime.TryParseExact(time, formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime timeResult))
                 return timeResult;
 
             // DateTime.MaxValue signals that the text could not be parsed.
