@@ -145,10 +145,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         {
             bool isphilCrew = false;
             string Nationality = Application.Current.Properties["NationalityId"] as string;
-            // The flag is true only while leaving step three, and only when both the crew
-            // nationality in the application properties and the selected bank country are "phl",
-            // compared case-insensitively.
-            if (Nationality.ToLower() == "phl" && SelectedCountry?.Id.ToLower() == "phl" && CurrentStep == 3)
+            // The flag is true only while leaving step three or step four, and only when both the
+            // crew nationality in the application properties and the selected bank country are
+            // "phl", compared case-insensitively.
+            if (Nationality.ToLower() == "phl" && SelectedCountry?.Id.ToLower() == "phl" && (CurrentStep == 3 || CurrentStep == 4))
             {
                 isphilCrew = true;
             }
@@ -203,7 +203,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             string Nationality = Application.Current.Properties["NationalityId"] as string;
             // Going back from step five recomputes the allotment flag with the same nationality
             // and country test, this time for step five.
-            if (Nationality.ToLower() == "phl" && SelectedCountry.Id.ToLower() == "phl" && CurrentStep == 5)
+            if (Nationality.ToLower() == "phl" && SelectedCountry?.Id.ToLower() == "phl" && CurrentStep == 5)
             {
                 isphilCrew = true;
             }
@@ -737,7 +737,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         {
             if (BankDetails.FixedAllotment.HasValue && BankDetails.FixedAllotment.Value)
             {
-                if (SelectedPriorityItem < 0)
+                if (SelectedPriorityItem == null || SelectedPriorityItem < 0)
                 {
                     IsPopUpDisplayed = true;
                     await _pageDialogService.DisplayAlertAsync(GetDynamicStringByKey("BankDetails"), GetDynamicStringByKey("SelectPriority"), GetDynamicStringByKey("ButtonOk"));
@@ -855,6 +855,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 else
                 {
                     IbanPopupTitle = BankDetails.BankCodeType1Value + " IBAN is INVALID";
+                    IsIbanValid = false;
                     ShowIbanValidationPopup = true;
                 }
 
