@@ -339,7 +339,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
         /// <summary>
         /// Deleting is a cancel-flagged save, not a separate delete call. IsCancelled is set on the
-        /// shared record before the call and stays set even if the call fails. This method is async
+        /// shared record before the call and cleared again if the call fails. This method is async
         /// void because DelegateCommand takes an Action, so exceptions outside the try are not
         /// observed by the caller.
         /// </summary>
@@ -364,6 +364,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 Exception.Error(GetType().Name, ex);
                 IsPopUpDisplayed = false;
             }
+
+            NextOfKinDetails.IsCancelled = deleteNextOfKinDetailSuccess;
 
             if (deleteNextOfKinDetailSuccess)
             {
@@ -904,9 +906,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         {
             // Only day/month/year with '/' separators is accepted, with one- or two-digit day and
             // month and a two- or four-digit year. For example "5/3/1990" parses as 5 March 1990.
-            // A null provider means the current culture's calendar applies.
+            // The invariant culture is used, so '/' is matched literally.
             string[] formats = new string[] { "dd/MM/yyyy", "dd/M/yyyy", "d/M/yyyy", "d/MM/yyyy", "dd/MM/yy", "dd/M/yy", "d/M/yy", "d/MM/yy" };
-            return DateTime.TryParseExact(DateOfBirth, formats, null, DateTimeStyles.None, out nextOfKinDOB);
+            return DateTime.TryParseExact(DateOfBirth, formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out nextOfKinDOB);
         }
 
         private bool IsValidMobileNumber()
@@ -946,7 +948,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         {
             // The stored DOB is written in the first format IsValidNextOfKinDateOfBirth accepts,
             // so an unedited date parses back to the same day.
-            DateOfBirth = NextOfKinDetails.DOB.ToString("dd/MM/yyyy");
+            DateOfBirth = NextOfKinDetails.DOB.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
 
             // The first entry of each communication type is kept. Its ContactId is what the save
             // path uses to find and update that same entry.
