@@ -1661,8 +1661,12 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 this.Busy = false;
                 base.OnNavigatedTo(parameters);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                this.Busy = false;
+                IsPopUpDisplayed = true;
+                Exception.Error(this.GetType().Name, ex);
+                IsPopUpDisplayed = false;
             }
         }
 
