@@ -136,14 +136,14 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                     return;
                 }
-                // Exact-format parse with a null provider, so the current culture supplies the '/'
+                // Exact-format parse with the invariant culture, so '/' matches a literal slash
                 // separator. Day comes first, so "3/4/2025" is 3 April. Two-digit years follow the
                 // calendar's two-digit-year rule.
                 string[] formats = {"dd/MM/yyyy", "dd/M/yyyy", "d/M/yyyy", "d/MM/yyyy",
                     "dd/MM/yy", "dd/M/yy", "d/M/yy", "d/MM/yy"};
 
                 if (!string.IsNullOrEmpty(EditNextAvailableDate) && DateTime.TryParseExact(EditNextAvailableDate, formats,
-                    null,
+                    CultureInfo.InvariantCulture,
                     DateTimeStyles.None, out DateTime NewNextDate))
                 {
                     // Today counts as valid because the check is a strict '<' against midnight. A
