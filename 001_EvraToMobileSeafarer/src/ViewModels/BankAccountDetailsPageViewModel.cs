@@ -79,14 +79,14 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             if (BankDetails?.AccountCurrency != null)
             {
                 // The code is replaced by the matching CurrencyText. An unknown code, or a failed
-                // lookup that leaves the list empty, turns the field into null. Because this
+                // lookup that leaves the list empty, leaves the field as it was. Because this
                 // changes the object passed in, the caller's BankDetails changes too.
-                BankDetails.AccountCurrency = currencies.Where(x => x.Code == BankDetails.AccountCurrency).FirstOrDefault()?.CurrencyText;
+                BankDetails.AccountCurrency = currencies.Where(x => x.Code == BankDetails.AccountCurrency).FirstOrDefault()?.CurrencyText ?? BankDetails.AccountCurrency;
             }
 
             if (BankDetails?.Currency != null)
             {
-                BankDetails.Currency = currencies.Where(x => x.Code == BankDetails.Currency).FirstOrDefault()?.CurrencyText;
+                BankDetails.Currency = currencies.Where(x => x.Code == BankDetails.Currency).FirstOrDefault()?.CurrencyText ?? BankDetails.Currency;
             }
 
             // The bank code section is shown when at least one of the two code values is present.
