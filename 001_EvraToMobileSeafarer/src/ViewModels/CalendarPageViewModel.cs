@@ -45,8 +45,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             _settingService = setting;
             _appSettings = appSettings;
 
-            // Busy is cleared only in the finally of GetAllListOfEvents or the catch of
-            // GetTravelList.
+            // Busy is cleared in the finally of GetAllListOfEvents, the catch of
+            // GetTravelList, or when there is no connection.
             Busy = true;
 
             Device.BeginInvokeOnMainThread(async () =>
@@ -57,6 +57,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     var getEvents = await GetAllListOfEvents();
 
                 }
+                else
+                    Busy = false;
             });
         }
 
