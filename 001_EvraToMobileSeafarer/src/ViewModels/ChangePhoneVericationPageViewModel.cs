@@ -213,6 +213,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     return;
                 }
 
+                Busy = true;
                 // UpdateFailed set in this callback decides later whether closing the status popup
                 // stays on this screen or leaves it.
                 await InvokeAsync(() => _crewService.AddVerifiedPhoneNumber(CountryCode, NewNumber, AccessCode, GetCurrentCancellationToken()),
