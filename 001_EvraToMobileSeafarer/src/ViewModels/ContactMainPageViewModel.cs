@@ -247,7 +247,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         public DelegateCommand OfficeModeCommand { get => _toggleCommand ?? (_toggleCommand = new DelegateCommand(async () => await OfficeMode(), () => !Busy).ObservesProperty(() => Busy)); }
         public DelegateCommand UsesBiometricAuthenticationCommand { get => _usesBiometricAuthenticationCommand ?? (_usesBiometricAuthenticationCommand = new DelegateCommand(async () => await OnUsesBiometricAuthenticationChanged(), () => !Busy).ObservesProperty(() => Busy)); }
 
-        public DelegateCommand SaveLanguageCommand { get => _saveLanguageCommand ?? (_saveLanguageCommand = new DelegateCommand(async () => await SaveLanguage(), () => !Busy)).ObservesProperty(() => Busy); }
+        public DelegateCommand SaveLanguageCommand { get => _saveLanguageCommand ?? (_saveLanguageCommand = new DelegateCommand(async () => await SaveLanguage(), () => !Busy).ObservesProperty(() => Busy)); }
 
         public override async void OnNavigatingTo(NavigationParameters parameters)
         {
