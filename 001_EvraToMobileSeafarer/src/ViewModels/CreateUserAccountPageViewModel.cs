@@ -106,7 +106,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 Busy = true;
                 var formats = new[] { "dd/MM/yyyy", "dd/M/yyyy", "d/M/yyyy", "d/MM/yyyy", "dd/MM/yy", "dd/M/yy", "d/M/yy", "d/MM/yy" };
 
-                if (DateTime.TryParseExact(DateOfBirth, formats, null, DateTimeStyles.None, out var Dob))
+                if (DateTime.TryParseExact(DateOfBirth, formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var Dob))
                 {
                     await InvokeAsync<Result<string>>(() => Security.ValidateCrewMemberRecord(EmailId, Dob),
                         async resp =>
