@@ -263,7 +263,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels.DataModel
             // Counts both end days. Example: 1 to 3 May gives ceil(2) + 1 = 3 days. SAS_ID 1 uses
             // the raw entity dates (0 + 1 = 1 day if either is null), because StartDate was
             // replaced with the end date for those.
-            Duration = SAS_ID != 1 ? $"{Math.Ceiling((EndDate - StartDate).TotalDays) + 1} days" : $"{Math.Ceiling((Entity.EndDate - Entity.StartDate)?.TotalDays ?? 0) + 1} days";
+            Duration = SAS_ID != 1 ? $"{Math.Ceiling((EndDate.Date - StartDate.Date).TotalDays) + 1} days" : $"{Math.Ceiling((Entity.EndDate?.Date - Entity.StartDate?.Date)?.TotalDays ?? 0) + 1} days";
 
             string timeLabel = string.Empty, dateLabel = string.Empty, timeSublabel = string.Empty;
             // MinValue marks an unknown date, and all labels stay empty.
