@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Models.Enums;
 using EvraTo.Mobile.Seafarer.Utility;
@@ -136,10 +137,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels.DataModel
         public bool IsApproved => Status == ExpenseStatus.Approved;
         public bool CanEdit => Status == ExpenseStatus.Draft || Status == ExpenseStatus.CorrectionRequired;
         /// <summary>
-        /// The command is created once, on first access. When no navigation delegate is set, the
-        /// null-conditional leaves nothing to await.
+        /// The command is created once, on first access. When no navigation delegate is set, a
+        /// completed task is awaited instead.
         /// </summary>
-        public DelegateCommand<ExpenseItemViewModel> NavigateEditExpenseCommand => _navigateEditExpenseCommand ?? (_navigateEditExpenseCommand = new DelegateCommand<ExpenseItemViewModel>(async (obj) => await NavigateEditExpense?.Invoke(Parent, obj)));
+        public DelegateCommand<ExpenseItemViewModel> NavigateEditExpenseCommand => _navigateEditExpenseCommand ?? (_navigateEditExpenseCommand = new DelegateCommand<ExpenseItemViewModel>(async (obj) => await (NavigateEditExpense?.Invoke(Parent, obj) ?? Task.CompletedTask)));
         public int? CategoryId { get; private set; }
         public ExpenseDetail Entity { get; private set; }
 
