@@ -455,11 +455,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 if (_isCovidVaccine.HasValue && _isCovidVaccine.Value)
                 {
-                    // This call is async void and not awaited. SubmitAction returns at once, the
-                    // finally block clears Busy and AllowNavigation while the vaccination upload
-                    // is still running, and exceptions from that upload are not caught by this
-                    // try.
-                    UploadCovidVaccineDoc(byteArray, fileName);
+                    // The vaccination upload is awaited, so Busy and AllowNavigation stay set
+                    // until it finishes, and its exceptions are caught by this try.
+                    await UploadCovidVaccineDoc(byteArray, fileName);
                     return;
                 }
 
@@ -643,7 +641,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         /// Builds the vaccination upload. The issue date is the vaccination completion date, not
         /// the general issue date.
         /// </summary>
-        private async void UploadCovidVaccineDoc(byte[] byteArray, string fileName)
+        private async Task UploadCovidVaccineDoc(byte[] byteArray, string fileName)
         {
             UploadCovidDocumentRequest request = new UploadCovidDocumentRequest();
             request.Base64FileContent = Convert.ToBase64String(byteArray);
