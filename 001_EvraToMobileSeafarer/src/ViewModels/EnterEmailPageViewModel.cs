@@ -103,12 +103,20 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 Busy = true;
 
                 bool emailAccepted = false;
-                // The email is trimmed for the check only. Navigation continues whatever the check
-                // returns, and the untrimmed EmailId is what gets passed on.
+                // The email is trimmed for the check. Navigation continues only when the check
+                // accepts it, and the trimmed EmailId is what gets passed on.
                 await InvokeAsync(async () => await Security.IsCrewEmailAddressValid(EmailId.Trim()), result => emailAccepted = result != null);
+                if (!emailAccepted)
+                {
+                    Busy = false;
+                    IsPopUpDisplayed = true;
+                    await _pageDialogService.DisplayAlertAsync(SeafarerResources.Error, SeafarerResources.EnterValidEmail, SeafarerResources.ButtonOk);
+                    IsPopUpDisplayed = false;
+                    return;
+                }
                 NavigationParameters navParams = new NavigationParameters
                 {
-                    { "EmailId", EmailId }
+                    { "EmailId", EmailId.Trim() }
                 };
 
                 // Busy is cleared before navigating so the command is usable again if the user
