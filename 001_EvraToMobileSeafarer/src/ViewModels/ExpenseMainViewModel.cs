@@ -414,9 +414,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         return;
                     }
                     await this.InvokeAsync(() => _expenseService.GetExpenseByCrwIdAsync(GetSeafarereCrewID()), res => { _expenseList = res; }, null, true, false);
-                    // When the server returns an empty or null list, the existing collections are
-                    // not cleared. After the last claim is deleted or archived, the screen keeps
-                    // the old items, although the headers below still recount them.
+                    // When the server returns an empty list, both collections are cleared. A null
+                    // result leaves the existing collections as they were. The headers below
+                    // recount them either way.
                     if (_expenseList != null && _expenseList.Any())
                     {
                         // This is awaited before any header is built so that each expense detail
@@ -449,6 +449,11 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         // date, get a null key and sort after every dated header.
                         ActiveExpensesItems = new ObservableCollection<ExpenseHeaderViewModel>(tempExpensesItems.OrderByDescending(x => x.Expenses?.FirstOrDefault()?.ExpenseDate));
                         HistoricExpensesItems = new ObservableCollection<ExpenseHeaderViewModel>(HistoricalExpensesItems.OrderByDescending(x => x.Expenses?.FirstOrDefault()?.ExpenseDate));
+                    }
+                    else if (_expenseList != null)
+                    {
+                        ActiveExpensesItems = new ObservableCollection<ExpenseHeaderViewModel>();
+                        HistoricExpensesItems = new ObservableCollection<ExpenseHeaderViewModel>();
                     }
                     // The counts come from whatever collections are current. If they were never
                     // assigned, the text shows 0, so "Active (3)" reflects three headers in the
