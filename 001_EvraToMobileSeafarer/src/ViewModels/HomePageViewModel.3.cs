@@ -94,9 +94,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // here is swallowed and GuestUserValidation keeps its previous value.
                 if (status.Data != null)
                 {
-                    // Because && binds tighter than ||, this matches records for another crew ID
-                    // with status 20, or any record with status 30 whatever its crew ID.
-                    var VLoyaltyData = status.Data.Where(x => x.CrewId != SeafarerBio.CRW_ID && x.Status == 20 || x.Status == 30);
+                    // This matches records for another crew ID with status 20 or status 30.
+                    var VLoyaltyData = status.Data.Where(x => x.CrewId != SeafarerBio.CRW_ID && (x.Status == 20 || x.Status == 30));
                     if (VLoyaltyData.Count() >= 1)
                     {
                         GuestUserValidation = false;
