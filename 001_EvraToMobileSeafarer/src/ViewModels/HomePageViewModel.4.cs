@@ -89,10 +89,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                NextAssignment.IsEmbark == true && NextAssignment.NextAssignment != null ?
                NextAssignment.NextAssignment.StartDate : (NextAssignment.IsEmbark == false && NextAssignment.CurrentAssignment != null) ? NextAssignment.CurrentAssignment.EndDate : (DateTime?)null;
 
-            // When signing off, this counts the days until the end date. Otherwise it is today
-            // minus the start date, so a start ten days ahead gives "-10". With no date the result
-            // is null.
-            NextAssignment.RemainingDays = NextAssignment.IsEmbark == false ? (estimatedDateTime - DateTime.Today)?.Days.ToString() : (DateTime.Today - estimatedDateTime)?.Days.ToString();
+            // The days until the end date when signing off, or until the start date when
+            // embarking. With no date the result is null.
+            NextAssignment.RemainingDays = (estimatedDateTime - DateTime.Today)?.Days.ToString();
 
             NextAssignment.AssignmentId = NextAssignment.IsEmbark == true ? NextAssignment.NextAssignment?.SetId : NextAssignment.CurrentAssignment?.SetId;
 
