@@ -792,7 +792,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await _settingService.AddSetting(new AppSetting { SettingName = "rfid", SettingValue = result.RefreshToken });
                     await _settingService.AddSetting(new AppSetting { SettingName = "loginTime", SettingValue = DateTime.UtcNow.ToString() });
                     Application.Current.Properties["UserName"] = _email;
-                    Application.Current.Properties["Password"] = _password;
+                    Application.Current.Properties.Remove("Password");
                     await Application.Current.SavePropertiesAsync();
 
                     OfficeModeSettings = await _settingService.GetOfficeModeSettingUser();
