@@ -94,7 +94,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 crewDetails = result;
             });
 
-            if (crewDetails != null && crewDetails.MaritalStatusId != null)
+            if (crewDetails != null && crewDetails.MaritalStatusId != null && MaritalStatusList != null)
             {
                 // FirstOrDefault leaves SelectedMaritalStatus null when no list entry matches the
                 // stored id, so the picker then shows no choice.
