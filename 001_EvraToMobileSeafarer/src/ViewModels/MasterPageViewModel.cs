@@ -439,7 +439,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         Text = MenuManager?.VLoyaltyConfig?.LoyaltyMenuName ?? "Loyalty",
                         Command = VoyageCommand,
                         IsSvg = true,
-                        SvgSource = MenuManager.VLoyaltyConfig.MenuIconUri.ToString()
+                        SvgSource = MenuManager.VLoyaltyConfig?.MenuIconUri?.ToString()
                     });
                 }
                 else
