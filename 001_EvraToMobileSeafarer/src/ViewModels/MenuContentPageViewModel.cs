@@ -141,9 +141,16 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             // The menu entry's Identifier has to be an integer string. int.Parse throws on null or
             // on anything else, and it is called again on every page load.
             var menuId = int.Parse(_lookup.Identifier);
-            // Each call replaces ContentManagementData with just the requested page. Page 2
-            // therefore replaces page 1 in the list instead of being added to it.
-            await InvokeAsync(() => _contentService.GetCmsContent(menuId, pageNumber, CommonResourceConstants.PageSize, GetCurrentCancellationToken()), result => ContentManagementData = result);
+            // Pages after the first keep the items already loaded ahead of the requested page's
+            // items, so the list grows with each page.
+            await InvokeAsync(() => _contentService.GetCmsContent(menuId, pageNumber, CommonResourceConstants.PageSize, GetCurrentCancellationToken()), result =>
+            {
+                if (pageNumber > 1 && ContentManagementData?.Result != null && result?.Result != null)
+                {
+                    result.Result.InsertRange(0, ContentManagementData.Result);
+                }
+                ContentManagementData = result;
+            });
 
             // The paging counters are only refreshed when the page has items. After an empty or
             // failed load they keep the previous values, and CurrentPage keeps any increment
