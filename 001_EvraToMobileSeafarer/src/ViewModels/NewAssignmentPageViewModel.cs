@@ -274,12 +274,13 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // The page binds to the members filled in above.
                 RaisePropertyChanged(nameof(PencilledAssignment));
                 // A read receipt is recorded each time the details load. Its result is not used,
-                // and Busy is cleared only on this success path.
+                // and Busy is cleared on both the success and error paths.
                 bool readReceiptResult = await AddReadReceiptPencilledAssignment(PencilledAssignment);
                 Busy = false;
             }
             catch (Exception ex)
             {
+                Busy = false;
                 IsPopUpDisplayed = true;
                 Exception.Error(GetType().Name, ex, true);
                 IsPopUpDisplayed = false;
@@ -321,8 +322,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                     var rejectInput = await GetRejectReasons();
 
-                    // GetRejectReasons as shown never returns null, so this guard does not stop
-                    // the empty-list case.
+                    // GetRejectReasons returns null when the reason list is empty or null, so the
+                    // reject is not submitted in that case.
                     if (rejectInput == null) return;
 
                     await InvokeAsync(() => _crewingService.RejectPencilledAssignments(PencilledAssignment.CrewAssignmentId, rejectInput, GetCurrentCancellationToken()),
@@ -578,9 +579,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 IsPopUpDisplayed = true;
                 await _dialogService.DisplayAlertAsync(SeafarerResources.Error, SeafarerResources.PencilledAssignmentErrorMsg, SeafarerResources.ButtonOk);
                 IsPopUpDisplayed = false;
+                return null;
             }
-            // On an empty or null reason list the alert is shown and an input with no reason id is
-            // still returned, so the caller goes on to submit the reject.
+            // On an empty or null reason list the alert is shown and null is returned, so the
+            // caller does not submit the reject.
             return rejectInput;
         }
 
