@@ -97,8 +97,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         }
 
         /// <summary>
-        /// When the status panel showed success, closing it opens a media view with an empty path
-        /// and the current extension's MIME type.
+        /// Hides the status panel. The panel follows an e-mailed payslip, so no file is opened.
         /// </summary>
         private void CloseStatusCommandAction()
         {
@@ -106,12 +105,6 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             {
                 Busy = true;
                 StatusVisibility = false;
-                if (SuccessVisibility)
-                {
-                    string mimeType = string.Empty;
-                    mimeType = FileExtensionString.GetMimeTypeForExtension(_documentExtension);
-                    _downloader.ShowMediaFile(string.Empty, mimeType);
-                }
             }
             catch (Exception e)
             {
