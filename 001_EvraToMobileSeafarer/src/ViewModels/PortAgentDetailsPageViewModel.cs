@@ -106,10 +106,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await GetPortDetails(parameters.GetValue<string>("Id"));
                 }
 
-                // If PortDetails is still null here, reading SetId throws and the error path runs,
-                // so briefing data is not loaded.
-                await GetPortDetails(PortDetails.SetId);
-                await GetBriefingData(PortDetails.SetId);
+                // If PortDetails is still null here, briefing data is not loaded.
+                await GetPortDetails(PortDetails?.SetId);
+                if (PortDetails != null)
+                    await GetBriefingData(PortDetails.SetId);
             }
             catch (Exception ex)
             {
