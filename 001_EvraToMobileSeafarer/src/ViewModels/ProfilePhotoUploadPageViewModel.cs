@@ -194,7 +194,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 if (newImage.Length > 150000)
                 {
                     //To decide compression level
-                    var compres = (140000 / image.Length) * 100;
+                    var compres = (int)(140000.0 / newImage.Length * 100);
                     newImage = _imageCompressionService.CompressImage(newImage, filepath, compres);
 
 
