@@ -1147,6 +1147,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await _pageDialogService.DisplayAlertAsync(GetDynamicStringByKey("NoCamera"), GetDynamicStringByKey("NoCameraAvailable"), GetDynamicStringByKey("ButtonOk"));
+                    Busy = false;
                     return;
                 }
 
@@ -1201,7 +1202,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // Vessel tooltips are checked first, then office tooltips. The tooltip is shown
                 // even if neither list has the id, and in that case the previous header and detail
                 // are kept.
-                SafetyVesselTooltipLookUp vessel = VesselObservationToolTipList.Where(x => x.ReportTypeId == id).FirstOrDefault();
+                SafetyVesselTooltipLookUp vessel = VesselObservationToolTipList?.Where(x => x.ReportTypeId == id).FirstOrDefault();
                 if (vessel != null)
                 {
                     ToolTipHeader = vessel.Hint;
@@ -1209,7 +1210,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 }
                 else
                 {
-                    SafetyOfficeTooltipLookUp office = OfficeObservationToolTipList.Where(x => x.ReportTypeId == id).FirstOrDefault();
+                    SafetyOfficeTooltipLookUp office = OfficeObservationToolTipList?.Where(x => x.ReportTypeId == id).FirstOrDefault();
                     if (office != null)
                     {
                         ToolTipHeader = office.Hint;
@@ -1442,6 +1443,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     IsPopUpDisplayed = true;
                     await _pageDialogService.DisplayAlertAsync(SeafarerResources.Error, SeafarerResources.TryAgain, SeafarerResources.ButtonOk);
                     IsPopUpDisplayed = false;
+                    AllowNavigation = true;
+                    Busy = false;
                     return;
                 }
 
