@@ -175,19 +175,18 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 var result = await _dialogService.DisplayAlertAsync(SeafarerResources.Information, "Are you sure you want to cancel this Safety Observation", "Yes", "No");
                 if (result)
                 {
-                    bool res;
+                    bool res = false;
                     Dictionary<string, object> Params = new Dictionary<string, object>
                 {
                     { "EncodedId", Convert.ToBase64String(Encoding.UTF8.GetBytes(SafetyIncident.Id)) }
                 };
-                    // The service result is captured into res but not checked; the success status
-                    // below is shown whenever no exception is thrown. Exceptions are swallowed
-                    // silently.
+                    // The service result is captured into res; the success status below is shown
+                    // only when it is true. Exceptions are swallowed silently.
                     await InvokeAsync(() => _securityService.CancelSafetyIncident(Params, GetCurrentCancellationToken()), (data) => { res = data; });
                     StatusVisibility = true;
-                    SuccessVisibility = true;
-                    UpdateFailed = false;
-                    StatusText = "Canceled Reported Safety observation";
+                    SuccessVisibility = res;
+                    UpdateFailed = !res;
+                    StatusText = res ? "Canceled Reported Safety observation" : "Could not cancel Reported Safety observation";
                 }
             }
             catch (Exception ex)
