@@ -278,9 +278,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     return false;
                 }
 
-                // Local time is formatted with a literal "Z" suffix, so the value is not converted
-                // to UTC. Example: 14:05 local becomes "…T14:05:00.000Z".
-                string formattedTravelReadDate = System.DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+                // UTC time is formatted with a literal "Z" suffix. Example: 14:05 UTC becomes
+                // "…T14:05:00.000Z".
+                string formattedTravelReadDate = System.DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
                 TravelReadDate travelReadDate = new TravelReadDate()
                 {
                     CrewId = FirstOrDefaultTravelResponse.CrewId,
