@@ -183,6 +183,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     IsPopUpDisplayed = true;
                     await _pageDialogService.DisplayAlertAsync("Information", "No internet connection detected. Please ensure mobile data or WiFi is enabled on your device", "OK");
                     IsPopUpDisplayed = false;
+                    Busy = false;
                     return false;
                 }
 
@@ -225,6 +226,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 IsPopUpDisplayed = true;
                 await _pageDialogService.DisplayAlertAsync("Login Error", "User credentials could not be authenticated", SeafarerResources.ButtonOk);
                 IsPopUpDisplayed = false;
+                Busy = false;
 
                 return false;
             }
