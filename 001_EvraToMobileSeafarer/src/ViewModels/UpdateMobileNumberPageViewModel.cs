@@ -334,7 +334,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 AppSetting lastUid = await _settingService.GetSettingForLatestUser();
                 var Uid = lastUid?.SettingValue;
                 AppSetting SecureKeySetting = await _settingService.GetSecureLoginKey();
-                _applicationPassword = VAppCrypto.Decrypt(SecureKeySetting.SettingValue, Uid.Trim());
+                if (SecureKeySetting?.SettingValue != null && Uid != null)
+                {
+                    _applicationPassword = VAppCrypto.Decrypt(SecureKeySetting.SettingValue, Uid.Trim());
+                }
             }
 
             await GetCountries();
