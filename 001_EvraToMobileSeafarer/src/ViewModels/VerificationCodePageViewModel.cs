@@ -446,7 +446,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                 await _settingService.SaveSecureLoginKey(VAppCrypto.Encrypt(NewPassword, EmailId.Trim()));
 
                                 Application.Current.Properties["UserName"] = EmailId;
-                                Application.Current.Properties["Password"] = NewPassword;
+                                Application.Current.Properties.Remove("Password");
                                 await Application.Current.SavePropertiesAsync();
 
                                 _isStatusSuccess = true;
