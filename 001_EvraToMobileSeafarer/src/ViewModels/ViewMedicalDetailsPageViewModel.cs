@@ -159,7 +159,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         }
         public override void OnNavigatedFrom(NavigationParameters parameters)
         {
-            base.OnNavigatingTo(parameters);
+            base.OnNavigatedFrom(parameters);
             // The previous page reads "Result" to decide whether the task changed.
             parameters.Add("Result", _isOperationPerformed);
         }
