@@ -25,11 +25,10 @@ namespace EvraTo.Mobile.Seafarer.Views
             // spaces is left as it is.
             if (!string.IsNullOrWhiteSpace(e.NewTextValue))
             {
-                // Assigning Text raises TextChanged again, so each pass drops only the last
-                // character and the handler repeats until the text matches. A pasted "ab#$"
-                // becomes "ab#" and then "ab".
+                // Assigning Text raises TextChanged again; characters outside the allowed set are
+                // removed wherever they appear, so a pasted "a#b$" becomes "ab".
                 var isMatch = Regex.IsMatch(e.NewTextValue, numberRegex, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
-                ((Entry)sender).Text = isMatch ? e.NewTextValue : e.NewTextValue.Remove(e.NewTextValue.Length - 1);
+                ((Entry)sender).Text = isMatch ? e.NewTextValue : Regex.Replace(e.NewTextValue, "[^0-9a-zA-Z]", string.Empty, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
             }
         }
         private void NameEntry_TextChanged(object sender, TextChangedEventArgs e)
@@ -39,7 +38,7 @@ namespace EvraTo.Mobile.Seafarer.Views
                 // A match that runs longer than 250 ms throws, and nothing in this handler catches
                 // it.
                 var isMatch = Regex.IsMatch(e.NewTextValue, nameRegex, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
-                ((Entry)sender).Text = isMatch ? e.NewTextValue : e.NewTextValue.Remove(e.NewTextValue.Length - 1);
+                ((Entry)sender).Text = isMatch ? e.NewTextValue : Regex.Replace(e.NewTextValue, "[^a-zA-Z]", string.Empty, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
             }
         }
         private void RemoveWhiteSpaceEntry_TextChanged(object sender, TextChangedEventArgs e)
