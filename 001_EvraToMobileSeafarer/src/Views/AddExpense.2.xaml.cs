@@ -25,16 +25,36 @@ namespace EvraTo.Mobile.Seafarer.Views
         public AddExpense() : base(false)
         {
             InitializeComponent();
-            Task.Run(async () => {
-                await OnAppearingAsync();
+            Device.BeginInvokeOnMainThread(async () => {
+                try
+                {
+                    await OnAppearingAsync();
+                }
+                catch (Exception ex)
+                {
+                    await Application.Current.MainPage.DisplayAlert(
+                                    Resource.LblErrorOccurredResponseTitle,
+                               (Resource.LblErrorOccurredResponse) + ex.Message,
+                                    Resource.BtnErrorOccurredResponseOkay);
+                }
             });
         }
 
         public AddExpense(bool isEdit = false) : base(false, isEdit: isEdit)
         {
             InitializeComponent();
-            Task.Run(async () => {
-                await OnAppearingAsync();
+            Device.BeginInvokeOnMainThread(async () => {
+                try
+                {
+                    await OnAppearingAsync();
+                }
+                catch (Exception ex)
+                {
+                    await Application.Current.MainPage.DisplayAlert(
+                                    Resource.LblErrorOccurredResponseTitle,
+                               (Resource.LblErrorOccurredResponse) + ex.Message,
+                                    Resource.BtnErrorOccurredResponseOkay);
+                }
             });
         }
 
@@ -326,9 +346,8 @@ namespace EvraTo.Mobile.Seafarer.Views
         }
 
         /// <summary>
-        /// Runs on a background thread from the constructor and is not awaited, so it can still be
-        /// running after the page is shown; the control updates it makes are not marshalled to the
-        /// main thread. Every pass is driven by bindingContext, and the body is skipped when it is
+        /// Is queued on the main thread from the constructor and is not awaited, so it can still be
+        /// running after the page is shown. Every pass is driven by bindingContext, and the body is skipped when it is
         /// not an AddExpenseViewModel.
         /// </summary>
         async Task OnAppearingAsync()
