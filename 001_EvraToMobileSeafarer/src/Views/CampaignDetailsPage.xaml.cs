@@ -15,8 +15,8 @@ namespace EvraTo.Mobile.Seafarer.Views
             InitializeComponent();
             // MainDisplayInfo is in physical pixels and is read once, so rotation does not resize
             // the view.
-            CmsView.WidthRequest = DeviceDisplay.MainDisplayInfo.Width;
-            CmsView.HeightRequest = DeviceDisplay.MainDisplayInfo.Height;
+            CmsView.WidthRequest = DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density;
+            CmsView.HeightRequest = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
         }
 	}
 }
