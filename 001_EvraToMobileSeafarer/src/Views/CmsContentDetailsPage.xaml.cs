@@ -15,10 +15,10 @@ namespace EvraTo.Mobile.Seafarer.Views
         public CmsContentDetailsPage()
         {
             InitializeComponent();
-            // MainDisplayInfo reports physical pixels, not device-independent units, so on
-            // high-density screens this request exceeds the visible page.
-            CmsDetailView.WidthRequest = DeviceDisplay.MainDisplayInfo.Width;
-            CmsDetailView.HeightRequest = DeviceDisplay.MainDisplayInfo.Height;
+            // MainDisplayInfo reports physical pixels, not device-independent units, so the
+            // sizes are divided by the display density.
+            CmsDetailView.WidthRequest = DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density;
+            CmsDetailView.HeightRequest = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
         }
     }
 }
