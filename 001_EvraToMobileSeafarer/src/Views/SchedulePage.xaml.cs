@@ -61,7 +61,7 @@ public partial class SchedulePage : BaseViewMasterDetail
     void CalendarMonth_Tapped(System.Object sender, System.EventArgs e)
     {
         calendar.ViewMode = CalendarViewMode.Month;
-        // The calendar and AgendaView are shown one at a time; Day, Month and Agenda each set both
+        // The calendar and AgendaView are shown one at a time; Day, Week, Month and Agenda each set both
         // flags.
         calendar.IsVisible = true;
         AgendaView.IsVisible = false;
@@ -77,6 +77,8 @@ public partial class SchedulePage : BaseViewMasterDetail
     void CalendarWeek_Tapped(System.Object sender, System.EventArgs e)
     {
         calendar.ViewMode = CalendarViewMode.Week;
+        calendar.IsVisible = true;
+        AgendaView.IsVisible = false;
     }
 
     void CalendarAgenda_Tapped(System.Object sender, System.EventArgs e)
