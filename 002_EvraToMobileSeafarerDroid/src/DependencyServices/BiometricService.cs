@@ -18,9 +18,8 @@ using static EvraTo.Mobile.Seafarer.Services.Helpers.AppProperties;
 namespace EvraTo.Mobile.Seafarer.Droid.DependencyServices
 {
     /// <summary>
-    /// Turns the fingerprint dialog's callbacks into a task. Each instance has a single
-    /// TaskCompletionSource, so it yields one result. A second AuthenticateAsync on the same
-    /// instance returns the first result at once.
+    /// Turns the fingerprint dialog's callbacks into a task. Each AuthenticateAsync call starts
+    /// a new TaskCompletionSource, so every call waits for its own result.
     /// </summary>
     public class BiometricService : IBiometric, IBiometricCallback
     {
@@ -28,7 +27,7 @@ namespace EvraTo.Mobile.Seafarer.Droid.DependencyServices
         /// Must be set through Init before IsAvailable or AuthenticateAsync is called.
         /// </summary>
         public static Activity Instance { get; set; }
-        private readonly TaskCompletionSource<BiometricResult> _taskCompletionSource;
+        private TaskCompletionSource<BiometricResult> _taskCompletionSource;
 
         public BiometricService()
         {
@@ -58,6 +57,7 @@ namespace EvraTo.Mobile.Seafarer.Droid.DependencyServices
 
         public async Task<BiometricResult> AuthenticateAsync(BiometricRequestConfiguration requestConfiguration, CancellationToken cancellationToken = default)
         {
+            _taskCompletionSource = new TaskCompletionSource<BiometricResult>();
             try
             {
                 var dialog = new BiometricManager.BiometricBuilder(Instance)
