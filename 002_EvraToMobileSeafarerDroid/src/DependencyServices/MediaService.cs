@@ -366,8 +366,8 @@ namespace EvraTo.Mobile.Seafarer.Droid.DependencyServices
         }
 
         /// <summary>
-        /// Unlike the gallery and camera flows, this always uses the Plugin Storage permission,
-        /// whatever the API level. It picks one PDF, with the result delivered under
+        /// Below API 33 this uses the Plugin Storage permission; on newer versions the picker
+        /// needs no storage permission, so none is checked. It picks one PDF, with the result delivered under
         /// MainActivity.PDFCode, and exceptions are swallowed.
         /// </summary>
         public async Task PickPdfFile()
@@ -376,7 +376,7 @@ namespace EvraTo.Mobile.Seafarer.Droid.DependencyServices
             {
                 Context mContext = Xamarin.Forms.Forms.Context;
 
-                var status = await Plugin.Permissions.CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
+                var status = Build.VERSION.SdkInt > BuildVersionCodes.SV2 ? Plugin.Permissions.Abstractions.PermissionStatus.Granted : await Plugin.Permissions.CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
 
                 if (status != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                 {
