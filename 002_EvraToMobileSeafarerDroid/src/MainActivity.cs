@@ -358,10 +358,10 @@ namespace EvraTo.Mobile.Seafarer.Droid
         //for camera image path
         private MediaModel GetImageDetails(Android.Net.Uri uri)
         {
-            // When the URI cannot be resolved, the last camera path is used instead.
+            // When the camera URI cannot be resolved, the last camera path is used instead.
             var imagePath = GetRealPathFromURI(uri);
             MediaModel metadata = null;
-            if (imagePath == null)
+            if (imagePath == null && Equals(uri, URI))
             {
                 imagePath = CameraImagePath;
             }
@@ -406,12 +406,12 @@ namespace EvraTo.Mobile.Seafarer.Droid
 
             var state = Android.OS.Environment.ExternalStorageState;
             Java.IO.File mediaStorageDir;
-            // Copies go to the public Pictures folder when external storage is mounted, otherwise
+            // Copies go to the app-private cache when external storage is mounted, otherwise
             // to app-private files.
             if (Android.OS.Environment.MediaMounted.Equals(state))
             {
                 // We can read and write the media
-                mediaStorageDir = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures);
+                mediaStorageDir = this.CacheDir;
             }
             else
             {
