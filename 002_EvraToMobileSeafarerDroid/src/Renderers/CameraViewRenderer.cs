@@ -266,6 +266,20 @@ namespace EvraTo.Mobile.Seafarer.Droid.Renderers
             }
             catch (Exception ex)
             {
+                Log.Error("CameraViewRenderer", ex.ToString());
+                (Element as CameraView)?.Cancel();
+                try
+                {
+                    if ((isFlashOn || isFlashAuto) && camera != null)
+                    {
+                        parameters = camera.GetParameters();
+                        parameters.FlashMode = "off";
+                        camera.SetParameters(parameters);
+                    }
+                }
+                catch (Exception)
+                {
+                }
             }
         }
 

@@ -12,6 +12,8 @@ namespace Android.Util
 
         public static int Debug(string tag, string msg) => Write("D", tag, msg);
 
+        public static int Error(string tag, string msg) => Write("E", tag, msg);
+
         public static int Warn(string tag, string format, params object[] args) => Write("W", tag, Format(format, args));
 
         private static string Format(string format, object[] args) => args == null || args.Length == 0 ? format : string.Format(format, args);
