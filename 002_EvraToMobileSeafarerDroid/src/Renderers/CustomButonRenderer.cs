@@ -42,7 +42,8 @@ namespace EvraTo.Mobile.Seafarer.Droid.Renderers
 
         void SetColors()
         {
-            Control.SetTextColor(Element.TextColor.ToAndroid());
+            if (!Element.TextColor.IsDefault)
+                Control.SetTextColor(Element.TextColor.ToAndroid());
         }
     }
 }
