@@ -23,8 +23,7 @@ namespace EvraTo.Mobile.Seafarer.Models
 			get { return _showQuestion; }
             set
             {
-				SetProperty(ref _showQuestion, value);
-                if (value!= _showQuestion)
+                if (SetProperty(ref _showQuestion, value))
                 {
 					_showQuestion = value;
 					OnPropertyChanged("ShowQuestion");
@@ -38,7 +37,7 @@ namespace EvraTo.Mobile.Seafarer.Models
 		public List<ApprasialQuestion> ApprasialsQuestionList
 		{
 			get { return apprasialsQuestionList; }
-			set { SetProperty(ref apprasialsQuestionList, value); }
+			set { if (SetProperty(ref apprasialsQuestionList, value)) OnPropertyChanged("ApprasialsQuestionList"); }
 		}
 		#region INotifyPropertyChanged implementation
 
