@@ -148,10 +148,6 @@ namespace EvraTo.Mobile.Seafarer.Data
             }, new[] { typeof(Tasks) }.Concat(TaskTables).ToArray());
         }
 
-        /// <summary>
-        /// TaskAdditionalData first: it shares its table with TaskAdditionalDataValue, and the
-        /// table is created with the key of the type that comes first.
-        /// </summary>
         private static readonly Type[] TaskTables = { typeof(TaskAdditionalData), typeof(TaskAdditionalDataValue), typeof(MedicalContactDetails), typeof(OutcomeDocumentData), typeof(TaskNotes) };
 
         public Task<IsNotificationReadTable> GetIsReadNotification()

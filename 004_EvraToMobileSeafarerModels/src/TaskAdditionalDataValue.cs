@@ -6,10 +6,9 @@ using System;
 namespace EvraTo.Mobile.Seafarer.Models
 {
     /// <summary>
-    /// This maps to the same table name as TaskAdditionalData, so both classes share one SQLite
-    /// table and their columns are merged.
+    /// This maps to its own SQLite table, separate from the one used by TaskAdditionalData.
     /// </summary>
-    [SQLite.Table("taskAdditionalData")]
+    [SQLite.Table("taskAdditionalDataValue")]
     public class TaskAdditionalDataValue
     {
         /// <summary>
