@@ -24,23 +24,20 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             // content
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost));
             string testobj = JsonConvert.SerializeObject(toPost);
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(url)) { Content = content };
 
             if (!Equals(headers, null))
             {
-                if (Client.DefaultRequestHeaders.Count() > 0)
-                {
-                    Client.DefaultRequestHeaders.Clear();
-                }
                 // headers
                 foreach (var header in headers)
                 {
-                    Client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    request.Headers.Add(header.Key, header.Value);
                 }
             }
             if (!Equals(token, null))
             {
                 // OAuth token
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
             // JSON content-type
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
@@ -48,7 +45,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             ct.ThrowIfCancellationRequested();
 
             // do actual call
-            var response = Task.Run(async () => { return await Client.PostAsync(new Uri(url), content, ct); });
+            var response = Task.FromResult(await Client.SendAsync(request, ct));
             ct.ThrowIfCancellationRequested();
 
             if(!response.Result.IsSuccessStatusCode)
@@ -405,6 +402,10 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         {
             if(!Equals(headers,null))
             {
+                if (Client.DefaultRequestHeaders.Count() > 0)
+                {
+                    Client.DefaultRequestHeaders.Clear();
+                }
                 // headers
                 foreach (var header in headers)
                 {
