@@ -125,7 +125,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
 
 				string encodedClientId = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(ApiUriConstants.ClientId));
 
-				string url = string.Format($"{ApiUriConstants.TokenApiBaseUri}api/user/ValidatePassword/" + encodedPassword + "/" + encodedClientId);
+				string url = string.Format($"{ApiUriConstants.TokenApiBaseUri}api/user/ValidatePassword/" + Uri.EscapeDataString(encodedPassword) + "/" + encodedClientId);
 
 				var postContent = new FormUrlEncodedContent(new Dictionary<string, string>() { });
 				var resp = await RestServiceCall<string>.PostFetchString(url, postContent, System.Threading.CancellationToken.None, null, null, true);
@@ -156,7 +156,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
 				{
 					string encodedEmailAddress = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(emailAddress));
 
-					string url = string.Format($"{ApiUriConstants.WebFrameworkApiBaseUri}api/User/IsCrewEmailAddressValid/" + encodedEmailAddress);
+					string url = string.Format($"{ApiUriConstants.WebFrameworkApiBaseUri}api/User/IsCrewEmailAddressValid/" + Uri.EscapeDataString(encodedEmailAddress));
 
 					var resp = await client.GetAsync(url);
 					if (resp.IsSuccessStatusCode)
@@ -190,7 +190,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
 
 				string encodedClientId = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(ApiUriConstants.ClientId));
 
-				string url = string.Format($"{ApiUriConstants.TokenApiBaseUri}api/user/ForgottenPassword/" + encodedUid + "/" + encodedClientId);
+				string url = string.Format($"{ApiUriConstants.TokenApiBaseUri}api/user/ForgottenPassword/" + Uri.EscapeDataString(encodedUid) + "/" + encodedClientId);
 
 				var postContent = new FormUrlEncodedContent(new Dictionary<string, string>() { });
 				var response = await RestServiceCall<string>.PostFetchString(url, postContent, System.Threading.CancellationToken.None, null, null, true);
@@ -258,7 +258,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
 
 					string encodedClientId = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(ApiUriConstants.ClientId));
 
-					string url = string.Format($"{ApiUriConstants.TokenApiBaseUri}api/User/ChangePassword/" + encodedEmailAddress + "/" + encodedPassword + "/" + encodedCode + "/" + encodedClientId + "/");
+					string url = string.Format($"{ApiUriConstants.TokenApiBaseUri}api/User/ChangePassword/" + Uri.EscapeDataString(encodedEmailAddress) + "/" + Uri.EscapeDataString(encodedPassword) + "/" + encodedCode + "/" + encodedClientId + "/");
 
 					var postContent = new FormUrlEncodedContent(new Dictionary<string, string>() { });
 					var resp = await client.PostAsync(url, postContent);
@@ -294,7 +294,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
 				string encodedCode = System.Convert.ToBase64String(
 					System.Text.Encoding.UTF8.GetBytes(code));
 
-				string url = string.Format($"{ApiUriConstants.WebFrameworkApiBaseUri}api/User/UpdateExistingPassword/" + encodedOldPassword + "/" + encodedNewPassword + "/" + encodedCode);
+				string url = string.Format($"{ApiUriConstants.WebFrameworkApiBaseUri}api/User/UpdateExistingPassword/" + Uri.EscapeDataString(encodedOldPassword) + "/" + Uri.EscapeDataString(encodedNewPassword) + "/" + encodedCode);
 
 				var postContent = new FormUrlEncodedContent(new Dictionary<string, string>() { });
 				var headers = new Dictionary<string, string>() { { ApiUriConstants.AuthorizationHeader, Token } };
@@ -367,7 +367,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
 
 					string encodedClientId = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(ApiUriConstants.ClientId));
 
-					string url = string.Format($"{ApiUriConstants.TokenApiBaseUri}api/User/Register/" + encodedEmailAddress + "/" + encodedPassword + "/" + encodedClientId + "/0/" + encodedCrewId);
+					string url = string.Format($"{ApiUriConstants.TokenApiBaseUri}api/User/Register/" + Uri.EscapeDataString(encodedEmailAddress) + "/" + Uri.EscapeDataString(encodedPassword) + "/" + encodedClientId + "/0/" + encodedCrewId);
 
 					var postContent = new FormUrlEncodedContent(new Dictionary<string, string>() { });
 					var resp = await client.PostAsync(url, postContent);
@@ -410,7 +410,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
 					string encodedDateOfBirth = System.Convert.ToBase64String(
 						System.Text.Encoding.UTF8.GetBytes(birthDate));
 
-					string url = string.Format($"{ApiUriConstants.WebFrameworkApiBaseUri}api/user/validatecrewmemberrecord/" + encodedEmailAddress + "/" + encodedDateOfBirth);
+					string url = string.Format($"{ApiUriConstants.WebFrameworkApiBaseUri}api/user/validatecrewmemberrecord/" + Uri.EscapeDataString(encodedEmailAddress) + "/" + encodedDateOfBirth);
 
 					var postContent = new FormUrlEncodedContent(new Dictionary<string, string>() { });
 					var resp = await RestServiceCall<Result<string>>.GetObject(url, System.Threading.CancellationToken.None, null, null);
@@ -451,7 +451,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Services
 
 					string encodedClientId = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(ApiUriConstants.ClientId));
 
-					string url = string.Format($"{ApiUriConstants.TokenApiBaseUri}api/user/ValidateRegistrationCode/" + encodedEmailAddress + "/" + encodedauthCode + "/" + encodedClientId);
+					string url = string.Format($"{ApiUriConstants.TokenApiBaseUri}api/user/ValidateRegistrationCode/" + Uri.EscapeDataString(encodedEmailAddress) + "/" + encodedauthCode + "/" + encodedClientId);
 
 					var postContent = new FormUrlEncodedContent(new Dictionary<string, string>() { });
 					var resp = await client.PostAsync(url, postContent);
