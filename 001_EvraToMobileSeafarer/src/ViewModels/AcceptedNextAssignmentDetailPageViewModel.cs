@@ -149,7 +149,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         /// Public command to handle view email tap
         /// </summary>
         public DelegateCommand EmailTapCommand =>
-            _emailTapCommand ?? (_emailTapCommand = new DelegateCommand(() => EmailTap(), () => !Busy && AcceptedNextAssignment != null && !string.IsNullOrWhiteSpace(AcceptedNextAssignment.AgentEmail))).ObservesProperty(() => Busy);
+            _emailTapCommand ?? (_emailTapCommand = new DelegateCommand(() => EmailTap(), () => !Busy && AcceptedNextAssignment != null && !string.IsNullOrWhiteSpace(AcceptedNextAssignment.AgentEmail)).ObservesProperty(() => Busy));
 
         /// <summary>
         /// Like the email command, this one is refreshed only by Busy. CanExecute guarantees a
@@ -162,7 +162,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         /// </summary>
         public DelegateCommand PhoneTapCommand =>
             _phoneTapCommand ??
-            (_phoneTapCommand = new DelegateCommand(() => PhoneTap(), () => !Busy && AcceptedNextAssignment != null && !string.IsNullOrWhiteSpace(AcceptedNextAssignment.CompanyTelephone))).ObservesProperty(() => Busy);
+            (_phoneTapCommand = new DelegateCommand(() => PhoneTap(), () => !Busy && AcceptedNextAssignment != null && !string.IsNullOrWhiteSpace(AcceptedNextAssignment.CompanyTelephone)).ObservesProperty(() => Busy));
 
 
         private DelegateCommand _expandContractList;

@@ -245,7 +245,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 return _changePasswordCommand
                       ?? (_changePasswordCommand = new DelegateCommand(
                           async () => await ChangePassword(),
-                          () => !Busy)).ObservesProperty(() => Busy);
+                          () => !Busy).ObservesProperty(() => Busy));
             }
         }
 
@@ -256,7 +256,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 return _toggleCommand
                       ?? (_toggleCommand = new DelegateCommand(
                           async () => await OfficeMode(),
-                          () => !Busy)).ObservesProperty(() => Busy);
+                          () => !Busy).ObservesProperty(() => Busy));
             }
         }
         public DelegateCommand UsesBiometricAuthenticationCommand
@@ -276,7 +276,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 return _saveLanguageCommand
                       ?? (_saveLanguageCommand = new DelegateCommand(
                           async () => await SaveLanguage(),
-                          () => !Busy)).ObservesProperty(() => Busy);
+                          () => !Busy).ObservesProperty(() => Busy));
             }
         }
         public DelegateCommand DeleteAccountCommand
@@ -286,7 +286,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 return _deleteAccountCommand
                       ?? (_deleteAccountCommand = new DelegateCommand(
                           async () => await DeleteAccount(),
-                          () => !Busy)).ObservesProperty(() => Busy);
+                          () => !Busy).ObservesProperty(() => Busy));
             }
         }
 

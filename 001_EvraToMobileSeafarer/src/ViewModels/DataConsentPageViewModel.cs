@@ -76,7 +76,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         /// re-evaluates it whenever either property changes, so a second tap during the save is
         /// ignored.
         /// </summary>
-        public DelegateCommand DoneCommand => _doneCommand ?? (_doneCommand = new DelegateCommand(async () => await saveDataConsent(), () => !Busy && IsReadDataConsent)).ObservesProperty(() => Busy).ObservesProperty(() => IsReadDataConsent);
+        public DelegateCommand DoneCommand => _doneCommand ?? (_doneCommand = new DelegateCommand(async () => await saveDataConsent(), () => !Busy && IsReadDataConsent).ObservesProperty(() => Busy).ObservesProperty(() => IsReadDataConsent));
         public DelegateCommand CloseCommand => _closeCommand ?? (_closeCommand = new DelegateCommand(async () => await NavigateToLogIn()));
         #endregion
         #region-- Overrides --

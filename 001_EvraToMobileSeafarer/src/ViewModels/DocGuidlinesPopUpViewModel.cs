@@ -51,7 +51,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         /// <summary>
         /// Disabled while Busy, so a second tap cannot pop another popup while one is closing.
         /// </summary>
-        public DelegateCommand ClosePopUpCommand => _closePopUpCommand ?? (_closePopUpCommand = new DelegateCommand(async () => await CloseAllPopup(), () => !Busy)).ObservesProperty(() => Busy);
+        public DelegateCommand ClosePopUpCommand => _closePopUpCommand ?? (_closePopUpCommand = new DelegateCommand(async () => await CloseAllPopup(), () => !Busy).ObservesProperty(() => Busy));
 
         #endregion
         /// <summary>

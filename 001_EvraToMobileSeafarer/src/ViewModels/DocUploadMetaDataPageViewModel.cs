@@ -451,13 +451,13 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         /// validation or navigation.
         /// </summary>
         public DelegateCommand SubmitCommand => _submitCommand
-            ?? (_submitCommand = new DelegateCommand(async () => await SaveDetails(), () => !Busy)).ObservesProperty(() => Busy);
+            ?? (_submitCommand = new DelegateCommand(async () => await SaveDetails(), () => !Busy).ObservesProperty(() => Busy));
 
         public DelegateCommand SubmitVaccineDetailCommand => _submitVaccineDetailCommand
-            ?? (_submitVaccineDetailCommand = new DelegateCommand(async () => await SaveVaccineDetails(), () => !Busy)).ObservesProperty(() => Busy);
+            ?? (_submitVaccineDetailCommand = new DelegateCommand(async () => await SaveVaccineDetails(), () => !Busy).ObservesProperty(() => Busy));
 
         public DelegateCommand ShowVaccineDateFieldCommand => _showVaccineDateFieldCommand
-            ?? (_showVaccineDateFieldCommand = new DelegateCommand(async () => await SetFirstVaccineDateField(), () => !Busy)).ObservesProperty(() => Busy);
+            ?? (_showVaccineDateFieldCommand = new DelegateCommand(async () => await SetFirstVaccineDateField(), () => !Busy).ObservesProperty(() => Busy));
 
         /// <summary>
         /// UriBuilder accepts a setting value without a scheme and turns it into an absolute Uri.

@@ -44,7 +44,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
         private DelegateCommand _policySignLinkCommand;
         public DelegateCommand PolicySignLinkCommand =>
-            _policySignLinkCommand ?? (_policySignLinkCommand = new DelegateCommand(async () => await OpenPolicySignLink(), () => !Busy)).ObservesProperty(() => Busy);
+            _policySignLinkCommand ?? (_policySignLinkCommand = new DelegateCommand(async () => await OpenPolicySignLink(), () => !Busy).ObservesProperty(() => Busy));
 
         private DelegateCommand _copyPolicyAccessKeyCommand;
         public DelegateCommand CopyPolicyAccessKeyCommand =>

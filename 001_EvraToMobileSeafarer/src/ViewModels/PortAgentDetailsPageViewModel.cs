@@ -65,10 +65,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         }
 
         public DelegateCommand EmailTapCommand =>
-           _emailTapCommand ?? (_emailTapCommand = new DelegateCommand(async () => EmailTap(), () => !Busy)).ObservesProperty(() => Busy);
+           _emailTapCommand ?? (_emailTapCommand = new DelegateCommand(async () => EmailTap(), () => !Busy).ObservesProperty(() => Busy));
 
         public DelegateCommand PhoneTapCommand =>
-            _phoneTapCommand ?? (_phoneTapCommand = new DelegateCommand(async () => PhoneTap(), () => !Busy)).ObservesProperty(() => Busy);
+            _phoneTapCommand ?? (_phoneTapCommand = new DelegateCommand(async () => PhoneTap(), () => !Busy).ObservesProperty(() => Busy));
 
         #endregion
 
