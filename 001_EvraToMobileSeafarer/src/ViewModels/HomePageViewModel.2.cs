@@ -449,10 +449,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     IsVoyageRegistered = true;
                     ShowVLoyaltySiteButton = true;
                     VLoyaltyStoryBlokParam = "VLoyaltyPage";
-                    VLoyaltyIconUrl = vLoyaltyAccess.VLoyaltyConfig.IconUri;
-                    VLoyaltySelectedIconUrl = vLoyaltyAccess.VLoyaltyConfig.SelectedIconUri;
-                    Application.Current.Properties["VLoyaltyIconUrl"] = vLoyaltyAccess.VLoyaltyConfig.IconUri.ToString();
-                    Application.Current.Properties["VLoyaltySelectedIconUrl"] = vLoyaltyAccess.VLoyaltyConfig.SelectedIconUri.ToString();
+                    VLoyaltyIconUrl = vLoyaltyAccess.VLoyaltyConfig?.IconUri;
+                    VLoyaltySelectedIconUrl = vLoyaltyAccess.VLoyaltyConfig?.SelectedIconUri;
+                    Application.Current.Properties["VLoyaltyIconUrl"] = vLoyaltyAccess.VLoyaltyConfig?.IconUri?.ToString();
+                    Application.Current.Properties["VLoyaltySelectedIconUrl"] = vLoyaltyAccess.VLoyaltyConfig?.SelectedIconUri?.ToString();
                     Application.Current.Properties["VLoyaltyDisplayName"] = vLoyaltyAccess.VLoyaltyName ?? "Loyalty";
                 }
                 else if (vLoyaltyAccess != null && vLoyaltyAccess.ShowVLoyaltyPanel && vLoyaltyAccess.ClientDisplayStatus == 0)
@@ -464,10 +464,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     IsVoyageRegistered = false;
                     ShowVLoyaltySiteButton = true;
                     VLoyaltyStoryBlokParam = "VLoyaltyRegisterPage";
-                    VLoyaltyIconUrl = vLoyaltyAccess.VLoyaltyConfig.IconUri;
-                    VLoyaltySelectedIconUrl = vLoyaltyAccess.VLoyaltyConfig.SelectedIconUri;
-                    Application.Current.Properties["VLoyaltyIconUrl"] = vLoyaltyAccess.VLoyaltyConfig.IconUri.ToString();
-                    Application.Current.Properties["VLoyaltySelectedIconUrl"] = vLoyaltyAccess.VLoyaltyConfig.SelectedIconUri.ToString();
+                    VLoyaltyIconUrl = vLoyaltyAccess.VLoyaltyConfig?.IconUri;
+                    VLoyaltySelectedIconUrl = vLoyaltyAccess.VLoyaltyConfig?.SelectedIconUri;
+                    Application.Current.Properties["VLoyaltyIconUrl"] = vLoyaltyAccess.VLoyaltyConfig?.IconUri?.ToString();
+                    Application.Current.Properties["VLoyaltySelectedIconUrl"] = vLoyaltyAccess.VLoyaltyConfig?.SelectedIconUri?.ToString();
                     Application.Current.Properties["VLoyaltyDisplayName"] = vLoyaltyAccess.VLoyaltyName ?? "Loyalty";
                 }
                 else if (vLoyaltyAccess != null && vLoyaltyAccess.ShowVLoyaltyPanel && vLoyaltyAccess.ClientDisplayStatus == 2)
@@ -479,10 +479,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     IsVoyageRegistered = false;
                     ShowVLoyaltySiteButton = false;
                     VLoyaltyStoryBlokParam = "VLoyaltyLearnMorePage";
-                    VLoyaltyIconUrl = vLoyaltyAccess.VLoyaltyConfig.IconUri;
-                    VLoyaltySelectedIconUrl = vLoyaltyAccess.VLoyaltyConfig.SelectedIconUri;
-                    Application.Current.Properties["VLoyaltyIconUrl"] = vLoyaltyAccess.VLoyaltyConfig.IconUri.ToString();
-                    Application.Current.Properties["VLoyaltySelectedIconUrl"] = vLoyaltyAccess.VLoyaltyConfig.SelectedIconUri.ToString();
+                    VLoyaltyIconUrl = vLoyaltyAccess.VLoyaltyConfig?.IconUri;
+                    VLoyaltySelectedIconUrl = vLoyaltyAccess.VLoyaltyConfig?.SelectedIconUri;
+                    Application.Current.Properties["VLoyaltyIconUrl"] = vLoyaltyAccess.VLoyaltyConfig?.IconUri?.ToString();
+                    Application.Current.Properties["VLoyaltySelectedIconUrl"] = vLoyaltyAccess.VLoyaltyConfig?.SelectedIconUri?.ToString();
                     Application.Current.Properties["VLoyaltyDisplayName"] = vLoyaltyAccess.VLoyaltyName ?? "Loyalty";
                 }
                 else if (vLoyaltyAccess != null && !vLoyaltyAccess.ShowVLoyaltyPanel)
