@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using Prism.Commands;
 using Prism.Mvvm;
 using EvraTo.Mobile.Seafarer.Models;
@@ -231,7 +232,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels.DataModel
                    UpdateExpenseHeight();
                }, () => ExpenseCount > 0).ObservesProperty(()=> ExpenseCount));
         public DelegateCommand<ExpenseHeaderViewModel> NavigateAddExpenseCommand => _navigateAddExpenseCommand ?? (_navigateAddExpenseCommand
-            = new DelegateCommand<ExpenseHeaderViewModel>(async obj => await NavigateAddExpense?.Invoke(obj, null)));
+            = new DelegateCommand<ExpenseHeaderViewModel>(async obj => await (NavigateAddExpense?.Invoke(obj, null) ?? Task.CompletedTask)));
         private bool isExpanded = false;
         private int expanderRotation = 90;
         public int? StatusId { get; set; }
