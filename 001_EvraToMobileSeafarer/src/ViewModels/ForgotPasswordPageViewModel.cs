@@ -153,6 +153,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 }                  
                 else
                 {
+                    Busy = true;
                     // The server checks the trimmed password against its rules.
                     await InvokeAsync(() => Security.ValidatePassword(Password.Trim()), async success =>
                     {
