@@ -95,14 +95,14 @@ namespace EvraTo.Mobile.Seafarer.CustomControls
             set { SetValue(ShowNextIconProperty, value); }
         }
         /// <summary>
-        /// The icon's visibility can also be reset by OnShowDocumentChanged, whichever of the two
-        /// runs last.
+        /// Reads ShowDocument as OnShowDocumentChanged reads this value, so the result is the same
+        /// whichever of the two runs last.
         /// </summary>
         static void OnShowNextIconChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var vAssignment = (VAssignmentTileView)bindable;
             var show = (bool)newValue;
-            vAssignment.LblRightDocIcon.IsVisible = show;
+            vAssignment.LblRightDocIcon.IsVisible = show && vAssignment.ShowDocument;
         }
         #endregion
         #region ShowPolicyProperty
@@ -267,9 +267,7 @@ namespace EvraTo.Mobile.Seafarer.CustomControls
             var vAssignment = (VAssignmentTileView)bindable;
             var show = (bool)newValue;
             vAssignment.DocumentGrid.IsVisible = show;
-            // The arrow icon shows only when documents are shown and ShowNextIcon is true. This
-            // reads ShowNextIcon's current value, so setting ShowNextIcon afterwards overrides
-            // this with its own value alone.
+            // The arrow icon shows only when documents are shown and ShowNextIcon is true.
             vAssignment.LblRightDocIcon.IsVisible = show && vAssignment.ShowNextIcon;
             if (!vAssignment.MobilizationGrid.IsVisible && !vAssignment.VesselAISLocation.IsVisible && !vAssignment.PolicyGrid.IsVisible)
             {
