@@ -356,8 +356,11 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     await GetBriefingData();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                IsPopUpDisplayed = true;
+                Exception.Error(GetType().Name, ex);
+                IsPopUpDisplayed = false;
             }
         }
 
