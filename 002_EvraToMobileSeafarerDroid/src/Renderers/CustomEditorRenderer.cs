@@ -47,7 +47,8 @@ namespace EvraTo.Mobile.Seafarer.Droid.Renderers
                 gd.SetCornerRadius(Convert.ToSingle(element.CornerRadius));
                 Control.SetBackground(gd);
                 Control.Hint = element.Placeholder;
-                Control.SetHintTextColor(element.PlaceholderColor.ToAndroid());
+                if (!element.PlaceholderColor.IsDefault)
+                    Control.SetHintTextColor(element.PlaceholderColor.ToAndroid());
 
             }
         }

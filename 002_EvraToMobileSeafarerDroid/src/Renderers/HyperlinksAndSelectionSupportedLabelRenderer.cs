@@ -29,7 +29,8 @@ namespace EvraTo.Mobile.Seafarer.Droid.Renderers
 
             textView = new TextView(Forms.Context);
             textView.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
-            textView.SetTextColor(hyperlinksAndSelectionSupportedLabel.TextColor.ToAndroid());
+            if (!hyperlinksAndSelectionSupportedLabel.TextColor.IsDefault)
+                textView.SetTextColor(hyperlinksAndSelectionSupportedLabel.TextColor.ToAndroid());
             textView.Enabled = true;
             textView.Focusable = true;
             textView.LongClickable = true;
