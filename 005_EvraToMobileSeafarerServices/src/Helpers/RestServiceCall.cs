@@ -103,13 +103,10 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             // content
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost), Encoding.UTF8, "application/json");
             string obj = JsonConvert.SerializeObject(toPost);
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(url)) { Content = content };
 
             if (!Equals(headers, null))
             {
-                if (Client.DefaultRequestHeaders.Count() > 0)
-                {
-                    Client.DefaultRequestHeaders.Clear();
-                }
                 // headers
                 foreach (var header in headers)
                 {
@@ -119,13 +116,13 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             if (!Equals(token, null))
             {
                 // OAuth token
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             ct.ThrowIfCancellationRequested();
 
             // do actual call
-            HttpResponseMessage response = await Client.PostAsync(new Uri(url), content, ct);
+            HttpResponseMessage response = await Client.SendAsync(request, ct);
             ct.ThrowIfCancellationRequested();
 
             if (!response.IsSuccessStatusCode)
@@ -179,16 +176,17 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         public static async Task<T> PostMultipartFormDataFetchObject(string url, MultipartFormDataContent toPost, CancellationToken ct,
             Dictionary<string, string> headers = null, Dictionary<string, string> token = null) {
             string toPostToString = JsonConvert.SerializeObject(toPost);
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(url)) { Content = toPost };
             if (!Equals(token, null))
             {
                 // OAuth token
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             ct.ThrowIfCancellationRequested();
 
             // do actual call
-            HttpResponseMessage response = await Client.PostAsync(new Uri(url), toPost, ct);
+            HttpResponseMessage response = await Client.SendAsync(request, ct);
             ct.ThrowIfCancellationRequested();
 
             if (!response.IsSuccessStatusCode)
@@ -244,13 +242,10 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             // content
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost), Encoding.UTF8, "application/json");
             string obj = JsonConvert.SerializeObject(toPost);
+            var httpRequestMessage = new HttpRequestMessage(new HttpMethod("PATCH"), new Uri(url)) { Content = content };
 
             if (!Equals(headers, null))
             {
-                if (Client.DefaultRequestHeaders.Count() > 0)
-                {
-                    Client.DefaultRequestHeaders.Clear();
-                }
                 // headers
                 foreach (var header in headers)
                 {
@@ -260,18 +255,10 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             if (!Equals(token, null))
             {
                 // OAuth token
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                httpRequestMessage.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             ct.ThrowIfCancellationRequested();
-
-
-            var method = new HttpMethod("PATCH");
-
-            var httpRequestMessage = new HttpRequestMessage(method, new Uri(url))
-            {
-                Content = content
-            };
 
             HttpResponseMessage response = await
                 Client.SendAsync(httpRequestMessage, HttpCompletionOption.ResponseContentRead, ct);
@@ -332,6 +319,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         {
             // content
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost), Encoding.UTF8, "application/json");
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(url)) { Content = content };
 
             if (!Equals(headers, null))
             {
@@ -344,13 +332,13 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             if (!Equals(token, null))
             {
                 // OAuth token
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             ct.ThrowIfCancellationRequested();
 
             // do actual call
-            HttpResponseMessage response = await Client.PostAsync(new Uri(url), content, ct);
+            HttpResponseMessage response = await Client.SendAsync(request, ct);
             ct.ThrowIfCancellationRequested();
 
             if (!response.IsSuccessStatusCode)
@@ -400,28 +388,25 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         public static async Task<string> GetString(string url, CancellationToken ct,
                     Dictionary<string, string> headers = null, Dictionary<string, string> token = null)
         {
+            var request = new HttpRequestMessage(HttpMethod.Get, new Uri(url));
             if(!Equals(headers,null))
             {
-                if (Client.DefaultRequestHeaders.Count() > 0)
-                {
-                    Client.DefaultRequestHeaders.Clear();
-                }
                 // headers
                 foreach (var header in headers)
                 {
-                    Client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    request.Headers.Add(header.Key, header.Value);
                 }
             }
             if (!Equals(token, null))
             {
                 // OAuth token
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             ct.ThrowIfCancellationRequested();
 
             // do actual call
-            HttpResponseMessage response = await Client.GetAsync(new Uri(url), ct);
+            HttpResponseMessage response = await Client.SendAsync(request, ct);
             ct.ThrowIfCancellationRequested();
 
             if (!response.IsSuccessStatusCode)
@@ -468,28 +453,25 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         public static async Task<T> GetObject(string url, CancellationToken ct,
             Dictionary<string, string> headers = null, Dictionary<string, string> token = null)
         {
+            var request = new HttpRequestMessage(HttpMethod.Get, new Uri(url));
             if (!Equals(headers, null))
             {
-                if (Client.DefaultRequestHeaders.Count() > 0)
-                {
-                    Client.DefaultRequestHeaders.Clear();
-                }
                 // headers
                 foreach (var header in headers)
                 {
-                    Client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    request.Headers.Add(header.Key, header.Value);
                 }
             }
             if (!Equals(token, null))
             {
                 // OAuth token
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             ct.ThrowIfCancellationRequested();
 
             // do actual call
-            HttpResponseMessage response = await Client.GetAsync(new Uri(url), ct);
+            HttpResponseMessage response = await Client.SendAsync(request, ct);
             ct.ThrowIfCancellationRequested();
 
             if (!response.IsSuccessStatusCode)
@@ -546,6 +528,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         {
             // content
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost), Encoding.UTF8, "application/json");
+            var httpRequest = new HttpRequestMessage(HttpMethod.Get, new Uri(url)) { Content = content };
 
             if (!Equals(headers, null))
             {
@@ -558,16 +541,12 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             if (!Equals(token, null))
             {
                 // OAuth token
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                httpRequest.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             ct.ThrowIfCancellationRequested();
 
             // do actual call
-            var httpRequest = new HttpRequestMessage();
-            httpRequest.Method = HttpMethod.Get;
-            httpRequest.RequestUri = new Uri(url);
-            httpRequest.Content = content;
             HttpResponseMessage response = await Client.SendAsync(httpRequest, ct);
             ct.ThrowIfCancellationRequested();
 
@@ -623,29 +602,26 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         {
             // content
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost), Encoding.UTF8, "application/json");
+            var request = new HttpRequestMessage(HttpMethod.Post, url);
 
             if (!Equals(headers, null))
             {
-                if (Client.DefaultRequestHeaders.Count() > 0)
-                {
-                    Client.DefaultRequestHeaders.Clear();
-                }
                 // headers
                 foreach (var header in headers)
                 {
-                    Client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    request.Headers.Add(header.Key, header.Value);
                 }
             }
             if (!Equals(token, null))
             {
                 // OAuth token
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             ct.ThrowIfCancellationRequested();
 
             // do actual call
-            HttpResponseMessage response = await Client.PostAsync(url, null, ct);
+            HttpResponseMessage response = await Client.SendAsync(request, ct);
             ct.ThrowIfCancellationRequested();
 
             if (!response.IsSuccessStatusCode)
@@ -700,28 +676,25 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         public static async Task<List<T>> GetList(string url, CancellationToken ct,
             Dictionary<string, string> headers = null, Dictionary<string, string> token = null)
         {
+            var request = new HttpRequestMessage(HttpMethod.Get, new Uri(url));
             if (!Equals(headers, null))
             {
-                if (Client.DefaultRequestHeaders.Count() > 0)
-                {
-                    Client.DefaultRequestHeaders.Clear();
-                }
                 // headers
                 foreach (var header in headers)
                 {
-                    Client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    request.Headers.Add(header.Key, header.Value);
                 }
             }
             if (!Equals(token, null))
             {
                 // OAuth token
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             ct.ThrowIfCancellationRequested();
 
             // do actual call
-            HttpResponseMessage response = await Client.GetAsync(new Uri(url), ct);
+            HttpResponseMessage response = await Client.SendAsync(request, ct);
             ct.ThrowIfCancellationRequested();
 
             if (!response.IsSuccessStatusCode)
@@ -774,28 +747,26 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         public static async Task<Stream> GetStream(string url, CancellationToken ct,
             Dictionary<string, string> headers = null, Dictionary<string, string> token = null)
         {
+            var request = new HttpRequestMessage(HttpMethod.Get, new Uri(url));
             if (!Equals(headers, null))
             {
-                if (Client.DefaultRequestHeaders.Count() > 0)
-                {
-                    Client.DefaultRequestHeaders.Clear();
-                }
                 // headers
                 foreach (var header in headers)
                 {
-                    Client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    request.Headers.Add(header.Key, header.Value);
                 }
             }
             if (!Equals(token, null))
             {
                 // OAuth token
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             ct.ThrowIfCancellationRequested();
 
             // do actual call
-            Stream response = await Client.GetStreamAsync(new Uri(url));
+            HttpResponseMessage httpResponse = await Client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
+            Stream response = await httpResponse.EnsureSuccessStatusCode().Content.ReadAsStreamAsync();
             ct.ThrowIfCancellationRequested();
 
             try
@@ -818,13 +789,10 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         {
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost), Encoding.UTF8, "application/json");
             string obj = JsonConvert.SerializeObject(toPost);
+            var httpRequestMessage = new HttpRequestMessage(new HttpMethod("PUT"), new Uri(url)) { Content = content };
 
             if (!Equals(headers, null))
             {
-                if (Client.DefaultRequestHeaders.Count() > 0)
-                {
-                    Client.DefaultRequestHeaders.Clear();
-                }
                 // headers
                 foreach (var header in headers)
                 {
@@ -834,18 +802,10 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             if(!Equals(token, null))
             {
                 // OAuth token
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                httpRequestMessage.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             ct.ThrowIfCancellationRequested();
-                 
-
-            var method = new HttpMethod("PUT");
-
-            var httpRequestMessage = new HttpRequestMessage(method, new Uri(url))
-            {
-                Content = content
-            };
 
             HttpResponseMessage response = await
                 Client.SendAsync(httpRequestMessage, HttpCompletionOption.ResponseContentRead, ct);

@@ -31,14 +31,15 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         public static async Task<T> PostFileFetchObject(string url, CancellationToken ct, System.IO.Stream file, string fileName, Dictionary<string, string> toPost = null, Dictionary<string, string> headers = null, Dictionary<string, string> token = null)
         {
             var formData = new MultipartFormDataContent();
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(url)) { Content = formData };
 
             // Add auth header
             if (token != null)
             {
                 // Only the first token entry is used: the key is the scheme and the value the
                 // parameter, so {"Bearer": "abc"} sends "Authorization: Bearer abc". It is set on
-                // the shared client, so it stays for later requests from any caller.
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                // this request only, not on the shared client.
+                request.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             if (headers != null)
@@ -74,7 +75,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             // Checked before sending, so a caller that has already cancelled never uploads.
             ct.ThrowIfCancellationRequested();
 
-            var response = await Client.PostAsync(new Uri(url), formData, ct);
+            var response = await Client.SendAsync(request, ct);
 
             // Checked again so a cancellation that lands after the reply still stops before the
             // body is read.
@@ -141,6 +142,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
 
             // A null toPost is sent as the JSON literal null.
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost), Encoding.UTF8, RestSupport.ContentTypeJson);
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(url)) { Content = content };
             if (headers != null)
             {
                 foreach (var item in headers)
@@ -155,13 +157,13 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             // Add token to header
             if (token != null)
             {
-                Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
 
             ct.ThrowIfCancellationRequested();
 
-            var response = await Client.PostAsync(new Uri(url), content, ct);
+            var response = await Client.SendAsync(request, ct);
 
             ct.ThrowIfCancellationRequested();
 
