@@ -112,8 +112,9 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("ForgotPassword");
             Screen.Type("EmailEntry", JobApp.Email);
             Screen.Tap("Send");
-            Screen.Type("NewPasswordEntry", "Ocean#Wave77");
-            Screen.Type("ConfirmPasswordEntry", "Ocean#Wave77");
+            // Its Base64 form ends in "/", which the address has to carry escaped.
+            Screen.Type("NewPasswordEntry", "Ocean#Wave7?");
+            Screen.Type("ConfirmPasswordEntry", "Ocean#Wave7?");
             Screen.Tap("Submit");
             Screen.Type("VerificationCodeEntry", _app.Code());
             Screen.Tap("Send");
@@ -121,7 +122,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("Okay");
 
             Assert.IsType<HomePage>(_app.Page);
-            Assert.Equal("Ocean#Wave77", (string)_app.Crew()["password"]);
+            Assert.Equal("Ocean#Wave7?", (string)_app.Crew()["password"]);
         }
 
         [Fact]

@@ -84,12 +84,13 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Type("SurnameEntry", "Mariner");
             Screen.Type("EmailEntry", "lucy@example.com");
             Screen.Pick("MobileCountryCodePicker", "GBR (+44)");
-            Screen.Type("MobileNumberEntry", "7700900789");
+            Screen.Type("MobileNumberEntry", "7700 900789");
             Screen.Tap("Submit");
             Assert.Contains("Request Saved Successfully", Screen.Describe());
             Screen.Tap("Okay");
             var card = _app.Crew()["companionCards"].AsArray().Last();
             Assert.Equal("Lucy", (string)card["PrintLine1Forename"]);
+            Assert.Equal("7700900789", (string)card["MobilePhone"]);
             Assert.Equal("GBR", (string)card["MobilePhoneCountry"]);
             Assert.Equal("CARD-2", (string)card["CpcId"]);
 

@@ -315,6 +315,16 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Tap("NextOfKinRow");
             Screen.Item("ListViewNextOfKinList", 2);
             Screen.Tap("EditNextOfKinButton");
+            // A delete that cannot be sent leaves the record as it was for the next save.
+            Screen.Network(false);
+            Screen.Tap("DeleteNextOfKinButton");
+            Screen.Tap("ButtonDelete");
+            Screen.Network(true);
+            Screen.Tap("SaveNextOfKinButton");
+            Screen.Answer(SeafarerResources.ButtonOk);
+            Assert.Contains(_app.Crew()["nextOfKin"].AsArray(), k => (string)k["Name"] == "Robert");
+
+            Screen.Tap("EditNextOfKinButton");
             Screen.Tap("DeleteNextOfKinButton");
             Screen.Tap("ButtonDelete");
             Assert.Equal(SeafarerResources.DeleteSuccessFully, _app.Alert);

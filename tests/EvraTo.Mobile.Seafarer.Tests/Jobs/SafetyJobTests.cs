@@ -85,6 +85,11 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.Contains("label Observation: \"Oil on the engine room ladder\"", Screen.Describe());
             Screen.Tap("ViewAttachmentButton");
             Assert.Contains((string)Report()["Attachment"]["Filename"] + " (application/pdf)", Screen.Describe());
+            Screen.Network(false);
+            Screen.Tap("CancelSafetyIncidentButton");
+            Screen.Answer("Yes");
+            Assert.DoesNotContain("\"Canceled Reported Safety observation\"", Screen.Describe());
+            Screen.Network(true);
             Screen.Tap("CancelSafetyIncidentButton");
             Screen.Answer("Yes");
             Assert.Contains("\"Canceled Reported Safety observation\"", Screen.Describe());
