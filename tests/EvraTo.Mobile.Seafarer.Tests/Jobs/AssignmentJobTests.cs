@@ -131,6 +131,12 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.Contains("Travel | KL1352 Rotterdam-Amsterdam, KL1439 Amsterdam-Aberdeen | Rotterdam", page);
             Assert.Contains("Fire-fighting refresher", page);
 
+            Screen.Tap("ViewModeButton");
+            Screen.Answer("Week");
+            Assert.DoesNotContain("list AgendaView", Screen.Describe());
+            Screen.Tap("ViewModeButton");
+            Screen.Answer("Agenda");
+
             Screen.Item("AgendaView", 5);
             Assert.IsType<AcceptedNextAssignmentDetailPage>(_app.Page);
             Assert.Contains("label AssignmentVesselName: \"Atlantic Dawn\"", Screen.Describe());
