@@ -313,10 +313,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     // years two or four. For example, "5/3/24" matches "d/M/yy" and is read as 5
                     // March 2024.
                     string[] formats = new string[] { "dd/MM/yyyy", "dd/M/yyyy", "d/M/yyyy", "d/MM/yyyy", "dd/MM/yy", "dd/M/yy", "d/M/yy", "d/MM/yy" };
-                    // A null provider means the current culture. The "/" in these formats stands
-                    // for that culture's date separator, so input using a different separator
-                    // fails to parse.
-                    if (!string.IsNullOrEmpty(Date) && DateTime.TryParseExact(Date, formats, null, System.Globalization.DateTimeStyles.None, out DateTime NewNextDate))
+                    // The invariant culture is used, so the "/" in these formats matches a literal
+                    // slash whatever the device's date separator, and input using a different
+                    // separator fails to parse.
+                    if (!string.IsNullOrEmpty(Date) && DateTime.TryParseExact(Date, formats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime NewNextDate))
                     {
                         // Today is accepted. Only dates strictly before today are rejected.
                         if (NewNextDate < DateTime.Today)
@@ -331,7 +331,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         {
                             // Normalised before posting. For example, "5/3/24" is sent as
                             // "05/03/2024".
-                            Date = NewNextDate.Date.ToString("dd/MM/yyyy");
+                            Date = NewNextDate.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                         }
                     }
                     else

@@ -955,10 +955,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     // The issue date must parse and be no later than today. A valid date is
                     // rewritten in the canonical dd/MM/yyyy form before it is passed on.
                     if (!string.IsNullOrWhiteSpace(IssuedDate) &&
-                                         DateTime.TryParseExact(IssuedDate, formats, null, System.Globalization.DateTimeStyles.None, out DateTime NewNextDate)
+                                         DateTime.TryParseExact(IssuedDate, formats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime NewNextDate)
                                          && NewNextDate <= DateTime.Today)
                     {
-                        IssuedDate = NewNextDate.Date.ToString("dd/MM/yyyy");
+                        IssuedDate = NewNextDate.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -973,16 +973,16 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 {
                     // Types without issue dates send DateTime.MinValue, which gives "01/01/0001",
                     // rather than an empty string.
-                    IssuedDate = DateTime.MinValue.Date.ToString("dd/MM/yyyy");
+                    IssuedDate = DateTime.MinValue.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 if (DocumentTypeSelectedItem.DocRequiresExpiry)
                 {
                     // The expiry date must be strictly after today, so a document that expires
                     // today is rejected.
-                    if (!string.IsNullOrWhiteSpace(ExpiryDate) && DateTime.TryParseExact(ExpiryDate, formats, null, System.Globalization.DateTimeStyles.None, out DateTime NewExpiryDate) && NewExpiryDate > DateTime.Today && DocumentTypeSelectedItem.DocRequiresExpiry)
+                    if (!string.IsNullOrWhiteSpace(ExpiryDate) && DateTime.TryParseExact(ExpiryDate, formats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime NewExpiryDate) && NewExpiryDate > DateTime.Today && DocumentTypeSelectedItem.DocRequiresExpiry)
                     {
-                        ExpiryDate = NewExpiryDate.Date.ToString("dd/MM/yyyy");
+                        ExpiryDate = NewExpiryDate.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -995,7 +995,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 }
                 else
                 {
-                    ExpiryDate = DateTime.MinValue.Date.ToString("dd/MM/yyyy");
+                    ExpiryDate = DateTime.MinValue.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 if (DocumentTypeSelectedItem.DocRequiresPlace && string.IsNullOrWhiteSpace(IssuedPlace))
@@ -1077,9 +1077,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 if (DocumentTypeSelectedItem.DocRequiresExpiry)
                 {
-                    if (!string.IsNullOrWhiteSpace(ExpiryDate) && DateTime.TryParseExact(ExpiryDate, formats, null, System.Globalization.DateTimeStyles.None, out DateTime NewExpiryDate) && NewExpiryDate > DateTime.Today && DocumentTypeSelectedItem.DocRequiresExpiry)
+                    if (!string.IsNullOrWhiteSpace(ExpiryDate) && DateTime.TryParseExact(ExpiryDate, formats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime NewExpiryDate) && NewExpiryDate > DateTime.Today && DocumentTypeSelectedItem.DocRequiresExpiry)
                     {
-                        ExpiryDate = NewExpiryDate.Date.ToString("dd/MM/yyyy");
+                        ExpiryDate = NewExpiryDate.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -1092,7 +1092,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 }
                 else
                 {
-                    ExpiryDate = DateTime.MinValue.Date.ToString("dd/MM/yyyy");
+                    ExpiryDate = DateTime.MinValue.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 if (DocumentTypeSelectedItem.DocRequiresPlace && string.IsNullOrWhiteSpace(IssuedPlace))

@@ -973,10 +973,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     // A required issue date must parse and be today or earlier. Success rewrites
                     // it to dd/MM/yyyy, the form that ToDateTime and the upload read later.
                     if (!string.IsNullOrWhiteSpace(IssuedDate) && DateTime.TryParseExact(IssuedDate, formats,
-                    null, System.Globalization.DateTimeStyles.None, out DateTime NewNextDate)
+                    System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime NewNextDate)
                        && NewNextDate <= DateTime.Today)
                     {
-                        IssuedDate = NewNextDate.Date.ToString("dd/MM/yyyy");
+                        IssuedDate = NewNextDate.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -993,7 +993,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     // DateTime.MinValue formatted as dd/MM/yyyy. It is never sent, because the
                     // upload adds IssueDate only when DocRequiresIssueDates is set.
                     DateTime date = DateTime.MinValue;
-                    IssuedDate = date.Date.ToString("dd/MM/yyyy");
+                    IssuedDate = date.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 // A required, validated expiry must parse and be strictly after today.
@@ -1002,9 +1002,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 if (DocumentTypeSelectedItem.DocRequiresExpiry && DocumentTypeSelectedItem.DocValidationCheckExpiry.Value)
                 {
                     if (!string.IsNullOrWhiteSpace(ExpiryDate) && DateTime.TryParseExact(ExpiryDate, formats,
-                    null, System.Globalization.DateTimeStyles.None, out DateTime NewExpiryDate) && NewExpiryDate > DateTime.Today)
+                    System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime NewExpiryDate) && NewExpiryDate > DateTime.Today)
                     {
-                        ExpiryDate = NewExpiryDate.Date.ToString("dd/MM/yyyy");
+                        ExpiryDate = NewExpiryDate.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -1021,12 +1021,12 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     // expiry equal to today, or text that does not parse, is left exactly as
                     // typed.
                     if (!string.IsNullOrWhiteSpace(ExpiryDate) && DateTime.TryParseExact(ExpiryDate, formats,
-                    null, System.Globalization.DateTimeStyles.None, out DateTime NewExpiryDate) && NewExpiryDate > DateTime.Today)
+                    System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime NewExpiryDate) && NewExpiryDate > DateTime.Today)
                     {
-                        ExpiryDate = NewExpiryDate.Date.ToString("dd/MM/yyyy");
+                        ExpiryDate = NewExpiryDate.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else if (!string.IsNullOrWhiteSpace(ExpiryDate) && DateTime.TryParseExact(ExpiryDate, formats,
-                    null, System.Globalization.DateTimeStyles.None, out DateTime NewEDate) && NewEDate < DateTime.Today)
+                    System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime NewEDate) && NewEDate < DateTime.Today)
                     {
                         Error = SeafarerResources.ValidExpiryDate;
                         IsPopUpDisplayed = true;
@@ -1137,13 +1137,13 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 if (SelectedVaccineProvider.RequiredDoses > 1 && SelectedVaccineType.Description.ToLower().Contains("first"))
                 {
                     if (!string.IsNullOrWhiteSpace(VaccineDate) && DateTime.TryParseExact(VaccineDate, formats,
-                    null, System.Globalization.DateTimeStyles.None, out DateTime NewVaccineDate)
+                    System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime NewVaccineDate)
                        && NewVaccineDate <= DateTime.Today)
                     {
-                        VaccineDate = NewVaccineDate.Date.ToString("dd/MM/yyyy");
+                        VaccineDate = NewVaccineDate.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else if (!string.IsNullOrWhiteSpace(VaccineDate) && DateTime.TryParseExact(VaccineDate, formats,
-                    null, System.Globalization.DateTimeStyles.None, out DateTime NewVaccineDate1) && NewVaccineDate1 > DateTime.Today)
+                    System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime NewVaccineDate1) && NewVaccineDate1 > DateTime.Today)
                     {
                         IsPopUpDisplayed = true;
                         await _pageDialogService.DisplayAlertAsync(SeafarerResources.VaccineDate, "Please Enter valid date for first vaccine dose", SeafarerResources.ButtonOk);
@@ -1163,12 +1163,12 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 if (!string.IsNullOrWhiteSpace(VaccineCompletedOn))
                 {
                     if (!string.IsNullOrWhiteSpace(VaccineCompletedOn) && DateTime.TryParseExact(VaccineCompletedOn, formats,
-                    null, System.Globalization.DateTimeStyles.None, out DateTime NewVaccineCompletedOn) && NewVaccineCompletedOn <= DateTime.Today)
+                    System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime NewVaccineCompletedOn) && NewVaccineCompletedOn <= DateTime.Today)
                     {
-                        VaccineCompletedOn = NewVaccineCompletedOn.Date.ToString("dd/MM/yyyy");
+                        VaccineCompletedOn = NewVaccineCompletedOn.Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else if (!string.IsNullOrWhiteSpace(VaccineCompletedOn) && DateTime.TryParseExact(VaccineCompletedOn, formats,
-                    null, System.Globalization.DateTimeStyles.None, out DateTime NewVaccineCompletedOn1) && NewVaccineCompletedOn1 > DateTime.Today)
+                    System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime NewVaccineCompletedOn1) && NewVaccineCompletedOn1 > DateTime.Today)
                     {
                         IsPopUpDisplayed = true;
                         await _pageDialogService.DisplayAlertAsync(SeafarerResources.VaccineCompletedOn, "Please Enter valid date for vaccine completion", SeafarerResources.ButtonOk);

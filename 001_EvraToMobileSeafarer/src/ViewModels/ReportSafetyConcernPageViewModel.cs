@@ -600,7 +600,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     RulesIds = new List<string>();
                     // The default date is written as dd/MM/yyyy, so it must be one of the formats
                     // that ValidateStepOneForm accepts.
-                    IncidentDate = DateTime.Now.ToString("dd/MM/yyyy");
+                    IncidentDate = DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                     Time = DateTime.Now.TimeOfDay;
                     // These loaders run one after another. Each one sets Busy and AllowNavigation
                     // and clears them again when it finishes.
@@ -1005,11 +1005,11 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             }
 
             // Day and month may have one or two digits, and the year two or four. For example,
-            // "5/3/24" parses. The null provider means the current culture is used. Two-digit
-            // years are mapped by that culture's calendar.
+            // "5/3/24" parses. The invariant culture is used, so '/' is matched literally and
+            // two-digit years are mapped by its calendar.
             var formats = new[] { "dd/MM/yyyy", "dd/M/yyyy", "d/M/yyyy", "d/MM/yyyy", "dd/MM/yy", "dd/M/yy", "d/M/yy", "d/MM/yy" };
             DateTime NewDate;
-            bool isValidIncidentDate = DateTime.TryParseExact(IncidentDate, formats, null, DateTimeStyles.None, out NewDate);
+            bool isValidIncidentDate = DateTime.TryParseExact(IncidentDate, formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out NewDate);
             if (!string.IsNullOrWhiteSpace(IncidentDate) && isValidIncidentDate)
             {
                 // Dates before year 1753 are rejected with the same message as an unparseable
@@ -1021,7 +1021,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     // "05/03/2024".
                     NewNextDate = NewDate.Date + Time;
 
-                    IncidentDate = NewNextDate.ToString("dd/MM/yyyy");
+                    IncidentDate = NewNextDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                 }
                 else
                 {

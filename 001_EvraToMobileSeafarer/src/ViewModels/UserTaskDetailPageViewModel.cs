@@ -282,11 +282,11 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 {
                     string Error = "";
                     // All formats are day-first, with one- or two-digit day and month and a two-
-                    // or four-digit year. With a null provider the current culture is used, so the
-                    // century of a two-digit year follows that culture's calendar.
+                    // or four-digit year. The invariant culture is used, so '/' is matched
+                    // literally and the century of a two-digit year follows its calendar.
                     string[] formats = new string[] { "dd/MM/yyyy", "dd/M/yyyy", "d/M/yyyy", "d/MM/yyyy", "dd/MM/yy", "dd/M/yy", "d/M/yy", "d/MM/yy" };
 
-                    if (!string.IsNullOrEmpty(Date) && DateTime.TryParseExact(Date, formats, null, DateTimeStyles.None, out DateTime NewNextDate))
+                    if (!string.IsNullOrEmpty(Date) && DateTime.TryParseExact(Date, formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime NewNextDate))
                     {
                         // The parsed value has no time part, so today itself is accepted and only
                         // earlier days are refused.
@@ -301,7 +301,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                         // Normalises the text before it is posted. For example "5/3/2024" is
                         // stored and sent as "05/03/2024".
-                        Date = NewNextDate.Date.ToString("dd/MM/yyyy");
+                        Date = NewNextDate.Date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                     }
                     else
                     {
