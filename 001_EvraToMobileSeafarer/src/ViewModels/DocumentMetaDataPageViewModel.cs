@@ -1411,7 +1411,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // creates a document and then attaches the file.
                 if (DocumentTypeSelectedItem.Name.ToLower().Contains("covid") && DocumentTypeSelectedItem.Name.ToLower().Contains("vaccine") || DocumentTypeSelectedItem.Name.ToLower().Contains("vaccine - covid-19"))
                 {
-                    UploadCovidVaccineDoc(byteArray, fileName);
+                    await UploadCovidVaccineDoc(byteArray, fileName);
                 }
                 else if (!DocumentTypeSelectedItem.DocRequiresScan && DocumentToUpload == null)
                 {
@@ -1847,10 +1847,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         }
 
         /// <summary>
-        /// This is async void, so SubmitAction returns before the COVID upload and its navigation
-        /// complete. Its exceptions do not reach SubmitAction's catch.
+        /// SubmitAction awaits this, so it returns only after the COVID upload and its navigation
+        /// complete, and the upload's exceptions reach SubmitAction's catch.
         /// </summary>
-        private async void UploadCovidVaccineDoc(byte[] byteArray, string fileName)
+        private async Task UploadCovidVaccineDoc(byte[] byteArray, string fileName)
         {
             UploadCovidDocumentRequest request = new UploadCovidDocumentRequest();
             request.Base64FileContent = Convert.ToBase64String(byteArray);
