@@ -232,7 +232,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         public override void OnNavigatedFrom(NavigationParameters parameters)
         {
             //Used For Refresh the tasks when retunrning back to the page from Single task page.
-            base.OnNavigatingTo(parameters);
+            base.OnNavigatedFrom(parameters);
             parameters.Add("Result", _isOperationPerformed);
         }
         #endregion

@@ -132,7 +132,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         }
         public override void OnNavigatedFrom(NavigationParameters parameters)
         {
-            base.OnNavigatingTo(parameters);
+            base.OnNavigatedFrom(parameters);
             // The previous page reads "Result" to tell whether the task status changed.
             parameters.Add("Result", _isOperationPerformed);
         }
