@@ -31,7 +31,7 @@ namespace EvraTo.Mobile.Seafarer.Views {
 			// until this call builds them.
 			InitializeComponent ();
 			// The expense items, bank accounts and payment cards are shown with the templates
-			// built in code (AddExpense.8, .7 and .6).
+			// built in code (AddExpense.ExpenseItemTemplate, .BankDetailsTemplate and .PrepaidCardTemplate).
 			AddExpenseName.ItemTemplate = new DataTemplate (LoadExpenseItemTemplate);
 			BankAccountCollection.ItemTemplate = new DataTemplate (new BankDetailsTemplate ().LoadDataTemplate);
 			PrepaidCardCollection.ItemTemplate = CreatePrepaidCardTemplate ();

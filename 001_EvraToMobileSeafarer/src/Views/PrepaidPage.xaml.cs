@@ -18,7 +18,7 @@ namespace EvraTo.Mobile.Seafarer.Views
             // on.
             InitializeComponent();
             // The cards, their group headers and the requested companion cards are shown with the
-            // templates built in code (PrepaidPage.2, .3 and .6).
+            // templates built in code (PrepaidPage.GroupHeader, .CardTemplate and .RequestedCard).
             PrepaidCardList.GroupHeaderTemplate = CreateGroupHeaderTemplate();
             PrepaidCardList.ItemTemplate = new DataTemplate(new cu { parentValues = new object[] { this } }.LoadDataTemplate);
             RequestedCompanionCard.ItemTemplate = new DataTemplate(LoadPrepaidCardTemplate);
