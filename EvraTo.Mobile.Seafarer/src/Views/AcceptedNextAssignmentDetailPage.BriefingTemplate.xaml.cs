@@ -8,7 +8,7 @@ namespace EvraTo.Mobile.Seafarer.Views
 {
     public partial class AcceptedNextAssignmentDetailPage : BaseViewMasterDetail
     {
-		private sealed partial class ab
+		private sealed partial class BriefingTemplate
 		{
 			internal object LoadDataTemplate()
 			{

@@ -6,7 +6,7 @@ namespace EvraTo.Mobile.Seafarer.Views
 
     public partial class AddEditBankDetailsPage
     {
-        private sealed partial class af
+        private sealed partial class ValidationTemplate
         {
             /// <summary>
             /// Builds one validation row whose binding context is expected to supply

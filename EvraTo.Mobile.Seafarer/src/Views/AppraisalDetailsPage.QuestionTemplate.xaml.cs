@@ -6,8 +6,8 @@ using Xamarin.Forms.Xaml.Internals;
 
 namespace EvraTo.Mobile.Seafarer.Views {
     public partial class AppraisalDetailsPage : BaseViewMasterDetail {
-        private sealed partial class ap {
-            internal sealed partial class aq {
+        private sealed partial class SectionTemplate {
+            internal sealed partial class QuestionTemplate {
                 internal object LoadDataTemplate() {
                     var root = new StackLayout ();
                     root.HorizontalOptions = LayoutOptions.FillAndExpand;

@@ -11,18 +11,18 @@ namespace EvraTo.Mobile.Seafarer.Views
 	{
 		public EventDetailPage()
 		{
-			// The session chips use the template built by bh below; it is put in the page's
+			// The session chips use the template built by SessionChipTemplate below; it is put in the page's
 			// resources before the XAML that refers to it is loaded.
 			Resources = new ResourceDictionary
 			{
-				{ "SessionChipTemplate", new DataTemplate(() => new bg.bh { parentValues = new object[] { this } }.LoadDataTemplate()) }
+				{ "SessionChipTemplate", new DataTemplate(() => new SessionList.SessionChipTemplate { parentValues = new object[] { this } }.LoadDataTemplate()) }
 			};
 			InitializeComponent();
 		}
 
-		private sealed partial class bg
+		private sealed partial class SessionList
 		{
-			internal sealed partial class bh
+			internal sealed partial class SessionChipTemplate
 			{
 				/// <summary>
 				/// The elements around the chip, outermost last, that resource lookups walk.

@@ -7,7 +7,7 @@ namespace EvraTo.Mobile.Seafarer.Views
 {
     public partial class PrepaidPage : BaseViewMasterDetail
     {
-        private sealed partial class cu
+        private sealed partial class PrepaidCardTemplate
         {
             internal object[] parentValues;
 

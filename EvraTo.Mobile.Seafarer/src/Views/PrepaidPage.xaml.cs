@@ -20,7 +20,7 @@ namespace EvraTo.Mobile.Seafarer.Views
             // The cards, their group headers and the requested companion cards are shown with the
             // templates built in code (PrepaidPage.GroupHeader, .CardTemplate and .RequestedCard).
             PrepaidCardList.GroupHeaderTemplate = CreateGroupHeaderTemplate();
-            PrepaidCardList.ItemTemplate = new DataTemplate(new cu { parentValues = new object[] { this } }.LoadDataTemplate);
+            PrepaidCardList.ItemTemplate = new DataTemplate(new PrepaidCardTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
             RequestedCompanionCard.ItemTemplate = new DataTemplate(LoadPrepaidCardTemplate);
         }
     }

@@ -9,7 +9,7 @@ namespace EvraTo.Mobile.Seafarer.Views
 {
     public partial class ReportSafetyConcernPage : BaseViewMasterDetail
     {
-        private sealed partial class dc
+        private sealed partial class ObservationTypeTemplate
         {
             internal object[] parentValues;
 

@@ -27,7 +27,7 @@ namespace EvraTo.Mobile.Seafarer.Views
         public ReportSafetyConcernPage()
         {
             InitializeComponent();
-            BindableLayout.SetItemTemplate(observationTypes, new DataTemplate(() => new dc { parentValues = new object[] { this } }.LoadDataTemplate()));
+            BindableLayout.SetItemTemplate(observationTypes, new DataTemplate(() => new ObservationTypeTemplate { parentValues = new object[] { this } }.LoadDataTemplate()));
             BindableLayout.SetItemTemplate(safetyRules, CreateRuleItemTemplate());
             BindableLayout.SetItemTemplate(selectedRules, CreateIconTemplate());
             BindableLayout.SetItemTemplate(attachments, CreateAttachmentTemplate());

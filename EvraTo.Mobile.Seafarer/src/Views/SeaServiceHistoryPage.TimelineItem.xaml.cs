@@ -9,7 +9,7 @@ namespace EvraTo.Mobile.Seafarer.Views
 {
     public partial class SeaServiceHistoryPage : BaseView
     {
-        private sealed partial class ds
+        private sealed partial class TimelineItemTemplate
         {
             internal object LoadDataTemplate()
             {

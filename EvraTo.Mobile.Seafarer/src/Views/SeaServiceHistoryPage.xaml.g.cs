@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace EvraTo.Mobile.Seafarer.Views {
     public partial class SeaServiceHistoryPage : global::EvraTo.Mobile.Seafarer.Views.BaseView {
-        private sealed partial class dr {
+        private sealed partial class ServiceHistoryTemplate {
             internal object LoadDataTemplate() {
                 var card = new global::Xamarin.Forms.PancakeView.PancakeView {
                     Margin = new Thickness(5),
