@@ -323,7 +323,7 @@ namespace EvraTo.Mobile.Seafarer.Droid.DependencyServices
             }
             else
             {
-                Context mContext1 = Xamarin.Forms.Forms.Context;
+                Context formsContext = Xamarin.Forms.Forms.Context;
 
                 var status = await Plugin.Permissions.CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
 
@@ -331,7 +331,7 @@ namespace EvraTo.Mobile.Seafarer.Droid.DependencyServices
                 {
                     if (await Plugin.Permissions.CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Storage))
                     {
-                        Android.Widget.Toast.MakeText(mContext1, SeafarerResources.StoragePermission, Android.Widget.ToastLength.Long).Show();
+                        Android.Widget.Toast.MakeText(formsContext, SeafarerResources.StoragePermission, Android.Widget.ToastLength.Long).Show();
 
                     }
 
@@ -351,7 +351,7 @@ namespace EvraTo.Mobile.Seafarer.Droid.DependencyServices
                     }
                     else
                     {
-                        // Uses the activity parameter, not mContext1.
+                        // Uses the activity parameter, not formsContext.
                         path = mContext.FilesDir;
                     }
 

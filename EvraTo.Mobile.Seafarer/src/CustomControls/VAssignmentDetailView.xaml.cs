@@ -230,8 +230,8 @@ namespace EvraTo.Mobile.Seafarer.CustomControls
         {
             var assignmentDetailView = (VAssignmentDetailView)bindable;
 
-            var RunwayText1 = (string)newValue;
-            assignmentDetailView.RunwayLabel.Text = RunwayText1;
+            var runwayText = (string)newValue;
+            assignmentDetailView.RunwayLabel.Text = runwayText;
         }
 
         public static readonly BindableProperty ShowDocumentProperty = BindableProperty.Create(nameof(ShowDocument), typeof(bool), typeof(VAssignmentDetailView), propertyChanged: OnShowDocumentChanged, defaultBindingMode: BindingMode.TwoWay, defaultValue: false);

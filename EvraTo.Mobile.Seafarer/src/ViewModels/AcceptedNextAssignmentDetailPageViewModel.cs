@@ -533,8 +533,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     {
                         // The email is taken from the latest user's setting value. Without it, or
                         // without a SetId, no page is opened.
-                        var test = await _settingService.GetSettingForLatestUser();
-                        string emailId = test?.SettingValue;
+                        var latestUserSetting = await _settingService.GetSettingForLatestUser();
+                        string emailId = latestUserSetting?.SettingValue;
                         string setId = AcceptedNextAssignment?.SetId;
 
                         if (!string.IsNullOrWhiteSpace(setId) && !string.IsNullOrWhiteSpace(emailId))

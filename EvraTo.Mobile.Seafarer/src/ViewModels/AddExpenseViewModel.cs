@@ -1177,7 +1177,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 string fileName = Path.GetFileName(path);
                 // Built from the file name only, so just Name and Extension are used. The file
                 // itself is read from the full path.
-                FileInfo s = new FileInfo(fileName);
+                FileInfo fileInfo = new FileInfo(fileName);
                 byte[] res = File.ReadAllBytes(path);
                 AvailablePreview = ImageSource.FromFile(path);
                 var compImage = res;
@@ -1188,9 +1188,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 var addImageRequest = new AddExpenseImageRequest
                 {
-                    Filename = s.Name,
+                    Filename = fileInfo.Name,
                     FileSize = (long)res.Length,
-                    FileType = s.Extension,
+                    FileType = fileInfo.Extension,
                     FilePath = path,
                     ImageSequence = SelectedLineItem?.AttachmentDetails?.Count + 1,
                     IsCancelled = false,

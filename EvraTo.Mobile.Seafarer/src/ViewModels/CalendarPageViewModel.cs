@@ -187,29 +187,29 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 if (TaskList != null && TaskList.Count > 0)
                 {
-                    foreach (var r in TaskList)
+                    foreach (var task in TaskList)
                     {
                         // Only the first AdditionalData entry counts. Tasks starting before
                         // today's local date are dropped, and a null Value makes the comparison
                         // false, so such tasks are skipped.
-                        if (r.AdditionalData != null && r.AdditionalData.Count > 0 && ((r.AdditionalData.FirstOrDefault().Value?.StartDateUTC.Date) >= DateTime.Now.Date))
+                        if (task.AdditionalData != null && task.AdditionalData.Count > 0 && ((task.AdditionalData.FirstOrDefault().Value?.StartDateUTC.Date) >= DateTime.Now.Date))
                         {
                             // Date shows one day when start and end format to the same day,
                             // otherwise a range, e.g. "Mon Mar 04-Wed Mar 06". A midnight start
                             // ("00:00") hides the time as all-day.
                             CalenderTask.Add(new CalendarTasks
                             {
-                                Title = r.Title,
-                                Address = r.AdditionalData.FirstOrDefault().Value?.ContactDetails.Address,
+                                Title = task.Title,
+                                Address = task.AdditionalData.FirstOrDefault().Value?.ContactDetails.Address,
                                 TaskType = "CalendarTask",
-                                Date = r.AdditionalData.FirstOrDefault().Value?.StartDateUTC.ToString("ddd MMM dd") == r.AdditionalData[0].Value?.EndDateUTC.ToString("ddd MMM dd") ?
-                                r.AdditionalData.FirstOrDefault().Value?.StartDateUTC.ToString("ddd MMM dd") : r.AdditionalData.FirstOrDefault().Value?.StartDateUTC.ToString("ddd MMM dd") +
-                                "-" + r.AdditionalData.FirstOrDefault().Value?.EndDateUTC.ToString("ddd MMM dd"),
-                                Time = r.AdditionalData.FirstOrDefault().Value?.StartDateUTC.ToString("HH:mm"),
-                                IsTimeVisible = r.AdditionalData.FirstOrDefault().Value?.StartDateUTC.ToString("HH:mm") == "00:00" || r.AdditionalData.FirstOrDefault().Value == null ? false : true,
-                                IsAdresssVisibile = string.IsNullOrEmpty(r.AdditionalData.FirstOrDefault().Value?.ContactDetails.Address) ? false : true,
+                                Date = task.AdditionalData.FirstOrDefault().Value?.StartDateUTC.ToString("ddd MMM dd") == task.AdditionalData[0].Value?.EndDateUTC.ToString("ddd MMM dd") ?
+                                task.AdditionalData.FirstOrDefault().Value?.StartDateUTC.ToString("ddd MMM dd") : task.AdditionalData.FirstOrDefault().Value?.StartDateUTC.ToString("ddd MMM dd") +
+                                "-" + task.AdditionalData.FirstOrDefault().Value?.EndDateUTC.ToString("ddd MMM dd"),
+                                Time = task.AdditionalData.FirstOrDefault().Value?.StartDateUTC.ToString("HH:mm"),
+                                IsTimeVisible = task.AdditionalData.FirstOrDefault().Value?.StartDateUTC.ToString("HH:mm") == "00:00" || task.AdditionalData.FirstOrDefault().Value == null ? false : true,
+                                IsAdresssVisibile = string.IsNullOrEmpty(task.AdditionalData.FirstOrDefault().Value?.ContactDetails.Address) ? false : true,
                                 IsTravelTask = false,
-                                SortingDate = r.AdditionalData.FirstOrDefault().Value.StartDateUTC
+                                SortingDate = task.AdditionalData.FirstOrDefault().Value.StartDateUTC
                             });
                         }
                         

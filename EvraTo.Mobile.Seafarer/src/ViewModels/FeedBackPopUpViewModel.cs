@@ -133,8 +133,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         /// </summary>
         public async void UpdateSetId(string param)
         {
-            var test = await _settingService.GetSettingForLatestUser();
-            var emailId = test?.SettingValue;
+            var latestUserSetting = await _settingService.GetSettingForLatestUser();
+            var emailId = latestUserSetting?.SettingValue;
             EmailId = emailId;
             SetId = param;
         }

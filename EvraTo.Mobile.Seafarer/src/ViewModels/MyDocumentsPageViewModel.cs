@@ -764,8 +764,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             // give {2023, 2025, null}. A null sortList makes AddRange throw on a null reference,
             // and the caller's catch handles it.
             List<MyDocuments> sortListByExpiry = sortList?.Where(x => x.ExpiryDate.HasValue)?.OrderBy(x => x.ExpiryDate)?.ToList();
-            List<MyDocuments> temp = sortList?.Where(x => !x.ExpiryDate.HasValue)?.ToList();
-            sortListByExpiry.AddRange(temp);
+            List<MyDocuments> undatedDocuments = sortList?.Where(x => !x.ExpiryDate.HasValue)?.ToList();
+            sortListByExpiry.AddRange(undatedDocuments);
             return sortListByExpiry;
         }
 
@@ -774,8 +774,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             // This uses the same layout as the expiry sort, keyed on IssueDate: dated items come
             // first in ascending order, and undated items follow in their original order.
             List<MyDocuments> sortListByIssue = sortList?.Where(x => x.IssueDate.HasValue)?.OrderBy(x => x.IssueDate)?.ToList();
-            List<MyDocuments> temp = sortList?.Where(x => !x.IssueDate.HasValue)?.ToList();
-            sortListByIssue.AddRange(temp);
+            List<MyDocuments> undatedDocuments = sortList?.Where(x => !x.IssueDate.HasValue)?.ToList();
+            sortListByIssue.AddRange(undatedDocuments);
             return sortListByIssue;
         }
         private void CloseStatusCommandAction()

@@ -198,9 +198,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     newImage = _imageCompressionService.CompressImage(newImage, filepath, compres);
 
 
-                    var aa = " first " + newImage.Length.ToString();
+                    var compressedSizeText = " first " + newImage.Length.ToString();
                     DocImageSource = ImageSource.FromStream(() => new System.IO.MemoryStream(newImage));
-                    Name = "per " + compres.ToString() + " before :" + image.Length.ToString() + aa + "  second :" + newImage.Length.ToString();
+                    Name = "per " + compres.ToString() + " before :" + image.Length.ToString() + compressedSizeText + "  second :" + newImage.Length.ToString();
                 }
 
                 /* Show Upload button, hide image editor */

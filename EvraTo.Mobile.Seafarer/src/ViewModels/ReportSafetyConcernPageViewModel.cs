@@ -1171,10 +1171,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 {
                     await _mediaService.TakePhoto();
                 }
-                catch (Exception exx)
+                catch (Exception ex)
                 {
                     IsPopUpDisplayed = true;
-                    Exception.Error(GetType().Name, exx, false); IsPopUpDisplayed = false;
+                    Exception.Error(GetType().Name, ex, false); IsPopUpDisplayed = false;
                 }
             }
             // Step three is hidden while the image editor is in use. FinalizeCrop shows it again.
@@ -1550,7 +1550,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         rules.Add(r_Rule);
                     }
 
-                    int q = await _settingService.SaveIncidentDetails(details);
+                    int savedCount = await _settingService.SaveIncidentDetails(details);
                     await _settingService.SaveIncidentPlaceDetails(details.Place);
                     await _settingService.SaveSelectedVRules(rules);
 
@@ -1561,7 +1561,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         await _settingService.SaveAttachmentOfSafety(details.Attachment);
                     }
                     Busy = false;
-                    if (q > 0)
+                    if (savedCount > 0)
                     {
                         // Only the cancel button is given, so tapping "OK" returns false and the
                         // page goes back.

@@ -153,8 +153,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         /// </summary>
         void RenderPage(string contentCMS)
         {
-            JObject o = JObject.Parse(contentCMS);
-            var arrayContent = o["story"]["content"]["body"].Children().ToList();
+            JObject json = JObject.Parse(contentCMS);
+            var arrayContent = json["story"]["content"]["body"].Children().ToList();
             var htmlContent = string.Empty;
             foreach (var item in arrayContent)
             {

@@ -360,10 +360,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels.DataModel
             {
                 if (string.IsNullOrWhiteSpace(Amount2))
                     Amount2 = "0";
-                string amount11 = "0." + Amount2;
-                double amount12 = 0;
-                amount12 = double.Parse(amount11, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
-                Amount = Amount1 + amount12;
+                string fractionText = "0." + Amount2;
+                double fraction = 0;
+                fraction = double.Parse(fractionText, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
+                Amount = Amount1 + fraction;
                 RaisePropertyChanged(nameof(Amount));
                 RaisePropertyChanged(nameof(AmountText));
             }
