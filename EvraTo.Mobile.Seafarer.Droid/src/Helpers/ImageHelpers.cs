@@ -58,8 +58,8 @@ namespace EvraTo.Mobile.Seafarer.Droid.Helpers
             var bitMap = BitmapFactory.DecodeFile(path);
             var rotation = ImageHelpers.GetRotation(path);
             
-            var widthPercent = (double)(bitMap.Width * 0.25);
-            var heightPercent = (double)(bitMap.Height * 0.25);
+            var widthPercent = bitMap.Width * 0.25;
+            var heightPercent = bitMap.Height * 0.25;
             
             // The cast truncates, so a 1001-pixel side becomes 250.
             var resizedBitMap = Bitmap.CreateScaledBitmap(bitMap, (int)widthPercent, (int)heightPercent, true);

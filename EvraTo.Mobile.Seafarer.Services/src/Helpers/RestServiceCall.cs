@@ -23,7 +23,6 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         {
             // content
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost));
-            string testobj = JsonConvert.SerializeObject(toPost);
             var request = new HttpRequestMessage(HttpMethod.Post, new Uri(url)) { Content = content };
 
             if (!Equals(headers, null))
@@ -102,7 +101,6 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         {
             // content
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost), Encoding.UTF8, "application/json");
-            string obj = JsonConvert.SerializeObject(toPost);
             var request = new HttpRequestMessage(HttpMethod.Post, new Uri(url)) { Content = content };
 
             if (!Equals(headers, null))
@@ -175,7 +173,6 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
 
         public static async Task<T> PostMultipartFormDataFetchObject(string url, MultipartFormDataContent toPost, CancellationToken ct,
             Dictionary<string, string> headers = null, Dictionary<string, string> token = null) {
-            string toPostToString = JsonConvert.SerializeObject(toPost);
             var request = new HttpRequestMessage(HttpMethod.Post, new Uri(url)) { Content = toPost };
             if (!Equals(token, null))
             {
@@ -241,7 +238,6 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         {
             // content
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost), Encoding.UTF8, "application/json");
-            string obj = JsonConvert.SerializeObject(toPost);
             var httpRequestMessage = new HttpRequestMessage(new HttpMethod("PATCH"), new Uri(url)) { Content = content };
 
             if (!Equals(headers, null))
@@ -788,7 +784,6 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
             Dictionary<string,string> headers = null, Dictionary<string, string> token = null)
         {
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost), Encoding.UTF8, "application/json");
-            string obj = JsonConvert.SerializeObject(toPost);
             var httpRequestMessage = new HttpRequestMessage(new HttpMethod("PUT"), new Uri(url)) { Content = content };
 
             if (!Equals(headers, null))

@@ -1753,7 +1753,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 {
                     if (imageContent.ImageBytes?.Length > 0)
                     {
-                        var compImage = (byte[])imageContent.ImageBytes;
+                        var compImage = imageContent.ImageBytes;
                         if (imageContent.ImageBytes.Length > 2000000)
                         {
                             compImage = _imageCompressionService.CompressImage(compImage, imageContent.FilePath, 65);
@@ -1947,7 +1947,6 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 {
                     // The saved result is not used after this call.
                     ExpenseHeader result = null;
-                    var temp = addExpenseRequest;
                     await this.InvokeAsync(() => _expenseService.SaveExpenseAsync(addExpenseRequest, CancellationToken.None), (ExpenseHeader res) =>
                     {
                         result = res;

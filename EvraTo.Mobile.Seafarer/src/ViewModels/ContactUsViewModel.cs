@@ -146,7 +146,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         private string GetSsoUrl(string baseUrl, string secret, string name, string email)
 
         {
-            string timeSinceEpoch = (DateTime.UtcNow - (System.DateTime?)new DateTime(1970, 1, 1)).Value.TotalSeconds.ToString();
+            string timeSinceEpoch = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds.ToString();
 
             return string.Format("{0}/login/sso?name={1}&email={2}&timestamp={3}&hash={4}", baseUrl,
                                   WebUtility.UrlEncode(name), WebUtility.UrlEncode(email),

@@ -52,11 +52,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             }
             catch (Exception ex)
             {
-                var e = ex;
                 // The flag is held true only while the error is reported, so other popups can
                 // check it.
                 IsPopUpDisplayed = true;
-                Exception.Error(this.GetType().Name, e, true);
+                Exception.Error(this.GetType().Name, ex, true);
                 IsPopUpDisplayed = false;
             }
             finally

@@ -276,8 +276,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     // The keys are sent lowercased, and the match below compares against
                     // key.ToLower(). The Resources entries, however, are written under the
                     // original mixed-case key that the label lookups further down use.
-                    var a = await _settingService.GetLangDictionaryDataList(keys.Select(x => x.ToLower()).ToList(), langId, variation);
-                    List<LangDictionaryDataTable> dataTables = a;
+                    List<LangDictionaryDataTable> dataTables = await _settingService.GetLangDictionaryDataList(keys.Select(x => x.ToLower()).ToList(), langId, variation);
                     keys.ForEach((key) =>
                     {
                         // If a key is missing from the returned list, or dataTables is null, the

@@ -1097,8 +1097,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             {
                 var langId = Application.Current.Properties["languageKey"] as string;
                 var variation = Application.Current.Properties["languageVariation"] as string;
-                var data = await _settingService.GetLangDictionaryDataList(keys.Select(x => x.ToLower()).ToList(), langId, variation);
-                var dataTables = data;
+                var dataTables = await _settingService.GetLangDictionaryDataList(keys.Select(x => x.ToLower()).ToList(), langId, variation);
                 keys.ForEach(key =>
                 {
                     var value = dataTables.Where(x => x.Key == key.ToLower()).Select(lang => lang.Value).FirstOrDefault();
