@@ -495,7 +495,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 if (userTaskDetail != null)
                 {
                     SelectedItem = UserTaskDetail.ToTasks(userTaskDetail);
-                    var appointmentAdditionalData = SelectedItem.AdditionalData.Where(x => x.Type == 30).FirstOrDefault();
+                    var appointmentAdditionalData = SelectedItem.AdditionalData.Where(x => x.Type == (int)Models.Enums.AdditionalDataType.Appointment).FirstOrDefault();
                     var AppointmentDetails = appointmentAdditionalData?.Value;
                     // Contact fields are only overwritten when the appointment data carries
                     // contact details.

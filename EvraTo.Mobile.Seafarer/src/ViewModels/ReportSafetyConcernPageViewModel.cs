@@ -1306,8 +1306,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     // The complete list is cached only when at least one vessel is present.
                     if (locations.Count > 0)
                     {
-                        Locations = locations.Where(x => x.LocationType == 4).ToList();
-                        SiteLocations = locations.Where(x => x.LocationType == 2).ToList();
+                        Locations = locations.Where(x => x.LocationType == (int)Models.Enums.SafetyObservationLocationType.Vessel).ToList();
+                        SiteLocations = locations.Where(x => x.LocationType == (int)Models.Enums.SafetyObservationLocationType.Site).ToList();
                     }
 
                     if (Locations != null && Locations.Any())
@@ -1320,8 +1320,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     locations = await _settingService.GetAllLocations();
                     if (locations.Count > 0)
                     {
-                        Locations = locations.Where(x => x.LocationType == 4).ToList();
-                        SiteLocations = locations.Where(x => x.LocationType == 2).ToList();
+                        Locations = locations.Where(x => x.LocationType == (int)Models.Enums.SafetyObservationLocationType.Vessel).ToList();
+                        SiteLocations = locations.Where(x => x.LocationType == (int)Models.Enums.SafetyObservationLocationType.Site).ToList();
                     }
                     return;
                 }

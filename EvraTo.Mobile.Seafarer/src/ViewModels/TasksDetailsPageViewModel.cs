@@ -298,7 +298,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 // Status 0 also shows the upload button; status 10 shows only the document name,
                 // if one exists.
-                if (SelectedItem.CanTaskBeMarkedAsCompletedByUser && SelectedItem.ResponseDataTypeName == "Document" && (SelectedItem.Status == 0 || SelectedItem.Status==10))
+                if (SelectedItem.CanTaskBeMarkedAsCompletedByUser && SelectedItem.ResponseDataTypeName == "Document" && (SelectedItem.Status == (int)TaskStatus.Open || SelectedItem.Status == (int)TaskStatus.Completed))
                 {
                     IsMarkCompleteButtonVisible = false;
                     IsMarkUndoButtonVisible = false;
@@ -306,7 +306,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     {
                         IsDocumentNameVisible = true;
                     }
-                    if (SelectedItem.Status == 0)
+                    if (SelectedItem.Status == (int)TaskStatus.Open)
                         IsDocUploadButtonVisible = true;
 
                 }

@@ -499,7 +499,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             try
             {
 
-                string url = SelectedItem.AdditionalData.Where(x => x.Type == 0).FirstOrDefault()?.Value?.Url?.ToString();
+                string url = SelectedItem.AdditionalData.Where(x => x.Type == (int)Models.Enums.AdditionalDataType.SystemUrlLink).FirstOrDefault()?.Value?.Url?.ToString();
                 if ((Uri.TryCreate(url, UriKind.Absolute, out var uri) || Uri.TryCreate("http://" + url, UriKind.Absolute, out uri)) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
                 {
                     await Browser.OpenAsync(uri, BrowserLaunchMode.SystemPreferred);
@@ -735,7 +735,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // first entry of each type is used.
                 if (SelectedItem?.AdditionalData != null && SelectedItem.AdditionalData.Count > 0)
                 {
-                    var additionalDataURL = SelectedItem.AdditionalData.Where(x => x.Type == 0).FirstOrDefault();
+                    var additionalDataURL = SelectedItem.AdditionalData.Where(x => x.Type == (int)Models.Enums.AdditionalDataType.SystemUrlLink).FirstOrDefault();
                     URL = additionalDataURL?.Value?.Url;
                     URLInfo = additionalDataURL?.Value?.Text;
                     if (additionalDataURL != null && additionalDataURL.Value != null)
@@ -746,7 +746,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         }
                     }
 
-                    var contactData = SelectedItem.AdditionalData.Where(x => x.Type == 20)?.FirstOrDefault();
+                    var contactData = SelectedItem.AdditionalData.Where(x => x.Type == (int)Models.Enums.AdditionalDataType.ContactDetails)?.FirstOrDefault();
                     ContactDetails = contactData?.Value;
 
                     var appointmentData = SelectedItem.AdditionalData.Where(x => x.Type == (int)Models.Enums.AdditionalDataType.Appointment).FirstOrDefault();

@@ -103,7 +103,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     if (await GetNotifiedTask(parameters) is Tasks task)
                     {
                         parameters.Add("SelectedItem", task);
-                        parameters.Add("ContactDetails", task.AdditionalData?.FirstOrDefault(x => x.Type == 20)?.Value);
+                        parameters.Add("ContactDetails", task.AdditionalData?.FirstOrDefault(x => x.Type == (int)Models.Enums.AdditionalDataType.ContactDetails)?.Value);
                     }
                     // Without "SelectedItem" nothing is loaded and both buttons stay hidden.
                     if (parameters.ContainsKey("SelectedItem"))
