@@ -25,7 +25,6 @@ namespace EvraTo.Mobile.Seafarer.Models
             {
                 if (SetProperty(ref _showQuestion, value))
                 {
-					_showQuestion = value;
 					OnPropertyChanged("ShowQuestion");
                 }
             }

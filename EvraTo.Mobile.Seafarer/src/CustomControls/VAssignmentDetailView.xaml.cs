@@ -110,8 +110,8 @@ namespace EvraTo.Mobile.Seafarer.CustomControls
         {
             var assignmentDetailView = (VAssignmentDetailView)bindable;
             var IsShowNext = (bool)newValue;
-            assignmentDetailView.LblRightIcon.IsVisible = assignmentDetailView.ShowDocument ? false : IsShowNext;
-            assignmentDetailView.LblRightDocIcon.IsVisible = assignmentDetailView.ShowDocument ? IsShowNext : false;
+            assignmentDetailView.LblRightIcon.IsVisible = !assignmentDetailView.ShowDocument && IsShowNext;
+            assignmentDetailView.LblRightDocIcon.IsVisible = assignmentDetailView.ShowDocument && IsShowNext;
         }
         public static readonly BindableProperty ShowPolicyProperty = BindableProperty.Create(nameof(ShowPolicy), typeof(bool), typeof(VAssignmentDetailView), propertyChanged: OnShowPolicyChanged, defaultBindingMode: BindingMode.TwoWay, defaultValue: false);
         public bool ShowPolicy

@@ -309,8 +309,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // Cards are grouped by the text of IsActive, ignoring case. A value other than
                 // "true" or "false" lands in neither group. Each group is ordered oldest
                 // registration first.
-                var ActiveCard = new PrepaidViewModel(GetDynamicStringByKey("ActiveCard"), (prepaidCardDetails ?? new List<PrepaidCardDetail>()).Where((x) => "true".Equals(x.IsActive.ToLower())).OrderBy((x) => x.RegistrationDate).ToList(), GetDynamicStringByKey("NoActiveCardMessage"));
-                var PreviousCard = new PrepaidViewModel(GetDynamicStringByKey("PreviousCard"), (prepaidCardDetails ?? new List<PrepaidCardDetail>()).Where((x) => "false".Equals(x.IsActive.ToLower())).OrderBy((x) => x.RegistrationDate).ToList(), GetDynamicStringByKey("NoPreviousCardMessage"));
+                var cards = prepaidCardDetails ?? new List<PrepaidCardDetail>();
+                var ActiveCard = new PrepaidViewModel(GetDynamicStringByKey("ActiveCard"), cards.Where((x) => "true".Equals(x.IsActive.ToLower())).OrderBy((x) => x.RegistrationDate).ToList(), GetDynamicStringByKey("NoActiveCardMessage"));
+                var PreviousCard = new PrepaidViewModel(GetDynamicStringByKey("PreviousCard"), cards.Where((x) => "false".Equals(x.IsActive.ToLower())).OrderBy((x) => x.RegistrationDate).ToList(), GetDynamicStringByKey("NoPreviousCardMessage"));
 
                 // Only the first active card in service order decides this, compared
                 // case-insensitively with "shipmoney". The companion-card loading and the add

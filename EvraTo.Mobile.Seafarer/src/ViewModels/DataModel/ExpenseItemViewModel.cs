@@ -361,8 +361,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels.DataModel
                 if (string.IsNullOrWhiteSpace(Amount2))
                     Amount2 = "0";
                 string fractionText = "0." + Amount2;
-                double fraction = 0;
-                fraction = double.Parse(fractionText, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
+                double fraction = double.Parse(fractionText, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
                 Amount = Amount1 + fraction;
                 RaisePropertyChanged(nameof(Amount));
                 RaisePropertyChanged(nameof(AmountText));
