@@ -340,14 +340,14 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         {
             if (isSocialNo)
             {
-                if (string.IsNullOrWhiteSpace(SelectedSecurityCountries.Id))
+                if (string.IsNullOrWhiteSpace(SelectedSecurityCountries?.Id))
                 {
                     IsPopUpDisplayed = true;
                     await _pageDialogService.DisplayAlertAsync(GetDynamicStringByKey("SocialSecurityDetails"), GetDynamicStringByKey("PleaseAddSocialSecurityCountry"), SeafarerResources.ButtonOk);
                     IsPopUpDisplayed = false;
                     return false;
                 }
-                else if (string.IsNullOrWhiteSpace(SocialSecurity.SocialSecurityCode))
+                else if (string.IsNullOrWhiteSpace(SocialSecurity?.SocialSecurityCode))
                 {
                     IsPopUpDisplayed = true;
                     await _pageDialogService.DisplayAlertAsync(GetDynamicStringByKey("SocialSecurityDetails"), GetDynamicStringByKey("AddSocialSecurityCode"), SeafarerResources.ButtonOk);
@@ -357,14 +357,14 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             }
             if (!isSocialNo)
             {
-                if (string.IsNullOrWhiteSpace(SelectedTaxCountries.Id))
+                if (string.IsNullOrWhiteSpace(SelectedTaxCountries?.Id))
                 {
                     IsPopUpDisplayed = true;
                     await _pageDialogService.DisplayAlertAsync(GetDynamicStringByKey("TaxDetails"), GetDynamicStringByKey("AddTaxCountry"), SeafarerResources.ButtonOk);
                     IsPopUpDisplayed = false;
                     return false;
                 }
-                else if (string.IsNullOrWhiteSpace(TaxCode.TaxCode))
+                else if (string.IsNullOrWhiteSpace(TaxCode?.TaxCode))
                 {
                     IsPopUpDisplayed = true;
                     await _pageDialogService.DisplayAlertAsync(GetDynamicStringByKey("TaxDetails"), GetDynamicStringByKey("AddTaxCode"), SeafarerResources.ButtonOk);

@@ -7,8 +7,8 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 {
     /// <summary>
     /// The rules the profile jobs rest on: the IBAN check, the availability dates, the bank
-    /// wizard's required fields and the code type it saves, each through the app as MainActivity
-    /// starts it.
+    /// wizard's required fields and the code type it saves, and the tax form's required country,
+    /// each through the app as MainActivity starts it.
     /// </summary>
     [Collection(AndroidCollection.Name)]
     public sealed class ProfileRuleTests : IDisposable
@@ -122,6 +122,19 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Screen.Type("EnterNextAvailableDate", "31/02/2030");
             Screen.Tap("SaveAvailability");
             Refused(SeafarerResources.IncorrectDateFormatErrorMsg);
+        }
+
+        [Fact]
+        public void ASaveAfterTheProfileFailedToLoadAsksForTheCountry()
+        {
+            Screen.Tap("HomeIconGrid");
+            Screen.Tap("ProfileSetupLayout");
+            Screen.Network(false);
+            Screen.Item("ProfileCheckList", 12);
+            Screen.Answer("OK");
+            Screen.Network(true);
+            Screen.Tap("SaveSocialSecurityButton");
+            Refused(SeafarerResources.PleaseAddSocialSecurityCountry);
         }
     }
 }
