@@ -225,9 +225,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 return false;
             }
 
-            // Height must parse as an int from 1 to 999. Text that does not parse throws here
-            // instead of showing an alert.
-            if (!string.IsNullOrWhiteSpace(HeightCm) && (int.Parse(HeightCm) < 1 || int.Parse(HeightCm) > 999))
+            // Height must parse as an int from 1 to 999. Text that does not parse gets the same
+            // alert.
+            if (!string.IsNullOrWhiteSpace(HeightCm) && (!int.TryParse(HeightCm, out int height) || height < 1 || height > 999))
             {
                 IsPopUpDisplayed = true;
                 await _pageDialogService.DisplayAlertAsync(SeafarerResources.PhysicalCharacteristicsDetails, SeafarerResources.EnterValidHeight, SeafarerResources.ButtonOk);
@@ -244,7 +244,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 return false;
             }
             // Weight may hold decimals, such as "72.5"; the save rounds them.
-            if (!string.IsNullOrWhiteSpace(WeightKg) && (decimal.Parse(WeightKg) < 1 || decimal.Parse(WeightKg) > 999))
+            if (!string.IsNullOrWhiteSpace(WeightKg) && (!decimal.TryParse(WeightKg, out decimal weight) || weight < 1 || weight > 999))
             {
                 IsPopUpDisplayed = true;
                 await _pageDialogService.DisplayAlertAsync(SeafarerResources.PhysicalCharacteristicsDetails, SeafarerResources.EnterValidWeight, SeafarerResources.ButtonOk);
@@ -273,8 +273,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 return false;
             }
 
-            // Runs last, after the numeric parses, so special characters in height or weight
-            // usually fail at int.Parse before this check.
+            // Runs last, after the numeric checks, so special characters in height or weight
+            // usually get the invalid height or weight alert before this check.
             if (IsEntryTextValid(HeightCm) || IsEntryTextValid(WeightKg))
             {
                 IsPopUpDisplayed = true;

@@ -199,6 +199,11 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         {
             Checklist(8);
             Assert.Contains("picker HairColorPicker: \"Brown\"", Screen.Describe());
+            Screen.Type("HeightEntry", "1.80");
+            Screen.Tap("SavePhysicalCharacteristicsButton");
+            Assert.Equal(SeafarerResources.EnterValidHeight, _app.Alert);
+            Screen.Answer(SeafarerResources.ButtonOk);
+            Screen.Type("HeightEntry", "182");
             Screen.Type("WeightEntry", "0");
             Screen.Tap("SavePhysicalCharacteristicsButton");
             Assert.Equal(SeafarerResources.EnterValidWeight, _app.Alert);
