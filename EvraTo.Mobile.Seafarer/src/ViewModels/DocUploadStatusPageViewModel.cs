@@ -144,8 +144,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
 
         /// <summary>
-        /// Only a successful upload navigates away; for a failed upload this command does nothing,
-        /// so the popup stays open.
+        /// A successful upload navigates on; a failed upload goes back to the page that sent it,
+        /// so the user can try again.
         /// </summary>
         async Task ClosePopUp()
         {
@@ -190,6 +190,10 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         await Navigation.NavigateAsync(PageLibrary.GetPageWithPageRoot("HomePage"), parameters);
                     }
                 }
+            }
+            else
+            {
+                await Navigation.GoBackAsync();
             }
         }
     }

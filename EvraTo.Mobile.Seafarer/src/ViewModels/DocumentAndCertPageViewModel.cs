@@ -202,10 +202,11 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 Busy = true;
                 if (!IsConnectionEnabled)
                     return false;
-                // The result reaches ActualMyDocumentList only through the callback, so after a
-                // failed call the static list keeps whatever an earlier load left there. The
-                // method returns false when offline or when documents were loaded, and true when
-                // the call came back empty or threw.
+                // The result reaches ActualMyDocumentList only through the callback, so the static
+                // list is cleared first and a failed call shows no documents of an earlier load.
+                // The method returns false when offline or when documents were loaded, and true
+                // when the call came back empty or threw.
+                ActualMyDocumentList = null;
                 await InvokeAsync(() => _crewService!.GetServiceAttachmentDetailAsync(serviceId, GetCurrentCancellationToken()), ((List<AttachmentDetail> result) => ActualMyDocumentList = result));
                 if (ActualMyDocumentList != null && ActualMyDocumentList.Count > 0)
                 {
@@ -252,6 +253,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 // A null id array returns before any server call, and the same false is returned
                 // as when offline.
+                ActualMyDocumentList = null;
                 await InvokeAsync(() => _crewService!.GetAttactmentDetailsById(Id, GetCurrentCancellationToken()), ((List<AttachmentDetail> result) => ActualMyDocumentList = result));
                 if (ActualMyDocumentList != null && ActualMyDocumentList.Count > 0)
                 {
@@ -303,6 +305,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 Busy = true;
                 if (!IsConnectionEnabled)
                     return false;
+                ActualMyDocumentList = null;
                 await InvokeAsync(() => _crewService!.GetAttachmentDetailAsync(GetCurrentCancellationToken()), ((List<AttachmentDetail> result) => ActualMyDocumentList = result));
                 if (ActualMyDocumentList != null && ActualMyDocumentList.Count > 0)
                 {

@@ -1075,7 +1075,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     IsPopUpDisplayed = false;
                     return;
                 }
-                SubmitAction();
+                await SubmitAction();
             }
             catch (Exception ex)
             {
@@ -1853,7 +1853,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         private async Task UploadCovidVaccineDoc(byte[] byteArray, string fileName)
         {
             UploadCovidDocumentRequest request = new UploadCovidDocumentRequest();
-            request.Base64FileContent = Convert.ToBase64String(byteArray);
+            request.Base64FileContent = byteArray != null ? Convert.ToBase64String(byteArray) : null;
             Dictionary<string, string> inputParams = new Dictionary<string, string>();
             inputParams.Add("FileName", fileName);
             request.FileName = fileName;

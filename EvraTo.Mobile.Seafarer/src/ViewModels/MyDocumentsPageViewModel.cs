@@ -622,8 +622,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 await InvokeAsync(() => _crewService.GetMyDocuments(GetCurrentCancellationToken()),
                     result => ActualMyDocumentList = result,
                     null, true);
-                // On an empty or null result the filter is not applied, so MyDocumentsList keeps
-                // whatever it held before.
+                // On a null result the filter is not applied, so MyDocumentsList keeps whatever it
+                // held before. An empty result is filtered below, which shows the empty state.
                 if (ActualMyDocumentList != null && ActualMyDocumentList.Count > 0)
                 {
                     ActualMyDocumentList = SortByExpiryDateThenNull(ActualMyDocumentList);
@@ -636,6 +636,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                         return false;
                     }
                 }
+                if (ActualMyDocumentList != null)
+                    FilterNotificationMessages(false);
                 return true;
             }
             catch (Exception exception)

@@ -112,5 +112,36 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.Equal((1, 1, new DateTime(2021, 8, 23), new DateTime(2021, 9, 20)),
                 ((int)vaccine["ProviderId"], (int)vaccine["TypeId"], (DateTime)vaccine["VaccineDate"], (DateTime)vaccine["VaccineCompletedOn"]));
         }
+
+        [Fact]
+        public void AnEmptiedDocumentListShowsNoDocuments()
+        {
+            _app.LogIn();
+            Screen.Tap("ProfileIconGrid");
+            Screen.Tap("DocumentsRow");
+            Assert.Contains("list DetailsList: 3 items", Screen.Describe());
+            Screen.Tap("ProfileIconGrid");
+            _app.Crew()["documents"].AsArray().Clear();
+
+            Screen.Tap("DocumentsRow");
+
+            Assert.Contains("list DetailsList: 0 items", Screen.Describe());
+        }
+
+        [Fact]
+        public void AVaccineRecordWhoseTypeNeedsNoScanIsSavedWithoutOne()
+        {
+            _app.Backend.Store.Data["reference"]["documentTypes"].AsArray().Single(t => (string)t["Id"] == "CVAC")["DocRequiresScan"] = false;
+            _app.LogIn();
+            Screen.Tap("UploadIconGrid");
+            Screen.Pick("DocumentTypePicker", "COVID-19 vaccine");
+            Screen.Pick("VaccineProviderPicker", "Janssen");
+            Screen.Pick("VaccineTypePicker", "First dose");
+            Screen.Type("VaccineCompletedOnEntry", "20/09/2021");
+            Screen.Tap("SubmitButton");
+
+            Assert.IsType<DocUploadStatusPage>(_app.Page);
+            Assert.False((bool)DocumentJobTests.Newest(_app, "CVAC")["HasScan"]);
+        }
     }
 }
