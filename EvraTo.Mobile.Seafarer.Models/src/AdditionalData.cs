@@ -25,11 +25,9 @@ namespace EvraTo.Mobile.Seafarer.Models
 
             taskAdditionalData.TasksId = additionalData.TaskId;
             taskAdditionalData.Type = additionalData.DataTypeId;
-            // Must come before the try block: a null DataTypeId makes .Value throw
-            // InvalidOperationException here, and that is not caught. A number with no matching
-            // enum member gives its digits as the description.
-            taskAdditionalData.TypeDescription = ((AdditionalDataType)Enum.ToObject(
-                typeof(AdditionalDataType), additionalData.DataTypeId.Value)).ToString();
+            // A null DataTypeId gives a null description. A number with no matching enum member
+            // gives its digits as the description.
+            taskAdditionalData.TypeDescription = ((AdditionalDataType?)additionalData.DataTypeId)?.ToString();
 
             taskAdditionalData.TaskAdditionalDataValueId = additionalData.AdditionalDataId;
             try

@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Nodes;
 using EvraTo.Mobile.Seafarer.Resources;
 using Xunit;
 
@@ -36,6 +37,17 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.Equal(0, (int)TaskJobTests.Task(_app, "T-6")["Status"]);
             Screen.Tap("HomeIconGrid");
             Assert.DoesNotContain("| Completed |", Screen.Describe());
+        }
+
+        [Fact]
+        public void ADataRecordWithNoTypeKeepsItsTask()
+        {
+            TaskJobTests.Task(_app, "T-4")["AdditionalData"].AsArray().Add(new JsonObject { ["AdditionalDataId"] = "AD-4-3", ["DataTypeId"] = null, ["Content"] = new JsonObject { ["Text"] = "Breakfast is included." } });
+            _app.LogIn();
+            Screen.Tap("Pre-joining");
+            Screen.Tap("Tell us your joining hotel");
+
+            Assert.Contains("UrlInfo: \"Hotels near the port\"", Screen.Describe());
         }
 
         [Fact]
