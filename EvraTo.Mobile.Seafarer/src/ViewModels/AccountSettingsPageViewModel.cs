@@ -418,8 +418,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 else
                     OfficeModeEnabled = OfficeModeSettings.OfficeModeValue;
             }
-            // With no stored language this defaults to "en". If the id is not in Language,
-            // SelectedLanguage stays null and null is written to both properties.
+            // With no stored language this defaults to "en". If the id is not in Language yet,
+            // SelectedLanguage stays null and the stored id and variation are kept.
             if(SelectedLanguage == null)
             {
                 string langId =  null ;
@@ -433,9 +433,12 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 langId = langId != null ? langId : "en";
                 variation = variation != null ? variation : null;
                 SelectedLanguage = Language?.Where(x => langId != null && x.Id == langId).FirstOrDefault();
-                Application.Current.Properties["languageKey"] = SelectedLanguage?.Id;
-                Application.Current.Properties["languageVariation"] = SelectedLanguage?.LanguageVariation;
-                await Application.Current.SavePropertiesAsync();
+                if (SelectedLanguage != null)
+                {
+                    Application.Current.Properties["languageKey"] = SelectedLanguage.Id;
+                    Application.Current.Properties["languageVariation"] = SelectedLanguage.LanguageVariation;
+                    await Application.Current.SavePropertiesAsync();
+                }
             }
             
           
@@ -656,19 +659,14 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                             return;
                         }
                     }
-                    else
+                    // A new or changed token is stored with the language key, and the dictionary
+                    // is downloaded again.
+                    if (newtoken != null)
                     {
-                        // The token is stored only when none was kept before. When a stored token
-                        // exists but differs, it is left as it is and the dictionary is downloaded
-                        // again.
-                        if (newtoken != null)
-                        {
-                            Application.Current.Properties["languageToken"] = newtoken.LanguageToken;
-                            await Application.Current.SavePropertiesAsync();
-                            languageKey.Token = newtoken.LanguageToken;
-                            await _settingService.SaveLanguageKey(languageKey);
-                        }
-
+                        Application.Current.Properties["languageToken"] = newtoken.LanguageToken;
+                        await Application.Current.SavePropertiesAsync();
+                        languageKey.Token = newtoken.LanguageToken;
+                        await _settingService.SaveLanguageKey(languageKey);
                     }
 
                     await InvokeAsync<List<LanguageData>>(() => _languageService.GetLanguageData(GetCurrentCancellationToken(), SelectedLanguage.Id, SelectedLanguage.LanguageVariation, false),

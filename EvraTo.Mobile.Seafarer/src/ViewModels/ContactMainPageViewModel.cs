@@ -81,7 +81,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             IPageDialogService pageDialogService,
             ISettingService settingService,
             INotificationService notificationService,
-            INotificationManager notificationManager)
+            INotificationManager notificationManager,
+            ILanguageService languageService)
             : base(exService, securityService, navigationService, eventAggregator)
         {
             _dialogService = pageDialogService;
@@ -91,6 +92,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             _notificationService = notificationService;
             _notificationManager = notificationManager;
             _masterPage = masterPage;
+            _languageService = languageService;
 
             Device.BeginInvokeOnMainThread(async () =>
             {

@@ -1,9 +1,11 @@
 using System;
+using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using EvraTo.Mobile.Seafarer.Models;
 using EvraTo.Mobile.Seafarer.Resources;
 using EvraTo.Mobile.Seafarer.Services.Services;
 using EvraTo.Mobile.Seafarer.Views;
+using Xamarin.Forms;
 using Xunit;
 
 namespace EvraTo.Mobile.Seafarer.Tests.Jobs
@@ -236,6 +238,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
         [Fact]
         public async Task A12_ChangeTheLanguage()
         {
+            _app.Backend.Store.Data["languages"].AsArray().Add(new JsonObject { ["Id"] = "fr", ["Variation"] = "fr", ["Name"] = "Français", ["Strings"] = new JsonObject { ["Language"] = "Langue" } });
             _app.LogIn();
             _app.OpenSettings();
             Screen.Pick("LanguagePicker", "Spanish");
@@ -244,6 +247,15 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.Contains("label LanguageSectionTitle: \"Idioma\"", Screen.Describe());
             Assert.Contains("button LogOut: \"Cerrar sesión\"", Screen.Describe());
             Assert.Equal("es", (await _app.App.Store.Settings.GetLanguageKey()).LangaugeId);
+
+            Screen.Tap("ChangePassword");
+            Screen.Tap("Go back");
+            Assert.Equal("es", Screen.Run(() => Application.Current.Properties["languageKey"]));
+
+            Screen.Pick("LanguagePicker", "Français");
+            Screen.Tap("SaveLanguage");
+            Assert.Contains("label LanguageSectionTitle: \"Langue\"", Screen.Describe());
+            Assert.Equal("fr", (await _app.App.Store.Settings.GetLanguageKey()).LangaugeId);
         }
 
         [Fact]
