@@ -160,6 +160,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 if (!onPullToRefresh)
                     Busy = true;
                 SeafarerBio = new SeafarerBio();
+                bool bioLoaded = false;
 
                 // The error callback records whether the bio call failed in
                 // isGetNextAssignmentSuccess. The caller then overwrites that field with this
@@ -168,6 +169,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     result =>
                     {
                         SeafarerBio = result;
+                        bioLoaded = result != null;
                     }, errorCallback: exception =>
                     {
                         if (exception != null)
@@ -185,7 +187,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                 // Exceptions thrown inside them are not seen by this method's catch.
                 _ = Task.Run(async () =>
                 {
-                    await UpdateSeafarerBio();
+                    // A bio that did not come back leaves the stored crew data as it was.
+                    if (bioLoaded)
+                        await UpdateSeafarerBio();
                 });
 
                 //past-and-current-assignments
@@ -217,7 +221,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
 
                 // set app globals
                 await Xamarin.Forms.Application.Current.SavePropertiesAsync();
-                return true;
+                return bioLoaded;
             }
             catch (System.Exception ex)
             {
