@@ -586,8 +586,8 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             };
         }
         /// <summary>
-        /// CurrentPage is incremented before the request. A successful non-empty page then sets it
-        /// to the page number the server returns.
+        /// The next page is asked for without moving CurrentPage. A successful non-empty page then
+        /// sets it to the page number the server returns, so a failed page is asked for again.
         /// </summary>
         private async Task LoadMore()
         {
@@ -595,7 +595,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             // TotalItems are loaded.
             if (CurrentPage < TotalPages && NotificationMessages.Count < TotalItems)
             {
-                await GetNotifications(++CurrentPage);
+                await GetNotifications(CurrentPage + 1);
             }
         }
 
