@@ -56,5 +56,16 @@ namespace EvraTo.Mobile.Seafarer.Tests
             Assert.Equal("EUR - Euro", Assert.Single(currencies).CurrencyText);
             Assert.Equal("Bearer token-1", Assert.Single(server.Requests).Authorization);
         }
+
+        [Fact]
+        public async Task DeleteSendsADeleteWithItsBody()
+        {
+            using var server = new LoopbackServer(HttpStatusCode.OK, "true");
+
+            Assert.True(await RestServiceCall<bool>.Delete(server.BaseUri + "wf/api/crew/attachment", new { Id = "ATD-3" }, CancellationToken.None));
+
+            var request = Assert.Single(server.Requests);
+            Assert.Equal(("DELETE", "{\"Id\":\"ATD-3\"}"), (request.Method, request.Body));
+        }
     }
 }

@@ -598,7 +598,7 @@ namespace EvraTo.Mobile.Seafarer.Services.Helpers
         {
             // content
             HttpContent content = new StringContent(JsonConvert.SerializeObject(toPost), Encoding.UTF8, "application/json");
-            var request = new HttpRequestMessage(HttpMethod.Post, url);
+            var request = new HttpRequestMessage(HttpMethod.Delete, url) { Content = content };
 
             if (!Equals(headers, null))
             {
