@@ -228,7 +228,7 @@ namespace EvraTo.Mobile.Seafarer.Views
         {
             if (((AddEditBankDetailsPageViewModel)BindingContext)?.IsIbanValid is true)
             {
-                if (e.OldTextValue.Equals(e.NewTextValue)) // Value unchanged, so just ignore
+                if (string.Equals(e.OldTextValue, e.NewTextValue)) // Value unchanged, so just ignore
                 {
                     ((AddEditBankDetailsPageViewModel)BindingContext).IsIbanValid = true;
                 }
