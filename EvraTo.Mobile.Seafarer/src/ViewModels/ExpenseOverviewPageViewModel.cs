@@ -282,7 +282,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                     List<CategoricalData> categoryGrpup = ExpenseDetailList.GroupBy(x => x.CategoryId)
                         .Select(cl => new CategoricalData
                         {
-                            Category = GetExpenseCategory(cl.First().CategoryId).Name,
+                            Category = GetExpenseCategory(cl.First().CategoryId)?.Name,
                             Value = cl.Sum(x => x.Value),
                             Currency = cl.First().Currency,
                         }).ToList();

@@ -162,5 +162,18 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
             Assert.Contains("Total 10 USD", Row("Crew change travel"));
             Assert.Equal(10, (double)PayJobTests.Claim(_app, 105)["Details"].AsArray().Single()["Value"]);
         }
+
+        [Fact]
+        public void AnExpenseOfACategoryNotInTheListKeepsTheOverview()
+        {
+            var taxi = _app.Crew()["expenses"].AsArray().SelectMany(c => c["Details"].AsArray()).Single(d => (int)d["Id"] == 1001);
+            taxi["CategoryId"] = 99;
+            taxi["ExpenseDate"] = new DateTime(DateTime.Now.Year, 1, 1);
+            Open("Expense");
+            Screen.Describe();
+            Screen.Tap("#7");
+
+            Assert.Contains("\" - 45.5 USD\"", Screen.Describe());
+        }
     }
 }
