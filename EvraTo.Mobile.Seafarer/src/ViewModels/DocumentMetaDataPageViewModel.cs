@@ -447,9 +447,9 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
             SetSelectedLanguageByKey(keys);
             ShowDocumentCmsGuidance = false;
             IsCMSpopupAvailable = false;
-            // Offline, the page keeps its localised labels but loads no types, countries or
-            // details.
-            if (!IsConnectionEnabled) return;
+            // Offline, a first navigation keeps its localised labels but loads no types, countries
+            // or details. Coming back offline still reads the attachments below.
+            if (!IsConnectionEnabled && parameters.GetNavigationMode() == NavigationMode.New) return;
 
             if (parameters.GetNavigationMode() == NavigationMode.New)
             {
@@ -1220,7 +1220,7 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
         {
             if (App.IsSessionOut) return;
 
-            if (DocUploadList != null && DocUploadList.Count > 0 && DocUploadList.Count < 2 && Path.GetExtension(DocUploadList?.FirstOrDefault().FilePath).ToLower() == ".pdf")
+            if (DocUploadList != null && DocUploadList.Count > 0 && DocUploadList.Count < 2 && Path.GetExtension(DocUploadList?.FirstOrDefault().FilePath)?.ToLower() == ".pdf")
             {
                 IsPopUpDisplayed = true;
                 await _pageDialogService.DisplayAlertAsync(SeafarerResources.Error, SeafarerResources.RemoveSelectedPDF, SeafarerResources.ButtonOk);
@@ -1656,9 +1656,12 @@ namespace EvraTo.Mobile.Seafarer.ViewModels
                                     // maxSize stays 0 when no extension list or no ".pdf" entry
                                     // comes back, so any non-empty file is refused here. The limit
                                     // shown is in whole megabytes by integer division: 5242880
-                                    // bytes reads as 5, and 1500000 bytes reads as 1.
+                                    // bytes reads as 5, and 1500000 bytes reads as 1. The crew
+                                    // document created above is deleted, so no record stays
+                                    // behind without a file.
                                     if (maxSize < byteArray.Length)
                                     {
+                                        await InvokeAsync<UpdateResponse<bool>>(() => _documentService.DeleteCrewDocument(documentResponse?.CrewDocId, default), (UpdateResponse<bool> res) => { }, null, true, false);
                                         IsPopUpDisplayed = true;
                                         await _pageDialogService.DisplayAlertAsync(SeafarerResources.Error, "Selected file size should be smaller or equal to " + maxSize / 1024 / 1024 + " mb please try again", SeafarerResources.ButtonOk);
                                         IsPopUpDisplayed = false;

@@ -48,7 +48,7 @@ namespace EvraTo.Mobile.Seafarer.Tests.Jobs
 
             Assert.Equal("Selected file size should be smaller or equal to 0 mb please try again", _app.Alert);
             Assert.Null(_app.Crew()["files"]);
-            Assert.False((bool)DocumentJobTests.Newest(_app, "PASS")["HasScan"]);
+            Assert.Equal("DOC-1", (string)DocumentJobTests.Newest(_app, "PASS")["Id"]);
         }
 
         [Fact]
