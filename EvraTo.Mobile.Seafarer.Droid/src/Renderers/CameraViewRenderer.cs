@@ -358,6 +358,8 @@ namespace EvraTo.Mobile.Seafarer.Droid.Renderers
             }
             catch (Exception ex)
             {
+                Log.Error("CameraViewRenderer", ex.ToString());
+                (Element as CameraView)?.Cancel();
             }
         }
 
@@ -405,6 +407,8 @@ namespace EvraTo.Mobile.Seafarer.Droid.Renderers
             }
             catch (Exception ex)
             {
+                Log.Error("CameraViewRenderer", ex.ToString());
+                (Element as CameraView)?.Cancel();
             }
         }
 
